@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.Sprites;
+
+[ExecuteInEditMode]
+public class SpriteMaskController : MonoBehaviour
+{
+	private SpriteRenderer m_spriteRenderer;
+
+	private Vector4 m_uvs;
+
+	private void OnEnable()
+	{
+		m_spriteRenderer = GetComponent<SpriteRenderer>();
+		m_uvs = DataUtility.GetInnerUV(m_spriteRenderer.sprite);
+		// This writes to sharedMaterial, so every renderer sharing it gets these UVs.
+		m_spriteRenderer.sharedMaterial.SetVector("_CustomUVS", m_uvs);
+	}
+}

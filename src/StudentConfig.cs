@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// studentState is read before anything assigns it, so a new instance always starts at 0.
+/// </summary>
+public class StudentConfig
+{
+    public int studentState;
+
+    public StudentConfig()
+    {
+        studentState = CurrentState();
+    }
+
+    private int CurrentState() 
+    {
+        return studentState;
+    }
+}

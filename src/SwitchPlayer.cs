@@ -1,0 +1,2 @@
+using UnityEngine;public class SwitchPlayer : MonoBehaviour{[SerializeField]
+private PlayerController[] playersInfo;public void ChangePlayer(int playerSelectedId){}}
