@@ -62,11 +62,11 @@ public class ActionStealthObject : InteractuableObjectBase
                 // signal once hidden.
                 if (!player.GetComponent<PlayerAgentMovement>().inHide)
                 {
-                    player.GetComponent<PlayerUISignals>().ShowUISignal(PlayerUISignals.PlayerUISignalsBehaviour.Interactive, true);
+                    player.GetComponent<PlayerUISignals>().ShowUISignal((int)NormalSignals.Interactive, true);
                 }
                 else
                 {
-                    player.GetComponent<PlayerUISignals>().HideUISignal(PlayerUISignals.PlayerUISignalsBehaviour.AudetAction);
+                    player.GetComponent<PlayerUISignals>().HideUISignal((int)NormalSignals.AudetAction);
                 }
             }
         }
@@ -90,7 +90,7 @@ public class ActionStealthObject : InteractuableObjectBase
         if(playerClose)
         {
             playerClose = false;
-            player.GetComponent<PlayerUISignals>().HideUISignal(PlayerUISignals.PlayerUISignalsBehaviour.AudetAction);
+            player.GetComponent<PlayerUISignals>().HideUISignal((int)NormalSignals.AudetAction);
         }
 
         hideHere = false;

@@ -1,4 +1,3 @@
-using jaltaren;
 using Cinemachine;
 using Helper.CooperativeThreading;
 using System.Collections;
@@ -15,7 +14,7 @@ using Random = UnityEngine.Random;
 /// array index is the avatar's playerID.
 /// </summary>
 [System.Serializable]
-public class AvatarsConfig
+public struct AvatarsConfig
 {
     public int currentState;
 }

@@ -19,7 +19,6 @@ public class BoardManager : MonoBehaviour
         for (int i = 0; i < letters.Length; i++)
         {
             letters[i].gameObject.SetActive(false);
-            // Listeners are added once here; SetWord adds WordPut listeners on every call.
             letters[i].GetComponentInChildren<LatinDropController>().CorrectSpaceFinded += OnCorrectSpaceFinded;
         }
     }
@@ -77,8 +76,8 @@ public class BoardManager : MonoBehaviour
             letters[i].GetComponentInChildren<Text>().text = auxWords[i].ToString();
             letters[i].GetComponentInChildren<LatinDropController>().Initialized();
             myDrops[i] = letters[i].GetComponentInChildren<LatinDropController>();
-            // This subscribes again on every SetWord, so reused drops raise OnWordPut several
-            // times per drop.
+            // Removed first so a drop reused by a later wave raises OnWordPut once per drop.
+            myDrops[i].WordPut -= OnWordPut;
             myDrops[i].WordPut += OnWordPut;
         }
     }

@@ -587,7 +587,7 @@ public class BrotherController : MonoBehaviour
         doorToSet.openDoor = true;
 
         if (doorToSet.myDoorType != DoorTransitionType.RightNoDoor && doorToSet.myDoorType != DoorTransitionType.LeftNoDoor)
-            if (doorToSet.typeOfDoor == DoorType.Common)
+            if (doorToSet.typeOfDoor == DoorBehaviour.DoorType.NormalDoor)
                 SoundManager.PlaySoundByName("Effect_DoorOpened", false);
 
 
@@ -621,7 +621,7 @@ public class BrotherController : MonoBehaviour
 
         doorToSet.openDoor = false;
 
-        if (doorToSet.myDoorType != DoorTransitionType.RightNoDoor && doorToSet.myDoorType != DoorTransitionType.LeftNoDoor && doorToSet.typeOfDoor == DoorType.Common)
+        if (doorToSet.myDoorType != DoorTransitionType.RightNoDoor && doorToSet.myDoorType != DoorTransitionType.LeftNoDoor && doorToSet.typeOfDoor == DoorBehaviour.DoorType.NormalDoor)
             SoundManager.PlaySoundByName("Effect_DoorClosed", false);
     }
 

@@ -54,7 +54,7 @@ public class CamerasManager : MonoBehaviour
         }
     }
 
-    public void SetCameraTarget(Transform currentCameraParent, Transform targetToFollow, float? ortographicSize){
+    public void SetCameraTarget(Transform currentCameraParent, Transform targetToFollow, float? ortographicSize = null){
         CinemachineVirtualCamera currentCamera = currentCameraParent.GetComponentInChildren<CinemachineVirtualCamera>();
         SaveCameraConfiguration(currentCamera);
         currentCamera.transform.parent.gameObject.SetActive(true);

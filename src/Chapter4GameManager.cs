@@ -87,7 +87,7 @@ public class Chapter4GameManager : MonoBehaviour
             tutorialManager.CinematicTime += OnCinematicTime;
             tutorialManager.TutorialComplete += OnCompleteTutorial;
 
-            uiManager.tutorialGalvis = true;
+            uiManager.tutorialRalderel = true;
 
             // Delayed by 0.1 s so the tutorial receives the managers only after they have finished
             // initializing in this frame.

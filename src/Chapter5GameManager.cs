@@ -996,7 +996,7 @@ public sealed class Chapter5GameManager : MonoBehaviour
         camerasManager.SetCameraTarget(processionManager.camera, tutorial.pointsGuide[6].transform, 25);
         // Four avatar entries are sent to the procession. Random.Range with ints excludes its
         // upper bound, so each state is 0 or 1.
-        AvatarsConfigStruct[] data = new AvatarsConfigStruct[4];
+        AvatarsConfig[] data = new AvatarsConfig[4];
         for (int i = 0; i < data.Length; i++)
         {
             data[i].currentState = Random.Range(0, 2);

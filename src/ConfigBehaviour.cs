@@ -331,11 +331,11 @@ public class ConfigBehaviour : MonoBehaviour
         resolutionText.text = PlayerPrefs.GetString("Resolution");
         musicBool = true;
         sfxBool = true;
-        musicButtonText.text = "On";
-        sfxButtonText.text = "On";
-        showIconsText.text = "On";
-        tutorialsText.text = "On";
-        subtitlesText.text = "On";
+        musicButtonText.text = toolsObjects[2];
+        sfxButtonText.text = toolsObjects[2];
+        showIconsText.text = toolsObjects[2];
+        tutorialsText.text = toolsObjects[2];
+        subtitlesText.text = toolsObjects[2];
     }
     /// <summary>
     /// Rebuilds every label and local flag from Constants, so any unapplied edits are dropped.

@@ -11,7 +11,7 @@ using Helper.CooperativeThreading;
 public class DoorsManagerDeluxe : MonoBehaviour
 {
 	[SerializeField] private CrossingDoorEvent OnCrossingDoor = null;
-	[SerializeField] private DistanceCalculation distanceCalculation = null;
+	[SerializeField] private DistanceCalculation distanceCalculation;
 	private readonly DelayCallUntil DelayUntil = new DelayCallUntil();
 
 	public event Action<CitizenType, GameObject> DisposedCitizen = null;

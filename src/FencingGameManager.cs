@@ -178,7 +178,7 @@ public class FencingGameManager : MonoBehaviour
                 // sequence counter reaches 4.
                 lastHit = currentFightSecuence >= movementAmount - 1;
 
-                string[] movementArray = xmlManager.GetFencingMovementsInfo(Level1Manager.playerLevel, currentFightSecuence);
+                string[] movementArray = xmlManager.GetFencingMovementsInfo(Level1Manager.playerLevel, currentFightSecuence - 1);
                 currentPlayerSecuence = null;
                 // The XML stores the time in tenths, so 25 gives a 2.5 s window; initialTime keeps
                 // the full length for the timing check in OnShockSwords.

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using Cinemachine;
 using TMPro;
 using UnityEngine;
@@ -380,9 +381,8 @@ public sealed class GameManagerChapter2 : MonoBehaviour
                 // The position is stored as Vector3.ToString text, for example "(1.00, 2.50,
                 // 0.00)"; parentheses are blanked and the text is split on commas.
                 string[] positionString = saveManager.LoadChapter2PlayerInfo().Replace('(', ' ').Replace(')', ' ').Split(',');
-                // Dots are turned into commas before float.Parse, so parsing depends on the
-                // current culture using a comma as decimal separator.
-                Vector3 position = new(float.Parse(positionString[0].Replace('.', ',')), float.Parse(positionString[1].Replace('.', ',')), float.Parse(positionString[2].Replace('.', ',')));
+                Vector3 position = new(float.Parse(positionString[0], CultureInfo.InvariantCulture), float.Parse(positionString[1], CultureInfo.InvariantCulture), float.Parse(positionString[2], CultureInfo.InvariantCulture));
+                playerMove.transform.position = position;
 
 
                 // Money is not restored from the save here; it is reset from the section's
@@ -584,7 +584,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
         {
             case DayTimes.Morning:
                 break;
-            case DayTimes.Noon:
+            case DayTimes.Midday:
                 break;
             case DayTimes.Sunset:
                 uiGameplay.DisabledClockAnimation();
@@ -890,7 +890,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
                 break;
             case "Search":
                 StartCoroutine(pressedElement.GetComponent<SearchPlace>().InteractionButtonPressed());
-                playerMove.MoveTowards(pressedElement, searchStone: pressedElement.GetComponent<SearchPlace>());
+                playerMove.MoveTowards(pressedElement, placeToSearch: pressedElement.GetComponent<SearchPlace>());
                 break;
             case "AI_Advice":
                 if (pressedElement.parent.parent.TryGetComponent(out Worker worker))
@@ -966,7 +966,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
         }
 
         yield return new WaitForSeconds(3);
-        uiGameplay.SetDaytimeText(isEnabled: false, sectionSettings[sectionId].daysNumber, maxDay);
+        uiGameplay.SetDaytimeText(false, sectionSettings[sectionId].daysNumber, maxDay);
 
         yield return new WaitForSeconds(1);
         playerMove.canMove = true;

@@ -292,7 +292,7 @@ public class GuardBase : MonoBehaviour
 		{
 			newVolument = 0.1f;
 		}
-		MusicManager.ActiveMusicByName("Stealth", active: true, newVolument);
+		MusicManager.ActiveMusicByName("Stealth", isLoop: true, newVolument);
 		if (isActivate)
 		{
 			Invoke("SetStealthMusic", 0.5f);
@@ -352,7 +352,7 @@ public class GuardBase : MonoBehaviour
 		yield return new WaitForSeconds(0.8f);
 		if (FadeTime != null)
 		{
-			FadeTime(obj: true);
+			FadeTime(true);
 		}
 		yield return new WaitForSeconds(1f);
 		if (PlayerBeenSee != null)
@@ -362,7 +362,7 @@ public class GuardBase : MonoBehaviour
 		yield return new WaitForSeconds(2f);
 		if (FadeTime != null)
 		{
-			FadeTime(obj: false);
+			FadeTime(false);
 		}
 	}
 

@@ -151,7 +151,7 @@ public class GuideAI : MonoBehaviour
     {
         if (currentSecuenceStep < informationTutorialSection.Length)
         {
-            if (walkProcess < informationTutorialSection[currentSecuenceStep].posToAppear.Length)
+            if ((justForPosition ? walkProcess : walkProcess + 1) < informationTutorialSection[currentSecuenceStep].posToAppear.Length)
             {
                 // walkProcess is bumped before the warp, so the new position is taken from the
                 // next index. With justForPosition set, the current index is reused.
@@ -258,7 +258,7 @@ public class GuideAI : MonoBehaviour
             case TypesOfGuideAIMovement.IdleWithAgentMoveWithTween:
                 agent.enabled = false;
                 LeanTween.move(gameObject, posDirection, 2f).setSpeed(movementSpeed).setOnComplete(OnCompleteTweenMovement);
-                Rotate((informationTutorialSection[currentSecuenceStep].posToGo[walkProcess].x <= transform.position.x));
+                Rotate((posDirection.x <= transform.position.x));
                 break;
         }
 

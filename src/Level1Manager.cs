@@ -28,10 +28,10 @@ public class Level1Manager : MonoBehaviour
 
         if(!inTest) 
         { 
-            // Saves when the stored process is not ahead of the in-memory one or the stored level
-            // is behind; otherwise the stored values win and are copied in.
-            if (saveAndLoad.LoadProcessChapter1() <= playerProcess
-            || saveAndLoad.LoadLevelChapter1() < playerLevel)
+            // Saves when the stored level is behind, or is the same with its process not ahead of
+            // the in-memory one; otherwise the stored values win and are copied in.
+            if (saveAndLoad.LoadLevelChapter1() < playerLevel
+            || saveAndLoad.LoadLevelChapter1() == playerLevel && saveAndLoad.LoadProcessChapter1() <= playerProcess)
             {
                 saveAndLoad.SavePlayerAdvanceChapter1(playerLevel, playerProcess);
                 UIFactory.SetUI(Resources.Load<GameObject>("Common/UI/CanvasSaving"),transform).SetLifeTime(03f, false);

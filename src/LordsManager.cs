@@ -1,6 +1,4 @@
-using AudioSystem;
-using Helper;
-using Model.Avatar;
+using CooperativeThreading = Helper.CooperativeThreading;
 using Puppet2D;
 using System;
 using System.Linq;

@@ -40,6 +40,7 @@ public class MainManager : MonoBehaviour
         saveManager.LoadProgress(1);
         chapterId = Constants.chapterprogress;
         Shader.SetGlobalFloat("Chapter", chapterId);
+        MusicManager.LoadState();
         MusicManager.PlayMusicByName($"Main_chapter{chapterId}_Theme", true);
         mouseCursor = Resources.Load<Texture2D>("Cursors/Cursor_Normal");
         Cursor.SetCursor(mouseCursor, Vector2.zero, CursorMode.Auto);

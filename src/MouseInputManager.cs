@@ -386,7 +386,7 @@ public class MouseInputManager : MonoBehaviour
 
                     StartCoroutine(hits[i].transform.GetComponent<SearchPlace>().InteractionButtonPressed());
 
-                    player.MoveTowards(hits[i].transform, searchToSee: hits[i].transform.GetComponent<SearchPlace>());
+                    player.MoveTowards(hits[i].transform, placeToSearch: hits[i].transform.GetComponent<SearchPlace>());
 
                     break;
                 }

@@ -113,7 +113,7 @@ public class MusicManager : MonoBehaviour
     /// <summary>
     /// While music is off, nothing plays and the requested track is not remembered either.
     /// </summary>
-    public static void PlayMusicByName(string name, bool isLoop)
+    public static void PlayMusicByName(string name, bool isLoop = true)
     {
         if (Constants.IsMusicActive == true)
         {
@@ -137,7 +137,7 @@ public class MusicManager : MonoBehaviour
     /// Leaves a track that is already playing running and only changes its volume, so it does not
     /// restart.
     /// </summary>
-    public static void ActiveMusicByName(string name, bool isLoop, float volume)
+    public static void ActiveMusicByName(string name, bool isLoop, float volume = 1f)
     {
         if (Constants.IsMusicActive == true)
         {

@@ -21,13 +21,13 @@ public class NearObjectTrigger : MonoBehaviour
     }
     void OnTriggerEnter(Collider col)
     {
-        if (!keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerStateWork.Avaible)
+        if (!keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerState.Available)
             IsNear?.Invoke(true);
     }
 
     void OnTriggerStay(Collider col)
     {
-        if(keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerStateWork.Avaible)
+        if(keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerState.Available)
             IsNear?.Invoke(true);
     }
 
@@ -35,7 +35,7 @@ public class NearObjectTrigger : MonoBehaviour
     {
         // A player who leaves while busy sends no false, so the icon can stay on until the next
         // UpdatePlayer.
-        if (col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerStateWork.Avaible)
+        if (col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerState.Available)
             IsNear?.Invoke(false);
     }
 }

@@ -289,7 +289,7 @@ public class PianoGameManager : MonoBehaviour
 
         score += wrongScore;
 
-        // Stars add up: 0 mistakes give 4, 1 to 2 give 3, 3 to 4 give 1, 5 or more give none
+        // Stars add up: 0 mistakes give 3, 1 to 2 give 2, 3 to 4 give 1, 5 or more give none
         // except on level 4.
         if(wrongCount == 0 || Level1Manager.playerLevel == 4)
         {
@@ -298,7 +298,7 @@ public class PianoGameManager : MonoBehaviour
         if(wrongCount < 3)
         {
             //completar con menos de 3 fallos
-            starCount += 2;
+            starCount += 1;
         }
         if(wrongCount < 5)
         {

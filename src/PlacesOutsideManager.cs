@@ -1,4 +1,4 @@
-using Helper;
+using CooperativeThreading = Helper.CooperativeThreading;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,7 @@ AudioSource source;
 /// </summary>
 private void Start(){
 source=GetComponent<AudioSource>();
-source.mute=Constants.IsAudioActive &&
-Constants.IsMusicActive;
+source.mute=!(Constants.IsAudioActive &&
+Constants.IsMusicActive);
 }
 }

@@ -605,7 +605,7 @@ public class PlayerAgentMovement : MonoBehaviour
     {
         if (followers.Count == 0)
 		{
-			if (!newFollower.GetComponent<Worker>() || (newFollower.GetComponent<Worker>() && newFollower.GetComponent<Worker>().myCurrentState != Worker.States.clockWise))
+			if (!newFollower.GetComponent<Worker>() || (newFollower.GetComponent<Worker>() && newFollower.GetComponent<Worker>().myCurrentState != Worker.myStates.clockWise))
             {
                 newFollower.SetTarget(transform, TypeOfTargetMovement.Follow);
             }
@@ -628,7 +628,7 @@ public class PlayerAgentMovement : MonoBehaviour
 	        }
 
 			if (!newFollower.GetComponent<Worker>() || (newFollower.GetComponent<Worker>() && newFollower.GetComponent<Worker>().myCurrentWork != Works.vagabond
-				&& newFollower.GetComponent<Worker>().myCurrentState != Worker.States.clockWise))
+				&& newFollower.GetComponent<Worker>().myCurrentState != Worker.myStates.clockWise))
 			{
 				if (followers.Count > 0)
 				{
@@ -647,7 +647,7 @@ public class PlayerAgentMovement : MonoBehaviour
 		}
 
 		if (!newFollower.GetComponent<Worker>() || (newFollower.GetComponent<Worker>() && newFollower.GetComponent<Worker>().myCurrentWork != Works.vagabond
-	        && newFollower.GetComponent<Worker>().myCurrentState != Worker.States.clockWise))
+	        && newFollower.GetComponent<Worker>().myCurrentState != Worker.myStates.clockWise))
 		{
 			followers.Add(newFollower);
         }
@@ -977,7 +977,7 @@ public class PlayerAgentMovement : MonoBehaviour
     /// Sets inPriorityMove and never clears it here, so clicked MoveTowards calls are ignored
     /// afterwards. Outside process 3 she stops one unit beside the brother, on the side facing her.
     /// </summary>
-    public void MiniGameAdvicePressed(BrotherController brother)
+    public void MiniGameAdvicePressed(BrotherController brother = null)
     {
         inPriorityMove = true;
 

@@ -3,7 +3,6 @@ public class PlayerFlip : MonoBehaviour{
 public bool lookingLeft;
 private PlayerData playerData;
 private PlayerComponents playerComponents;
-private readonly Helper.Vector3 scale=new();
 public void SetInfo(PlayerController playerInfo){
 playerComponents=playerInfo.GetPlayersComponents();
 playerData=playerInfo.GetPlayerData();
@@ -15,7 +14,7 @@ return;
 }if(playerData.invertedRotation){left=!left;}
 // Left means identity rotation and z scale 1. Right means a 180° yaw and z scale -1.
 if(left){playerData.currentCharacter.localRotation=Quaternion.identity;
-playerData.currentCharacter.localScale=scale.Create(playerData.currentCharacter.localScale.x,
+playerData.currentCharacter.localScale=new Vector3(playerData.currentCharacter.localScale.x,
 playerData.currentCharacter.localScale.y,1);playerData.lookRight=true;
 // Velocity is zeroed only when the facing actually changes.
 if(playerComponents.playerAgentMovement.HasPath && !lookingLeft){
@@ -24,7 +23,7 @@ playerComponents.playerAgentMovement.SetAgentVelocity(Vector3.zero);
 lookingLeft=true;}else{
 playerData.currentCharacter.localRotation=Quaternion.Euler(0,
 180,0);
-playerData.currentCharacter.localScale=scale.Create(playerData.currentCharacter.localScale.x,
+playerData.currentCharacter.localScale=new Vector3(playerData.currentCharacter.localScale.x,
 playerData.currentCharacter.localScale.y,-1);
 playerData.lookRight=false;
 if(playerComponents.playerAgentMovement && lookingLeft){

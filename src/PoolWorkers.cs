@@ -421,10 +421,11 @@ public class PoolWorkers : MonoBehaviour
         //Quitar estado de trabajo
         for (int i = 0; i < workersHired.Count; i++)
         {
-            // Each hired worker loses its WorkBase component and is taken off the working list;
-            // workersHired is cleared at the end.
+            // Each hired worker loses its WorkBase component, if it has a job, and is taken off the
+            // working list; workersHired is cleared at the end.
             workersHired[i].gameObject.SetActive(false);
-            workersHired[i].GetComponent<WorkBase>().DisableWorker();
+            if (workersHired[i].GetComponent<WorkBase>())
+                workersHired[i].GetComponent<WorkBase>().DisableWorker();
             workersWorking.Remove(workersHired[i]);
         }
 

@@ -80,7 +80,7 @@ public class ProcessionManager : MonoBehaviour
     /// remainingStudents adds to itself across calls, so students not spent on regions carry over.
     /// currentStudents holds only the latest batch.
     /// </summary>
-    public void StartProcession(int students, AvatarsConfigStruct[] avatars) 
+    public void StartProcession(int students, AvatarsConfig[] avatars) 
     {
         uiManager.ShowGoToProcessionUI(false);
 
@@ -374,7 +374,7 @@ public class ProcessionManager : MonoBehaviour
     /// <summary>
     /// Shows the students that you win in the procession
     /// </summary>
-    private void ShowAvatars(AvatarsConfigStruct[] avatars) 
+    private void ShowAvatars(AvatarsConfig[] avatars) 
     {
         for (int i = 0; i < avatars.Length; i++)
         {

@@ -152,7 +152,7 @@ public class RoomController : MonoBehaviour
                 player.currentRoom = this;
                 // A player who is working sets currentRoom but raises no EnterRoom event, so
                 // firstTimePlayer is not used up.
-                if (player.currentWorkState != WorkStates.None)
+                if (player.currentWorkState != PlayerState.Available)
                 {
                     return;
                 }
@@ -191,7 +191,7 @@ public class RoomController : MonoBehaviour
         if (col.CompareTag("Player"))
         {
             if (col.GetComponent<PlayerController>()) {
-                if (col.GetComponent<PlayerController>().currentWorkState != WorkStates.None)
+                if (col.GetComponent<PlayerController>().currentWorkState != PlayerState.Available)
                 {
                     return;
                 }

@@ -42,8 +42,8 @@ public class RoomManager : MonoBehaviour
         for (int i = 0 ; i < myRooms.Length ; i++)
         {
             myRooms[i].Initialized(player);
-            // Subscribes on every call, so calling this twice makes each room entry raise
-            // EnterRoom twice.
+            // Removed first so a second call does not make each room entry raise EnterRoom twice.
+            myRooms[i].EnterRoom -= OnEnterRoom;
             myRooms[i].EnterRoom += OnEnterRoom;
         }
     }

@@ -77,8 +77,6 @@ public class StealthHidePool : MonoBehaviour
 
     void UpdateHidePlacesInfo()
     {
-        // Every level and stage currently resolves to section1Fencing; the other arrays are not
-        // read.
         switch (Level1Manager.playerLevel)
         {
             case 1:
@@ -88,13 +86,13 @@ public class StealthHidePool : MonoBehaviour
                         currentHidePlaces = section1Fencing;
                         break;
                     case 1:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section1Horse;
                         break;
                     case 2:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section1Latin;
                         break;
                     case 3:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section1Music;
                         break;
                 }
                 break;
@@ -102,16 +100,16 @@ public class StealthHidePool : MonoBehaviour
                 switch (Level1Manager.playerProcess)
                 {
                     case 0:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section2Fencing;
                         break;
                     case 1:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section2Horse;
                         break;
                     case 2:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section2Latin;
                         break;
                     case 3:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section2Music;
                         break;
                 }
                 break;
@@ -119,16 +117,16 @@ public class StealthHidePool : MonoBehaviour
                 switch (Level1Manager.playerProcess)
                 {
                     case 0:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section3Fencing;
                         break;
                     case 1:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section3Horse;
                         break;
                     case 2:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section3Latin;
                         break;
                     case 3:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section3Music;
                         break;
                 }
                 break;
@@ -137,10 +135,10 @@ public class StealthHidePool : MonoBehaviour
                 switch (Level1Manager.playerProcess)
                 {
                     case 0:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section4Fencing;
                         break;
                     case 1:
-                        currentHidePlaces = section1Fencing;
+                        currentHidePlaces = section4Window;
                         break;
                 }
                 break;

@@ -118,7 +118,7 @@ public class StealthUIManager : MonoBehaviour
     /// Without a day transition the clock prefab plays; with one, a day-and-night feedback plays
     /// and completion is simulated after 5.6 seconds.
     /// </summary>
-    public void SetAnimationClock(DayTimes dayTimeToPass, bool dayTransitions)
+    public void SetAnimationClock(DayTimes dayTimeToPass, bool dayTransitions = false)
     {
         if (!dayTransitions)
         {

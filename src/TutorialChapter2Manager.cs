@@ -730,9 +730,7 @@ public class TutorialChapter2Manager : MonoBehaviour
             case CookAndNunTutorialStep.GastonHappy:
                 SetGrayScreen(0, 0.0f, 0.26f, 0.86f);
 
-                // Unlike the other sections this sets localScale, not position, on the cinematic
-                // parent.
-                cinematics[2].transform.parent.localScale = new Vector3(0, -30, -4);
+                cinematics[2].transform.parent.position = new Vector3(0, -30, -4);
                 CinematicTime?.Invoke(true);
                 cinematics[2].gameObject.SetActive(true);
                 cinematics[2].Play(OnCompleteCinematic);

@@ -301,7 +301,7 @@ public class UIGameplay : MonoBehaviour
         }
     }
 
-    public void SetFade(bool fadeIn, float timeToDestroy = 10f, bool destroyWhenAnimationsEnds = false)
+    public void SetFade(bool isEnabled, float timeToDestroy = 10f, bool destroyWhenAnimationsEnds = false)
     {
         // The fade canvas is created once and reused by later calls while it still exists.
         if (currentFade == null)
@@ -313,7 +313,7 @@ public class UIGameplay : MonoBehaviour
 
         if (currentFade)
         {
-            if (fadeIn)
+            if (isEnabled)
             {
                 currentFade.DeactiveAnimations();
 
@@ -341,7 +341,7 @@ public class UIGameplay : MonoBehaviour
             maxDays = daysImages.transform.childCount;
         }
 
-        // Example: maxDays 5 and currentDay 2 give daysLeft 3. Icons 0 and 1 are marked finished
+        // Example: maxDays 5 and currentDay 2 give daysLeft 3. Icons 0 to 2 are marked finished
         // and icon 3 is the one that pops. currentDay must keep daysLeft between 0 and the icon
         // count minus one.
         int daysLeft = maxDays - currentDay;
@@ -354,7 +354,7 @@ public class UIGameplay : MonoBehaviour
                 daysImages.transform.GetChild(i).gameObject.SetActive(maxDays > i);
             }
 
-            for (int i = 0; i < daysLeft - 1; i++)
+            for (int i = 0; i < daysLeft; i++)
             {
                 daysImages.transform.GetChild(i).GetComponent<Image>().sprite = Resources.Load<Sprite>("Chapter2/2D/UI/UI_DaysFinished");
             }

@@ -23,7 +23,7 @@ public class UIScore : MonoBehaviour
         SetScoreTexts(timer, score);
     }
 
-    public Button GetButtons(bool buttonTryAgain)
+    public Button GetButtons(bool buttonTryAgain = false)
     {
         Button button = null;
 

@@ -199,10 +199,11 @@ public class WorkPlace : InteractuableObjectBase
         if (!forTutorialComplete)
             someoneIsWorkingHere = false;
 
-        // Assumes exactly three slots; stocks reset but the resource list is not cleared here.
+        // Assumes exactly three slots.
         if (stocksCanvas)
         {
             stocks = 0;
+            currentResources.Clear();
             // Only the first three slots reset.
             for (int i = 0; i < 3; i++)
                 stocksCanvas.transform.GetChild(1).GetChild(i).GetComponent<Image>().sprite = Resources.Load<Sprite>("Chapter2/2D/HUD/SP_freeicon");

@@ -32,7 +32,8 @@ public class Worker : MonoBehaviour
         Following,
         Walking,
         Working,
-        Ready
+        Ready,
+        clockWise
     }
     public int skin;
     [SerializeField] private UnityEngine.UI.Button cancelWorkButton;

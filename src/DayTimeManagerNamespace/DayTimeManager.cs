@@ -1,4 +1,3 @@
-using DayTimeManagerNamespace;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -167,16 +166,5 @@ public class DayTimeManager : MonoBehaviour
     public void NextDay()
     {
         currentDayTime = DayTimes.Morning;
-    }
-}
-
-namespace DayTimeManagerNamespace
-{
-    public enum DayTimes
-    {
-        Morning,
-        Midday,
-        Sunset,
-        Night
     }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Animations of the convent works.
+/// </summary>
+public enum AnimationConvent
+{
+    Leave
+}

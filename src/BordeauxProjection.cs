@@ -1,0 +1,8 @@
+/// <summary>
+/// Camera projection of a room.
+/// </summary>
+public enum BordeauxProjection
+{
+    Otrhographic,
+    Perspective
+}

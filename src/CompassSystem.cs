@@ -1,0 +1,11 @@
+/// <summary>
+/// Holds how a compass points at its destination.
+/// </summary>
+public static class CompassSystem
+{
+    public enum Behaviour
+    {
+        AlwaysPoint,
+        OnlyPointOffscreenTargets
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Where a door takes the player.
+/// </summary>
+public enum DoorTransitionType
+{
+    Up,
+    Down,
+    Left,
+    Right,
+    LeftNoDoor,
+    RightNoDoor
+}

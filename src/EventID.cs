@@ -1,0 +1,6 @@
+/// <summary>
+/// The events EventDispatcher carries.
+/// </summary>
+public enum EventID
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Saved progress steps.
+/// </summary>
+public enum ProgressState
+{
+    ChangeScene
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sprite repositories of SpriteFinder.
+/// </summary>
+public enum RepositoryType
+{
+    UI
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kinds of chapter 5 class rooms.
+/// </summary>
+public enum RoomType
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Keys of the student pool.
+/// </summary>
+public enum StudentPoolType
+{
+    AllTypes
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Floors the player walks on; picks the steps sound.
+/// </summary>
+public enum TypesOfFloors
+{
+    NormalFloor,
+    Sleeve
+}

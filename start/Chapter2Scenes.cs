@@ -1,0 +1,585 @@
+// The host's part of chapter 2: registers its scenes (the intro C2_1, the castle Chapter2 with its rooms, doors,
+// workplaces, section pools of workers, Gaston, the nun and the HUD; the additive TimeLaps, C2_2 and C2_3; the end
+// C2_4 and GameOver) and the prefabs they load, with the plainest objects their managers need.
+using System;
+using System.Linq;
+using System.Reflection;
+using Cinemachine;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
+using UnityEngine.Timeline;
+using UnityEngine.UI;
+using UnityStandIn;
+
+public static class Chapter2Scenes
+{
+    // The rooms in the order the managers index them: 0 is where the house keepers work, 2 the studio the day
+    // starts in, 5 the castle entrance the nun comes to.
+    static readonly (string name, Places place, Vector3 at)[] Rooms =
+    {
+        ("Level_Hallway", Places.Hallway, new Vector3(0, 0, -3)),
+        ("Vineyards", Places.Crops, new Vector3(0, 30, -3)),
+        ("Level_Studio", Places.Studio, new Vector3(70, 25, -4)),
+        ("Level_Kitchen", Places.Kitchen, new Vector3(60, 0, -3)),
+        ("SickRooms", Places.SickRooms, new Vector3(-70, 0, -3)),
+        ("CastleEntrance", Places.CastleEntrance, new Vector3(0, -30, -3)),
+    };
+
+    // Doors 0..9 as the managers index them, each leading to its pair: the studio (9) and the hallway (0), the
+    // hallway and the sick rooms (1, 6), the vineyards (2, 5), the castle entrance (3, 7) and the kitchen (4, 8).
+    static readonly (string name, int room, float x, int to)[] Doors =
+    {
+        ("DoorFrom_Living_to_Studio", 0, 0, 9), ("DoorFrom_Living_to_SickRoom", 0, -20, 6), ("DoorFrom_Living_to_Vineyards", 0, -10, 5),
+        ("DoorFrom_Living_to_Castle", 0, 10, 7), ("DoorFrom_Living_to_Kitchen", 0, 20, 8), ("DoorFrom_Vineyards_to_Living", 1, -10, 2),
+        ("DoorFrom_SickRoom_to_Living", 4, 10, 1), ("DoorFrom_Castle_to_Living", 5, 10, 3), ("DoorFrom_Kitchen_to_Living", 3, -10, 4),
+        ("DoorFrom_Studio_to_Living", 2, -10, 0),
+    };
+
+    // The workplaces of each job, in the room where it is done; selling posts keep a store of grapes.
+    static readonly (Works work, int count, int room)[] WorkPlaces =
+    {
+        (Works.Harvest, 4, 1), (Works.CollectBasket, 2, 3), (Works.HouseKeeping, 3, 0), (Works.Selling, 3, 5), (Works.SicknessCare, 2, 4),
+    };
+
+    // What ends each section, and Jeanne in it; the follower of sections 0 to 4 is Gaston.
+    static readonly Chapter2SectionSettings.FinalSectionEvents[] SectionEvents =
+    {
+        Chapter2SectionSettings.FinalSectionEvents.JeanneFirstPregnant, Chapter2SectionSettings.FinalSectionEvents.JeanneLostSon,
+        Chapter2SectionSettings.FinalSectionEvents.JeanneAfterTwoSons, Chapter2SectionSettings.FinalSectionEvents.UncleDie,
+        Chapter2SectionSettings.FinalSectionEvents.GastonSick, Chapter2SectionSettings.FinalSectionEvents.GastonDie,
+    };
+    static readonly JeanneChapter2States.JeanneState[] SectionStates =
+    {
+        JeanneChapter2States.JeanneState.Normal, JeanneChapter2States.JeanneState.Pregnant, JeanneChapter2States.JeanneState.Normal20s,
+        JeanneChapter2States.JeanneState.PregnantAndSon, JeanneChapter2States.JeanneState.Normal30s, JeanneChapter2States.JeanneState.Normal36years,
+    };
+
+    const int Skins = 6;
+
+    /// <summary>
+    /// Registers chapter 2's scenes and the prefabs they load.
+    /// </summary>
+    public static void Register()
+    {
+        Host.RegisterScene("C2_1", () => Cinematic("C2_1", () => SceneManager.LoadScene("Chapter2")));
+        Host.RegisterScene("Chapter2", BuildChapter2);
+        Host.RegisterScene("TimeLaps", BuildTimeLaps);
+        Host.RegisterScene("C2_2", () => Cinematic("C2_2", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
+        Host.RegisterScene("C2_3", () => Cinematic("C2_3", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
+        Host.RegisterScene("C2_4", () => Cinematic("C2_4", () => SceneManager.LoadScene("Main")));
+        Host.RegisterScene("GameOver", () => Cinematic("GameOver", () => SceneManager.LoadScene("Main")));
+
+        Host.RegisterPrefab("Common/UI/CanvasSaving", () => new GameObject("CanvasSaving", typeof(Canvas), typeof(UIController)));
+        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasFade", () => new GameObject("CanvasFade", typeof(Canvas), typeof(Animator), typeof(UIController)));
+        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasDayAndNight", () => Clip(new GameObject("CanvasDayAndNight", typeof(Canvas), typeof(Animator), typeof(UIController)), "NightToDay", "NightToDay", 1, true));
+        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasClockAnimation", BuildClockAnimation);
+        Host.RegisterPrefab("Common/UI/PauseScreen", BuildPauseScreen);
+        Host.RegisterPrefab("Chapter2/Characters/Gaston", BuildGaston);
+        Host.RegisterPrefab("Chapter2/Particles/Puff", () => new GameObject("Puff", typeof(ParticleSystem)));
+        for (int skin = 1; skin <= Skins; skin++)
+        {
+            string beggar = "Beggar0" + skin, worker = "Worker" + skin;
+            Host.RegisterPrefab("Chapter2/Characters/" + beggar, () => new GameObject(beggar, typeof(Animator), typeof(AnimatorAI)));
+            Host.RegisterPrefab("Chapter2/Characters/" + worker, () => new GameObject(worker, typeof(Animator), typeof(AnimatorAI)));
+        }
+    }
+
+    static Sprite Art(string name) => Resources.Load<Sprite>("Chapter2/2D/" + name);
+
+    static Sprite[] Arts(string name, int count) => Enumerable.Range(0, count).Select(i => Art(name + i)).ToArray();
+
+    static GameObject Add(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    // A UI element: its transform is a RectTransform.
+    static GameObject UI(string name, Transform parent, params Type[] components) => Add(name, parent, new[] { typeof(RectTransform) }.Concat(components).ToArray());
+
+    static T UI<T>(string name, Transform parent, params Type[] components) where T : Component => UI(name, parent, new[] { typeof(T) }.Concat(components).ToArray()).GetComponent<T>();
+
+    static GameObject At(GameObject go, Vector3 position)
+    {
+        go.transform.position = position;
+        return go;
+    }
+
+    static T[] Children<T>(string name, Transform parent, int count, params Type[] components) where T : Component =>
+        Enumerable.Range(0, count).Select(i => UI<T>(name + i, parent, components)).ToArray();
+
+    // An animator whose clip, once the parameter is set, raises its end after the given seconds.
+    static GameObject Clip(GameObject go, string parameter, string clip, float seconds, bool consume)
+    {
+        ClipEvents events = go.AddComponent<ClipEvents>();
+        events.parameter = parameter;
+        events.clip = clip;
+        events.seconds = seconds;
+        events.consume = consume;
+        return go;
+    }
+
+    // A timeline of the given length, its signals raising the action markers and its end.
+    static PlayableDirector Timeline(GameObject go, float seconds, float[] actions = null, bool playOnStart = false, UnityAction ended = null)
+    {
+        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
+        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
+        TimelineSignals signals = go.AddComponent<TimelineSignals>();
+        signals.actions = actions ?? new float[0];
+        signals.playOnStart = playOnStart;
+        signals.ended = ended;
+        return director;
+    }
+
+    // A cinematic scene: its timeline plays from the start, and its end does what the scene's last signal does; one
+    // loaded over the castle uses the castle's camera.
+    static void Cinematic(string name, UnityAction ended, bool additive = false)
+    {
+        if (!additive)
+            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        Timeline(new GameObject(name + "_Timeline"), 5, null, true, ended);
+    }
+
+    static GameObject BuildClockAnimation()
+    {
+        GameObject canvas = new GameObject("CanvasClockAnimation", typeof(Canvas), typeof(UIController), typeof(ChangeHourBehaviour));
+        Host.SetField(canvas.GetComponent<ChangeHourBehaviour>(), "clockHand", UI("ClockHand", canvas.transform, typeof(Image)));
+        return canvas;
+    }
+
+    static GameObject BuildPauseScreen()
+    {
+        GameObject canvas = new GameObject("PauseScreen", typeof(Canvas), typeof(PauseScreen));
+        Host.SetField(canvas.GetComponent<PauseScreen>(), "resumeButton", UI<Button>("Resume", canvas.transform, typeof(Image)));
+        Host.SetField(canvas.GetComponent<PauseScreen>(), "backToMainButton", UI<Button>("BackToMain", canvas.transform, typeof(Image)));
+        return canvas;
+    }
+
+    // Gaston: his model, whose canvas holds his three collection points and the Wait button pressed as "Gaston".
+    static GameObject BuildGaston()
+    {
+        GameObject gaston = new GameObject("Gaston", typeof(NavMeshAgent), typeof(BoxCollider), typeof(FollowAI), typeof(GastonAI));
+        gaston.tag = "Follower";
+        GameObject model = Add("Model", gaston.transform, typeof(Animator), typeof(AnimatorAI));
+        Transform canvas = UI("Canvas", model.transform, typeof(Canvas)).transform;
+        Children<Image>("Point", UI("Points", canvas).transform, 3);
+        GameObject wait = UI("Wait", canvas, typeof(Image), typeof(Button));
+        UI("Gaston", wait.transform, typeof(Image), typeof(BoxCollider)).tag = "AI_Advice";
+        return gaston;
+    }
+
+    // The castle of chapter 2.
+    static void BuildChapter2()
+    {
+        GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(GrayEffect));
+        camera.tag = "MainCamera";
+        camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
+        Add("CinematicBars", camera.transform);
+        Camera uiCamera = Add("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
+
+        GameObject music = new GameObject("Music", typeof(MusicManager));
+        foreach (string track in new[] { "Background_Normal", "Background_Pregnant", "Background_WithSon", "Background_Sick", "Ambience_Kitchen", "Ambience_Market",
+            "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature", "Timelaps", "Clock_Night", "Stealth", "GameOver_Music" })
+            Add(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
+        GameObject sounds = new GameObject("Sounds");
+        foreach (string sound in new[] { "Voice_Control1", "Voice_Control3", "UI_CashPaid", "UI_ResourceRecollected", "UI_MustFeed", "UI_SoulAlert", "Gaston_Hello" })
+            Add(sound, sounds.transform, typeof(AudioSource));
+
+        Transform level = new GameObject("Level").transform;
+        RoomManager rooms = Add("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
+        Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
+        RoomController[] roomControllers = Rooms.Select(r => BuildRoom(r.name, r.place, r.at, rooms.transform)).ToArray();
+
+        DoorManager doorManager = Add("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
+        DoorBehaviour[] doors = Doors.Select(d =>
+        {
+            GameObject door = At(Add(d.name, doorManager.transform, typeof(BoxCollider), typeof(DoorBehaviour)), Rooms[d.room].at + new Vector3(d.x, 0, 0));
+            door.tag = "Door";
+            return door.GetComponent<DoorBehaviour>();
+        }).ToArray();
+        for (int i = 0; i < doors.Length; i++)
+        {
+            doors[i].doorToGo = doors[Doors[i].to].transform;
+            doors[i].myDoorType = Doors[i].x < 0 ? DoorTransitionType.Left : DoorTransitionType.Right;
+            Host.SetField(doors[i], "spriteDoortransitions", new Sprite[0]);
+            Host.SetField(doors[i], "tweensDoor", new DoorBehaviour[0]);
+        }
+
+        WorkPlacesManager workPlaces = Add("WorkPlaces", level, typeof(WorkPlacesManager)).GetComponent<WorkPlacesManager>();
+        foreach ((Works work, int count, int room) in WorkPlaces)
+            for (int i = 0; i < count; i++)
+                BuildWorkPlace(work, i, Rooms[room].at + new Vector3(4 * i + 2, 2, 0), workPlaces.transform);
+
+        SearchPlaceManager searchPlaces = Add("SearchPlaces", level, typeof(SearchPlaceManager)).GetComponent<SearchPlaceManager>();
+        for (int i = 0; i < Rooms.Length; i++)
+        {
+            GameObject place = At(Add("SearchPlace_" + Rooms[i].name, searchPlaces.transform, typeof(BoxCollider), typeof(SearchPlace)), Rooms[i].at + new Vector3(-4, 2, 0));
+            place.tag = "Search";
+            Add("NearTrigger", place.transform, typeof(BoxCollider), typeof(NearObjectTrigger));
+        }
+
+        Transform hud = new GameObject("HUD", typeof(Canvas)).transform;
+        UIGameplay ui = BuildHud(hud);
+        UIActionsManager actions = BuildActionsWindow(hud);
+        PickUpWorkerUI selector = UI<PickUpWorkerUI>("WorkerSelector", hud);
+        Host.SetField(selector, "workersSlots", Enumerable.Range(0, 4).Select(i => Slot("Slot" + i, selector.transform, typeof(HighlightColor))).ToArray());
+
+        PlayerAgentMovement player = BuildPlayer(new Vector3(69, 25, -4));
+        GameObject assistantPoint = At(new GameObject("AssistantPoint"), new Vector3(72, 25, -4));
+        FollowAI assistant = BuildAssistant(new Vector3(73, 25, -4));
+
+        GameObject workPool = new GameObject("WorkPool");
+        for (int section = 0; section < SectionEvents.Length; section++)
+            BuildPool(section, workPool.transform);
+
+        GameObject nun = At(new GameObject("Nun"), new Vector3(8.5f, -37, -2.5f));
+        Add("Body", nun.transform, typeof(Animator));
+        Transform nunCanvas = UI("Canvas", nun.transform, typeof(Canvas)).transform;
+        UI("Nun", nunCanvas, typeof(Image), typeof(BoxCollider)).tag = "AI_Advice";
+        Children<Image>("Basket", UI("Baskets", nunCanvas).transform, 3);
+        nun.SetActive(false);
+
+        GameObject sicks = new GameObject("Sicks");
+        for (int i = 0; i < 4; i++)
+            At(Add("Sick" + i, sicks.transform, typeof(SpriteRenderer)), Rooms[4].at + new Vector3(3 * i, 1, 0)).SetActive(false);
+        GameObject gastonInHome = new GameObject("GastonInHome");
+        Add("Model", gastonInHome.transform, typeof(Animator));
+        gastonInHome.SetActive(false);
+        GameObject francois = new GameObject("Francois", typeof(RestlessCharacter));
+        GameObject girls = new GameObject("GirlsPlayingMusic");
+
+        Transform managers = new GameObject("Managers").transform;
+        MouseInputManager input = Add("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
+        Host.SetField(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" }, new Texture2D { name = "Cursor2" } });
+        Host.SetField(input, "holdParticle", new GameObject("HoldParticle"));
+        Host.SetField(input, "clickParticle", new GameObject("ClickParticle", typeof(Animator)));
+        CamerasManager cameras = Add("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
+        Host.SetField(cameras, "uiCamera", uiCamera);
+        cameras.targetObject = Add("CameraTarget", managers).transform;
+
+        GameObject gameManager = Add("GameManager", managers, typeof(DayTimeManager), typeof(SetEffects), typeof(TutorialChapter2Manager), typeof(GameManagerChapter2));
+        DayTimeManager day = gameManager.GetComponent<DayTimeManager>();
+        day.morningTime = 60;
+        day.middleTime = 60;
+        day.sunsetTime = 45;
+        day.nightTime = 15;
+        TutorialChapter2Manager tutorial = BuildTutorial(gameManager.GetComponent<TutorialChapter2Manager>(), managers);
+
+        GameObject gaston = Resources.Load<GameObject>("Chapter2/Characters/Gaston");
+        GameManagerChapter2 manager = gameManager.GetComponent<GameManagerChapter2>();
+        Host.SetField(manager, "jeanneStates", SectionStates.Select((s, i) => new JeanneChapter2States { jeanneCurrentState = s, walkspeed = 2, runSpeed = s == JeanneChapter2States.JeanneState.Normal ? 5 : 0, followerPrefab = i < 5 ? gaston : null }).ToArray());
+        Host.SetField(manager, "sectionSettings", SectionEvents.Select((e, i) => new Chapter2SectionSettings { daysNumber = 3, FinalSectionEvent = e, WayToEndDay = i < 4 ? Chapter2SectionSettings.WaysToEndDay.GastonComes : Chapter2SectionSettings.WaysToEndDay.NormalFade, startMoney = 300, claritySpected = 100 }).ToArray());
+        foreach ((string field, object value) in new (string, object)[]
+        {
+            ("resoursesSelling", 60), ("resoursesSweeping", 30f), ("resoursesHealing", 40f), ("limitOfWorkers", 4), ("salaryHarvest", 20), ("salaryRecollect", 20),
+            ("salaryHouseKeeper", 15), ("salaryNurse", 25), ("salarySellers", 10), ("basketsForNun", 3), ("nunSpirit", 50), ("gastonGold", 50), ("gastonGoldTime", 30f),
+            ("daysLeftToShowSpiritAlert", 1), ("amountToShowTrashAlert", 70f), ("currentPlace", Places.Studio),
+            ("actionsUI", actions), ("rooms", rooms), ("doors", doorManager), ("workPlaces", workPlaces), ("inputManager", input), ("searchPlaces", searchPlaces),
+            ("playerMove", player), ("uiGameplay", ui), ("assistant", assistant), ("sicks", sicks), ("gastonInHome", gastonInHome), ("nun", nun),
+            ("assistantPoint", assistantPoint), ("workPool", workPool), ("girlsPlayingMusic", girls), ("francois", francois),
+            ("puffParticle", Resources.Load<GameObject>("Chapter2/Particles/Puff")), ("workerSelector", selector), ("tutorial", tutorial),
+            ("gastonCinemachine", VirtualCamera("GastonCamera", managers)), ("nunCinemachine", VirtualCamera("NunCamera", managers)),
+            ("headSprites", Arts("UI/SP_SickHead", 10)), ("camerasManager", cameras),
+            ("lostCinematics", new[] { "LoseForTrash", "LoseForSpirit", "LoseForCash" }.Select(n => Cinematic(n, managers)).ToArray()),
+        })
+            Host.SetField(manager, field, value);
+    }
+
+    static CinemachineVirtualCamera VirtualCamera(string name, Transform parent)
+    {
+        GameObject holder = Add(name, parent);
+        holder.SetActive(false);
+        return Add("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
+    }
+
+    static TimelineInGameplay Cinematic(string name, Transform parent)
+    {
+        GameObject cinematic = Add(name, Add(name + "Holder", parent).transform, typeof(PlayableDirector), typeof(TimelineInGameplay));
+        Timeline(cinematic, 4, new[] { 1f, 2f });
+        cinematic.SetActive(false);
+        return cinematic.GetComponent<TimelineInGameplay>();
+    }
+
+    // A room: its lights for each time of day and its virtual camera under the room's root.
+    static RoomController BuildRoom(string name, Places place, Vector3 at, Transform parent)
+    {
+        GameObject root = At(Add(name, parent), at);
+        RoomController room = Add("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
+        room.place = place;
+        room.night = Add("DayTime", root.transform);
+        foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" })
+            Add(time, room.night.transform);
+        room.myCamera = Add("Camera", root.transform);
+        Add("VirtualCamera", room.myCamera.transform, typeof(CinemachineVirtualCamera));
+        return room;
+    }
+
+    // A workplace: its icon, the PopUp pressed to send a worker and, for a selling post, its store of goods.
+    static void BuildWorkPlace(Works work, int index, Vector3 at, Transform parent)
+    {
+        GameObject place = At(Add(work + "_" + index, parent, typeof(BoxCollider), typeof(WorkPlace)), at);
+        place.tag = "WorkPlace";
+        WorkPlace workPlace = place.GetComponent<WorkPlace>();
+        workPlace.workPlaceType = work;
+        GameObject icon = Add("Icon", place.transform, typeof(Animator), typeof(SpriteRenderer), typeof(SpriteIcon));
+        Add("Sprite", icon.transform, typeof(SpriteRenderer));
+        Transform ui = Add("UI", place.transform).transform;
+        Add("PopUp", ui, typeof(BoxCollider)).tag = "PopUp";
+        if (work != Works.Selling)
+            return;
+        Add("Shop", ui, typeof(BoxCollider)).tag = "Hide";
+        Transform canvas = UI("Stocks", place.transform, typeof(Canvas)).transform;
+        UI("Title", canvas, typeof(Image));
+        Children<Image>("Slot", UI("Slots", canvas).transform, 3);
+        GameObject store = Add("Store", place.transform);
+        foreach (string part in new[] { "Signs", "Goods" })
+        {
+            Transform group = Add(part, store.transform).transform;
+            Add("Baskets", group);
+            Add("Grapes", group);
+        }
+        Host.SetField(workPlace, "store", store);
+        Host.SetField(workPlace, "storeType", Chapter2Resources.Grapes);
+    }
+
+    // A section's pool: its workers wait to be sent to the castle door, two on the first day and one a day after.
+    static void BuildPool(int section, Transform parent)
+    {
+        PoolWorkers pool = Add("Pool_Section" + section, parent, typeof(PoolWorkers)).GetComponent<PoolWorkers>();
+        Host.SetField(pool, "mySymbols", Arts("UI/SP_Symbol", 9));
+        Host.SetField(pool, "hirePoint", At(Add("HirePoint", pool.transform), new Vector3(75, 25, -3)).transform);
+        Host.SetField(pool, "daysSendWorkers", new[] { 2, 1, 1, 1 });
+        for (int i = 0; i < Skins; i++)
+        {
+            GameObject go = At(Add("Worker" + i, pool.transform, typeof(NavMeshAgent), typeof(BoxCollider), typeof(Worker), typeof(FollowAI)), new Vector3(79, 27, -3.5f));
+            go.tag = "Worker";
+            Worker worker = go.GetComponent<Worker>();
+            worker.skin = i + 1;
+            worker.harvestStatus = worker.collectBasketStatus = worker.sicknessStatus = worker.housekeepingStatus = worker.sellingStatus = 50 + 10 * i;
+            Transform ui = UI("UI", go.transform, typeof(Canvas)).transform;
+            GameObject advice = UI("Advice", ui, typeof(Image), typeof(BoxCollider));
+            advice.tag = "AI_Advice";
+            UI("Progress", advice.transform, typeof(Image));
+            UI("Symbol", advice.transform, typeof(Image));
+            Children<Image>("Stock", UI("Stocks", ui).transform, 3);
+            GameObject cancel = UI("Button_Cancel", ui, typeof(Image), typeof(Button));
+            cancel.tag = "AI_Advice";
+            Host.SetField(worker, "cancelWorkButton", cancel.GetComponent<Button>());
+        }
+    }
+
+    // Jeanne: her three models (young, pregnant, aged), whose clips end the animations the game waits for, and the
+    // signals over her head.
+    static PlayerAgentMovement BuildPlayer(Vector3 at)
+    {
+        GameObject player = At(new GameObject("Jeanne", typeof(BoxCollider), typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
+            typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator)), at);
+        player.tag = "Player";
+        foreach (string model in new[] { "Jeanne", "JeannePregnant", "JeanneAged" })
+        {
+            GameObject go = Add(model, player.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
+            Host.SetField(go.GetComponent<BlinkController>(), "closedEyes", Add("ClosedEyes", go.transform));
+            foreach (string clip in new[] { "Letter", "Contraction", "Listen", "Son_Mom" })
+                Clip(go, clip, clip, 2, true);
+            if (model == "JeanneAged")
+                Host.SetField(go.AddComponent<JeanneAgeController>(), "faces", new[] { Add("Face20", go.transform), Add("Face30", go.transform), Add("Face36", go.transform) });
+        }
+        Transform canvas = UI("Signals", player.transform, typeof(Canvas)).transform;
+        PlayerUISignals signals = player.GetComponent<PlayerUISignals>();
+        Host.SetField(signals, "mainIconImage", UI<Image>("Icon", UI("Icons", canvas).transform));
+        Host.SetField(signals, "keyIconImage", UI<Image>("Key", canvas));
+        Image bar = UI<Image>("ProgressBar", canvas);
+        UI("Gear", bar.transform, typeof(Image));
+        Host.SetField(signals, "imageProgressBar", bar);
+        Host.SetField(signals, "signalsSprites", Arts("UI/SP_Signal", 15));
+        Host.SetField(signals, "keySprites", new Sprite[0]);
+        return player.GetComponent<PlayerAgentMovement>();
+    }
+
+    // The assistant: she follows Jeanne, or guides her through the tutorial from these points.
+    static FollowAI BuildAssistant(Vector3 at)
+    {
+        GameObject assistant = At(new GameObject("Assistant", typeof(NavMeshAgent), typeof(FollowAI), typeof(GuideAI)), at);
+        Add("Model", assistant.transform, typeof(Animator), typeof(AnimatorAI));
+        Vector3[] points = { new Vector3(73, 25, -4), new Vector3(61, 25, -4), new Vector3(2, 0, -3), new Vector3(-8, 0, -3), new Vector3(12, 0, -3), new Vector3(18, 0, -3) };
+        Host.SetField(assistant.GetComponent<GuideAI>(), "informationTutorialSection", Enum.GetValues(typeof(TutorialChapter2Manager.Tutorials)).Cast<TutorialChapter2Manager.Tutorials>()
+            .Select(t => new AssistantTutorialSettings { tutorialSection = t, posToAppear = points, posToGo = points.Skip(1).Concat(points.Take(1)).ToArray() }).ToArray());
+        return assistant.GetComponent<FollowAI>();
+    }
+
+    static TutorialChapter2Manager BuildTutorial(TutorialChapter2Manager tutorial, Transform parent)
+    {
+        Transform holder = Add("Tutorial", parent).transform;
+        Host.SetField(tutorial, "handsTutorial", Enumerable.Range(0, 4).Select(i => { GameObject hand = Add("Hand" + i, holder, typeof(FollowObject)); hand.SetActive(false); return hand; }).ToArray());
+        Host.SetField(tutorial, "highlights", Enumerable.Range(0, 7).Select(i => Add("Highlight" + i, holder, typeof(SpriteRenderer), typeof(HighlightBase)).GetComponent<HighlightBase>()).ToArray());
+        Host.SetField(tutorial, "cinematics", new[] { "GastonTask", "GastonShowsResource", "GastonHappy", "Dirt" }.Select(n => Cinematic(n, holder)).ToArray());
+        Host.SetField(tutorial, "spriteIndicators", Enumerable.Range(0, 5).Select(i =>
+        {
+            SpriteIndicatorComponent indicator = Add("Indicator" + i, holder, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();
+            Host.SetField(indicator, "indicatorSpriteRenderer", indicator.GetComponent<SpriteRenderer>());
+            Host.SetField(indicator, "spritesToShow", Arts("UI/SP_Indicator", 2));
+            return indicator;
+        }).ToArray());
+        return tutorial;
+    }
+
+    static GameObject Slot(string name, Transform parent, params Type[] components)
+    {
+        GameObject slot = UI(name, parent, typeof(Image));
+        UI(name + "Head", slot.transform, new[] { typeof(Image) }.Concat(components).ToArray());
+        slot.SetActive(false);
+        return slot;
+    }
+
+    // The map row of a job: its slots, each with a head and three stock pips.
+    static Image[] MapRow(string name, Transform map, int count) => Enumerable.Range(0, count).Select(i =>
+    {
+        Image slot = UI<Image>(name + i, map);
+        Children<Image>("Pip", slot.transform, 3);
+        UI("Image_Head", slot.transform, typeof(Image));
+        return slot;
+    }).ToArray();
+
+    static UIGameplay BuildHud(Transform hud)
+    {
+        UIGameplay ui = UI<UIGameplay>("UIGameplay", hud);
+        Transform root = ui.transform;
+        GameObject map = UI("Map", root);
+        Transform nurses = UI("Nurses", map.transform).transform;
+        Slider Bar(string name) => UI<Slider>("Slider", UI(name, root).transform);
+        Text Label(string name) => UI<Text>(name, root);
+        Canvas Canvas(string name) => UI<Canvas>(name, root);
+        Button assistant = UI<Button>("AssistantButton", root, typeof(Image));
+        UI("Alert", assistant.transform, typeof(Image)).SetActive(false);
+        Transform stocks = UI("Stocks", root).transform;
+        for (int i = 0; i < 6; i++)
+            UI("Effect", UI("Stock" + i, stocks, typeof(Image), typeof(CanvasGroup)).transform, typeof(Image), typeof(CanvasGroup));
+        Canvas dayText = Canvas("DayTimeText");
+        Children<Image>("Day", UI("Days", dayText.transform, typeof(HorizontalLayoutGroup)).transform, 7);
+        GameObject clockHand = UI("ClockHand", UI("Clock", root).transform, typeof(Image));
+        foreach ((string field, object value) in new (string, object)[]
+        {
+            ("map", map), ("harvestImages", MapRow("Harvest", map.transform, 4)), ("collectersImages", MapRow("Collecter", map.transform, 2)),
+            ("nursesImages", MapRow("Nurse", nurses, 2)), ("houseKeepersImages", MapRow("HouseKeeper", map.transform, 3)), ("sellersImages", MapRow("Seller", map.transform, 3)),
+            ("jeanneFace", UI<JeanneIconFaceMap>("JeanneFace", map.transform)), ("spritesWorkingStates", Arts("UI/SP_WorkerHead", Skins + 1)),
+            ("stacksImages", stocks.gameObject), ("clockHandAnimation", UI("ClockHandAnimation", root)), ("losetypes", new[] { UI("LoseForTrash", root), UI("LoseForSpirit", root) }),
+            ("loseCanvas", Canvas("LoseCanvas")), ("clockCanvas", Canvas("ClockCanvas")), ("dayTimeTextCanvas", dayText), ("gastonWorkCanvas", Canvas("GastonWork")),
+            ("stockEffect", Arts("HUD/SP_StockEffect", 2)), ("assistantButton", assistant), ("spiritAura", UI<Image>("SpiritAura", root)),
+            ("spiritAuraIndicator", UI<Image>("SpiritAuraIndicator", root, typeof(CanvasGroup))), ("spiritJeanne", UI<Image>("SpiritJeanne", root)),
+            ("trashIcon", UI<Image>("TrashIcon", root)), ("trashAlert", UI<Image>("TrashAlert", root)), ("spiritAlert", UI<Image>("SpiritAlert", root)),
+            ("trashSlider", Bar("Trash")), ("spiritSlider", Bar("Spirit")), ("goodColor", Color.white), ("badColor", Color.black), ("clockHand", clockHand),
+            ("workersSlots", Enumerable.Range(0, 4).Select(i => Slot("WorkerSlot" + i, root)).ToArray()), ("tutorialCanvas", Canvas("Tutorial")),
+            ("moneyText", Label("Money")), ("addText", Label("Add")), ("restText", Label("Rest")), ("normalMoneyColor", Color.white), ("alertMoneyColor", Color.red),
+        })
+            Host.SetField(ui, field, value);
+        return ui;
+    }
+
+    // The worker's window: face, five skill rows of three bars, the five job buttons and the hire button.
+    static UIActionsManager BuildActionsWindow(Transform hud)
+    {
+        GameObject window = UI("WorkerWindow", hud, typeof(UIActionsManager));
+        UIActionsManager actions = window.GetComponent<UIActionsManager>();
+        Transform skills = UI("Skills", window.transform).transform;
+        Host.SetField(actions, "levelCountainers", Enumerable.Range(0, 5).Select(i =>
+        {
+            GameObject row = UI("Skill" + i, UI("Row" + i, skills).transform);
+            Children<Image>("Bar", row.transform, 3);
+            return row;
+        }).ToArray());
+        Host.SetField(actions, "faceImage", UI<Image>("Face", window.transform));
+        Host.SetField(actions, "worksButtons", Children<Button>("Work", window.transform, 5, typeof(Image)));
+        Host.SetField(actions, "hireButton", UI<Button>("Hire", window.transform, typeof(Image)));
+        Host.SetField(actions, "buttonsPressed", Arts("UI/SP_WorkPressed", 5));
+        Host.SetField(actions, "buttonsUnpressed", Arts("UI/SP_WorkUnpressed", 5));
+        Host.SetField(actions, "facesSprites", Arts("UI/SP_WorkerFace", Skins));
+        window.SetActive(false);
+        return actions;
+    }
+
+    // The interlude: Jeanne, her son and Gaston, whom TimeLapManager animates by the section.
+    static void BuildTimeLaps()
+    {
+        Transform holder = new GameObject("TimeLaps").transform;
+        GameObject jeanne = Clip(Add("Jeanne", holder, typeof(Animator), typeof(MyCharacterController)), "Pregnant", "Pregnant_Idle", 2, false);
+        GameObject son = Add("Son", holder, typeof(Animator), typeof(AnimatorAI));
+        GameObject gaston = Add("Gaston", holder, typeof(Animator), typeof(AnimatorAI));
+        son.SetActive(false);
+        gaston.SetActive(false);
+        TimeLapManager timeLaps = Add("TimeLapManager", holder, typeof(TimeLapManager)).GetComponent<TimeLapManager>();
+        Host.SetField(timeLaps, "jeanne", jeanne.GetComponent<MyCharacterController>());
+        Host.SetField(timeLaps, "son", son.GetComponent<AnimatorAI>());
+        Host.SetField(timeLaps, "gaston", gaston.GetComponent<AnimatorAI>());
+    }
+
+    /// <summary>
+    /// What a timeline's signal track does in the editor: at its markers it calls TimelineInGameplay.OnActionTimeline
+    /// and at its end OnCompleteTimeline, then whatever the scene's last signal does.
+    /// </summary>
+    public class TimelineSignals : MonoBehaviour
+    {
+        public float[] actions;
+        public bool playOnStart;
+        public UnityAction ended;
+        int next;
+
+        void Start()
+        {
+            PlayableDirector director = GetComponent<PlayableDirector>();
+            director.stopped += d =>
+            {
+                next = 0;
+                if (TryGetComponent(out TimelineInGameplay timeline))
+                    timeline.OnCompleteTimeline();
+                ended?.Invoke();
+            };
+            if (playOnStart)
+                director.Play();
+        }
+
+        void Update()
+        {
+            PlayableDirector director = GetComponent<PlayableDirector>();
+            while (director.state == PlayState.Playing && next < actions.Length && director.time >= actions[next] && TryGetComponent(out TimelineInGameplay timeline))
+                timeline.OnActionTimeline(next++);
+        }
+    }
+
+    /// <summary>
+    /// What an animation clip's end event does in the editor: once its parameter is set on the Animator, after the
+    /// clip's seconds it calls OnCompleteAnimation with the clip's name on the object's animator managers; a
+    /// consumed parameter (a trigger) is cleared then, a held one plays the clip again.
+    /// </summary>
+    public class ClipEvents : MonoBehaviour
+    {
+        public string parameter;
+        public string clip;
+        public float seconds;
+        public bool consume;
+        float played;
+
+        static readonly MethodInfo complete = typeof(AnimatorManager).GetMethod("OnCompleteAnimation", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        void Update()
+        {
+            Animator animator = GetComponent<Animator>();
+            if (!animator.GetBool(parameter))
+            {
+                played = 0;
+                return;
+            }
+            played += Time.deltaTime;
+            if (played < seconds)
+                return;
+            played = 0;
+            if (consume)
+                animator.SetBool(parameter, false);
+            foreach (AnimatorManager manager in GetComponents<AnimatorManager>())
+                complete.Invoke(manager, new object[] { clip });
+        }
+    }
+}

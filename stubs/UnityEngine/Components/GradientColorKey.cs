@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.GradientColorKey: a colour at a time of a Gradient.
+namespace UnityEngine
+{
+    [System.Serializable]
+    public struct GradientColorKey
+    {
+        public Color color;
+        public float time;
+
+        public GradientColorKey(Color col, float time) { color = col; this.time = time; }
+    }
+}

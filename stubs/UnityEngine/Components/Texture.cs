@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Texture: a named image (no pixels).
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for UnityEngine.UI.Selectable: interactable, and the Image it tints.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] bool m_Interactable = true;
+        [SerializeField] Image m_Image;
+
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        // As the editor does when the component is added, the Image on the same object unless one is set.
+        public Image image { get => m_Image ? m_Image : m_Image = GetComponent<Image>(); set => m_Image = value; }
+    }
+}
