@@ -1,7 +1,10 @@
 /// <summary>
-/// Animations of the convent works.
+/// Animations of the convent works, each the name of the player's Animator trigger.
 /// </summary>
 public enum AnimationConvent
 {
-    Leave
+    Leave,
+    Gather,
+    Wash,
+    Pray
 }

@@ -1,7 +1,7 @@
 /// <summary>
-/// Saved steps of chapter 3.
+/// Saved steps of chapter 3, after its stages 1 to 4 (horse, runner, convent, dream).
 /// </summary>
 public enum C3_Process
 {
-    ExitCisterDream
+    ExitCisterDream = 5
 }

@@ -95,9 +95,11 @@ public class Chapter4GameManager : MonoBehaviour
         }
         else
         {
-            // With the tutorial disabled, nothing raises TutorialCompleted, so
-            // PlacesInsideManager.StartModule and dayController.Init are never called from here.
+            // With the tutorial disabled, real play starts at once, as when the tutorial completes.
             tutorialManager.gameObject.SetActive(false);
+            gameplayManager.Get<PlacesInsideManager>().StartModule(dayController);
+            dayController.Init();
+            TutorialCompleted = allowPopulation = true;
         }
 
         plagueController.GameState += GameState;

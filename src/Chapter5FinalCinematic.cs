@@ -3,4 +3,7 @@
 /// </summary>
 public enum Chapter5FinalCinematic
 {
+    C5_2,
+    C5_3,
+    C5_4
 }

@@ -167,6 +167,11 @@ public sealed class Chapter5GameManager : MonoBehaviour
         classRoom.Initilized(currentPlayer, avatarManager);
         
         currentTeacher.Init(disableTutorial);
+        // The other teachers fetch their components as well, so each can lead children once chosen.
+        for (int i = 0; i < avatarManager.teachers.Length; i++)
+        {
+            if (avatarManager.teachers[i] != currentTeacher) avatarManager.teachers[i].Init(disableTutorial);
+        }
 
         StartGameplay();
 
@@ -186,8 +191,7 @@ public sealed class Chapter5GameManager : MonoBehaviour
             
             tutorial.Initialized(currentPlayer, classRoom, studentPool, uiGameplay, doors, tutorialStudents, avatarManager, inputManager,
                 dayTimeController, bordeauxCinemachine, effects, camerasManager, studentsManager);
-            // Index 1 requires the classroom list to hold at least two entries at this point.
-            currentClassRoom[1].InTutorial(true);
+            classRoom.currentClassRooms[1].InTutorial(true);
             dayTimeController.Pause();
             uiGameplay.PauseClock(true);
         }
@@ -537,6 +541,7 @@ public sealed class Chapter5GameManager : MonoBehaviour
         uiGameplay.CanvasFeedback(currentTeacher, (int) currentTeacher.currentLevel);
         uiGameplay.EnabledHighlightIcon(true);
         inTutorial = false;
+        PlayerPrefs.SetInt("TutorialChapter5Complete", 1);
         uiGameplay.PauseClock(false);
         dayTimeController.Resume();
         OnDayFinish();
@@ -898,10 +903,6 @@ public sealed class Chapter5GameManager : MonoBehaviour
             }    
         }
         
-        // Runs after the advance-or-go-home coroutine has started but before it finishes. Saving
-        // or loading therefore uses the currentDay from before the go-home cutscene increments it.
-        SaveOrLoad();
-        
         if (studentPool)
         {
             studentPool.UnloadStudent();
@@ -1150,7 +1151,7 @@ public sealed class Chapter5GameManager : MonoBehaviour
     
     private void SetDialogs()
     {
-        string _currentLangFolder = sectionSettings[sectionId].finalCinematicToLoad;
+        string _currentLangFolder = sectionSettings[sectionId].finalCinematicToLoad.ToString();
     }
 
     #region ClassTimelineMethods
@@ -1255,8 +1256,9 @@ public sealed class Chapter5GameManager : MonoBehaviour
         rooms.ActivateAllCameras();
         uiGameplay.gameObject.SetActive(true);
         // The increment has to come before NormalFade, because StartDay reads currentDay for the
-        // avatars.
+        // avatars, and before the save, so the day saved is the one that begins.
         currentDay ++;
+        SaveOrLoad();
         StartCoroutine(NormalFade());
         yield return new WaitForSeconds(0.5f);
         currentTeacher.CanMove = true;

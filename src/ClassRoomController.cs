@@ -291,6 +291,7 @@ public class ClassRoomController : InteractuableObjectBase
             CurrentTeacherInRoom.CanMove = true;
             // Session XP is added to baseExperience here, once per class.
             CurrentTeacherInRoom.ExperienceManager.baseExperience += CurrentTeacherInRoom.ExperienceManager.currentXp;
+            pointPerSecond = 0;
 
             for (int i = 0; i < studentsSlots.Length; i++)
             {
@@ -373,7 +374,6 @@ public class ClassRoomController : InteractuableObjectBase
 
     /// <summary>
     /// Called every frame. XP is elapsed seconds times 0.5, so 10 seconds of class gives 5 XP.
-    /// pointPerSecond is never reset here, so it keeps growing across classes.
     /// </summary>
     public void TimerExperienceController()
     {

@@ -241,6 +241,11 @@ public class Convent_Manager : MonoBehaviour
         }
     }
 
+    void DelayForPlayerReposition()
+    {
+        playerMove.BackToStartedPosition(posSpawn.position);
+    }
+
     /// <summary>
     /// Runs in two passes keyed on currentChangeDayCinematic. The first pass sleeps the player and
     /// spawns the cinematic; its finish event calls this again, and the second pass destroys it and

@@ -65,6 +65,10 @@ public class Convent_Tutorial : MonoBehaviour
         guide.Initialized(playerWorks.GetComponent<PlayerAgentMovement>());
     }
 
+    private void Start() {
+        compassController.Init();
+    }
+
     private void OnDestroy() {
         compassController.Stop();
         indicatorID = null;

@@ -69,13 +69,13 @@ public class DreamUIManager : MonoBehaviour
                  }
                     break;
                 case 2:
+                    buttons = SecondActionsCanvas.GetComponentsInChildren<Button>();
                 for (int i = 0; i < buttons.Length; i++)
                  {
                      buttons[i].image.enabled = false;
                  }
                     SecondActionsCanvas.enabled = true;
                     firstActionsCanvas.enabled = false;
-                    buttons = SecondActionsCanvas.GetComponentsInChildren<Button>();
                     break;
             }
         }

@@ -306,8 +306,8 @@ public class GameplayManager : MonoBehaviour
 
 	private void OnSetActiveTime(bool value)
     {
-        // true maps to Morning and false to Night.
-        TimeState?.Invoke(value ? global::TimeState.Morning : global::TimeState.Night);
+        // true pauses the clock for the lord's visit and false resumes it.
+        TimeState?.Invoke(value ? global::TimeState.Paused : global::TimeState.Resumed);
     }
 
     private void OnInsideActionWork(PlaceInsideAction action, Vector3 position)
@@ -363,6 +363,7 @@ public class GameplayManager : MonoBehaviour
         switch (elementTransform.tag)
         {
             case "Worker":
+                avatarManager.InteractWithCharacter(elementTransform.GetComponent<PlayerController>().playerID);
                 break;
 
             case "AI_Advice":

@@ -12,6 +12,9 @@ public class GuideAIChapter4 : MonoBehaviour
     public NavMeshAgent Agent { get; private set; }
 
     public float followDistance;
+    [Tooltip("Puntos del tutorial: donde aparece el guia y hacia donde camina")]
+    [SerializeField] private Transform[] points;
+    private bool waitForPlayer;
     private Puppet2D.Puppet2D_GlobalControl puppet2D;
     private AnimatorAI animatorAI;
     private Transform target;
@@ -52,6 +55,34 @@ public class GuideAIChapter4 : MonoBehaviour
             Agent.ResetPath();
             Agent.isStopped = false;
         }, this);
+    }
+
+    public void SetActiveGuide(bool value) => gameObject.SetActive(value);
+
+    /// <summary>
+    /// Takes the managers from the player the tutorial starts with.
+    /// </summary>
+    public void Initialized(PlayerAgentMovement player) => Init(FindObjectOfType<AvatarManager>(), player.GetComponent<PlayerController>().GetPlayerData().inputManager);
+
+    public void AdvancePosition(Vector3 position)
+    {
+        poll.Stop();
+        Agent.Warp(position);
+    }
+
+    public void AdvancePosition(int index) => Stop(points[index]);
+
+    /// <summary>
+    /// While set, the next walk starts only once the player touches the guide.
+    /// </summary>
+    public void WaitForPlayer(bool value) => waitForPlayer = value;
+
+    public void StartMovement(int index)
+    {
+        if (waitForPlayer)
+            OnCollision(() => GoTo(points[index], null));
+        else
+            GoTo(points[index], null);
     }
 
     public void Talk()

@@ -120,12 +120,8 @@ public class HorsePlayerController : MonoBehaviour
     {
         this.obstaculesID = obstaculeID;
         obstaculesInGame = obstacules.gameObject;
-        // The child at obstaculesCount is taken before the increment, but the ID is read after it,
-        // so the switch reads the next ID; obstaculeID needs one entry more than the obstacles
-        // read.
         currentObstacule = obstaculesInGame.transform.GetChild(obstaculesCount).gameObject;
-        obstaculesCount++;
-        switch (obstaculeID[obstaculesCount])
+        switch (obstaculeID[obstaculesCount++])
         {
             case 1:
                 // charginStart is the distance at which charging is offered; charginEnd is the

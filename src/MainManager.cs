@@ -56,8 +56,7 @@ public class MainManager : MonoBehaviour
     #region Métodos
 
     /// <summary>
-    /// Each chapter keeps its progress under a different key. Chapter 5 and any unlisted id always
-    /// return false.
+    /// Each chapter keeps its progress under a different key. Any unlisted id returns false.
     /// </summary>
     private bool CanLoad()
     {
@@ -80,7 +79,7 @@ public class MainManager : MonoBehaviour
                 result = PlayerPrefs.HasKey("C4_CurrentDay");
                 break;
             case 5:
-
+                result = PlayerPrefs.HasKey("Chapter5SectionSettings");
                 break;
         }
         return result;
@@ -145,6 +144,8 @@ public class MainManager : MonoBehaviour
             case 1:
                 loading.LoadSceneByChapter(ChapterID.Stealth,"Introduction");
                 saveManager.DeleteChapterData(1);
+                Level1Manager.playerLevel = 1;
+                Level1Manager.playerProcess = 0;
                 break;
             case 2:
                 loading.LoadSceneByChapter(ChapterID.Stealth, "C2_1");

@@ -47,8 +47,7 @@ public class PlacesInsideManager : MonoBehaviour
     /// </summary>
     private const int MAX = 100;
     /// <summary>
-    /// The supply alert fires only when the rounded progress hits exactly this value. If a
-    /// decrement steps over 30, no alert fires.
+    /// The supply alert fires once the rounded progress falls to this value or below.
     /// </summary>
     private const int ALERT = 30;
     /// <summary>
@@ -285,7 +284,7 @@ public class PlacesInsideManager : MonoBehaviour
         UIManagerChapter4.Update?.Invoke(UIManagerChapter4.Action.UpdateOrphanRefuge, new DataWrapper(value / MAX));
         // FoodAlert makes the supplier destination get added only once, until Resupply clears the
         // alert.
-        if (!OrphanagePlace.FoodAlert && Mathf.RoundToInt(value) == ALERT)
+        if (!OrphanagePlace.FoodAlert && Mathf.RoundToInt(value) <= ALERT)
         {
             destinationManager.AddDestination(new DestinationData(Destination.Type.Supplier_Enter));
             OrphanagePlace.FoodAlert = true;
@@ -295,7 +294,7 @@ public class PlacesInsideManager : MonoBehaviour
     private void Refugee(float value)
     {
         UIManagerChapter4.Update?.Invoke(UIManagerChapter4.Action.UpdateHomelessRefuge, new DataWrapper(value / MAX));
-        if (!RefugePlace.FoodAlert && Mathf.RoundToInt(value) == ALERT)
+        if (!RefugePlace.FoodAlert && Mathf.RoundToInt(value) <= ALERT)
         {
             destinationManager.AddDestination(new DestinationData(Destination.Type.Supplier_Enter));
             RefugePlace.FoodAlert = true;
@@ -305,7 +304,7 @@ public class PlacesInsideManager : MonoBehaviour
     private void Nursery(float value)
     {
         UIManagerChapter4.Update?.Invoke(UIManagerChapter4.Action.UpdateNursery, new DataWrapper(value / MAX));
-        if (!NurseryPlace.FoodAlert && Mathf.RoundToInt(value) == ALERT)
+        if (!NurseryPlace.FoodAlert && Mathf.RoundToInt(value) <= ALERT)
         {
             destinationManager.AddDestination(new DestinationData(Destination.Type.Supplier_Enter));
             NurseryPlace.FoodAlert = true;

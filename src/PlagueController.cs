@@ -46,8 +46,8 @@ public class PlagueController
     }
 
     /// <summary>
-    /// The music layers depend on the size of this single change, not on the running total. For
-    /// example, a change of 600 mutes the second part but not the third.
+    /// The music layers follow the running life. For example, a life of 600 mutes the second part
+    /// but not the third.
     /// </summary>
     public void UpdatePlagueProgressBar(int amount, bool smooth = true, Action completed = null)
     {
@@ -60,8 +60,8 @@ public class PlagueController
             background.loop = true;
         }
 
-        Backgrounds[1].mute = amount > 500;
-        Backgrounds[2].mute = amount > 800;
+        Backgrounds[1].mute = currentLife > 500;
+        Backgrounds[2].mute = currentLife > 800;
     }
 
     /// <summary>

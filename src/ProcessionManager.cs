@@ -34,17 +34,16 @@ public class ProcessionManager : MonoBehaviour
     private bool isProcessionStarted = false;
 
     /// <summary>
-    /// This holds the transform itself, not a copy, so its localPosition follows the procession as
-    /// it moves.
+    /// The procession's local position at start, which StopProcession puts it back to.
     /// </summary>
-    private Transform processionInitialPos;
+    private Vector3 processionInitialPos;
 
     private PlayableDirector processionDirector;
 
     private void Awake() 
     {
         processionDirector = procession.GetComponent<PlayableDirector>();
-        processionInitialPos = procession.transform;
+        processionInitialPos = procession.transform.localPosition;
 
         processionState = ProcessionRegionType.None;
         processionStateisActivated = ProcessionRegionType.None;
@@ -69,9 +68,7 @@ public class ProcessionManager : MonoBehaviour
         uiManager.HideProcessionRegionBtn();
 
         LeanTween.cancel(procession);
-        // processionInitialPos is the procession's own transform, so this writes the current
-        // position back to itself rather than restoring the start.
-        procession.transform.localPosition = processionInitialPos.localPosition;
+        procession.transform.localPosition = processionInitialPos;
         DisableAllObjects();
         processionDirector.Stop();
     }

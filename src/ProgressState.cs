@@ -1,7 +1,8 @@
 /// <summary>
-/// Saved progress steps.
+/// Progress saved through SaveManager.SaveProgress, as the chapter reached.
 /// </summary>
 public enum ProgressState
 {
-    ChangeScene
+    // Leaving chapter 3's dream reaches chapter 4.
+    ChangeScene = 4
 }

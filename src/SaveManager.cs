@@ -153,14 +153,136 @@ public class SaveManager
     #endregion
 
     #region Chapter 3
-    private static readonly string[] chapter3Keys = { "Chapter3Process" };
+    private static readonly string[] chapter3Keys = { "Chapter3Process", "Chapter3Day" };
+
+    /// <summary>
+    /// The stage continue resumes at, as LoadRunnerData reads it.
+    /// </summary>
+    public void SaveChapter3Process(int process)
+    {
+        PlayerPrefs.SetInt("Chapter3Process", process);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// The convent day to resume, from 0; 0 with no save.
+    /// </summary>
+    public int LoadChapter3Day()
+    {
+        return PlayerPrefs.GetInt("Chapter3Day");
+    }
+
+    public void SaveChapter3Day(int day)
+    {
+        PlayerPrefs.SetInt("Chapter3Day", day);
+        PlayerPrefs.Save();
+    }
     #endregion
 
     #region Chapter 4
-    private static readonly string[] chapter4Keys = { "C4_CurrentDay" };
+    private static readonly string[] chapter4Keys = { "C4_CurrentDay", "C4_CurrentLife", "C4_CurrentOrphans", "C4_CurrentHomeless" };
+
+    /// <summary>
+    /// The chapter 4 day saved at the end of a day; the menu offers continue while it is kept.
+    /// </summary>
+    public int Chapter4CurrentDay
+    {
+        get => PlayerPrefs.GetInt("C4_CurrentDay");
+        set { PlayerPrefs.SetInt("C4_CurrentDay", value); PlayerPrefs.Save(); }
+    }
+
+    public int Chapter4CurrentLife
+    {
+        get => PlayerPrefs.GetInt("C4_CurrentLife");
+        set { PlayerPrefs.SetInt("C4_CurrentLife", value); PlayerPrefs.Save(); }
+    }
+
+    /// <summary>
+    /// The orphanage's occupied slots, kept joined by commas, e.g. "0,2"; empty with no save.
+    /// </summary>
+    public int[] Chapter4CurrentOrphans
+    {
+        get => LoadChapter4Slots("C4_CurrentOrphans");
+        set => SaveChapter4Slots("C4_CurrentOrphans", value);
+    }
+
+    public int[] Chapter4CurrentHomeless
+    {
+        get => LoadChapter4Slots("C4_CurrentHomeless");
+        set => SaveChapter4Slots("C4_CurrentHomeless", value);
+    }
+
+    private static int[] LoadChapter4Slots(string key)
+    {
+        return System.Array.ConvertAll(PlayerPrefs.GetString(key).Split(',', System.StringSplitOptions.RemoveEmptyEntries), int.Parse);
+    }
+
+    private static void SaveChapter4Slots(string key, int[] slots)
+    {
+        PlayerPrefs.SetString(key, string.Join(",", slots));
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// Keeps a saved day to resume, which only the menu's continue brings (new game deletes it);
+    /// without one, clears the chapter's data so it starts from scratch. HasData tells which.
+    /// </summary>
+    public void CleanChapter4()
+    {
+        HasData = PlayerPrefs.HasKey("C4_CurrentDay");
+        if (!HasData)
+            DeleteChapterData(4);
+    }
     #endregion
 
     #region Chapter 5
-    private static readonly string[] chapter5Keys = { "Chapter5SectionSettings" };
+    private static readonly string[] chapter5Keys = { "Chapter5SectionSettings", "Chapter5Students", "AvatarsConfig" };
+
+    /// <summary>
+    /// The chapter 5 day, section and students recruited, as "day|section|students".
+    /// </summary>
+    public string LoadChapter5SectionSettings()
+    {
+        return PlayerPrefs.GetString("Chapter5SectionSettings");
+    }
+
+    public void SaveChapter5SectionSettings(int day, int section, int students)
+    {
+        PlayerPrefs.SetString("Chapter5SectionSettings", $"{day}|{section}|{students}");
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// The last student saved, as "id|quantity needed|state name".
+    /// </summary>
+    public string LoadStudents()
+    {
+        return PlayerPrefs.GetString("Chapter5Students");
+    }
+
+    public void SaveStudents(int studentID, int quantityNeed, StudentState state)
+    {
+        PlayerPrefs.SetString("Chapter5Students", $"{studentID}|{quantityNeed}|{state}");
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// The avatars' states, kept as PlayerState numbers joined by commas; null when saving is
+    /// disabled or nothing is saved, so only avatar 0 starts.
+    /// </summary>
+    public AvatarsConfig[] LoadAvatarConfig(bool disableSaveAndLoad)
+    {
+        if (disableSaveAndLoad || !PlayerPrefs.HasKey("AvatarsConfig"))
+        {
+            return null;
+        }
+        return System.Array.ConvertAll(PlayerPrefs.GetString("AvatarsConfig").Split(','), s => new AvatarsConfig { currentState = int.Parse(s) });
+    }
+
+    public void SaveAvatarConfig(AvatarsConfig[] avatars)
+    {
+        PlayerPrefs.SetString("AvatarsConfig", string.Join(",", System.Array.ConvertAll(avatars, a => a.currentState.ToString())));
+        PlayerPrefs.Save();
+    }
     #endregion
 }

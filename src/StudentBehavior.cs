@@ -82,16 +82,16 @@ public class StudentBehavior : InteractuableObjectBase
     public bool IsAsked { get => isAsked; set => isAsked = value; }
     public bool CanStudy { get => canStudy; }
     public bool IsGoingToAccept { get => isGoingToAccept; set => isGoingToAccept = value; }
-    public int NumberOfPupils { get; private set; }
-    public int TotalXP { get; set; }
+    public int NumberOfPupils { get => numberOfPupils; }
+    public int TotalXP { get => totalXp; set => totalXp = value; }
     public int StudentCurrentXP { get; set; }
-    public int XpToLvl { get; set; }
+    public int XpToLvl { get => xpToLvl; set => xpToLvl = value; }
     public int StudentNeeded { get => studentsNeeded; set => studentsNeeded = value; }
     public int TotalStudents { get => totalStudents; set => totalStudents = value; }
     public NavMeshAgent NavMesh { get => navMeshAgent; set => navMeshAgent = value; }
-    public StudentBehavior Pupil { get; set; }
+    public StudentBehavior Pupil { get => pupil; set => pupil = value; }
 
-    public StudentState CurrentStudentState { get; private set; }
+    public StudentState CurrentStudentState { get => currentStudentState; }
 
     public BoxCollider BoxCollider => boxCollider;
 

@@ -5,14 +5,14 @@ using UnityEngine;
 /// </summary>
 public class StudentConfig
 {
-    public int studentState;
+    public StudentState studentState;
 
     public StudentConfig()
     {
         studentState = CurrentState();
     }
 
-    private int CurrentState() 
+    private StudentState CurrentState() 
     {
         return studentState;
     }

@@ -45,10 +45,6 @@ public class TeacherBehavior : MonoBehaviour
 
     #region Unity API
 
-    private void Awake()
-    {
-        experienceManagement = new ExperienceManagement();
-    }
     public Teachers CurrentTeacherNumber(Teachers teachers)
     {
         currentTeacherNumber = teachers;
@@ -261,6 +257,7 @@ public class TeacherBehavior : MonoBehaviour
         // 100, incrementExperience 1.5, level value 3 gives floor(100 * 3.375) = 337.
         float power = Mathf.Pow(experienceManagement.incrementExperience, Convert.ToInt32(currentLevel));
         experienceManagement.experienceLeft = (int)Mathf.Floor(experienceManagement.baseExperience * power);
+        LevelManagement();
     }
 
     /// <summary>
@@ -386,10 +383,10 @@ public class TeacherBehavior : MonoBehaviour
     StudentBehavior currentInteractionStudent;
     private readonly DelayCallUntil DelayUntil = new DelayCallUntil();
     /// <summary>
-    /// numberToInteract 1 talks to the student's parent, 2 to the student; any other value moves
+    /// Call talks to the student's parent, Talkk to the student; any other value moves
     /// the teacher but starts no interaction.
     /// </summary>
-    public void Interaction(int numberToInteract, StudentBehavior student)
+    public void Interaction(InteractionTeacherType numberToInteract, StudentBehavior student)
     {
         currentInteractionStudent = student;
         Vector3 posToGo = student.transform.position;
@@ -416,7 +413,7 @@ public class TeacherBehavior : MonoBehaviour
 
         playerAgentMovement.Movement(posToGo);
 
-        if(numberToInteract == 1)
+        if(numberToInteract == InteractionTeacherType.Call)
         {
             playerFlip.LookAt(student.parent.transform.position);
 
@@ -425,7 +422,7 @@ public class TeacherBehavior : MonoBehaviour
             DelayUntil.Start(() => Vector3.Distance(transform.position, posToGo) <= 1.5f, () => InteractionWithParent(), this);
             
         }
-        else if(numberToInteract == 2)
+        else if(numberToInteract == InteractionTeacherType.Talkk)
         {
             playerFlip.LookAt(student.transform.position);
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Cinemachine;
-using static placeManager;
+using static PlacesInsideManager;
 
 public class TutorialManagerChapter4Deluxe : TutorialBase
 {

@@ -89,11 +89,13 @@ public class Work_Info : MonoBehaviour
     }
 
     /// <summary>
-    /// Source array must not be longer than itemsNeed (3) or itemsIMG. Slots past its length keep
-    /// their previous values.
+    /// Source array must not be longer than itemsIMG. Slots past its length are hidden.
     /// </summary>
     void StartArray(ItemsNeed[] _itemsNeeds)
     {
+        itemsNeed = new ItemsNeed[_itemsNeeds.Length];
+        for (int i = 0; i < itemsIMG.Length; i++)
+            itemsIMG[i].SetActive(false);
         for (int i = 0; i < _itemsNeeds.Length; i++)
         {
             itemsNeed[i] = new ItemsNeed();
@@ -151,8 +153,8 @@ public class Work_Info : MonoBehaviour
         {
             if (itemsNeed[i].Item == _item && !itemsNeed[i].IsComplete)
             {
-                isDone = true;
                 itemsNeed[i].ObtainItem();
+                isDone = System.Array.TrueForAll(itemsNeed, need => need.IsComplete);
                 print($"En la lista {_item}");
                 itemsIMG[i].SetActive(false);
                 break;

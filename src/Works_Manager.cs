@@ -122,8 +122,8 @@ public class Works_Manager : MonoBehaviour
     }
 
     /// <summary>
-    /// Delivers the item to the first matching open card and stops there. Cards checked before it
-    /// can add to amountComplete on each call.
+    /// Delivers the item to the first matching open card and stops there; that card counts as
+    /// complete once its last item is in.
     /// </summary>
     void CompleteObjective(Works_Convent_Type workType, ItemsType item)
     {
@@ -133,18 +133,18 @@ public class Works_Manager : MonoBehaviour
             if (worksInUse[i].InUse && worksInUse[i].TypeAction == workType && worksInUse[i].IsNeedItem(item))
             {
                 worksInUse[i].ItemObtain(item);
-                break;
-            }
-            print($"Tarea isDone {worksInUse[i].isDone}  , WorksInUse {worksInUse[i].InUse} , todo es {(worksInUse[i].isDone && worksInUse[i].InUse)}");
-            if (worksInUse[i].isDone && worksInUse[i].InUse)
-            {
-                amountComplete++;
-                print($"Tarea lista numero {amountComplete}  de {activeWKcompletes} tareas y todo es {amountComplete >= activeWKcompletes}");
-                if (amountComplete >= activeWKcompletes)
+                print($"Tarea isDone {worksInUse[i].isDone}  , WorksInUse {worksInUse[i].InUse} , todo es {(worksInUse[i].isDone && worksInUse[i].InUse)}");
+                if (worksInUse[i].isDone && worksInUse[i].InUse)
                 {
-                    CompleteAllTasks?.Invoke();
-                    amountComplete = 0;
+                    amountComplete++;
+                    print($"Tarea lista numero {amountComplete}  de {activeWKcompletes} tareas y todo es {amountComplete >= activeWKcompletes}");
+                    if (amountComplete >= activeWKcompletes)
+                    {
+                        CompleteAllTasks?.Invoke();
+                        amountComplete = 0;
+                    }
                 }
+                break;
             }
         }
         // Movement is restored whether or not any card took the item.

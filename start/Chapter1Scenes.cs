@@ -156,9 +156,25 @@ public static class Chapter1Scenes
     static Animator CinematicFigure(string name, Transform parent, bool jeanne, bool bubble)
     {
         GameObject figure = Go(name, Go(name + "Root", parent).transform, typeof(Animator));
-        if (jeanne) figure.AddComponent<JeanneIntroAnimatorController>();
-        if (bubble) Inactive(Add<Image>("Icon", Go("Bubble", Go("Canvas", figure.transform, typeof(Canvas)).transform).transform).transform.parent.gameObject);
+        if (jeanne) figure.AddComponent<JeanneIntroAnimatorController>().gameObject.AddComponent<StandUpClip>();
+        if (bubble) Inactive(Add<Image>("Icon", Go("Bubble", figure.AddComponent<Canvas>().transform).transform).transform.parent.gameObject);
         return figure.GetComponent<Animator>();
+    }
+
+    // What the intro's get-up clip does: a second after Jeanne's Stop trigger, its last frame raises Standing
+    // (the stand-in's Animator plays no clips), after the frame's Update as animation events come.
+    public class StandUpClip : MonoBehaviour
+    {
+        float played;
+
+        void LateUpdate()
+        {
+            Animator animator = GetComponent<Animator>();
+            if (!animator.GetBool("Stop") || (played += Time.deltaTime) < 1) return;
+            played = 0;
+            animator.SetBool("Stop", false);
+            GetComponent<JeanneIntroAnimatorController>().OnStanding();
+        }
     }
 
     static void BuildStealth()
@@ -206,7 +222,7 @@ public static class Chapter1Scenes
         for (int i = 0; i < levels.Length; i++)
         {
             Transform level = Go(levels[i], rooms.transform).transform;
-            RoomController room = Add<RoomController>("Room", level);
+            RoomController room = Go("Room", level, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
             room.place = places[i];
             GameObject night = Go("DayTimes", room.transform);
             foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" }) Go(time, night.transform);
@@ -254,6 +270,7 @@ public static class Chapter1Scenes
             GameObject spot = Go(spots[i].Name, search.transform, typeof(BoxCollider), typeof(SearchPlace));
             spot.tag = "Search";
             spot.transform.position = new Vector3(-6 - 4 * i, -1, -1);
+            Go("Near", spot.transform, typeof(BoxCollider), typeof(NearObjectTrigger));
         }
 
         MouseInputManager mouse = Add<MouseInputManager>("MouseInput", null);
@@ -316,8 +333,8 @@ public static class Chapter1Scenes
             "currentGameState", DemoOptions.ArgMinigame);
     }
 
-    // The board's eight letters (blanks take the dragged tiles) and the sheet's four tiles, each a button
-    // whose text carries the drop or drag controller.
+    // The board's eight letters, each a text button whose blanks take the dragged tiles, and the sheet's four
+    // tiles, each a button whose text carries the drag controller.
     static void BuildLatin()
     {
         CameraAndMusic("Latin_Minigame_Theme", "EffectWin");
@@ -327,12 +344,7 @@ public static class Chapter1Scenes
         BoardManager board = Add<BoardManager>("Board", canvas);
         LatinPaperManager paper = Add<LatinPaperManager>("Paper", canvas);
         for (int i = 0; i < 8; i++)
-        {
-            Button letter = Button("Letter" + i, board.transform, null);
-            letter.gameObject.AddComponent<CanvasGroup>();
-            letter.transform.position = new Vector3(-350 + 100 * i, 200, 0);
-            Go("Text", letter.transform, typeof(Text), typeof(BoxCollider2D), typeof(LatinDropController));
-        }
+            Go("Letter" + i, board.transform, typeof(Text), typeof(Button), typeof(CanvasGroup), typeof(BoxCollider2D), typeof(LatinDropController)).transform.position = new Vector3(-350 + 100 * i, 200, 0);
         for (int i = 0; i < 4; i++)
         {
             Button tile = Button("Tile" + i, paper.transform, null);
@@ -347,8 +359,7 @@ public static class Chapter1Scenes
         Inactive(Go("Hand", boardHands.transform));
         Set(ui, "characterFaces", Sprites(3), "characterFaceImage", Go("Face", ui.transform, typeof(Image), typeof(Animator)).GetComponent<Image>(),
             "boardHands", boardHands, "paperHands", paperHands, "readHand", Inactive(Go("ReadHand", ui.transform)), "translationText", Add<Text>("Translation", ui.transform));
-        GameObject phrase = Go("Phrase", canvas);
-        Add<Text>("Text", phrase.transform);
+        GameObject phrase = Go("Phrase", canvas, typeof(Text));
         Set(game, "myBoard", board, "myPaper", paper, "myPhrase", Inactive(phrase), "animationDragTutorial", Inactive(Go("DragTutorial", canvas)),
             "timeToShowPhrase", 3f, "uiManager", ui, "currentGameState", DemoOptions.Game);
     }

@@ -234,7 +234,7 @@ public static class Chapter2Scenes
 
         GameObject workPool = new GameObject("WorkPool");
         for (int section = 0; section < SectionEvents.Length; section++)
-            BuildPool(section, workPool.transform);
+            BuildPool(section, workPool.transform, player);
 
         GameObject nun = At(new GameObject("Nun"), new Vector3(8.5f, -37, -2.5f));
         Add("Body", nun.transform, typeof(Animator));
@@ -347,9 +347,10 @@ public static class Chapter2Scenes
     }
 
     // A section's pool: its workers wait to be sent to the castle door, two on the first day and one a day after.
-    static void BuildPool(int section, Transform parent)
+    static void BuildPool(int section, Transform parent, PlayerAgentMovement player)
     {
         PoolWorkers pool = Add("Pool_Section" + section, parent, typeof(PoolWorkers)).GetComponent<PoolWorkers>();
+        pool.player = player;
         Host.SetField(pool, "mySymbols", Arts("UI/SP_Symbol", 9));
         Host.SetField(pool, "hirePoint", At(Add("HirePoint", pool.transform), new Vector3(75, 25, -3)).transform);
         Host.SetField(pool, "daysSendWorkers", new[] { 2, 1, 1, 1 });

@@ -41,8 +41,8 @@ public static class Program
         Host.Reset();
         Register();
         SceneManager.sceneLoaded += (scene, mode) => { Console.WriteLine($"Scene: {scene.name}"); Show(); };
-        SceneManager.LoadScene("Main");
         Console.WriteLine($"Menu: {string.Join(", ", MenuButtons)}. Settings: {string.Join(", ", SettingsButtons.Keys)}. quit ends.");
+        SceneManager.LoadScene("Main");
         BlockingCollection<string> commands = new BlockingCollection<string>();
         new Thread(() => { string line; while ((line = Console.ReadLine()) != null) commands.Add(line.Trim()); commands.Add("quit"); }) { IsBackground = true }.Start();
         while (!Host.QuitRequested)

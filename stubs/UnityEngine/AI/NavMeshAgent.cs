@@ -41,6 +41,8 @@ namespace UnityEngine.AI
                 return false;
             }
             m_Destination = target;
+            // A new destination resumes an agent that was stopped, as the callers expect.
+            isStopped = false;
             hasPath = pathPending = true;
             return true;
         }

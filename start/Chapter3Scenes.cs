@@ -1,0 +1,424 @@
+// Chapter 3's scenes, loaded by name: the horse pursuit (HorseGameplay; as Horse it is also chapter 1's horse
+// minigame), the runner (RunnerGameplay), the convent (Convent) and the dream (Yomotsu), the cinematics C3_1 to C3_4
+// that lead from one to the next, and the prefabs their managers load. Each holds the plainest objects its managers
+// need, with the fields set as the inspector sets them.
+using System;
+using System.Linq;
+using System.Reflection;
+using Cinemachine;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
+using UnityEngine.Timeline;
+using UnityEngine.UI;
+using UnityStandIn;
+using RunnerType = RunnerGameManager.TypeOfRunner;
+
+public static class Chapter3Scenes
+{
+    /// <summary>
+    /// The convent's days, each with the spirituality and health it starts from.
+    /// </summary>
+    public const int ConventDays = 7;
+
+    public static void Register()
+    {
+        Host.RegisterScene("Horse", () => BuildRunner(RunnerType.Chapter1Horse));
+        Host.RegisterScene("HorseGameplay", () => BuildRunner(RunnerType.Chapter3Pursuit));
+        Host.RegisterScene("RunnerGameplay", () => BuildRunner(RunnerType.JeannetRunner));
+        Host.RegisterScene("Convent", BuildConvent);
+        Host.RegisterScene("Yomotsu", BuildDream);
+        string[] next = { "HorseGameplay", "Convent", "Yomotsu", "Main" };
+        for (int i = 0; i < next.Length; i++)
+        {
+            string scene = next[i];
+            Host.RegisterScene("C3_" + (i + 1), () => Cinematic(scene));
+        }
+
+        // The fade's clips raise their end, which the runner's cinematics and the lost run wait for.
+        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasFade", () => Clips(Go("CanvasFade", null, typeof(Canvas), typeof(Animator), typeof(UIController)), 1,
+            ("Fade_In", "Fade_In"), ("Fade_Out", "Fade_Out")));
+        Host.RegisterPrefab("Common/UI/CanvasSaving", () => Go("CanvasSaving", null, typeof(Canvas), typeof(UIController)));
+        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasScore", BuildScore);
+        Host.RegisterPrefab("Chapter3/Prefabs/Ground", () => Tile<HorseGroundController>("Ground", null, 0));
+        Host.RegisterPrefab("Chapter3/Prefabs/Background", () => Tile<HorseBackgroundController>("Background", null, 0));
+        for (int type = 1; type <= 4; type++)
+        {
+            string name = "Obstacle" + type;
+            Host.RegisterPrefab("Chapter3/Prefabs/" + name, () => Go(name, null, typeof(BoxCollider2D), typeof(Animator), typeof(HorseObstaculeController)));
+            Host.RegisterPrefab("Chapter3/Prefabs/Runner" + name, () => Go(name, null, typeof(BoxCollider), typeof(Animator), typeof(HorseObstaculeController)));
+        }
+        Host.RegisterPrefab("Chapter3/Prefabs/ChangeDayCinematic", () =>
+            Timeline(Go("ChangeDayCinematic", null, typeof(CinematicFinished), typeof(WakeUp)), 2).gameObject);
+    }
+
+    static GameObject Go(string name, Transform parent, params Type[] types)
+    {
+        GameObject go = new GameObject(name, types);
+        if (parent) go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static T Add<T>(string name, Transform parent) where T : Component => Go(name, parent, typeof(T)).GetComponent<T>();
+
+    // Sets serialized fields given as name, value pairs.
+    static T Set<T>(T target, params object[] fields)
+    {
+        for (int i = 0; i < fields.Length; i += 2) Host.SetField(target, (string)fields[i], fields[i + 1]);
+        return target;
+    }
+
+    static GameObject Inactive(GameObject go)
+    {
+        go.SetActive(false);
+        return go;
+    }
+
+    static GameObject[] Inactives(string name, Transform parent, int count) => Enumerable.Range(0, count).Select(i => Inactive(Go(name + i, parent))).ToArray();
+
+    static Sprite[] Sprites(params string[] names) => names.Select(n => new Sprite { name = n }).ToArray();
+
+    static Slider Bar(string name, Transform parent, float min, float max)
+    {
+        Slider slider = Add<Slider>(name, parent);
+        slider.maxValue = max;
+        slider.minValue = min;
+        return slider;
+    }
+
+    static GameObject Clips(GameObject go, float seconds, params (string parameter, string clip)[] clips)
+    {
+        ClipEnds ends = go.AddComponent<ClipEnds>();
+        ends.parameters = clips.Select(c => c.parameter).ToArray();
+        ends.clips = clips.Select(c => c.clip).ToArray();
+        ends.seconds = seconds;
+        return go;
+    }
+
+    static PlayableDirector Timeline(GameObject go, float seconds, UnityAction ended = null, float[] markers = null, UnityAction<int> reached = null, bool playOnStart = false)
+    {
+        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
+        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
+        if (ended == null && reached == null && !playOnStart) return director;
+        Signals signals = go.AddComponent<Signals>();
+        signals.ended = ended;
+        signals.at = markers ?? new float[0];
+        signals.reached = reached;
+        signals.playOnStart = playOnStart;
+        return director;
+    }
+
+    // The main camera with the UI camera under it, and the scene's music.
+    static Camera CameraAndMusic(params string[] tracks)
+    {
+        GameObject camera = Go("Main Camera", null, typeof(Camera));
+        camera.tag = "MainCamera";
+        Transform music = Go("Music", null, typeof(MusicManager)).transform;
+        foreach (string track in tracks) Add<AudioSource>(track, music).clip = new AudioClip { name = track, length = 4 };
+        return Add<Camera>("UI Camera", camera.transform);
+    }
+
+    // A scene that only plays its timeline and, at its end, loads the next scene.
+    static void Cinematic(string next)
+    {
+        CameraAndMusic();
+        Timeline(Go("Timeline", null), 3, () => SceneManager.LoadScene(next), playOnStart: true);
+    }
+
+    static GameObject BuildScore()
+    {
+        GameObject score = Go("CanvasScore", null, typeof(Canvas), typeof(UIScore));
+        Button Button(string name) => Go(name, score.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
+        Set(score.GetComponent<UIScore>(), "timeText", Add<Text>("Time", score.transform), "scoreText", Add<Text>("Score", score.transform),
+            "tryAgainButton", Button("TryAgain"), "exitButton", Button("Exit"), "starsScore", Inactives("Star", score.transform, 3));
+        return score;
+    }
+
+    // A scrolling tile that reports, at x 0, that the next one has to be spawned.
+    static GameObject Tile<T>(string name, Transform parent, float x) where T : HorseMovingBase
+    {
+        GameObject tile = Go(name, parent, typeof(T));
+        tile.transform.localPosition = new Vector3(x, 0, 0);
+        Set(tile.GetComponent<T>(), typeof(T) == typeof(HorseGroundController) ? "posXToAppear" : "posXToInstantiate", 0f);
+        return tile;
+    }
+
+    // The three runners: the horse, its obstacles coming from the right along x, the scrolling grounds and
+    // backgrounds, the force and jump bars; the pursuits add their cinematics, the horse pursuit its progress bar.
+    static void BuildRunner(RunnerType type)
+    {
+        bool runner = type == RunnerType.JeannetRunner;
+        CameraAndMusic("Horse_Music", "EffectWin");
+        Transform canvas = Go("Canvas", null, typeof(Canvas)).transform;
+        HorseUIManager ui = Add<HorseUIManager>("HorseUI", canvas);
+        Slider force = Bar("ForceSlider", ui.transform, 250, 400);
+        Add<Image>("Fill", force.transform);
+        Set(ui, "forceSlider", force, "forceIndicators", Inactives("ForceIndicator", ui.transform, 3), "handTutorial", Inactive(Go("HandTutorial", ui.transform)));
+
+        HorseObstaculesManager obstacles = Add<HorseObstaculesManager>("Obstacles", null);
+        Set(obstacles, "obstaculesPrefabs", Enumerable.Range(1, 4).Select(t => Resources.Load<GameObject>($"Chapter3/Prefabs/{(runner ? "Runner" : "")}Obstacle{t}")).ToArray(),
+            "obstaclesLv1CustomPrefabs", new GameObject[0], "obstaclesLv2CustomPrefabs", new GameObject[0], "obstaclesLv3CustomPrefabs", new GameObject[0],
+            "obstaclesLv4CustomPrefabs", new GameObject[0], "customObstacleSpawnPoint", new Vector3[0]);
+
+        GameObject horse = Go("Horse", null, runner ? typeof(Rigidbody) : typeof(Rigidbody2D), runner ? typeof(BoxCollider) : typeof(BoxCollider2D));
+        horse.transform.position = new Vector3(-3, 0, 0);
+        Go("Rider", horse.transform, typeof(Animator), typeof(HorseAnimatorController));
+        Transform bars = Go("PlayerCanvas", horse.transform, typeof(Canvas)).transform;
+        HorsePlayerController player = Set(horse.AddComponent<HorsePlayerController>(), "jumpIndicators", Inactives("JumpIndicator", bars, 3).Select(i => i.AddComponent<Image>()).ToArray(),
+            "jumpSlider", Bar("JumpSlider", bars, 250, 400), "correctSignals", Inactives("Signal", bars, 2), "jeanneDifferentFaces", Inactives("Face", bars, 2),
+            "jeanneFace", Go("JeanneFace", bars), "buttonImage", Add<Image>("JumpButton", bars), "buttonSprites", Sprites("Button", "ButtonPressed"));
+
+        HorseGroundManager grounds = Set(Add<HorseGroundManager>("Grounds", null), "groundPrefab", Resources.Load<GameObject>("Chapter3/Prefabs/Ground"), "distanceToInstantiate", 20f);
+        HorseBackgroundsManager[] backgrounds = (type == RunnerType.Chapter3Pursuit ? new[] { "Backgrounds", "Clouds" } : new[] { "Backgrounds" }).Select(n =>
+            Set(Add<HorseBackgroundsManager>(n, null), "backgroundPrefab", Resources.Load<GameObject>("Chapter3/Prefabs/Background"), "distanceToInstantiate", 20f)).ToArray();
+        for (int i = 0; i < 2; i++)
+        {
+            Tile<HorseGroundController>("Ground" + i, grounds.transform, 20 * i);
+            foreach (HorseBackgroundsManager layer in backgrounds) Tile<HorseBackgroundController>("Background" + i, layer.transform, 20 * i);
+        }
+
+        GameObject game = Go("RunnerGameManager", Go("Managers", null).transform, typeof(HorseTimerManager), typeof(RunnerTimelineManager), typeof(RunnerGameManager));
+        RunnerGameManager manager = game.GetComponent<RunnerGameManager>();
+        RunnerTimelineManager timelines = game.GetComponent<RunnerTimelineManager>();
+        UnityAction timelineEnd = runner ? manager.OnCompleteJeannePursuit : timelines.Advance;
+        Set(timelines, "timelineIntroDirector", Timeline(Inactive(Go("IntroTimeline", null)), 2, timelineEnd),
+            "timelineFinalDirector", Timeline(Inactive(Go("FinalTimeline", null)), 2, timelineEnd));
+        RunnerProcessController process = null;
+        if (type == RunnerType.Chapter3Pursuit)
+            process = Set(Add<RunnerProcessController>("Process", canvas), "progressBar", Bar("ProgressBar", canvas, 0, 1));
+        Set(manager, "currentRunnerType", type, "backgrounds", backgrounds[0], "grounds", grounds, "player", player, "obstacules", obstacles,
+            "aditionalsBackgrounds", backgrounds.Skip(1).ToArray(),
+            "currentGameState", DemoOptions.NoDemo, "uiManager", ui, "stopSlowCameraAfterJump", true, "tapsForObstacle", new[] { 3, 4, 5, 4 }, "process", process);
+    }
+
+    static Work_Convent Work(Works_Convent_Type type, int spirituality, int health, params ItemsType[] items) => new Work_Convent
+    {
+        Works_Convent = type, SpiritualityPoints = spirituality, HealthPoints = health,
+        Order = items.Select(i => new ItemsNeed { Item = i }).ToArray(),
+    };
+
+    static CycleDay Part(int seconds, params Work_Convent[] works) => Set(new CycleDay(), "time", seconds, "works", works);
+
+    // Every morning asks for two pails of water, from day 3 also a wash and from day 5 a prayer; the other parts
+    // for one pail.
+    static Day ConventDay(int day)
+    {
+        Work_Convent[] morning = new[] { Work(Works_Convent_Type.Collect, 4, 3, ItemsType.Water, ItemsType.Water) }
+            .Concat(day >= 3 ? new[] { Work(Works_Convent_Type.Wash, 3, 2, ItemsType.No_Need) } : new Work_Convent[0])
+            .Concat(day >= 5 ? new[] { Work(Works_Convent_Type.Pray, 3, 2, ItemsType.No_Need) } : new Work_Convent[0]).ToArray();
+        Work_Convent pail = Work(Works_Convent_Type.Collect, 2, 2, ItemsType.Water);
+        return Set(new Day(), "morning", Part(30, morning), "midday", Part(20, pail), "sunset", Part(20, pail), "night", Part(10, pail));
+    }
+
+    static CheckPointsConvent CheckPoint(int spirituality, int health)
+    {
+        object checkPoint = new CheckPointsConvent();
+        Set(checkPoint, "spirituality", spirituality, "health", health);
+        return (CheckPointsConvent)checkPoint;
+    }
+
+    // A chore's spot: its icon, the PopUp pressed to send Jeanne there, and the trigger she walks into.
+    static Works_Interactable WorkSpot(string name, Transform parent, Vector3 at, Works_Convent_Type type, ItemsType item, AnimationConvent animation, NunReciever nun = null)
+    {
+        GameObject spot = Go(name, parent, typeof(BoxCollider), typeof(Works_Interactable));
+        spot.tag = "WorkConvent";
+        spot.transform.position = at;
+        Go("PopUp", Go("UI", spot.transform).transform, typeof(BoxCollider)).tag = "PopUp";
+        return Set(spot.GetComponent<Works_Interactable>(), "typeWork", type, "item", item, "animC", animation, "icon", Go("Icon", spot.transform), "nun", nun);
+    }
+
+    // Jeanne in her habit: the model whose clips end the chores' animations, her basket and the signals over her head.
+    static PlayerAgentMovement BuildJeanne(Vector3 at)
+    {
+        GameObject jeanne = Go("Jeanne", null, typeof(BoxCollider), typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
+            typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Player_Works), typeof(InventoryConvent));
+        jeanne.tag = "Player";
+        jeanne.transform.position = at;
+        GameObject model = Go("Model", jeanne.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
+        Set(model.GetComponent<BlinkController>(), "closedEyes", Go("ClosedEyes", model.transform));
+        Clips(model, 2, ("Gather", "Gather"), ("Wash", "CompleteWork"), ("Pray", "CompleteWork"), ("Leave", "Deliver"));
+        jeanne.GetComponent<InventoryConvent>().basket = Inactive(Go("Basket", jeanne.transform));
+        Transform signals = Go("Signals", jeanne.transform, typeof(Canvas)).transform;
+        Image bar = Add<Image>("ProgressBar", signals);
+        Add<Image>("Gear", bar.transform);
+        Set(jeanne.GetComponent<PlayerUISignals>(), "mainIconImage", Add<Image>("Icon", Go("Icons", signals).transform), "keyIconImage", Add<Image>("Key", signals),
+            "imageProgressBar", bar, "signalsSprites", Sprites(Enumerable.Range(0, 15).Select(i => "Signal" + i).ToArray()), "keySprites", new Sprite[0]);
+        return jeanne.GetComponent<PlayerAgentMovement>();
+    }
+
+    // The HUD: spirituality and health bars, the basket's three slots, and the task cards with their four slots.
+    static Hud_View BuildHud(out Works_Manager works)
+    {
+        Hud_View hud = Add<Hud_View>("Hud", null);
+        hud.gameObject.AddComponent<Canvas>();
+        Transform root = hud.transform;
+        PoolPositions positions = Add<PoolPositions>("TaskSlots", root);
+        for (int i = 0; i < 4; i++) Add<PosWorksUI>("Slot" + i, positions.transform).transform.position = new Vector3(100 + 150 * i, 500, 0);
+        works = Add<Works_Manager>("Tasks", root);
+        for (int i = 0; i < 4; i++)
+        {
+            Work_Info card = Add<Work_Info>("Task" + i, works.transform);
+            GameObject[] items = Enumerable.Range(0, 3).Select(s => Go("Item" + s, card.transform, typeof(Image))).ToArray();
+            foreach (GameObject item in items) Add<Image>("Sprite", item.transform);
+            Set(card, "itemsNeed", new[] { new ItemsNeed(), new ItemsNeed(), new ItemsNeed() }, "itemsIMG", items, "typeActionIMG", Add<Image>("Type", card.transform),
+                "winColor", Color.green, "loseColor", Color.red);
+        }
+        Set(hud, "spiritAura", Add<Image>("SpiritAura", root), "spiritAuraIndicator", Go("SpiritAuraIndicator", root, typeof(Image), typeof(CanvasGroup)).GetComponent<Image>(),
+            "spiritSlider", Bar("Spirit", root, 0, 1), "goodColor", Color.white, "badColor", Color.black, "spiritJeanne", Add<Image>("SpiritJeanne", root),
+            "tutorialCanvas", Add<Canvas>("TutorialFrame", root), "healhtBar", Bar("Health", root, 0, 1), "juanaFace", Sprites("FaceNormal", "FaceCool", "FaceHeat"),
+            "imgInventory", Enumerable.Range(0, 3).Select(i => Add<Image>("Basket" + i, root)).ToArray(), "healhtImg", Add<Image>("HealthFace", root));
+        return hud;
+    }
+
+    // The convent: Jeanne, the HUD, the clock, the chores' spots (wash, chapel, well and the nun's basket in the
+    // kitchen), fourteen doors in pairs, the guide and compass of the tutorials, and its days.
+    static void BuildConvent()
+    {
+        Camera uiCamera = CameraAndMusic("Convent_Gameplay", "Convent_Gameplay_Cool", "Convent_Gameplay_Heat", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature");
+        Transform spawn = Go("Spawn", null).transform;
+        spawn.position = new Vector3(0, 0, -3);
+        PlayerAgentMovement jeanne = BuildJeanne(spawn.position);
+        Hud_View hud = BuildHud(out Works_Manager works);
+        Set(Add<SpritePool>("SpritePool", null), "sprites", Sprites("No_Need", "Water"));
+
+        GameObject nun = Go("Nun", null, typeof(Animator), typeof(NunReciever));
+        nun.transform.position = new Vector3(-20, 0, -3);
+        Set(nun.GetComponent<NunReciever>(), "basket", Go("Basket", nun.transform));
+        ManagerWorksLocations spots = Add<ManagerWorksLocations>("WorkSpots", null);
+        WorkSpot("Laundry", spots.transform, new Vector3(20, 0, -3), Works_Convent_Type.Wash, ItemsType.No_Need, AnimationConvent.Wash);
+        WorkSpot("Chapel", spots.transform, new Vector3(40, 0, -3), Works_Convent_Type.Pray, ItemsType.No_Need, AnimationConvent.Pray);
+        WorkSpot("Well", spots.transform, new Vector3(60, 0, -3), Works_Convent_Type.Collect, ItemsType.Water, AnimationConvent.Gather);
+        WorkSpot("NunBasket", spots.transform, nun.transform.position + Vector3.right, Works_Convent_Type.Collect, ItemsType.No_Need, AnimationConvent.Leave, nun.GetComponent<NunReciever>());
+
+        DoorManager doors = Add<DoorManager>("Doors", null);
+        DoorBehaviour[] all = Enumerable.Range(0, 14).Select(i =>
+        {
+            GameObject door = Go("Door" + i, doors.transform, typeof(BoxCollider), typeof(DoorBehaviour));
+            door.tag = "Door";
+            door.transform.position = new Vector3(10 * i, 30, -3);
+            return Set(door.GetComponent<DoorBehaviour>(), "spriteDoortransitions", new Sprite[0], "tweensDoor", new DoorBehaviour[0]);
+        }).ToArray();
+        for (int i = 0; i < all.Length; i++) all[i].doorToGo = all[i ^ 1].transform;
+
+        GameObject guide = Go("Guide", null, typeof(NavMeshAgent), typeof(GuideAI));
+        Go("Model", guide.transform, typeof(Animator), typeof(AnimatorAI));
+        Set(guide.GetComponent<GuideAI>(), "informationTutorialSection", new AssistantTutorialSettings[0]);
+        Transform compasses = Go("Compasses", null, typeof(Canvas)).transform;
+        Go("Compass", compasses, typeof(CanvasGroup), typeof(CompassBehaviour));
+        CompassController compass = Set(Add<CompassController>("Compass", null), "comapassesContainer", compasses);
+
+        Transform managers = Go("Managers", null).transform;
+        Clock clock = Set(Add<Clock>("Clock", hud.transform), "clockHand", Go("ClockHand", hud.transform));
+        SetEffects effects = Set(Add<SetEffects>("Effects", managers), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+        MouseInputManager input = Set(Add<MouseInputManager>("Input", managers), "cursors", new[] { new Texture2D(), new Texture2D() },
+            "holdParticle", Go("HoldParticle", managers), "clickParticle", Go("ClickParticle", managers, typeof(Animator)));
+        RoomManager rooms = Set(Add<RoomManager>("Rooms", null), "nightMaterial", new Material { name = "Night" });
+        Convent_Tutorial tutorial = Set(Add<Convent_Tutorial>("Tutorial", managers), "posAI", Enumerable.Range(0, 15).Select(i => Go("GuidePoint" + i, managers).transform).ToArray(),
+            "guide", guide.GetComponent<GuideAI>(), "doorManager", doors, "playerWorks", jeanne.GetComponent<Player_Works>(), "inventory", jeanne.GetComponent<InventoryConvent>(),
+            "managerWorks", spots, "compassController", compass);
+
+        Set(Add<Convent_Manager>("ConventManager", managers), "playerMove", jeanne, "player_Works", jeanne.GetComponent<Player_Works>(),
+            "player_myCharacter", jeanne.GetComponentInChildren<MyCharacterController>(), "hud", hud, "clock", clock, "inventory", jeanne.GetComponent<InventoryConvent>(),
+            "poolPos", hud.GetComponentInChildren<PoolPositions>(), "posSpawn", spawn, "managersEffects", effects, "UICamera", uiCamera,
+            "conventTutorial", tutorial, "nun", nun.GetComponent<NunReciever>(), "inputManager", input, "doorManager", doors, "works_Manager", works, "roomManager", rooms,
+            "worksLocationManager", spots, "changeDayCinematic", Resources.Load<GameObject>("Chapter3/Prefabs/ChangeDayCinematic"),
+            "roomVirtualCamera", Add<CinemachineVirtualCamera>("RoomCamera", null), "days", Enumerable.Range(0, ConventDays).Select(ConventDay).ToArray(),
+            "checkPoints", Enumerable.Range(0, ConventDays).Select(d => CheckPoint(5 * d + 4, 20)).ToArray(), "health", 20f, "spirituality", 40f);
+    }
+
+    // The dream: its two timelines stop at their prompts, whose buttons the player presses to go on.
+    static void BuildDream()
+    {
+        CameraAndMusic();
+        GameObject managerObject = Go("CisterDreamManager", null);
+        CisterDreamManager manager = managerObject.AddComponent<CisterDreamManager>();
+        DreamUIManager ui = Add<DreamUIManager>("DreamUI", null);
+        Canvas Actions(string name)
+        {
+            Canvas canvas = Add<Canvas>(name, ui.transform);
+            for (int i = 0; i < 2; i++)
+            {
+                int id = i;
+                Go("Action" + i, canvas.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.PressInteractionButton(id));
+            }
+            return canvas;
+        }
+        Set(ui, "firstActionsCanvas", Actions("FirstActions"), "SecondActionsCanvas", Actions("SecondActions"));
+        Set(manager, "timelineIntroDirector", Timeline(Go("IntroTimeline", null), 6, () => manager.OnCompleteTimeline(0), new[] { 2f, 4f }, manager.PauseTimeline, true),
+            "timelineFinalDirector", Timeline(Go("RescueTimeline", null), 6, () => manager.OnCompleteTimeline(1), new[] { 2f, 4f }, manager.PauseTimeline),
+            "uiManager", ui, "charactersToInteract", new GameObject[0]);
+    }
+
+    /// <summary>
+    /// What a timeline's signal track does in the editor: at its markers it calls reached with the marker's number
+    /// and at its end ended; with playOnStart the director plays as Play On Awake does.
+    /// </summary>
+    public class Signals : MonoBehaviour
+    {
+        public float[] at = new float[0];
+        public UnityAction<int> reached;
+        public UnityAction ended;
+        public bool playOnStart;
+        int next;
+
+        void Awake() => GetComponent<PlayableDirector>().stopped += director => { next = 0; ended?.Invoke(); };
+
+        void Start()
+        {
+            if (playOnStart) GetComponent<PlayableDirector>().Play();
+        }
+
+        void Update()
+        {
+            PlayableDirector director = GetComponent<PlayableDirector>();
+            while (director.state == PlayState.Playing && next < at.Length && director.time >= at[next]) reached(next++);
+        }
+    }
+
+    /// <summary>
+    /// The change-day cinematic: it plays when it appears, and its last signal calls CinematicFinished.FireSignal.
+    /// </summary>
+    public class WakeUp : MonoBehaviour
+    {
+        void Start()
+        {
+            PlayableDirector director = GetComponent<PlayableDirector>();
+            director.stopped += d => GetComponent<CinematicFinished>().FireSignal();
+            director.Play();
+        }
+    }
+
+    /// <summary>
+    /// What an animation clip's end event does in the editor: once one of the parameters is set on the Animator,
+    /// after the clip's seconds it calls OnCompleteAnimation with the clip's name on the object's animator managers,
+    /// once; a trigger is consumed then.
+    /// </summary>
+    public class ClipEnds : MonoBehaviour
+    {
+        public string[] parameters;
+        public string[] clips;
+        public float seconds;
+        int playing = -1;
+        float played;
+
+        static readonly MethodInfo complete = typeof(AnimatorManager).GetMethod("OnCompleteAnimation", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        void Update()
+        {
+            Animator animator = GetComponent<Animator>();
+            int now = Array.FindIndex(parameters, animator.GetBool);
+            if (now != playing)
+            {
+                playing = now;
+                played = 0;
+            }
+            if (playing < 0 || played > seconds || (played += Time.deltaTime) < seconds) return;
+            played = seconds + 1;
+            string parameter = parameters[playing];
+            if (animator.parameters.First(p => p.name == parameter).type == AnimatorControllerParameterType.Trigger) animator.SetBool(parameter, false);
+            foreach (AnimatorManager manager in GetComponents<AnimatorManager>()) complete.Invoke(manager, new object[] { clips[playing] });
+        }
+    }
+}

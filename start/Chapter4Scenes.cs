@@ -1,0 +1,406 @@
+// The host's part of chapter 4: registers its scenes (the intro C4_1(Intro), the plague city Chapter4 with its
+// founders, citizens, shelters and their doors, lords, compass, tutorial and HUD; the outro C4_2(Outro) and
+// GameOver), with the plainest objects their managers need and the fields set as the inspector sets them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cinemachine;
+using Puppet2D;
+using SpriteParticleEmitter;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.SceneManagement;
+using UnityEngine.Timeline;
+using UnityEngine.UI;
+using UnityStandIn;
+using Type = Destination.Type;
+
+public static class Chapter4Scenes
+{
+    // The shelters: their door on the street and where it leads inside. The way out is 5 units left of the
+    // inside point and leads back 4 units right of the street door.
+    public static readonly (DoorType type, Vector3 door, Vector3 inside)[] Shelters =
+    {
+        (DoorType.Orphanage, new Vector3(-20, 0, 0), new Vector3(-20, 100, 0)),
+        (DoorType.Refuge, new Vector3(20, 0, 0), new Vector3(20, 200, 0)),
+        (DoorType.Nursery, new Vector3(40, 0, 0), new Vector3(40, 300, 0)),
+    };
+
+    // The care tasks in the order PlacesInsideManager indexes their icons, each in its shelter.
+    public static readonly (PlaceInsideAction action, int shelter)[] Tasks =
+    {
+        (PlaceInsideAction.FeedOrphan, 0), (PlaceInsideAction.FeedHomeless, 1), (PlaceInsideAction.FeedSick_0, 2), (PlaceInsideAction.FeedSick_1, 2),
+        (PlaceInsideAction.FeedSick_2, 2), (PlaceInsideAction.TakeCareSick_0, 2), (PlaceInsideAction.TakeCareSick_1, 2), (PlaceInsideAction.TakeCareSick_2, 2),
+    };
+
+    public static readonly Vector3 Supplier = new Vector3(60, 0, 0);
+    public static readonly Vector3[] Founders = { Vector3.zero, new Vector3(-140, 0, 0) };
+    static readonly CitizenType[] Layers = { CitizenType.Homeless, CitizenType.Orphan, CitizenType.Sick };
+
+    /// <summary>
+    /// Registers chapter 4's scenes.
+    /// </summary>
+    public static void Register()
+    {
+        Host.RegisterScene("C4_1(Intro)", () => Cinematic("C4_1(Intro)", () => SceneManager.LoadScene("Chapter4")));
+        Host.RegisterScene("Chapter4", BuildChapter4);
+        Host.RegisterScene("C4_2(Outro)", () => Cinematic("C4_2(Outro)", () => SceneManager.LoadScene("Main")));
+        Host.RegisterScene("GameOver", () => Cinematic("GameOver", () => SceneManager.LoadScene("Main")));
+    }
+
+    static GameObject Add(string name, Transform parent, params System.Type[] components)
+    {
+        GameObject go = new GameObject(name, components);
+        go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static GameObject At(GameObject go, Vector3 position)
+    {
+        go.transform.position = position;
+        return go;
+    }
+
+    static T Set<T>(T target, params object[] fields)
+    {
+        for (int i = 0; i < fields.Length; i += 2) Host.SetField(target, (string)fields[i], fields[i + 1]);
+        return target;
+    }
+
+    static T UI<T>(string name, Transform parent, params System.Type[] components) where T : Component =>
+        Add(name, parent, new[] { typeof(RectTransform), typeof(T) }.Concat(components).ToArray()).GetComponent<T>();
+
+    static Sprite Sprite(string name) => new Sprite { name = name };
+
+    // A timeline of the given length whose signals, at the marker times, raise signal with the marker's index.
+    static PlayableDirector Timeline(GameObject go, float seconds, float[] at, UnityAction<int> signal)
+    {
+        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
+        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
+        Markers markers = go.AddComponent<Markers>();
+        markers.at = at;
+        markers.signal = signal;
+        return director;
+    }
+
+    // A cinematic scene: its timeline plays from the start and its last signal does what the scene ends with.
+    static void Cinematic(string name, UnityAction ended)
+    {
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        Timeline(new GameObject(name + "_Timeline"), 5, new[] { 4.9f }, i => ended()).Play();
+    }
+
+    // The plague city of chapter 4.
+    static void BuildChapter4()
+    {
+        GameObject mainCamera = new GameObject("Main Camera", typeof(Camera));
+        mainCamera.tag = "MainCamera";
+        mainCamera.GetComponent<Camera>().orthographic = true;
+        mainCamera.GetComponent<Camera>().orthographicSize = 30;
+        Transform music = new GameObject("Music", typeof(MusicManager)).transform;
+        foreach (string track in new[] { "Background_FirstPart", "Background_SecondPart", "Background_ThirdPart", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature" })
+            Add(track, music, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 60 };
+
+        // The founders come first, so they are awake before the avatar manager hides the ones not yet in play.
+        PlayerController[] founders = Founders.Select((at, i) => BuildFounder("Founder" + i, at, i == 0 ? "Player" : "Worker")).ToArray();
+
+        Transform managers = new GameObject("Managers").transform;
+        GameObject game = Add("GameManager", managers, typeof(SetEffects), typeof(GameplayManager), typeof(Chapter4GameManager));
+        GameplayManager gameplay = game.GetComponent<GameplayManager>();
+        Set(game.GetComponent<SetEffects>(), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
+        MouseInputManager input = Set(Add("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>(),
+            "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" } }, "holdParticle", new GameObject("HoldParticle"),
+            "clickParticle", new GameObject("ClickParticle", typeof(Animator)));
+        CamerasManager cameras = Set(Add("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>(),
+            "perspectiveCamera", Add("PerspectiveCamera", managers, typeof(Camera)).GetComponent<Camera>(),
+            "orthographicCamera", Add("OrthographicCamera", managers, typeof(Camera)).GetComponent<Camera>(),
+            "uiCamera", Add("UICamera", managers, typeof(Camera)).GetComponent<Camera>());
+        cameras.targetObject = Add("CameraTarget", managers).transform;
+
+        RoomManager rooms = Set(Add("Rooms", null, typeof(RoomManager)).GetComponent<RoomManager>(), "nightMaterial", new Material { name = "Night" });
+        for (int i = 0; i < 8; i++)
+            BuildRoom("Harbour" + i, new Vector3(-160 + 40 * i, 0, 0), rooms.transform);
+
+        UIManagerChapter4 ui = BuildHud();
+        DestinationManager destinations = Add("DestinationManager", managers, typeof(DestinationManager)).GetComponent<DestinationManager>();
+        CompassController compass = BuildCompass(gameplay);
+        SmartCompassController smartCompass = BuildSmartCompass(managers);
+
+        PlacesInsideManager placesInside = Add("PlacesInside", managers, typeof(PlacesInsideManager)).GetComponent<PlacesInsideManager>();
+        Set(placesInside, "actionIcons", Tasks.Select((t, i) => BuildIcon(t.action, Shelters[t.shelter].inside + new Vector3(2 + i, 0, 0), placesInside)).ToArray(),
+            "schedule", new[]
+            {
+                Schedule(DaySection.Morning, (PlaceInsideAction.FeedOrphan, 3), (PlaceInsideAction.FeedHomeless, 5), (PlaceInsideAction.FeedSick_0, 7)),
+                Schedule(DaySection.Midday, (PlaceInsideAction.TakeCareSick_0, 5)),
+                Schedule(DaySection.Sunset),
+            });
+        PlacesOutsideManager placesOutside = Set(Add("PlacesOutside", managers, typeof(PlacesOutsideManager)).GetComponent<PlacesOutsideManager>(),
+            "actionPackage", Enumerable.Range(0, 3).Select(d => new ActionPackage
+            {
+                actions = new[] { PlaceOutsideAction.PickHomeless, PlaceOutsideAction.PickOrphan, PlaceOutsideAction.PickSick }.Select(a => new FounderAction { type = a }).ToArray()
+            }).ToArray());
+
+        DoorsManagerDeluxe doors = BuildDoors(ui);
+        BuildSuppliers(placesInside);
+        LordsManager lords = Set(Add("Lords", managers, typeof(LordsManager)).GetComponent<LordsManager>(), "lords", new[]
+        {
+            new LordInfo { go = BuildLord("Lord0", new Vector3(70, 0, 0)), dayToAppear = 0, icon = Sprite("Lord_0") },
+            new LordInfo { go = BuildLord("Lord1", new Vector3(75, 0, 0)), dayToAppear = 1, icon = Sprite("Lord_1") },
+        });
+
+        AvatarManager avatars = BuildAvatars(founders, gameplay, managers);
+        CitizenPoolController citizens = BuildCitizens(managers);
+        DayTimeController day = Set(Add("DayTime", managers, typeof(DayTimeController)).GetComponent<DayTimeController>(), "morning", 20f, "midday", 20f, "sunset", 20f, "night", 10f);
+        CorpseCollector corpse = Add("CorpseCollector", null, typeof(PlayableDirector), typeof(CorpseCollector)).GetComponent<CorpseCollector>();
+        Set(corpse, "timeline", Timeline(corpse.gameObject, 3, new[] { 2.5f }, i => corpse.OnTimelineSignal()));
+        TutorialManagerChapter4Deluxe tutorial = BuildTutorial();
+
+        Set(gameplay, "roomManager", rooms, "lordsManager", lords, "camerasManager", cameras, "inputManager", input, "doorsManager", doors,
+            "placesInsideManager", placesInside, "walkSpeed", 5f, "runSpeed", 10f, "avatarManager", avatars,
+            "currentPlayer", founders[0].GetComponent<PlayerAgentMovement>(), "founders", founders.Select(f => f.GetComponent<Founder>()).ToArray(),
+            "smartCompassController", smartCompass, "compassController", compass, "destinationManager", destinations);
+        Set(game.GetComponent<Chapter4GameManager>(), "plagueLife", 1000, "uiManager", ui, "tutorialManager", tutorial, "dayTimeController", day,
+            "citizenPoolController", citizens, "corpseCollector", corpse, "placesOutsideManager", placesOutside, "workTimePerDay", new[] { 3f });
+    }
+
+    // A founder: her model, whose clips the animator keeps, the signals over her head and the three care tasks.
+    static PlayerController BuildFounder(string name, Vector3 at, string tag)
+    {
+        GameObject founder = At(new GameObject(name, typeof(BoxCollider), typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(PlayerController),
+            typeof(PlayerAgentMovement), typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Founder), typeof(InventoryController),
+            typeof(ActionHomelessController), typeof(ActionOrphansController), typeof(ActionSickController)), at);
+        founder.tag = tag;
+        GameObject model = Add("Model", founder.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
+        Set(model.GetComponent<BlinkController>(), "closedEyes", Add("ClosedEyes", model.transform));
+        Transform canvas = Add("Signals", founder.transform, typeof(RectTransform), typeof(Canvas)).transform;
+        Image bar = UI<Image>("ProgressBar", canvas);
+        UI<Image>("Gear", bar.transform);
+        Set(founder.GetComponent<PlayerUISignals>(), "mainIconImage", UI<Image>("Icon", Add("Icons", canvas, typeof(RectTransform)).transform),
+            "keyIconImage", UI<Image>("Key", canvas), "imageProgressBar", bar, "signalsSprites", new Sprite[0], "keySprites", new Sprite[0]);
+        founder.GetComponent<InventoryController>().currentItems = new List<PlayerInventoryItems>();
+        return founder.GetComponent<PlayerController>();
+    }
+
+    static void BuildRoom(string name, Vector3 at, Transform parent)
+    {
+        GameObject root = At(Add(name, parent), at);
+        RoomController room = Add("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
+        room.place = Places.Harbour;
+        room.night = Add("DayTime", root.transform);
+        foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" })
+            Add(time, room.night.transform);
+        room.myCamera = Add("Camera", root.transform);
+        Add("VirtualCamera", room.myCamera.transform, typeof(CinemachineVirtualCamera));
+    }
+
+    // The HUD: the plague bar with its particles, the clock, the task counters, the shelters' supplies and the
+    // lord's reward.
+    static UIManagerChapter4 BuildHud()
+    {
+        Transform hud = new GameObject("HUD", typeof(RectTransform), typeof(Canvas)).transform;
+        UIManagerChapter4 ui = hud.gameObject.AddComponent<UIManagerChapter4>();
+        CanvasGroup Group(string name) => UI<CanvasGroup>(name, hud);
+        UIParticleRenderer Particle(string name) => UI<UIParticleRenderer>(name, hud, typeof(ParticleSystem));
+        CanvasGroup lord = Group("Lord");
+        Set(ui, "frequentlyHideables", Group("Frequent"), "unfrequentlyHideables", Group("Unfrequent"), "ClockGroup", Group("ClockGroup"),
+            "clockHand", UI<Image>("ClockHand", hud).gameObject, "plagueLifeSlider", UI<Slider>("PlagueLife", hud), "halo", Particle("Halo"), "death", Particle("Death"),
+            "actionContainers", new[] { "Homeless", "Orphans", "Sick" }.Select(n => new ActionContainer
+            {
+                check = UI<Image>("Check", UI<Image>(n + "Task", hud).transform),
+                info = UI<TextMeshPro>(n + "Count", hud),
+            }).ToArray(),
+            "orphansRefuge", UI<Image>("Orphanage", hud), "homelessRefuge", UI<Image>("Refuge", hud), "nurseryRefuge", UI<Image>("Nursery", hud), "state", new Gradient(),
+            "group", lord, "icon", UI<Image>("LordIcon", lord.transform), "multiplier", UI<Text>("Multiplier", lord.transform), "pop", LeanTweenType.easeInOutBack,
+            "clock", Group("Clock"), "life", Group("Life"), "pause", Group("Pause"), "switcher", Group("Switcher"),
+            "sickTask", Group("SickTask"), "orphanTask", Group("OrphanTask"), "homelessTask", Group("HomelessTask"));
+        return ui;
+    }
+
+    // The compass's indicators; a click on one walks the founder toward its target.
+    static CompassController BuildCompass(GameplayManager gameplay)
+    {
+        Transform canvas = new GameObject("Compasses", typeof(RectTransform), typeof(Canvas), typeof(CompassController)).transform;
+        for (int i = 0; i < 4; i++)
+        {
+            CompassBehaviour compass = UI<CompassBehaviour>("Compass" + i, canvas, typeof(CanvasGroup), typeof(InteractableCompass));
+            GameObject pivot = Add("Pivot", compass.transform, typeof(RectTransform));
+            Set(compass, "arrow", Add("Arrow", pivot.transform, typeof(RectTransform)), "pivot", pivot, "icon", UI<Image>("Icon", compass.transform), "from", 0f, "to", 10f);
+            IndicatorClicked clicked = new IndicatorClicked();
+            clicked.AddListener(gameplay.OnIconClickedMovement);
+            Set(compass.GetComponent<InteractableCompass>(), "OnClicked", clicked);
+        }
+        return Set(canvas.GetComponent<CompassController>(), "comapassesContainer", canvas, "padding", new Vector2(0.05f, 0.05f));
+    }
+
+    // Where each compass target is: the shelters' doors, their tasks and receivers, the supplier and the ways
+    // between the street and the shelters.
+    static SmartCompassController BuildSmartCompass(Transform parent)
+    {
+        Transform points = new GameObject("CompassPoints").transform;
+        Transform[] Points(string name, params Vector3[] at) => at.Select(p => At(Add(name, points), p).transform).ToArray();
+        Vector3[] doors = Shelters.Select(s => s.door).ToArray(), exits = Shelters.Select(s => s.inside + Vector3.left * 5).ToArray();
+        List<Destination> destinations = new List<Destination>();
+        foreach (Type type in Enum.GetValues(typeof(Type)))
+        {
+            string name = type.ToString();
+            int shelter = name.StartsWith("Orphanage") ? 0 : name.StartsWith("Refuge") ? 1 : 2;
+            Vector3[] at = name.EndsWith("_Enter") && type != Type.Street_Enter && type != Type.Supplier_Enter ? new[] { Shelters[shelter].door }
+                : name.EndsWith("_Inside") ? new[] { Shelters[shelter].inside + new Vector3(2 + (name.StartsWith("Nursery") ? 2 + name[8] - '0' : shelter), 0, 0) }
+                : name.EndsWith("_Receiver") ? new[] { Shelters[shelter].inside + Vector3.left * 8 }
+                : type == Type.Supplier_Enter ? new[] { Supplier } : type == Type.Street_Enter ? doors : exits;
+            destinations.Add(new Destination { type = type, icon = Sprite(name), points = Points(name, at) });
+        }
+        return Set(Add("SmartCompass", parent, typeof(SmartCompassController)).GetComponent<SmartCompassController>(), "destinations", destinations.ToArray());
+    }
+
+    static InsideActionPackage Schedule(DaySection section, params (PlaceInsideAction action, int priority)[] actions) =>
+        new InsideActionPackage { daySection = section, schedule = actions.Select(a => new ActionSchedule { action = a.action, priority = a.priority }).ToArray() };
+
+    // A task's icon inside its shelter; a click on it sends the founder to the task.
+    static IconBehaviour BuildIcon(PlaceInsideAction action, Vector3 at, PlacesInsideManager places)
+    {
+        IconBehaviour icon = At(new GameObject("Icon_" + action, typeof(IconBehaviour)), at).GetComponent<IconBehaviour>();
+        InteractionInsideAction clicked = new InteractionInsideAction();
+        clicked.AddListener(places.ExecuteAction);
+        return Set(icon, "insideAction", action, "animate", Add("Bubble", icon.transform).transform, "animation", IconBehaviour.Animation.Jumping,
+            "interactable", true, "OnInteractionInsideAction", clicked);
+    }
+
+    // Each shelter's door on the street, with the room whose residents show inside, and its way back out.
+    static DoorsManagerDeluxe BuildDoors(UIManagerChapter4 ui)
+    {
+        GameObject manager = new GameObject("Doors", typeof(DoorIcons), typeof(DoorsManagerDeluxe));
+        Set(manager.GetComponent<DoorIcons>(), "pool", Add("DoorIconsPool", manager.transform).transform, "doorTypes", new DoorType[0]);
+        CrossingDoorEvent crossing = new CrossingDoorEvent();
+        crossing.AddListener(ui.SetActiveAllWhenCrossingDoor);
+        Set(manager.GetComponent<DoorsManagerDeluxe>(), "OnCrossingDoor", crossing, "distanceCalculation", DistanceCalculation.World);
+        foreach ((DoorType type, Vector3 door, Vector3 inside) in Shelters)
+        {
+            GameObject inDoor = At(Add(type + "Door", manager.transform, typeof(SphereCollider), typeof(Door), typeof(Room)), door);
+            Door(inDoor, type, 0, At(Add("Inside", inDoor.transform), inside).transform);
+            GameObject residents = At(new GameObject(type + "Residents"), inside + Vector3.right * 10);
+            inDoor.GetComponent<Room>().folk = Enumerable.Range(0, 4).Select(i => new RoomEntity { entity = Add("Resident" + i, residents.transform) }).ToList();
+            GameObject outDoor = At(Add(type + "Exit", manager.transform, typeof(SphereCollider), typeof(Door)), inside + Vector3.left * 5);
+            Door(outDoor, type, 1, At(Add("Street", outDoor.transform), door + Vector3.right * 4).transform);
+        }
+        return manager.GetComponent<DoorsManagerDeluxe>();
+    }
+
+    static void Door(GameObject door, DoorType type, int behaviour, Transform destination) =>
+        Set(door.GetComponent<Door>(), "type", type, "behaviour", behaviour, "projection", 1, "destination", destination, "radius", 4f);
+
+    // The supplier on the street and the receivers of supplies inside each shelter; a receiver's talk delivers.
+    static void BuildSuppliers(PlacesInsideManager places)
+    {
+        BuildCitizen("Supplier", CitizenType.Supplier, null).transform.position = Supplier;
+        foreach ((CitizenType type, int shelter) in new[] { (CitizenType.OrphanageSuppliesReceiver, 0), (CitizenType.RefugeSuppliesReceiver, 1), (CitizenType.NurserySuppliesReceiver, 2) })
+        {
+            CitizenController receiver = BuildCitizen(type.ToString(), type, null);
+            receiver.transform.position = Shelters[shelter].inside + Vector3.left * 8;
+            CitizenEvents.AfterTalk talked = new CitizenEvents.AfterTalk();
+            talked.AddListener(places.SuppliesDelivered);
+            Set(receiver, "OnTalkCompleted", talked);
+        }
+    }
+
+    // A citizen: its model, its rig and its talk icons; the ones that follow a founder walk on an agent.
+    static CitizenController BuildCitizen(string name, CitizenType type, Transform parent)
+    {
+        bool recruitable = Layers.Contains(type);
+        GameObject citizen = Add(name, parent, typeof(BoxCollider), typeof(DestinationReachedController));
+        if (recruitable)
+            citizen.AddComponent<NavMeshAgent>().enabled = false;
+        Add("Model", citizen.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
+        CitizenBehaviour behaviour = Add("Icons", citizen.transform, typeof(RectTransform), typeof(Canvas), typeof(CitizenBehaviour)).GetComponent<CitizenBehaviour>();
+        Set(behaviour, "talk", UI<Image>("Talk", behaviour.transform), "type", UI<Image>("Type", behaviour.transform), "destination", UI<Image>("Destination", behaviour.transform),
+            "icons", Enumerable.Range(0, 4).Select(i => new CitizenIconDestination { type = Sprite("Type" + i), destination = Sprite("Destination" + i) }).ToArray());
+        CitizenController controller = citizen.AddComponent<CitizenController>();
+        return Set(controller, "type", type, "recruitable", recruitable, "OnInteract", new CitizenEvents.Interact(), "OnTalkCompleted", new CitizenEvents.AfterTalk());
+    }
+
+    static GameObject BuildLord(string name, Vector3 at)
+    {
+        GameObject lord = At(new GameObject(name, typeof(BoxCollider)), at);
+        lord.tag = "Lord";
+        Add("Model", lord.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
+        return lord;
+    }
+
+    // The founders' portraits; choosing one plays her, and the gameplay follows her.
+    static AvatarManager BuildAvatars(PlayerController[] founders, GameplayManager gameplay, Transform parent)
+    {
+        Transform window = new GameObject("Avatars", typeof(RectTransform), typeof(Canvas)).transform;
+        AvatarsUIsSettings[] buttons = founders.Select(f =>
+        {
+            AvatarsUIsSettings button = UI<AvatarsUIsSettings>(f.name + "Button", window, typeof(LayoutElement));
+            button.imageAvatar = UI<Image>("Avatar", button.transform);
+            button.imageBarWork = UI<Image>("Bar", button.transform);
+            button.imageBackgroundWindow = UI<Image>("Background", button.transform);
+            button.imageBase = UI<Image>("Base", button.transform);
+            button.lockChainImage = UI<Image>("Lock", button.transform);
+            return button;
+        }).ToArray();
+        CurrentAvatarEvent changed = new CurrentAvatarEvent();
+        changed.AddListener(gameplay.OnFounderChange);
+        return Set(Add("AvatarManager", parent, typeof(AvatarManager)).GetComponent<AvatarManager>(), "avatarsButtons", buttons,
+            "avatarSelectedWindow", Add("Selected", window, typeof(RectTransform)).transform, "OnAvatarChange", changed, "OnAvatarPlayerInfoChange", new CurrentPlayerInfoEvent(),
+            "avatars", founders, "avatarSpawnConfigs", new[] { new AvatarSpawnConfig { daysToAppear = 0, avatarId = 1 } },
+            "spawnPoints", Founders.Select((p, i) => At(Add("Spawn" + i, parent), p).transform).ToArray(),
+            "selectedSpawnPoints", Founders.Select((p, i) => At(Add("SelectedSpawn" + i, parent), p).transform).ToArray(), "teachers", new TeacherBehavior[0]);
+    }
+
+    // The citizens of each day: a pooled one of each kind, and the street points they stand at.
+    static CitizenPoolController BuildCitizens(Transform parent)
+    {
+        CitizenPoolController pool = Add("Citizens", parent, typeof(CitizenPoolController)).GetComponent<CitizenPoolController>();
+        Transform layers = Add("Layers", null).transform, spawns = Add("SpawnPoints", null).transform;
+        foreach (CitizenType type in Layers)
+            BuildCitizen(type.ToString(), type, Add(type + "Layer", layers).transform).gameObject.SetActive(false);
+        foreach (float x in new[] { -12f, -6f, 6f, 12f, 30f, 50f })
+            At(Add("Spawn", spawns), new Vector3(x, 0, 0));
+        return Set(pool, "layersContainer", layers, "layers", Layers, "spawnPointsContainer", spawns,
+            "daySettings", Enumerable.Range(0, 3).Select(d => new DaySettings { citizens = new[] { CitizenType.Orphan, CitizenType.Homeless, CitizenType.Sick } }).ToArray());
+    }
+
+    // The tutorial: the guide with the points it shows the way from, and the cinematic it plays where each
+    // section begins.
+    static TutorialManagerChapter4Deluxe BuildTutorial()
+    {
+        GameObject guide = At(new GameObject("Guide", typeof(NavMeshAgent), typeof(GuideAIChapter4)), new Vector3(56, 0, 0));
+        Add("Model", guide.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D_GlobalControl));
+        guide.GetComponent<GuideAIChapter4>().followDistance = 1;
+        Set(guide.GetComponent<GuideAIChapter4>(), "points", Enumerable.Range(0, 14).Select(i => At(Add("GuidePoint" + i, null), new Vector3(-130 + 14 * i, 0, 0)).transform).ToArray());
+        TutorialCinematic cinematic = new GameObject("TutorialCinematic", typeof(TutorialCinematic)).GetComponent<TutorialCinematic>();
+        TimelineInGameplay timeline = Add("Cinematic", cinematic.transform, typeof(PlayableDirector), typeof(TimelineInGameplay)).GetComponent<TimelineInGameplay>();
+        Timeline(timeline.gameObject, 3, new[] { 0.4f, 0.8f, 1.2f, 1.6f, 2.8f }, i => { if (i < 4) timeline.OnActionTimeline(i); else timeline.OnCompleteTimeline(); });
+        Set(cinematic, "cinematics", new[] { timeline });
+        SpriteIndicatorComponent indicator = Add("GuideIndicator", guide.transform, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();
+        Set(indicator, "indicatorSpriteRenderer", indicator.GetComponent<SpriteRenderer>(), "spritesToShow", Enumerable.Range(0, 6).Select(i => Sprite("Place" + i)).ToArray());
+        return Set(new GameObject("Tutorial", typeof(TutorialManagerChapter4Deluxe)).GetComponent<TutorialManagerChapter4Deluxe>(),
+            "guide", guide.GetComponent<GuideAIChapter4>(), "cinematic", cinematic, "guideIndicatorShowingPlace", indicator);
+    }
+
+    /// <summary>
+    /// What a timeline's signal track does in the editor: while it plays, at each marker's time it raises the signal
+    /// with the marker's index.
+    /// </summary>
+    public class Markers : MonoBehaviour
+    {
+        public float[] at;
+        public UnityAction<int> signal;
+        int next;
+
+        void Update()
+        {
+            PlayableDirector director = GetComponent<PlayableDirector>();
+            if (director.state != PlayState.Playing)
+                next = 0;
+            else
+                while (next < at.Length && director.time >= at[next])
+                    signal(next++);
+        }
+    }
+}

@@ -1,0 +1,223 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Opens chapter 2's castle as the program's start registers it, and plays what the tests need of the input and
+/// of the physics the stand-in has none of: a click on an element, and the trigger messages of two touching colliders.
+/// </summary>
+static class Castle
+{
+    public static TextWriter DebugLog = new StreamWriter("/tmp/ch2/log.txt") { AutoFlush = true }; //DEBUG
+    public static GameManagerChapter2 Game => Object.FindObjectOfType<GameManagerChapter2>();
+    public static PlayerAgentMovement Player => Object.FindObjectOfType<PlayerAgentMovement>();
+
+    /// <summary>
+    /// A fresh PlayerPrefs file holding what save writes; the castle is loaded and set as the inspector would, then
+    /// started.
+    /// </summary>
+    public static GameManagerChapter2 Open(int section = 0, bool tutorial = false, Action<SaveManager> save = null, Action<GameManagerChapter2> inspector = null)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+        Host.Reset();
+        Host.Log = DebugLog; //DEBUG
+        Host.FrameSeconds = 0.05f;
+        Constants.IsTutorialsActive = tutorial;
+        Constants.IsAudioActive = Constants.IsMusicActive = true;
+        Constants.language = Language.English;
+        GameManagerChapter2.sectionId = section;
+        save?.Invoke(new SaveManager());
+        Program.Register();
+        Chapter2Scenes.Register();
+        SceneManager.LoadScene("Chapter2");
+        inspector?.Invoke(Game);
+        Host.Step(2);
+        return Game;
+    }
+
+    // Each phase of the first day lasts a second, so the day ends at once.
+    public static void ShortDay(GameManagerChapter2 game)
+    {
+        DayTimeManager day = game.GetComponent<DayTimeManager>();
+        day.morningTime = day.middleTime = day.sunsetTime = day.nightTime = 1;
+    }
+
+    public static Chapter2SectionSettings Section(GameManagerChapter2 game, int section) => Get<Chapter2SectionSettings[]>(game, "sectionSettings")[section];
+
+    public static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
+                return (T)f.GetValue(target);
+        throw new MissingFieldException(field);
+    }
+
+    public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
+
+    public static int Money => Get<int>(Game, "money");
+    public static Chapter2Resources[] Stocks => Get<Chapter2Resources[]>(Game, "playerStocks");
+
+    // What the input manager raises for a clicked element.
+    public static void Click(Component element) => Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(element.transform);
+
+    // What the physics raises on two touching colliders: each one's scripts get the other's collider.
+    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
+    {
+        foreach ((Component self, Component other) in new[] { (a, b), (b, a) })
+            foreach (MonoBehaviour script in self.GetComponents<MonoBehaviour>())
+                for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    if (t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is MethodInfo m)
+                    {
+                        m.Invoke(script, new object[] { other.GetComponent<Collider>() });
+                        break;
+                    }
+    }
+
+    public static bool Until(Func<bool> condition, float seconds = 60) => Host.StepUntil(condition, (int)(seconds / Host.FrameSeconds));
+
+    // Jeanne walks to a door she clicked, touches it and comes out of its pair into its room; then she walks on
+    // until her followers have come through after her.
+    public static void Cross(int door)
+    {
+        DoorBehaviour from = Object.FindObjectOfType<DoorManager>().GetCustomDoor(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
+        Player.MoveTowards(from.transform, from);
+        Assert.True(Until(() => !Player.Agent.hasPath && Vector3.Distance(Player.transform.position, from.transform.position) < 1));
+        Touch(Player, from);
+        Assert.True(Until(() => Player.transform.position == to.transform.position));
+        from.playerClose = false;
+        RoomController room = Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, to.transform.position)).First();
+        Touch(Player, room);
+        Assert.True(Until(() => Player.canMove));
+        Player.Movement(to.transform.position + (room.transform.position.x < to.transform.position.x ? Vector3.left : Vector3.right) * 5);
+        Assert.True(Until(() => Player.GetAllFollowers().All(f => f.TryGetComponent(out Worker w) ? w.inSameRoom : f.inSameRoom)));
+    }
+
+    // The vagabond at the castle door is clicked, Jeanne reaches him and hires him in his window.
+    public static Worker Hire(int worker)
+    {
+        Worker vagabond = Object.FindObjectsOfType<Worker>().First(w => w.name == "Worker" + worker && w.transform.parent.name == "Pool_Section" + GameManagerChapter2.sectionId);
+        Host.StepSeconds(2);
+        Click(vagabond);
+        Touch(vagabond, Player, "OnTriggerStay");
+        Object.FindObjectOfType<UIActionsManager>().HireButton();
+        return vagabond;
+    }
+
+    // Jeanne clicks a workplace and picks her first follower in the worker selector.
+    public static void Assign(string workPlace)
+    {
+        Click(Find<WorkPlace>(workPlace).transform.Find("UI/PopUp"));
+        Object.FindObjectOfType<PickUpWorkerUI>().SelectWorker(0);
+    }
+}
+
+public class Chapter2Tests : IDisposable
+{
+    public void Dispose() => Host.FrameSeconds = 1f / 60f;
+
+    [Fact]
+    public void WalkingThroughADoorTakesJeanneAndHerFollowersIntoTheNextRoom()
+    {
+        Castle.Open();
+        FollowAI gaston = Castle.Player.GetAllFollowers().Single();
+        Castle.Cross(9);
+        Assert.Equal(Places.Hallway, Castle.Get<Places>(Castle.Game, "currentPlace"));
+        Assert.True(Vector3.Distance(gaston.transform.position, Castle.Player.transform.position) < 8);
+    }
+
+    [Fact]
+    public void VagabondAtTheCastleDoorIsHiredOrSentAway()
+    {
+        Castle.Open();
+        Worker hired = Castle.Hire(0);
+        Assert.Equal(Works.NoWork, hired.myCurrentWork);
+        Assert.Contains(hired.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+        Assert.True(Castle.Find<Image>("WorkerSlot0").gameObject.activeSelf);
+
+        Worker vagabond = Castle.Find<Worker>("Worker1");
+        Castle.Click(vagabond);
+        Castle.Touch(vagabond, Castle.Player, "OnTriggerStay");
+        Object.FindObjectOfType<UIActionsManager>().FireButton();
+        Assert.False(vagabond.gameObject.activeSelf);
+        Assert.DoesNotContain(vagabond.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+    }
+
+    [Fact]
+    public void FollowerSentToAWorkplaceIsPaidItsSalaryWhenItStartsWorking()
+    {
+        Castle.Open();
+        Worker worker = Castle.Hire(0);
+        Castle.Cross(9);
+        Castle.Assign("HouseKeeping_0");
+        Host.Step(2);
+        Assert.Equal(Worker.myStates.Walking, worker.myCurrentState);
+        Assert.Equal(300, Castle.Money);
+        Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Working));
+        Assert.Equal(285, Castle.Money);
+        Assert.DoesNotContain(worker.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+    }
+
+    [Fact]
+    public void ReadyWorkerHandsWhatItMadeToJeanne()
+    {
+        Castle.Open();
+        Worker worker = Castle.Hire(1);
+        Castle.Cross(9);
+        Castle.Cross(2);
+        Castle.Assign("Harvest_0");
+        Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Ready, 90));
+        Castle.Click(worker.transform.Find("UI/Advice"));
+        Assert.Equal(Chapter2Resources.Grapes, Castle.Stocks[0]);
+        Assert.Equal(Chapter2Resources.Nothing, Castle.Stocks[1]);
+        Assert.Equal(0, worker.GetComponent<WorkBase>().GetStocks());
+    }
+
+    // A saved game at section 0 with these stocks, Jeanne in the studio and the resources given.
+    static Action<SaveManager> Saved(Chapter2Resources[] stocks, float spirit = 0, float trash = 0, int section = 0, string position = "(69.00, 25.00, -4.00)") => save =>
+    {
+        save.SaveSectionChapter2(section);
+        save.SaveChapter2Stocks(stocks);
+        save.SaveChapter2PlayerInfo(position);
+        save.SaveChapter2Resources(300, spirit, trash);
+    };
+
+    static Chapter2Resources[] Holding(Chapter2Resources resource, int count) => Enumerable.Range(0, 6).Select(i => i < count ? resource : Chapter2Resources.Nothing).ToArray();
+
+    [Fact]
+    public void SellingPostTakesUpToThreeGoodsAndItsSellerEarnsForThem()
+    {
+        Castle.Open(save: Saved(Holding(Chapter2Resources.Grapes, 4)));
+        Worker seller = Castle.Hire(1);
+        Castle.Cross(9);
+        Castle.Cross(3);
+        WorkPlace post = Castle.Find<WorkPlace>("Selling_0");
+        Castle.Click(post.transform.Find("UI/Shop"));
+        Assert.Equal(3, post.stocks);
+        Assert.Single(Castle.Stocks, Chapter2Resources.Grapes);
+        Castle.Assign("Selling_0");
+        Assert.True(Castle.Until(() => seller.myCurrentState == Worker.myStates.Ready && seller.GetComponent<WorkBase>().GetStocks() == 3, 120));
+        Assert.Equal(0, post.stocks);
+        Castle.Click(seller.transform.Find("UI/Advice"));
+        Assert.Equal(300 - 10 + 60, Castle.Money);
+    }
+
+    [Fact]
+    public void NunFedThreeBasketsAtSunsetRaisesTheSpirit()
+    {
+        GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.FoodBasket, 3)));
+        Transform nun = Castle.Find<Canvas>("Canvas").transform.Find("Nun");
+        Assert.True(Castle.Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
+        Assert.Equal(DayTimes.Sunset, game.GetComponent<DayTimeManager>().currentDayTime);
+        Castle.Click(nun);
+        Assert.Equal(Holding(Chapter2Resources.Nothing, 0), Castle.Stocks);
+        Assert.Equal(50, game.spiritAmount);
+    }
+}

@@ -1,0 +1,353 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityStandIn;
+using Xunit;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Opens chapter 4's plague city as the program's start registers it, and plays what the tests need of the input
+/// and of the physics the stand-in has none of: a click on an element, and the trigger messages of two touching
+/// colliders.
+/// </summary>
+static class City
+{
+    public static StringWriter Log;
+    public static Chapter4GameManager Game => Object.FindObjectOfType<Chapter4GameManager>();
+    public static Founder Founder => Object.FindObjectOfType<AvatarManager>().CurrentPlayerSelected.GetComponent<Founder>();
+    public static DayController Day => Get<DayController>(Game, "dayController");
+    public static int Life => Get<int>(Get<PlagueController>(Game, "plagueController"), "currentLife");
+
+    /// <summary>
+    /// A PlayerPrefs file holding the given saves; the city is loaded, set as the inspector would (the tutorial off
+    /// unless asked, each part of the day lasting the given seconds), then started.
+    /// </summary>
+    public static void Open(bool tutorial = false, float section = 20, string prefs = null, Action inspector = null, params (string key, string value)[] saves)
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+        Host.Reset();
+        Host.FrameSeconds = 0.05f;
+        Host.Log = Log = new StringWriter();
+        Constants.IsAudioActive = Constants.IsMusicActive = true;
+        foreach ((string key, string value) in saves) PlayerPrefs.SetString(key, value);
+        Program.Register();
+        Chapter4Scenes.Register();
+        SceneManager.LoadScene("Chapter4");
+        Host.SetField(Game, "disableTutorial", !tutorial);
+        foreach (string part in new[] { "morning", "midday", "sunset", "night" })
+            Host.SetField(Object.FindObjectOfType<DayTimeController>(), part, section);
+        inspector?.Invoke();
+        Host.Step();
+    }
+
+    public static T Get<T>(object target, string field)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
+                return (T)f.GetValue(target);
+        throw new MissingFieldException(field);
+    }
+
+    public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
+
+    public static IconBehaviour Icon(PlaceInsideAction action) => Get<IconBehaviour[]>(Object.FindObjectOfType<PlacesInsideManager>(), "actionIcons").First(i => i.name == "Icon_" + action);
+
+    public static bool Until(Func<bool> condition, float seconds = 60) => Host.StepUntil(condition, (int)(seconds / Host.FrameSeconds));
+
+    // What the physics raises on two touching colliders: each one's scripts get the other's collider.
+    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
+    {
+        foreach ((Component self, Component other) in new[] { (a, b), (b, a) })
+            foreach (MonoBehaviour script in self.GetComponents<MonoBehaviour>())
+                for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                    if (t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is MethodInfo m)
+                    {
+                        m.Invoke(script, new object[] { other.GetComponent<Collider>() });
+                        break;
+                    }
+    }
+
+    // A click on the ground: the founder walks there.
+    public static void Walk(Vector3 to)
+    {
+        PlayerAgentMovement founder = Founder.GetComponent<PlayerAgentMovement>();
+        founder.Movement(to);
+        Assert.True(Until(() => Vector3.Distance(founder.transform.position, to) < 0.1f));
+    }
+
+    // The founder walks up to someone, who talks to her, and clicks them.
+    public static void Talk(CitizenController citizen)
+    {
+        Walk(citizen.transform.position + Vector3.right * 4);
+        Touch(Founder, citizen);
+        citizen.CitizenBehaviour.OnPointerClick(null);
+    }
+
+    // The founder talks to a citizen of the type on the street, who then follows her.
+    public static CitizenController Recruit(CitizenType type)
+    {
+        CitizenController citizen = Object.FindObjectsOfType<CitizenController>().First(c => c.Type == type);
+        Talk(citizen);
+        Assert.True(Until(() => Founder.HasFollower));
+        return citizen;
+    }
+
+    public static InteractableCompass Compass(DestinationData destination) =>
+        Object.FindObjectsOfType<InteractableCompass>().First(c => c.gameObject.GetInstanceID() == destination.ID);
+
+    // The founder stands on the door of the follower's shelter and clicks the compass that points there.
+    public static void Deliver(string door)
+    {
+        Door shelter = Find<Door>(door);
+        Walk(shelter.transform.position + Vector3.right);
+        Touch(Founder, shelter);
+        Compass(Founder.CurrentDestinationData).OnPointerClick(null);
+        Assert.True(Until(() => !Founder.HasFollower));
+        Touch(Founder, shelter, "OnTriggerExit");
+    }
+
+    // The founder walks up to a door, which takes her to its other side behind the fade.
+    public static void Cross(string name)
+    {
+        Door door = Find<Door>(name);
+        Walk(door.transform.position + Vector3.right);
+        Touch(Founder, door);
+        Vector3 to = Get<Transform>(door, "destination").position;
+        Assert.True(Until(() => Founder.transform.position == to && Founder.GetComponent<PlayerAgentMovement>().canMove));
+        Touch(Founder, door, "OnTriggerExit");
+    }
+
+    // A click on a care task's icon; the founder walks to it and does the task.
+    public static void Care(PlaceInsideAction action)
+    {
+        Icon(action).OnPointerClick(null);
+        Assert.True(Until(() => Get<float>(Founder.GetComponent<ActionOrphansController>(), "workMax") > 0 || Get<float>(Founder.GetComponent<ActionSickController>(), "workMax") > 0
+            || Get<float>(Founder.GetComponent<ActionHomelessController>(), "workMax") > 0));
+        Assert.True(Until(() => Founder.GetComponent<PlayerAgentMovement>().canMove));
+    }
+}
+
+public class Chapter4Tests : IDisposable
+{
+    public void Dispose()
+    {
+        Host.FrameSeconds = 1f / 60f;
+        Assert.DoesNotContain("Exception", City.Log.ToString());
+    }
+
+    [Fact]
+    public void ADayRunsItsSectionsPopulatesTheStreetAndEndsOnThePlagueMeter()
+    {
+        City.Open(section: 4);
+        Material night = City.Get<Material>(Object.FindObjectOfType<RoomManager>(), "nightMaterial");
+        Assert.Equal(3, Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable));
+        Assert.InRange(Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand").eulerAngles.z, 80, 90);
+        Host.StepSeconds(2);
+        Assert.True(City.Icon(PlaceInsideAction.FeedOrphan).gameObject.activeSelf);
+        Host.StepSeconds(11);
+        Assert.Equal(1, night.GetFloat("_Night_Switch"));
+        Assert.True(City.Until(() => Object.FindObjectOfType<CorpseCollector>() != null));
+        Assert.True(City.Until(() => City.Day.CurrentDay == 1));
+        Assert.Equal(500 - 100 - 3 * 10, City.Life);
+        Assert.True(City.Until(() => night.GetFloat("_Night_Switch") == 0 && Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
+    }
+
+    [Fact]
+    public void ThePlagueBoundsEndTheChapterInGameOverOrTheOutro()
+    {
+        City.Open(section: 2, inspector: () => Host.SetField(City.Game, "plagueLife", 200));
+        Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "GameOver"));
+
+        City.Open(inspector: () => Host.SetField(City.Game, "plagueLife", 100));
+        Object.FindObjectOfType<MouseInputManager>().LordClicked(GameObject.Find("Lord0"));
+        Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "C4_2(Outro)"));
+    }
+
+    [Fact]
+    public void TheFounderWalksWhereSheIsClickedAndWhereTheCompassSendsHer()
+    {
+        City.Open();
+        City.Walk(new Vector3(-8, 0, 0));
+        Vector3 to = new Vector3(10, 0, 0);
+        Object.FindObjectOfType<GameplayManager>().OnIconClickedMovement(to);
+        Assert.True(City.Until(() => City.Founder.transform.position == to));
+    }
+
+    [Fact]
+    public void ATalkedCitizenFollowsTheFounderToHerShelterThroughItsDoorAndTheCompass()
+    {
+        City.Open();
+        CitizenController orphan = City.Recruit(CitizenType.Orphan);
+        Assert.Equal(3.5f, Mathf.Abs(City.Founder.transform.position.x - orphan.transform.position.x), 2);
+        Assert.NotNull(City.Founder.CurrentDestinationData.ID);
+        City.Walk(orphan.transform.position + Vector3.left * 20);
+        Assert.True(City.Until(() => Vector3.Distance(orphan.transform.position, City.Founder.transform.position) <= 5));
+
+        City.Deliver("OrphanageDoor");
+        Assert.Single(City.Find<Room>("OrphanageDoor").folk, e => e.entity.activeSelf);
+        Assert.True(PlacesOutsideManager.Package.actions.Single(a => a.type == PlaceOutsideAction.PickOrphan).Complete);
+        Assert.True(City.Until(() => City.Life == 500 + 10 + 10));
+        Assert.False(orphan.gameObject.activeSelf);
+        Assert.Equal("1/1", Object.FindObjectOfType<UIManagerChapter4>().transform.Find("OrphansCount").GetComponent<TMPro.TMP_Text>().text);
+    }
+
+    [Fact]
+    public void AFollowerIsTakenInOnlyAtHerOwnShelter()
+    {
+        City.Open();
+        CitizenController orphan = City.Recruit(CitizenType.Orphan);
+        City.Cross("RefugeDoor");
+        Assert.True(City.Until(() => Vector3.Distance(orphan.transform.position, City.Founder.transform.position) <= 5));
+        Assert.True(City.Founder.HasFollower);
+        Assert.DoesNotContain(City.Find<Room>("RefugeDoor").folk, e => e.entity.activeSelf);
+    }
+
+    [Fact]
+    public void ADoorTakesTheFounderIntoHerShelterAndBackToTheStreet()
+    {
+        City.Open();
+        SmartCompassController compass = Object.FindObjectOfType<SmartCompassController>();
+        City.Cross("OrphanageDoor");
+        Assert.Equal(new Vector3(-20, 100, 0), City.Founder.transform.position);
+        Assert.Equal((SmartCompassController.Environment.Indoor, DoorType.Orphanage), (compass.CurrentEnvironment, compass.CurrentDoorType));
+        City.Cross("OrphanageExit");
+        Assert.Equal(new Vector3(-16, 0, 0), City.Founder.transform.position);
+        Assert.Equal(SmartCompassController.Environment.Outdoor, compass.CurrentEnvironment);
+    }
+
+    [Fact]
+    public void ACareTaskInsideAShelterIsDoneOnceADay()
+    {
+        City.Open(section: 8);
+        IconBehaviour feed = City.Icon(PlaceInsideAction.FeedOrphan);
+        Assert.True(City.Until(() => feed.gameObject.activeSelf));
+        City.Cross("OrphanageDoor");
+        City.Care(PlaceInsideAction.FeedOrphan);
+        Assert.Equal(500 + 30, City.Life);
+        Assert.Equal(47.5f, PlacesInsideManager.OrphanagePlace.Progress);
+        Object.FindObjectOfType<PlacesInsideManager>().FireAction(PlaceInsideAction.FeedOrphan);
+        Assert.False(feed.gameObject.activeSelf);
+        Assert.True(City.Until(() => City.Day.CurrentDay == 1 && feed.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void AShelterLowOnSuppliesIsResuppliedFromTheSupplier()
+    {
+        try {
+        City.Open(saves: new[] { ("C4_CurrentOrphans", "0,1") }, inspector: () => { PlayerPrefs.SetInt("C4_CurrentDay", 0); PlayerPrefs.SetInt("C4_CurrentLife", 500); });
+        City.Recruit(CitizenType.Orphan);
+        City.Deliver("OrphanageDoor");
+        Assert.Equal(3, City.Find<Room>("OrphanageDoor").folk.Count(e => e.entity.activeSelf));
+        Assert.Equal(new[] { 0, 1, 2 }, new SaveManager().Chapter4CurrentOrphans);
+        PlacesInsideManager places = Object.FindObjectOfType<PlacesInsideManager>();
+        for (int i = 0; i < 3; i++)
+            places.ExecuteAction(PlaceInsideAction.FeedOrphan);
+        Assert.Equal(27.5f, PlacesInsideManager.OrphanagePlace.Progress);
+        Assert.True(PlacesInsideManager.OrphanagePlace.FoodAlert);
+
+        City.Talk(City.Find<CitizenController>("Supplier"));
+        InventoryController inventory = City.Founder.GetComponent<InventoryController>();
+        Assert.True(City.Until(() => inventory.IsCarrying));
+        Assert.Equal(new[] { PlayerInventoryItems.OrphanResupplies }, inventory.currentItems);
+        City.Cross("OrphanageDoor");
+        City.Talk(City.Find<CitizenController>("OrphanageSuppliesReceiver"));
+        Assert.True(City.Until(() => !inventory.IsCarrying));
+        Assert.Equal(100, PlacesInsideManager.OrphanagePlace.Progress);
+        Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert);
+        } finally { var f = City.Founder; File.WriteAllText("/tmp/ch4/dbg.txt", $"pos={f.transform.position} canMove={f.GetComponent<PlayerAgentMovement>().canMove} agent={f.Agent.enabled} stopped={f.Agent.isStopped} hasPath={f.Agent.hasPath} dest={f.Agent.destination} life={City.Life}\n" + City.Log); }
+    }
+
+    [Fact]
+    public void ALordPausesTheClockWhileVisitedAndRewardsTheCityOnceADay()
+    {
+        City.Open();
+        Transform hand = Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand");
+        MouseInputManager input = Object.FindObjectOfType<MouseInputManager>();
+        input.LordClicked(GameObject.Find("Lord0"));
+        Assert.True(City.Until(() => !City.Founder.GetComponent<PlayerAgentMovement>().canMove));
+        float angle = hand.eulerAngles.z;
+        Host.StepSeconds(2);
+        Assert.Equal(angle, hand.eulerAngles.z);
+        Assert.True(City.Until(() => City.Life == 550));
+        Assert.NotEqual(angle, hand.eulerAngles.z);
+        Assert.Equal((false, true, false), (GameObject.Find("Background_FirstPart").GetComponent<AudioSource>().mute,
+            GameObject.Find("Background_SecondPart").GetComponent<AudioSource>().mute, GameObject.Find("Background_ThirdPart").GetComponent<AudioSource>().mute));
+        input.LordClicked(GameObject.Find("Lord0"));
+        Host.StepSeconds(10);
+        Assert.Equal(550, City.Life);
+    }
+
+    [Fact]
+    public void AFounderIsRecruitedByTalkingToHerAndThenPlayed()
+    {
+        City.Open();
+        AvatarManager avatars = Object.FindObjectOfType<AvatarManager>();
+        PlayerController recruit = avatars.avatars[1];
+        Assert.Equal(PlayerState.NotRecluted, recruit.currentWorkState);
+        City.Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(recruit.transform);
+        Assert.True(City.Until(() => recruit.currentWorkState == PlayerState.Available));
+        Assert.Equal("Player", recruit.tag);
+
+        City.Touch(recruit, Object.FindObjectsOfType<RoomController>().First());
+        avatars.SelectedAvatar(1);
+        Assert.Equal(recruit.GetComponent<Founder>(), City.Founder);
+        Assert.Equal((true, false), (recruit.GetComponent<Founder>().IsActive, avatars.avatars[0].GetComponent<Founder>().IsActive));
+        City.Walk(recruit.transform.position + Vector3.right * 5);
+    }
+
+    [Fact]
+    public void TheTutorialShowsEachShelterAndTheRecruitThenStartsThePlay()
+    {
+        City.Open(tutorial: true, section: 200);
+        TutorialManagerChapter4Deluxe tutorial = Object.FindObjectOfType<TutorialManagerChapter4Deluxe>();
+        foreach ((CitizenType type, string shelter, PlaceInsideAction task) in new[]
+        {
+            (CitizenType.Sick, "Nursery", PlaceInsideAction.FeedSick_0), (CitizenType.Orphan, "Orphanage", PlaceInsideAction.FeedOrphan),
+            (CitizenType.Homeless, "Refuge", PlaceInsideAction.FeedHomeless),
+        })
+        {
+            Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Any(c => c.Type == type && c.Recruitable)));
+            Assert.True(City.Until(() => City.Founder.GetComponent<PlayerAgentMovement>().canMove && !Object.FindObjectOfType<MouseInputManager>().cannotInteract));
+            City.Recruit(type);
+            City.Deliver(shelter + "Door");
+            City.Cross(shelter + "Door");
+            Assert.True(City.Until(() => City.Icon(task).gameObject.activeSelf));
+            City.Care(task);
+            City.Cross(shelter + "Exit");
+        }
+        PlayerController recruit = Object.FindObjectOfType<AvatarManager>().avatars[1];
+        Assert.True(City.Until(() => !Object.FindObjectOfType<MouseInputManager>().cannotInteract && Object.FindObjectOfType<MouseInputManager>().enabled));
+        City.Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(recruit.transform);
+        Assert.True(City.Until(() => Chapter4GameManager.TutorialCompleted));
+        Assert.False(tutorial.gameObject.activeSelf);
+        Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
+    }
+
+    [Fact]
+    public void TheDaysSaveLetsContinueResumeTheChapter()
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+        City.Open(section: 2, prefs: prefs);
+        Assert.True(City.Until(() => City.Day.CurrentDay == 2));
+        (int day, int life) = (new SaveManager().Chapter4CurrentDay, new SaveManager().Chapter4CurrentLife);
+        Assert.Equal((1, 500 - 2 * 130), (day, life));
+
+        PlayerPrefs.SetInt("ChapterProcess", 4);
+        SceneManager.sceneLoaded += Debug;
+        SceneManager.LoadScene("Main");
+        Host.Step();
+        Program.Press("continue");
+        Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "Chapter4" && City.Game && City.Day != null));
+        SceneManager.sceneLoaded -= Debug;
+        Assert.Equal((day, life), (City.Day.CurrentDay, City.Life));
+    }
+
+    // The inspector's debug setting that skips the tutorial in the scene the menu loads.
+    static void Debug(Scene scene, LoadSceneMode mode)
+    {
+        if (City.Game) Host.SetField(City.Game, "disableTutorial", true);
+    }
+}
