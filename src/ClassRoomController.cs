@@ -333,6 +333,7 @@ public class ClassRoomController : InteractuableObjectBase
             // starting another.
             CurrentTeacherInRoom.HasEnteredClass = true;
             CurrentTeacherInRoom.Students.Clear();
+            CurrentTeacherInRoom.Followable.CleanAll();
             CurrentTeacherInRoom.ActiveStudents = 0;
             CurrentTeacherInRoom.TurnBody(true);
             // Clearing the teacher frees the room for the next arrival and makes

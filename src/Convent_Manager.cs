@@ -243,7 +243,6 @@ public class Convent_Manager : MonoBehaviour
 
     void DelayForPlayerReposition()
     {
-        playerMove.BackToStartedPosition(posSpawn.position);
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using UnityEngine.Events;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using UnityStandIn;
-using Object = UnityEngine.Object;
 
 public static class Chapter1Scenes
 {

@@ -262,6 +262,7 @@ public static class Chapter2Scenes
         cameras.targetObject = Add("CameraTarget", managers).transform;
 
         GameObject gameManager = Add("GameManager", managers, typeof(DayTimeManager), typeof(SetEffects), typeof(TutorialChapter2Manager), typeof(GameManagerChapter2));
+        Host.SetField(gameManager.GetComponent<SetEffects>(), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
         DayTimeManager day = gameManager.GetComponent<DayTimeManager>();
         day.morningTime = 60;
         day.middleTime = 60;
@@ -453,7 +454,12 @@ public static class Chapter2Scenes
         Transform nurses = UI("Nurses", map.transform).transform;
         Slider Bar(string name) => UI<Slider>("Slider", UI(name, root).transform);
         Text Label(string name) => UI<Text>(name, root);
-        Canvas Canvas(string name) => UI<Canvas>(name, root);
+        Canvas Canvas(string name)
+        {
+            Canvas canvas = UI<Canvas>(name, root);
+            canvas.enabled = false;
+            return canvas;
+        }
         Button assistant = UI<Button>("AssistantButton", root, typeof(Image));
         UI("Alert", assistant.transform, typeof(Image)).SetActive(false);
         Transform stocks = UI("Stocks", root).transform;

@@ -168,7 +168,14 @@ public static class Chapter3Scenes
         Transform bars = Go("PlayerCanvas", horse.transform, typeof(Canvas)).transform;
         HorsePlayerController player = Set(horse.AddComponent<HorsePlayerController>(), "jumpIndicators", Inactives("JumpIndicator", bars, 3).Select(i => i.AddComponent<Image>()).ToArray(),
             "jumpSlider", Bar("JumpSlider", bars, 250, 400), "correctSignals", Inactives("Signal", bars, 2), "jeanneDifferentFaces", Inactives("Face", bars, 2),
-            "jeanneFace", Go("JeanneFace", bars), "buttonImage", Add<Image>("JumpButton", bars), "buttonSprites", Sprites("Button", "ButtonPressed"));
+            "jeanneFace", Go("JeanneFace", bars));
+        // The runner's button counts a tap on each click.
+        if (runner)
+        {
+            Button tap = Go("TapButton", bars, typeof(Image), typeof(Button)).GetComponent<Button>();
+            tap.onClick.AddListener(player.OnUnpressjumpButton);
+            Set(player, "buttonImage", tap.image, "buttonSprites", Sprites("Button", "ButtonPressed"));
+        }
 
         HorseGroundManager grounds = Set(Add<HorseGroundManager>("Grounds", null), "groundPrefab", Resources.Load<GameObject>("Chapter3/Prefabs/Ground"), "distanceToInstantiate", 20f);
         HorseBackgroundsManager[] backgrounds = (type == RunnerType.Chapter3Pursuit ? new[] { "Backgrounds", "Clouds" } : new[] { "Backgrounds" }).Select(n =>
@@ -209,7 +216,7 @@ public static class Chapter3Scenes
             .Concat(day >= 3 ? new[] { Work(Works_Convent_Type.Wash, 3, 2, ItemsType.No_Need) } : new Work_Convent[0])
             .Concat(day >= 5 ? new[] { Work(Works_Convent_Type.Pray, 3, 2, ItemsType.No_Need) } : new Work_Convent[0]).ToArray();
         Work_Convent pail = Work(Works_Convent_Type.Collect, 2, 2, ItemsType.Water);
-        return Set(new Day(), "morning", Part(30, morning), "midday", Part(20, pail), "sunset", Part(20, pail), "night", Part(10, pail));
+        return Set(new Day(), "morning", Part(40, morning), "midday", Part(20, pail), "sunset", Part(20, pail), "night", Part(10, pail));
     }
 
     static CheckPointsConvent CheckPoint(int spirituality, int health)
@@ -265,9 +272,11 @@ public static class Chapter3Scenes
             Set(card, "itemsNeed", new[] { new ItemsNeed(), new ItemsNeed(), new ItemsNeed() }, "itemsIMG", items, "typeActionIMG", Add<Image>("Type", card.transform),
                 "winColor", Color.green, "loseColor", Color.red);
         }
+        Canvas tutorialFrame = Add<Canvas>("TutorialFrame", root);
+        tutorialFrame.enabled = false;
         Set(hud, "spiritAura", Add<Image>("SpiritAura", root), "spiritAuraIndicator", Go("SpiritAuraIndicator", root, typeof(Image), typeof(CanvasGroup)).GetComponent<Image>(),
             "spiritSlider", Bar("Spirit", root, 0, 1), "goodColor", Color.white, "badColor", Color.black, "spiritJeanne", Add<Image>("SpiritJeanne", root),
-            "tutorialCanvas", Add<Canvas>("TutorialFrame", root), "healhtBar", Bar("Health", root, 0, 1), "juanaFace", Sprites("FaceNormal", "FaceCool", "FaceHeat"),
+            "tutorialCanvas", tutorialFrame, "healhtBar", Bar("Health", root, 0, 1), "juanaFace", Sprites("FaceNormal", "FaceCool", "FaceHeat"),
             "imgInventory", Enumerable.Range(0, 3).Select(i => Add<Image>("Basket" + i, root)).ToArray(), "healhtImg", Add<Image>("HealthFace", root));
         return hud;
     }
@@ -284,12 +293,12 @@ public static class Chapter3Scenes
         Set(Add<SpritePool>("SpritePool", null), "sprites", Sprites("No_Need", "Water"));
 
         GameObject nun = Go("Nun", null, typeof(Animator), typeof(NunReciever));
-        nun.transform.position = new Vector3(-20, 0, -3);
+        nun.transform.position = new Vector3(-6, 0, -3);
         Set(nun.GetComponent<NunReciever>(), "basket", Go("Basket", nun.transform));
         ManagerWorksLocations spots = Add<ManagerWorksLocations>("WorkSpots", null);
-        WorkSpot("Laundry", spots.transform, new Vector3(20, 0, -3), Works_Convent_Type.Wash, ItemsType.No_Need, AnimationConvent.Wash);
-        WorkSpot("Chapel", spots.transform, new Vector3(40, 0, -3), Works_Convent_Type.Pray, ItemsType.No_Need, AnimationConvent.Pray);
-        WorkSpot("Well", spots.transform, new Vector3(60, 0, -3), Works_Convent_Type.Collect, ItemsType.Water, AnimationConvent.Gather);
+        WorkSpot("Laundry", spots.transform, new Vector3(4, 0, -3), Works_Convent_Type.Wash, ItemsType.No_Need, AnimationConvent.Wash);
+        WorkSpot("Chapel", spots.transform, new Vector3(8, 0, -3), Works_Convent_Type.Pray, ItemsType.No_Need, AnimationConvent.Pray);
+        WorkSpot("Well", spots.transform, new Vector3(12, 0, -3), Works_Convent_Type.Collect, ItemsType.Water, AnimationConvent.Gather);
         WorkSpot("NunBasket", spots.transform, nun.transform.position + Vector3.right, Works_Convent_Type.Collect, ItemsType.No_Need, AnimationConvent.Leave, nun.GetComponent<NunReciever>());
 
         DoorManager doors = Add<DoorManager>("Doors", null);

@@ -219,6 +219,17 @@ public static class Chapter5Scenes
             ("teachersXpToLvl", new[] { 8, 8, 8, 8, 8 }), ("studentsXpToLvl", 3), ("classTimeController", 20),
         })
             Host.SetField(manager, field, value);
+
+        // The HUD's buttons call what their OnClick calls in the inspector.
+        Button Button(string path) => ui.transform.Find("Gameplay/" + path).GetComponent<Button>();
+        Button("GoToProcession").onClick.AddListener(manager.OnGoToProcessionBtnPressed);
+        Button("ExitProcession").onClick.AddListener(manager.OnExitOfProccesionBtnPressed);
+        Button("Pause").onClick.AddListener(manager.PauseButton);
+        for (int i = 1; i <= 5; i++)
+        {
+            int region = i;
+            Button($"Regions/Region{i}/Button").onClick.AddListener(() => procession.OnRegionBtnPressed(region));
+        }
     }
 
     // A room: its lights for each time of day and its virtual camera under the room's root.
@@ -319,6 +330,7 @@ public static class Chapter5Scenes
         Transform gameplay = UI("Gameplay", ui.transform, typeof(CanvasGroup)).transform;
         Transform regions = UI("Regions", gameplay).transform;
         GameObject counter = UI("StudentsCounter", gameplay);
+        UI("Pause", gameplay, typeof(Image), typeof(Button));
         foreach ((string field, object value) in new (string, object)[]
         {
             ("clockHand", UI("ClockHand", UI("Clock", gameplay).transform, typeof(Image))), ("clockHandAnimation", UI("ClockHandAnimation", gameplay, typeof(Image))),

@@ -72,6 +72,11 @@ public static class Program
         }
         Host.RegisterPrefab("Common/UI/CanvasLoading", () => new GameObject("CanvasLoading", typeof(Canvas), typeof(UIController)));
         Host.RegisterPrefab("Common/UI/CanvasSettings", BuildSettings);
+        Chapter1Scenes.Register();
+        Chapter2Scenes.Register();
+        Chapter3Scenes.Register();
+        Chapter4Scenes.Register();
+        Chapter5Scenes.Register();
     }
 
     /// <summary>

@@ -13,13 +13,12 @@ using Object = UnityEngine.Object;
 // animation events would send, which the stand-in does not simulate.
 static class Ch1
 {
-    // A fresh run: own PlayerPrefs file, the program's scenes, and the chapter's statics at the given level and process.
+    // A fresh run: own PlayerPrefs file, the program's scenes (chapter 1's among them), and the chapter's statics at the given level and process.
     public static void Reset(int level, int process)
     {
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
         Host.Reset();
         Program.Register();
-        Chapter1Scenes.Register();
         Level1Manager.playerLevel = level;
         Level1Manager.playerProcess = process;
         typeof(PlayerAgentMovement).GetField("passedAway", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);

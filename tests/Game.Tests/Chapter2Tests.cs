@@ -36,7 +36,6 @@ static class Castle
         GameManagerChapter2.sectionId = section;
         save?.Invoke(new SaveManager());
         Program.Register();
-        Chapter2Scenes.Register();
         SceneManager.LoadScene("Chapter2");
         inspector?.Invoke(Game);
         Host.Step(2);
@@ -88,6 +87,7 @@ static class Castle
     public static void Cross(int door)
     {
         DoorBehaviour from = Object.FindObjectOfType<DoorManager>().GetCustomDoor(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
+        Assert.True(Until(() => Player.canMove));
         Player.MoveTowards(from.transform, from);
         Assert.True(Until(() => !Player.Agent.hasPath && Vector3.Distance(Player.transform.position, from.transform.position) < 1));
         Touch(Player, from);
@@ -213,11 +213,155 @@ public class Chapter2Tests : IDisposable
     public void NunFedThreeBasketsAtSunsetRaisesTheSpirit()
     {
         GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.FoodBasket, 3)));
-        Transform nun = Castle.Find<Canvas>("Canvas").transform.Find("Nun");
+        Transform nun = Castle.Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
         Assert.True(Castle.Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
         Assert.Equal(DayTimes.Sunset, game.GetComponent<DayTimeManager>().currentDayTime);
         Castle.Click(nun);
         Assert.Equal(Holding(Chapter2Resources.Nothing, 0), Castle.Stocks);
         Assert.Equal(50, game.spiritAmount);
+    }
+
+    [Fact]
+    public void GastonFetchesAWorkersGoodsForJeanneAndHisGoldIsTaken()
+    {
+        Castle.Open();
+        GastonAI gaston = Object.FindObjectOfType<GastonAI>();
+        Worker harvester = Castle.Hire(1);
+        Castle.Cross(9);
+        Castle.Cross(2);
+        Castle.Assign("Harvest_0");
+        Castle.Cross(5);
+        Assert.True(Castle.Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0, 90));
+        Castle.Find<UIGameplay>("UIGameplay").SetOfficeToCheck(0);
+        Assert.True(Castle.Until(() => Castle.Stocks[0] == Chapter2Resources.Grapes));
+        Assert.Contains(gaston.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+
+        Assert.Equal(3, gaston.stocks);
+        int money = Castle.Money;
+        Castle.Touch(gaston, Castle.Player);
+        Castle.Click(gaston.transform.Find("Model/Canvas/Wait/Gaston"));
+        Assert.Equal(money + 50, Castle.Money);
+        Assert.Equal(0, gaston.stocks);
+    }
+
+    [Fact]
+    public void GastonsLetterIsFoundBySearchingWhereItIsHidden()
+    {
+        GameManagerChapter2 game = Castle.Open();
+        DayTimeManager day = game.GetComponent<DayTimeManager>();
+        SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => Castle.Get<bool>(p, "iHaveTheLetter"));
+        Castle.Click(place);
+        Assert.True(Castle.Until(() => !Castle.Player.Agent.hasPath));
+        Castle.Touch(place.GetComponentInChildren<NearObjectTrigger>(), Castle.Player);
+        Castle.Touch(Castle.Player, place, "OnTriggerStay");
+        Assert.True(Castle.Until(() => !day.continueDay));
+        Assert.Single(Object.FindObjectsOfType<SearchPlace>());
+        Assert.True(Castle.Until(() => day.continueDay && Castle.Player.canMove));
+    }
+
+    [Fact]
+    public void AssistantOpensHerMapOfTheWorkersAndClosesIt()
+    {
+        GameManagerChapter2 game = Castle.Open();
+        Worker worker = Castle.Hire(0);
+        Castle.Cross(9);
+        Castle.Assign("HouseKeeping_0");
+        Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Working));
+        game.AssistantCall();
+        GameObject map = Castle.Get<GameObject>(Castle.Find<UIGameplay>("UIGameplay"), "map");
+        Assert.True(map.activeSelf);
+        Assert.True(map.transform.Find("HouseKeeper0").gameObject.activeSelf);
+        Assert.False(map.transform.Find("HouseKeeper1").gameObject.activeSelf);
+        Assert.False(map.transform.Find("Nurses").gameObject.activeSelf);
+        game.AssistantClose();
+        Assert.False(map.activeSelf);
+    }
+
+    [Fact]
+    public void NextDayBringsAWorkerAndItsBannerMarksThePastDays()
+    {
+        GameManagerChapter2 game = Castle.Open(inspector: Castle.ShortDay);
+        Canvas banner = Castle.Find<Canvas>("DayTimeText");
+        Assert.True(Castle.Until(() => banner.enabled));
+        Assert.Equal(2, Castle.Section(game, 0).daysNumber);
+        Image[] days = banner.GetComponentsInChildren<Image>();
+        Assert.Equal(3, days.Length);
+        Assert.Equal("UI_DaysFinished", days[0].sprite.name);
+        Assert.Null(days[2].sprite);
+        Assert.True(Castle.Find<Worker>("Worker2").gameObject.activeSelf);
+    }
+
+    // The first day ends at once and is the section's last.
+    static void LastDay(GameManagerChapter2 game)
+    {
+        Castle.ShortDay(game);
+        Castle.Section(game, GameManagerChapter2.sectionId).daysNumber = 1;
+    }
+
+    [Fact]
+    public void SectionEndedWithEnoughSpiritGoesThroughItsInterludeToTheNextAndIsSaved()
+    {
+        GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.Grapes, 2), spirit: 100), inspector: LastDay);
+        Worker idle = Castle.Hire(0);
+        Assert.True(Castle.Until(() => SceneManager.GetSceneByName("TimeLaps").isLoaded));
+        Assert.Equal(1, GameManagerChapter2.sectionId);
+        Assert.Equal(1, new SaveManager().LoadSectionChapter2());
+        Assert.Equal(Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
+        Assert.False(idle.gameObject.activeSelf);
+        Assert.True(Castle.Until(() => !SceneManager.GetSceneByName("TimeLaps").isLoaded && game.GetComponent<DayTimeManager>().continueDay));
+        Assert.True(Castle.Player.transform.Find("JeannePregnant").gameObject.activeSelf);
+        Assert.True(Castle.Find<Worker>("Worker0").transform.parent.name == "Pool_Section1");
+    }
+
+    [Fact]
+    public void ContinueLoadsTheSavedSectionStocksPositionAndResourcesInAnyCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (string name in new[] { "en-US", "de-DE" })
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                Vector3 position = new Vector3(12.5f, 3.25f, -4);
+                GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.FoodBasket, 2), 40, 20, 2, position.ToString()));
+                Assert.Equal(2, GameManagerChapter2.sectionId);
+                Assert.Equal(Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
+                Assert.Equal(position, Castle.Player.transform.position);
+                Assert.Equal(40, game.spiritAmount);
+                Assert.InRange(Castle.Get<float>(game, "trashAmount"), 20, 20.1f);
+                Assert.True(Castle.Player.transform.Find("JeanneAged").gameObject.activeSelf);
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void LastSectionEndedWithEnoughSpiritWinsTheChapter()
+    {
+        Castle.Open(save: Saved(Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5), inspector: LastDay);
+        for (int i = 0; i < 20; i++) { Host.StepSeconds(1); var d = Castle.Game.GetComponent<DayTimeManager>(); Castle.DebugLog.WriteLine($"t={Time.time} {d.currentDayTime} cont={d.continueDay} m={d.morningTime} n={d.nightTime} sec={GameManagerChapter2.sectionId} sp={Castle.Game.spiritAmount} days={Castle.Section(Castle.Game, GameManagerChapter2.sectionId).daysNumber}"); } //DEBUG
+        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "C2_4"));
+        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "Main"));
+    }
+
+    [Theory]
+    [InlineData(0)]
+    [InlineData(1)]
+    [InlineData(2)]
+    public void GameIsLostOnTrashSpiritOrMoneyWithItsCinematic(int way)
+    {
+        GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.Nothing, 0), trash: way == 0 ? 99.9f : 0), inspector: g =>
+        {
+            LastDay(g);
+            Castle.Section(g, 0).startMoney = way == 2 ? 0 : 300;
+        });
+        TimelineInGameplay lost = Castle.Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
+        Assert.True(Castle.Until(() => lost.gameObject.activeSelf));
+        Assert.Single(Castle.Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
+        Assert.False(Castle.Player.canMove);
+        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "GameOver"));
     }
 }

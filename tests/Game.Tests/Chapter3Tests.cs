@@ -20,6 +20,7 @@ public class Chapter3Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
             Host.Reset();
+            if (Environment.GetEnvironmentVariable("CH3LOG") is string log) { var w = new StreamWriter(log, true) { AutoFlush = true }; Host.Log = w; }
             Constants.IsAudioActive = Constants.IsMusicActive = Constants.IsTutorialsActive = true;
             foreach ((string key, int value) in saves) PlayerPrefs.SetInt(key, value);
             Program.Register();
@@ -78,8 +79,7 @@ public class Chapter3Tests
             Host.StepUntil(() => Field<bool>(horse, "timeToPress"));
             for (int i = 0; i < taps; i++)
             {
-                horse.OnPressjumpButton();
-                horse.OnUnpressjumpButton();
+                Field<Image>(horse, "buttonImage").GetComponent<Button>().OnPointerClick(null);
                 Host.Step();
             }
             Host.StepUntil(() => Distance(horse, obstacle) <= 1);
@@ -151,6 +151,8 @@ public class Chapter3Tests
         Chapter3.Load("HorseGameplay");
         Assert.True(Chapter3.Ridden());
         RunnerGameManager first = Chapter3.Find<RunnerGameManager>();
+        // The horse runs into the first obstacle without jumping.
+        Host.StepUntil(() => Chapter3.Distance(Chapter3.Horse, Chapter3.Obstacle(0)) <= 1);
         Chapter3.Send(Chapter3.Horse, "OnTriggerEnter2D", Chapter3.Obstacle(0).GetComponent<Collider2D>());
         Assert.True(Host.StepUntil(() => Chapter3.Find<RunnerGameManager>() != first, 600));
 

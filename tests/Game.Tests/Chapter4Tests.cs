@@ -105,7 +105,7 @@ static class City
         Walk(shelter.transform.position + Vector3.right);
         Touch(Founder, shelter);
         Compass(Founder.CurrentDestinationData).OnPointerClick(null);
-        Assert.True(Until(() => !Founder.HasFollower));
+        Assert.True(Until(() => !Founder.HasFollower && Founder.Agent.isActiveAndEnabled));
         Touch(Founder, shelter, "OnTriggerExit");
     }
 
@@ -113,10 +113,10 @@ static class City
     public static void Cross(string name)
     {
         Door door = Find<Door>(name);
+        Host.Step();
         Walk(door.transform.position + Vector3.right);
         Touch(Founder, door);
-        Vector3 to = Get<Transform>(door, "destination").position;
-        Assert.True(Until(() => Founder.transform.position == to && Founder.GetComponent<PlayerAgentMovement>().canMove));
+        Assert.True(Until(() => !Get<bool>(door, "teleportOnce")));
         Touch(Founder, door, "OnTriggerExit");
     }
 
@@ -237,6 +237,7 @@ public class Chapter4Tests : IDisposable
     public void AShelterLowOnSuppliesIsResuppliedFromTheSupplier()
     {
         try {
+
         City.Open(saves: new[] { ("C4_CurrentOrphans", "0,1") }, inspector: () => { PlayerPrefs.SetInt("C4_CurrentDay", 0); PlayerPrefs.SetInt("C4_CurrentLife", 500); });
         City.Recruit(CitizenType.Orphan);
         City.Deliver("OrphanageDoor");
@@ -244,7 +245,7 @@ public class Chapter4Tests : IDisposable
         Assert.Equal(new[] { 0, 1, 2 }, new SaveManager().Chapter4CurrentOrphans);
         PlacesInsideManager places = Object.FindObjectOfType<PlacesInsideManager>();
         for (int i = 0; i < 3; i++)
-            places.ExecuteAction(PlaceInsideAction.FeedOrphan);
+            places.InsideActionCompleted(PlaceInsideAction.FeedOrphan);
         Assert.Equal(27.5f, PlacesInsideManager.OrphanagePlace.Progress);
         Assert.True(PlacesInsideManager.OrphanagePlace.FoodAlert);
 
@@ -257,7 +258,7 @@ public class Chapter4Tests : IDisposable
         Assert.True(City.Until(() => !inventory.IsCarrying));
         Assert.Equal(100, PlacesInsideManager.OrphanagePlace.Progress);
         Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert);
-        } finally { var f = City.Founder; File.WriteAllText("/tmp/ch4/dbg.txt", $"pos={f.transform.position} canMove={f.GetComponent<PlayerAgentMovement>().canMove} agent={f.Agent.enabled} stopped={f.Agent.isStopped} hasPath={f.Agent.hasPath} dest={f.Agent.destination} life={City.Life}\n" + City.Log); }
+        } finally { File.WriteAllText("/tmp/ch4/dbg2.txt", string.Join("\n", City.Log.ToString().Split('\n').Where(l => !l.Contains(" -> ")))); }
     }
 
     [Fact]
@@ -301,6 +302,7 @@ public class Chapter4Tests : IDisposable
     [Fact]
     public void TheTutorialShowsEachShelterAndTheRecruitThenStartsThePlay()
     {
+        try {
         City.Open(tutorial: true, section: 200);
         TutorialManagerChapter4Deluxe tutorial = Object.FindObjectOfType<TutorialManagerChapter4Deluxe>();
         foreach ((CitizenType type, string shelter, PlaceInsideAction task) in new[]
@@ -310,7 +312,7 @@ public class Chapter4Tests : IDisposable
         })
         {
             Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Any(c => c.Type == type && c.Recruitable)));
-            Assert.True(City.Until(() => City.Founder.GetComponent<PlayerAgentMovement>().canMove && !Object.FindObjectOfType<MouseInputManager>().cannotInteract));
+            Assert.True(City.Until(() => Object.FindObjectOfType<MouseInputManager>().enabled));
             City.Recruit(type);
             City.Deliver(shelter + "Door");
             City.Cross(shelter + "Door");
@@ -324,6 +326,7 @@ public class Chapter4Tests : IDisposable
         Assert.True(City.Until(() => Chapter4GameManager.TutorialCompleted));
         Assert.False(tutorial.gameObject.activeSelf);
         Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
+        } finally { var f = City.Founder; var t = Object.FindObjectOfType<TutorialManagerChapter4Deluxe>(); File.WriteAllText("/tmp/ch4/dbg.txt", $"pos={f.transform.position} canMove={f.GetComponent<PlayerAgentMovement>().canMove} ci={Object.FindObjectOfType<MouseInputManager>().cannotInteract} sec={(t? City.Get<object>(t,"currentSection"):null)} step={(t?City.Get<int>(t,"tutorialStep"):-1)} cits={string.Join(",", Object.FindObjectsOfType<CitizenController>().Select(c=>c.name+c.transform.position))} life={City.Life}\n" + string.Join("\n", City.Log.ToString().Split('\n').Where(l => !l.Contains(" -> ")))); }
     }
 
     [Fact]

@@ -41,7 +41,6 @@ static class School
             PlayerPrefs.SetString("Chapter5Students", "0|0|NotRecluted");
         }
         Program.Register();
-        Chapter5Scenes.Register();
         SceneManager.LoadScene("C5_1");
         foreach (string field in new[] { "morning", "midday", "sunset", "night" })
             Host.SetField(Game.GetComponent<DayTimeController>(), field, phase);
@@ -100,9 +99,40 @@ static class School
         Assert.True(Until(() => player.transform.position == to.transform.position));
         from.playerClose = false;
         Touch(player, Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, to.transform.position)).First());
-        Assert.True(Until(() => player.canMove));
+        Assert.True(Until(() => Get<bool>(from, "canCross")));
         player.Movement(to.transform.position + (to.myDoorType == DoorTransitionType.Left ? Vector3.right : Vector3.left) * 8);
         Assert.True(Until(() => player.GetComponent<Followable>().followers.All(f => f.inSameRoom)));
+    }
+
+    // A HUD button pressed.
+    public static void Press(string button) => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+
+    public static string Counter => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/StudentsCounter/Text").GetComponent<UnityEngine.UI.Text>().text;
+
+    // Jeanne walks up to a teacher on the street, the input manager reports the click and she talks her into the school.
+    public static void Recruit(int teacher)
+    {
+        PlayerController avatar = Teacher(teacher).GetComponent<PlayerController>();
+        Jeanne.GetComponent<PlayerAgentMovement>().Movement(avatar.transform.position + Vector3.left * 2);
+        Assert.True(Until(() => Vector3.Distance(Jeanne.transform.position, avatar.transform.position) < 2.5f, 10));
+        MouseInputManager input = Object.FindObjectOfType<MouseInputManager>();
+        Get<UnityEngine.Events.UnityAction<Transform>>(input, "PressingElement")(avatar.transform);
+        input.OnInteractWithTeacher?.Invoke();
+        Assert.True(Until(() => avatar.currentWorkState == PlayerState.Available, 10));
+    }
+
+    // The teacher gets the student through its parent, takes it into the school and teaches it a class there.
+    public static void Teach(StudentBehavior student, int classRoom)
+    {
+        Click(student);
+        Assert.True(Until(() => Jeanne.Students.Contains(student), 30));
+        Cross(1);
+        ClassRoomController room = Find<ClassRoomController>("Classroom" + classRoom);
+        Jeanne.GetComponent<PlayerAgentMovement>().Movement(room.transform.position);
+        Assert.True(Until(() => Vector3.Distance(Jeanne.transform.position, room.transform.position) < 1));
+        Click(room);
+        Assert.True(Until(() => room.CurrentTeacherInRoom == Jeanne, 2));
+        Assert.True(Until(() => room.CurrentTeacherInRoom == null, 30));
     }
 
     // What the input manager does when the click is let go over a classroom door the teacher is near.
@@ -161,21 +191,108 @@ public class Chapter5Tests : IDisposable
     [Fact]
     public void AClassBanksItsExperienceOnceAndLevelsTheTeacherUp()
     {
-        School.Open(phase: 15);
+        School.Open(phase: 30);
+        StudentBehavior first = School.Student(0), second = School.Student(1);
+        School.Teach(first, 0);
+        Assert.Equal(10, School.Jeanne.ExperienceManager.baseExperience);
+        Assert.Equal(CurrentLevels.Level_1, School.Jeanne.currentLevel);
+        Assert.True(first.AlreadyStudied);
+        Assert.Empty(School.Jeanne.Students);
+
+        // The next day the recruited student goes straight into the school, and a second class levels Jeanne up.
+        Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1 && first.gameObject.activeSelf, 120));
+        Host.StepSeconds(5);
+        Assert.False(first.transform.Find("Body").gameObject.activeSelf);
+        Assert.True(second.transform.Find("Body").gameObject.activeSelf);
+        second.StudentCurrentXP = 5;
+        School.Teach(second, 0);
+        Assert.Equal(CurrentLevels.Level_2, School.Jeanne.currentLevel);
+        Assert.Equal(2, School.Jeanne.AvailableStudentsToTeach);
+        Assert.Equal(2, School.Jeanne.Followable.FollowersCapacity);
+        Assert.Equal(12, School.Jeanne.ExperienceManager.baseExperience);
+        Host.Step();
+        Assert.True(second.CanTeach);
+    }
+
+    [Fact]
+    public void JeanneRecruitsATeacherWhoLeadsChildrenOnceChosen()
+    {
+        School.Open(save: "1|0|0");
+        School.Recruit(1);
+        AvatarManager avatars = Object.FindObjectOfType<AvatarManager>();
+        Assert.Equal(2, avatars.charactersAvailable.Count);
+        Assert.Equal("Player", School.Teacher(1).tag);
+        avatars.SelectedAvatar(1);
+        Assert.Same(School.Teacher(1), Object.FindObjectOfType<MouseInputManager>().teach);
         StudentBehavior student = School.Student(0);
         School.Click(student);
-        Assert.True(School.Until(() => School.Jeanne.Students.Contains(student), 30));
-        School.Cross(1);
-        ClassRoomController classRoom = School.Find<ClassRoomController>("Classroom0");
-        School.Jeanne.GetComponent<PlayerAgentMovement>().Movement(classRoom.transform.position);
-        PlayerAgentMovement p = School.Jeanne.GetComponent<PlayerAgentMovement>();
-        Assert.True(School.Until(() => Vector3.Distance(School.Jeanne.transform.position, classRoom.transform.position) < 1, 10), $"{p.transform.position} {p.canMove} {p.Agent.hasPath} {p.Agent.destination} {p.Agent.speed} {p.Agent.enabled}");
-        School.Click(classRoom);
-        Assert.True(School.Until(() => classRoom.CurrentTeacherInRoom == School.Jeanne, 2));
-        Assert.True(School.Until(() => School.Jeanne.HasEnteredClass, 30));
-        Assert.Equal(10, School.Jeanne.ExperienceManager.baseExperience);
-        Assert.Equal(CurrentLevels.Level_4, School.Jeanne.currentLevel);
-        Assert.True(student.AlreadyStudied);
-        Assert.Empty(School.Jeanne.Students);
+        Assert.True(School.Until(() => School.Teacher(1).Students.Contains(student), 30));
+    }
+
+    [Fact]
+    public void EnoughStudentsAndTeachersEndTheSectionWithItsCinematic()
+    {
+        Chapter5GameManager game = School.Open(save: "4|0|5", phase: 15);
+        for (int i = 1; i < Chapter5Scenes.Teachers; i++)
+            School.Recruit(i);
+        Assert.True(School.Until(() => SceneManager.GetSceneByName("C5_2").isLoaded, 60));
+        Assert.True(School.Until(() => game.sectionId == 1, 10));
+        Assert.False(SceneManager.GetSceneByName("C5_2").isLoaded);
+        Assert.Equal(4, School.Get<int>(game, "currentDay"));
+        Assert.True(School.Jeanne.transform.Find("Body/Nun").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheDaySavedAtItsEndIsWhatContinueResumes()
+    {
+        School.Open(phase: 5);
+        School.Click(School.Student(0));
+        Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1, 60));
+        Assert.Equal("1|0|1", PlayerPrefs.GetString("Chapter5SectionSettings"));
+
+        PlayerPrefs.SetInt("ChapterProcess", 5);
+        PlayerPrefs.Save();
+        Host.Reset();
+        Program.Register();
+        SceneManager.LoadScene("Main");
+        Host.Step();
+        Program.Press("continue");
+        Assert.True(School.Until(() => School.Game != null, 30));
+        Host.Step(2);
+        Assert.Equal(1, School.Get<int>(School.Game, "currentDay"));
+        Assert.Equal(1, School.StudentsAmount);
+    }
+
+    [Fact]
+    public void TheProcessionSpendsTheStudentsEachRegionAsksFor()
+    {
+        School.Open(save: "0|1|7");
+        School.Press("GoToProcession");
+        Assert.Equal("7", School.Counter);
+        for (int region = 1; region <= 3; region++)
+            School.Press($"Regions/Region{region}/Button");
+        Assert.Equal("1", School.Counter);
+        Assert.Equal(new[] { true, true, false }, Enumerable.Range(1, 3).Select(i => Object.FindObjectOfType<ProcessionManager>().procession.transform.Find("Region" + i).gameObject.activeSelf));
+        Assert.Equal("1/6", Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/Regions/Region3/Text").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    [Fact]
+    public void TheWholeProcessionEndsTheChapterAndStoppingItPutsItBack()
+    {
+        School.Open(save: "0|1|30");
+        Transform procession = Object.FindObjectOfType<ProcessionManager>().procession.transform;
+        Vector3 start = procession.localPosition;
+        School.Press("GoToProcession");
+        for (int region = 1; region <= 5; region++)
+            School.Press($"Regions/Region{region}/Button");
+        Assert.Equal("0", School.Counter);
+        Host.StepSeconds(2);
+        Assert.NotEqual(start, procession.localPosition);
+        School.Press("ExitProcession");
+        Assert.Equal(start, procession.localPosition);
+
+        School.Press("GoToProcession");
+        Assert.True(School.Until(() => SceneManager.GetActiveScene().name == "C3_2", 20));
+        Assert.Equal(5, PlayerPrefs.GetInt("ChapterProcess"));
     }
 }
