@@ -55,7 +55,7 @@ public class CamerasManager : MonoBehaviour
     }
 
     public void SetCameraTarget(Transform currentCameraParent, Transform targetToFollow, float? ortographicSize = null){
-        CinemachineVirtualCamera currentCamera = currentCameraParent.GetComponentInChildren<CinemachineVirtualCamera>();
+        CinemachineVirtualCamera currentCamera = currentCameraParent.GetComponentInChildren<CinemachineVirtualCamera>(true);
         SaveCameraConfiguration(currentCamera);
         currentCamera.transform.parent.gameObject.SetActive(true);
         currentCamera.Follow = targetToFollow;

@@ -243,6 +243,7 @@ public class Convent_Manager : MonoBehaviour
 
     void DelayForPlayerReposition()
     {
+        playerMove.BackToStartedPosition(posSpawn.position);
     }
 
     /// <summary>

@@ -258,7 +258,7 @@ public class GuideAI : MonoBehaviour
             case TypesOfGuideAIMovement.IdleWithAgentMoveWithTween:
                 agent.enabled = false;
                 LeanTween.move(gameObject, posDirection, 2f).setSpeed(movementSpeed).setOnComplete(OnCompleteTweenMovement);
-                Rotate((posDirection.x <= transform.position.x));
+                Rotate((informationTutorialSection[currentSecuenceStep].posToGo[walkProcess].x <= transform.position.x));
                 break;
         }
 

@@ -587,7 +587,9 @@ public class TutorialChapter5Manager : MonoBehaviour
 
     void OnEnterClassroom(ClassRoomController classRoomController)
     {
-        classRoomController.OnEnterClass -= OnEnterClassroom;
+        // Only classroom 1 is unsubscribed; handlers added to classroom 2 stay attached and will
+        // fire again on a later entry.
+        classRoom.currentClassRooms[1].OnEnterClass -= OnEnterClassroom;
         arrowToGuide[2].SetActive(false);
 
         AdvanceWithDelay(tutorialName, 5f);

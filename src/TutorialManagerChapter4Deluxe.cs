@@ -333,10 +333,11 @@ public class TutorialManagerChapter4Deluxe : TutorialBase
                 UIManagerChapter4.Update?.Invoke(UIManagerChapter4.Action.SetActiveSection, new DataWrapper(UIManagerChapter4.Section.OrphanTask, true));
                 UIManagerChapter4.Update?.Invoke(UIManagerChapter4.Action.SetActiveSection, new DataWrapper(UIManagerChapter4.Section.homelessTask, true));
 
-                rooms.ActivateAllCameras();
                 // Harbour room 7 is the same room CameraTransition moves to, so the camera stays
-                // on it while the player is followed.
+                // on it while the player is followed. The target is set before ActivateAllCameras
+                // turns off the rooms the player is not in, as an off room's camera is not found.
                 ChangeCameraTarget(player.transform, Places.Harbour, 7);
+                rooms.ActivateAllCameras();
                 CinematicTime?.Invoke(false);
                 
                 // The tutorial advances when a conversation ends, that is when isTalking turns
@@ -429,10 +430,11 @@ public class TutorialManagerChapter4Deluxe : TutorialBase
                 CameraTransitionSettings recruitRoomTransitionCamera = new CameraTransitionSettings();
                 recruitRoomTransitionCamera.cameraToInteract = targetRoom.myCamera.GetComponentInChildren<CinemachineVirtualCamera>();
                 recruitRoomTransitionCamera.CallbackOnComplete = OnCompleteRoomCameraTransition;
-                // Room cameras are turned off during the pan and turned back on in Recruit
-                // StartTask through ActivateAllCameras.
-                rooms.DesactivateAllCameras();
+                // The target is set while the room's camera is still on, since its virtual camera is
+                // not found once off. Room cameras are turned off during the pan and turned back on in
+                // Recruit StartTask through ActivateAllCameras.
                 cameras.SetCameraTarget(targetRoom.myCamera.transform, cameras.targetObject, 4.5f);
+                rooms.DesactivateAllCameras();
 
                 // Pans from x = -150, where the player was warped, to x = -187 over 5 seconds.
                 recruitRoomTransitionCamera.originPoint = new Vector3(-150, 0, 0);

@@ -124,7 +124,7 @@ public class UIManagerChapter5 : MonoBehaviour
             if (processionRegionsButtons[i].GetComponent<ProcessionType>().region == region)
             {
                 // The label reads "current/max", for example 3 students of 5 shows "3/5".
-                processionRegionsButtons[i].GetComponentInChildren<Text>().text = regionStudents.currentStudents.ToString() + "/" + regionStudents.maxStudents.ToString();
+                processionRegionsButtons[i].GetComponentInChildren<Text>(true).text = regionStudents.currentStudents.ToString() + "/" + regionStudents.maxStudents.ToString();
             }
         }
     }
@@ -143,7 +143,7 @@ public class UIManagerChapter5 : MonoBehaviour
         {
             if (processionRegionsButtons[i].GetComponent<ProcessionType>().region == region)
             {
-                processionRegionsButtons[i].GetComponentInChildren<Button>().interactable = active;
+                processionRegionsButtons[i].GetComponentInChildren<Button>(true).interactable = active;
             }
         }
     }

@@ -297,11 +297,12 @@ public static class Chapter2Scenes
         return Add("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
     }
 
-    static TimelineInGameplay Cinematic(string name, Transform parent)
+    // A timeline paused in the scene, two markers into its four seconds; a hidden one is shown when it plays.
+    static TimelineInGameplay Cinematic(string name, Transform parent, bool shown = false)
     {
         GameObject cinematic = Add(name, Add(name + "Holder", parent).transform, typeof(PlayableDirector), typeof(TimelineInGameplay));
         Timeline(cinematic, 4, new[] { 1f, 2f });
-        cinematic.SetActive(false);
+        cinematic.SetActive(shown);
         return cinematic.GetComponent<TimelineInGameplay>();
     }
 
@@ -417,8 +418,13 @@ public static class Chapter2Scenes
     {
         Transform holder = Add("Tutorial", parent).transform;
         Host.SetField(tutorial, "handsTutorial", Enumerable.Range(0, 4).Select(i => { GameObject hand = Add("Hand" + i, holder, typeof(FollowObject)); hand.SetActive(false); return hand; }).ToArray());
-        Host.SetField(tutorial, "highlights", Enumerable.Range(0, 7).Select(i => Add("Highlight" + i, holder, typeof(SpriteRenderer), typeof(HighlightBase)).GetComponent<HighlightBase>()).ToArray());
-        Host.SetField(tutorial, "cinematics", new[] { "GastonTask", "GastonShowsResource", "GastonHappy", "Dirt" }.Select(n => Cinematic(n, holder)).ToArray());
+        Host.SetField(tutorial, "highlights", Enumerable.Range(0, 7).Select(i =>
+        {
+            GameObject highlight = Add("Highlight" + i, holder, typeof(SpriteRenderer), typeof(HighlightBase));
+            highlight.GetComponent<SpriteRenderer>().sharedMaterial = new Material { name = "Highlight" };
+            return highlight.GetComponent<HighlightBase>();
+        }).ToArray());
+        Host.SetField(tutorial, "cinematics", new[] { "GastonTask", "GastonShowsResource", "GastonHappy", "Dirt" }.Select(n => Cinematic(n, holder, true)).ToArray());
         Host.SetField(tutorial, "spriteIndicators", Enumerable.Range(0, 5).Select(i =>
         {
             SpriteIndicatorComponent indicator = Add("Indicator" + i, holder, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();

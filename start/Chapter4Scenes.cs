@@ -316,7 +316,7 @@ public static class Chapter4Scenes
         Add("Model", citizen.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
         CitizenBehaviour behaviour = Add("Icons", citizen.transform, typeof(RectTransform), typeof(Canvas), typeof(CitizenBehaviour)).GetComponent<CitizenBehaviour>();
         Set(behaviour, "talk", UI<Image>("Talk", behaviour.transform), "type", UI<Image>("Type", behaviour.transform), "destination", UI<Image>("Destination", behaviour.transform),
-            "icons", Enumerable.Range(0, 4).Select(i => new CitizenIconDestination { type = Sprite("Type" + i), destination = Sprite("Destination" + i) }).ToArray());
+            "icons", Enum.GetValues(typeof(CitizenType)).Cast<int>().Select(i => new CitizenIconDestination { type = Sprite("Type" + i), destination = Sprite("Destination" + i) }).ToArray());
         CitizenController controller = citizen.AddComponent<CitizenController>();
         return Set(controller, "type", type, "recruitable", recruitable, "OnInteract", new CitizenEvents.Interact(), "OnTalkCompleted", new CitizenEvents.AfterTalk());
     }
@@ -385,7 +385,7 @@ public static class Chapter4Scenes
 
     /// <summary>
     /// What a timeline's signal track does in the editor: while it plays, at each marker's time it raises the signal
-    /// with the marker's index.
+    /// with the marker's index. The director stops, back at its start, when its object is turned off.
     /// </summary>
     public class Markers : MonoBehaviour
     {
@@ -401,6 +401,12 @@ public static class Chapter4Scenes
             else
                 while (next < at.Length && director.time >= at[next])
                     signal(next++);
+        }
+
+        void OnDisable()
+        {
+            GetComponent<PlayableDirector>().Stop();
+            GetComponent<PlayableDirector>().time = next = 0;
         }
     }
 }

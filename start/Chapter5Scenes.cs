@@ -250,7 +250,6 @@ public static class Chapter5Scenes
     {
         GameObject door = At(Add(name, parent, typeof(BoxCollider), typeof(DoorBehaviour)), at);
         door.tag = "Door";
-        Add("Highlight", door.transform, typeof(SpriteRenderer), typeof(HighlightBase));
         DoorBehaviour behaviour = door.GetComponent<DoorBehaviour>();
         behaviour.myDoorType = type;
         Host.SetField(behaviour, "spriteDoortransitions", new Sprite[0]);
@@ -342,7 +341,6 @@ public static class Chapter5Scenes
                 button.GetComponent<ProcessionType>().region = (ProcessionRegionType)i;
                 UI("Text", button.transform, typeof(Text));
                 UI("Button", button.transform, typeof(Image), typeof(Button));
-                button.SetActive(false);
                 return button;
             }).ToArray()),
             ("studentsCounterContainer", counter), ("studentsCounterTxt", UI<Text>("Text", counter.transform)), ("studentSlotsUI", Images("Slot", gameplay, 6)),

@@ -291,11 +291,12 @@ public class Chapter2Tests : IDisposable
         Assert.True(Castle.Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
-    // The first day ends at once and is the section's last.
+    // The first day ends at once and is its section's last.
     static void LastDay(GameManagerChapter2 game)
     {
         Castle.ShortDay(game);
-        Castle.Section(game, GameManagerChapter2.sectionId).daysNumber = 1;
+        foreach (Chapter2SectionSettings section in Castle.Get<Chapter2SectionSettings[]>(game, "sectionSettings"))
+            section.daysNumber = 1;
     }
 
     [Fact]
@@ -342,7 +343,6 @@ public class Chapter2Tests : IDisposable
     public void LastSectionEndedWithEnoughSpiritWinsTheChapter()
     {
         Castle.Open(save: Saved(Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5), inspector: LastDay);
-        for (int i = 0; i < 20; i++) { Host.StepSeconds(1); var d = Castle.Game.GetComponent<DayTimeManager>(); Castle.DebugLog.WriteLine($"t={Time.time} {d.currentDayTime} cont={d.continueDay} m={d.morningTime} n={d.nightTime} sec={GameManagerChapter2.sectionId} sp={Castle.Game.spiritAmount} days={Castle.Section(Castle.Game, GameManagerChapter2.sectionId).daysNumber}"); } //DEBUG
         Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "C2_4"));
         Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "Main"));
     }
@@ -363,5 +363,94 @@ public class Chapter2Tests : IDisposable
         Assert.Single(Castle.Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
         Assert.False(Castle.Player.canMove);
         Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "GameOver"));
+    }
+
+    [Fact]
+    public void TutorialOpensWithGastonsTaskThenLeadsJeanneToHireAndShowsTheVineyards()
+    {
+        GameManagerChapter2 game = Castle.Open(tutorial: true);
+        TutorialChapter2Manager tutorial = game.GetComponent<TutorialChapter2Manager>();
+        TimelineInGameplay[] cinematics = Castle.Get<TimelineInGameplay[]>(tutorial, "cinematics");
+        Assert.True(Castle.Find<Canvas>("Tutorial").enabled);
+        Assert.False(Castle.Get<Button>(Castle.Find<UIGameplay>("UIGameplay"), "assistantButton").gameObject.activeSelf);
+        Assert.False(game.GetComponent<DayTimeManager>().continueDay);
+        Assert.False(Object.FindObjectOfType<MouseInputManager>().enabled);
+        Assert.Equal(UnityEngine.Playables.PlayState.Playing, cinematics[0].GetComponent<UnityEngine.Playables.PlayableDirector>().state);
+
+        GameObject hand = Castle.Get<GameObject[]>(tutorial, "handsTutorial")[2];
+        Assert.True(Castle.Until(() => hand.activeSelf));
+        Assert.True(Object.FindObjectOfType<MouseInputManager>().enabled);
+        Worker worker = Castle.Find<Worker>("Worker0");
+        Assert.Equal(worker.transform, hand.GetComponent<FollowObject>().target);
+        Castle.Hire(0);
+        Assert.False(hand.activeSelf);
+        Assert.True(Castle.Until(() => Castle.Find<CamerasManager>("CamerasManager").targetObject.position == new Vector3(-23, 0, 0)));
+        Assert.True(Castle.Until(() => cinematics[1].GetComponent<UnityEngine.Playables.PlayableDirector>().state == UnityEngine.Playables.PlayState.Playing));
+    }
+
+    [Fact]
+    public void PauseStopsTheDayResumeGoesOnAndBackLeavesForTheMenu()
+    {
+        GameManagerChapter2 game = Castle.Open();
+        DayTimeManager day = game.GetComponent<DayTimeManager>();
+        game.PauseButton();
+        float morning = day.morningTime;
+        Host.StepSeconds(2);
+        Assert.Equal(morning, day.morningTime);
+        Assert.False(Castle.Player.canMove);
+        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(false).OnPointerClick(null);
+        Host.StepSeconds(2);
+        Assert.Null(Object.FindObjectOfType<PauseScreen>());
+        Assert.True(day.morningTime < morning);
+        Assert.True(Castle.Player.canMove);
+
+        game.PauseButton();
+        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(true).OnPointerClick(null);
+        Host.Step();
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void SellingPostEmptiedWhenItsWorkerLeavesForgetsItsGoods()
+    {
+        Castle.Open();
+        WorkPlace post = Castle.Find<WorkPlace>("Selling_0");
+        Chapter2Resources[] goods = Holding(Chapter2Resources.Grapes, 3);
+        post.SetResourcesInMe(ref goods);
+        post.DisableWorkPlace(true);
+        goods = Holding(Chapter2Resources.Grapes, 1);
+        post.SetResourcesInMe(ref goods);
+        post.RestResources();
+        Assert.Equal(0, post.stocks);
+    }
+
+    [Fact]
+    public void CookingTutorialsHappyGastonCinematicIsMovedToTheCastleEntrance()
+    {
+        TutorialChapter2Manager tutorial = Castle.Open(tutorial: true).GetComponent<TutorialChapter2Manager>();
+        tutorial.tutorialState = TutorialChapter2Manager.Tutorials.CookingAndNun;
+        Host.SetField(tutorial, "tutorialID", 23);
+        tutorial.AdvanceTutorialProgress();
+        Transform holder = Castle.Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform.parent;
+        Assert.Equal(new Vector3(0, -30, -4), holder.position);
+        Assert.Equal(Vector3.one, holder.localScale);
+    }
+
+    [Fact]
+    public void GuideStopsAtItsLastPositionAndFacesWhereItIsSent()
+    {
+        Castle.Open(tutorial: true);
+        GuideAI guide = Object.FindObjectOfType<GuideAI>();
+        Vector3[] points = Castle.Get<AssistantTutorialSettings[]>(guide, "informationTutorialSection")[0].posToAppear;
+        for (int i = 0; i < points.Length + 2; i++)
+            guide.AdvancePos();
+        Assert.Equal(points.Last(), guide.transform.position);
+
+        Host.SetField(guide, "currentGuideTypeOfMovement", TypesOfGuideAIMovement.IdleWithAgentMoveWithTween);
+        guide.StarMovement(guide.transform.position + Vector3.left * 10);
+        Assert.Equal(1, guide.GetComponentInChildren<AnimatorAI>().transform.localScale.z);
+        guide.StarMovement(guide.transform.position + Vector3.right * 10);
+        Assert.Equal(-1, guide.GetComponentInChildren<AnimatorAI>().transform.localScale.z);
     }
 }

@@ -20,11 +20,9 @@ public class Chapter3Tests
         {
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
             Host.Reset();
-            if (Environment.GetEnvironmentVariable("CH3LOG") is string log) { var w = new StreamWriter(log, true) { AutoFlush = true }; Host.Log = w; }
             Constants.IsAudioActive = Constants.IsMusicActive = Constants.IsTutorialsActive = true;
             foreach ((string key, int value) in saves) PlayerPrefs.SetInt(key, value);
             Program.Register();
-            Chapter3Scenes.Register();
             SceneManager.LoadScene(scene);
             Host.Step();
         }
@@ -216,11 +214,12 @@ public class Chapter3Tests
         Host.StepSeconds(5.2f);
         Assert.Equal(spawn, Chapter3.Jeanne.transform.position);
 
-        // The cards ask for two pails, a wash and a prayer; one pail is brought to the nun.
+        // The cards ask for two pails, a wash and a prayer; after the wash and the prayer one pail is brought to
+        // the nun.
         Assert.Equal(3, Chapter3.Cards.Count(c => c.InUse));
-        foreach (string spot in new[] { "Well", "NunBasket", "Laundry", "Chapel" }) Chapter3.Chore(spot);
+        foreach (string spot in new[] { "Laundry", "Chapel", "Well", "NunBasket" }) Chapter3.Chore(spot);
         Assert.Equal(new[] { false, true, true }, Chapter3.Cards.Take(3).Select(c => c.isDone));
-        // With a card not done, the morning keeps its time: nothing is judged yet.
+        // With the pails' card not done, the morning keeps its time: nothing is judged yet.
         Host.StepSeconds(3);
         Assert.Equal(34f, Chapter3.Field<float>(Chapter3.Convent, "amountSpirituality"));
 

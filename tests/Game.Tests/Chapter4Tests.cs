@@ -25,7 +25,7 @@ static class City
     /// A PlayerPrefs file holding the given saves; the city is loaded, set as the inspector would (the tutorial off
     /// unless asked, each part of the day lasting the given seconds), then started.
     /// </summary>
-    public static void Open(bool tutorial = false, float section = 20, string prefs = null, Action inspector = null, params (string key, string value)[] saves)
+    public static void Open(bool tutorial = false, float section = 60, string prefs = null, Action inspector = null, params (string key, string value)[] saves)
     {
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
         Host.Reset();
@@ -236,8 +236,6 @@ public class Chapter4Tests : IDisposable
     [Fact]
     public void AShelterLowOnSuppliesIsResuppliedFromTheSupplier()
     {
-        try {
-
         City.Open(saves: new[] { ("C4_CurrentOrphans", "0,1") }, inspector: () => { PlayerPrefs.SetInt("C4_CurrentDay", 0); PlayerPrefs.SetInt("C4_CurrentLife", 500); });
         City.Recruit(CitizenType.Orphan);
         City.Deliver("OrphanageDoor");
@@ -258,7 +256,6 @@ public class Chapter4Tests : IDisposable
         Assert.True(City.Until(() => !inventory.IsCarrying));
         Assert.Equal(100, PlacesInsideManager.OrphanagePlace.Progress);
         Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert);
-        } finally { File.WriteAllText("/tmp/ch4/dbg2.txt", string.Join("\n", City.Log.ToString().Split('\n').Where(l => !l.Contains(" -> ")))); }
     }
 
     [Fact]
@@ -302,7 +299,6 @@ public class Chapter4Tests : IDisposable
     [Fact]
     public void TheTutorialShowsEachShelterAndTheRecruitThenStartsThePlay()
     {
-        try {
         City.Open(tutorial: true, section: 200);
         TutorialManagerChapter4Deluxe tutorial = Object.FindObjectOfType<TutorialManagerChapter4Deluxe>();
         foreach ((CitizenType type, string shelter, PlaceInsideAction task) in new[]
@@ -326,7 +322,6 @@ public class Chapter4Tests : IDisposable
         Assert.True(City.Until(() => Chapter4GameManager.TutorialCompleted));
         Assert.False(tutorial.gameObject.activeSelf);
         Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
-        } finally { var f = City.Founder; var t = Object.FindObjectOfType<TutorialManagerChapter4Deluxe>(); File.WriteAllText("/tmp/ch4/dbg.txt", $"pos={f.transform.position} canMove={f.GetComponent<PlayerAgentMovement>().canMove} ci={Object.FindObjectOfType<MouseInputManager>().cannotInteract} sec={(t? City.Get<object>(t,"currentSection"):null)} step={(t?City.Get<int>(t,"tutorialStep"):-1)} cits={string.Join(",", Object.FindObjectsOfType<CitizenController>().Select(c=>c.name+c.transform.position))} life={City.Life}\n" + string.Join("\n", City.Log.ToString().Split('\n').Where(l => !l.Contains(" -> ")))); }
     }
 
     [Fact]

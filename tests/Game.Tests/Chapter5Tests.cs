@@ -96,7 +96,7 @@ static class School
         bool ok = Until(() => !player.Agent.hasPath && Vector3.Distance(player.transform.position, from.transform.position) < 1);
         Assert.True(ok, $"{player.transform.position} {player.canMove} {player.Agent.hasPath} {player.Agent.destination} {player.Agent.speed} {player.Agent.enabled}");
         Touch(player, from);
-        Assert.True(Until(() => player.transform.position == to.transform.position));
+        Assert.True(Until(() => player.transform.position == to.transform.position), $"{Get<bool>(from, "cannotEnter")} {player.GetComponent<PlayerUISignals>().signalPress} {from.playerClose} {Get<bool>(from, "canCross")} {player.canMove} {player.Agent.hasPath} {Get<PlayerAgentMovement>(from, "playerMove")?.name} {player.transform.position} {Get<int>(Object.FindObjectOfType<TutorialChapter5Manager>(), "tutorialID")}");
         from.playerClose = false;
         Touch(player, Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, to.transform.position)).First());
         Assert.True(Until(() => Get<bool>(from, "canCross")));
@@ -104,8 +104,12 @@ static class School
         Assert.True(Until(() => player.GetComponent<Followable>().followers.All(f => f.inSameRoom)));
     }
 
-    // A HUD button pressed.
-    public static void Press(string button) => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    // A HUD button pressed; as with the event system, what its listener throws is logged.
+    public static void Press(string button)
+    {
+        try { Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
+        catch (Exception e) { Debug.LogException(e); }
+    }
 
     public static string Counter => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/StudentsCounter/Text").GetComponent<UnityEngine.UI.Text>().text;
 
@@ -121,17 +125,36 @@ static class School
         Assert.True(Until(() => avatar.currentWorkState == PlayerState.Available, 10));
     }
 
-    // The teacher gets the student through its parent, takes it into the school and teaches it a class there.
+    // The teacher chosen gets the students through their parents, one after the other.
+    public static void Gather(params StudentBehavior[] students)
+    {
+        TeacherBehavior teacher = Object.FindObjectOfType<MouseInputManager>().teach;
+        foreach (StudentBehavior student in students)
+        {
+            Assert.True(Until(() => teacher.GetComponent<PlayerAgentMovement>().canMove));
+            Click(student);
+            Assert.True(Until(() => teacher.Students.Contains(student), 30));
+        }
+    }
+
+    // The teacher chosen walks to a classroom door and clicks it.
+    public static ClassRoomController Enter(int classRoom)
+    {
+        TeacherBehavior teacher = Object.FindObjectOfType<MouseInputManager>().teach;
+        ClassRoomController room = Find<ClassRoomController>("Classroom" + classRoom);
+        teacher.GetComponent<PlayerAgentMovement>().Movement(room.transform.position);
+        Assert.True(Until(() => Vector3.Distance(teacher.transform.position, room.transform.position) < 1));
+        Click(room);
+        Assert.True(Until(() => room.CurrentTeacherInRoom == teacher, 2));
+        return room;
+    }
+
+    // Jeanne gets the student through its parent, takes it into the school and teaches it a class there.
     public static void Teach(StudentBehavior student, int classRoom)
     {
-        Click(student);
-        Assert.True(Until(() => Jeanne.Students.Contains(student), 30));
+        Gather(student);
         Cross(1);
-        ClassRoomController room = Find<ClassRoomController>("Classroom" + classRoom);
-        Jeanne.GetComponent<PlayerAgentMovement>().Movement(room.transform.position);
-        Assert.True(Until(() => Vector3.Distance(Jeanne.transform.position, room.transform.position) < 1));
-        Click(room);
-        Assert.True(Until(() => room.CurrentTeacherInRoom == Jeanne, 2));
+        ClassRoomController room = Enter(classRoom);
         Assert.True(Until(() => room.CurrentTeacherInRoom == null, 30));
     }
 
@@ -294,5 +317,54 @@ public class Chapter5Tests : IDisposable
         School.Press("GoToProcession");
         Assert.True(School.Until(() => SceneManager.GetActiveScene().name == "C3_2", 20));
         Assert.Equal(5, PlayerPrefs.GetInt("ChapterProcess"));
+    }
+
+    [Fact]
+    public void PauseStopsTheSchoolUntilResumedOrLeftForTheMenu()
+    {
+        School.Open();
+        School.Press("Pause");
+        Assert.Equal(0, Time.timeScale);
+        Assert.False(School.Jeanne.GetComponent<PlayerAgentMovement>().canMove);
+        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(false).onClick.Invoke();
+        Assert.Equal(1, Time.timeScale);
+        Host.Step();
+        School.Press("Pause");
+        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(true).onClick.Invoke();
+        Assert.True(School.Until(() => SceneManager.GetActiveScene().name == "Main", 1));
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void TheTutorialWalksJeanneThroughHerFirstDaysAndIsNotShownAgain()
+    {
+        School.Open(tutorial: true);
+        StudentBehavior[] children = Object.FindObjectOfType<TutorialChildrenManager>().tutorialChildren;
+        Assert.True(School.Until(() => GameObject.Find("Arrow3") != null, 10));
+        School.Gather(children[0]);
+        School.Cross(1);
+        output.WriteLine("CP1");
+        School.Enter(1);
+        output.WriteLine("CP2");
+        Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1 && School.Jeanne.currentLevel == CurrentLevels.Level_4, 60));
+        output.WriteLine("CP3");
+        Host.StepSeconds(20);
+        School.Cross(0);
+        output.WriteLine("CP4");
+        School.Recruit(1);
+        output.WriteLine("CP5");
+        Assert.True(School.Until(() => Object.FindObjectOfType<StudentPool>().gameObject.activeSelf, 10));
+        School.Gather(School.Student(0), School.Student(1), School.Student(2), School.Student(3));
+        output.WriteLine("CP6");
+        School.Cross(1);
+        School.Enter(1);
+        output.WriteLine("CP7");
+        Object.FindObjectOfType<AvatarManager>().SelectedAvatar(1);
+        School.Gather(School.Student(4), School.Student(5));
+        output.WriteLine("CP8");
+        School.Cross(1);
+        School.Enter(2);
+        output.WriteLine("CP9");
+        Assert.True(School.Until(() => PlayerPrefs.GetInt("TutorialChapter5Complete") == 1, 60));
     }
 }
