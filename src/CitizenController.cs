@@ -194,7 +194,7 @@ public class CitizenController : InteractuableObjectBase, PoolSystem.IPoolableOb
 
 	private void Polling()
 	{
-		poll.Start(() => IsActive, OnUpdate);
+		poll.Start(() => IsActive, onUpdate: OnUpdate);
     }
 
     private void OnUpdate()

@@ -2064,7 +2064,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
     {
         if (happy)
         {
-            for (int i = 1; i < sicks.transform.childCount - 1; i++)
+            for (int i = sectionId >= 5 ? 2 : 1; i < sicks.transform.childCount - 1; i++)
             {
                 sicks.transform.GetChild(i).gameObject.SetActive(true);
                 sicks.transform.GetChild(i).GetComponent<SpriteRenderer>().sprite = headSprites[sickHeadsIds[i] + 6];
@@ -2072,7 +2072,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
             sicks.transform.GetChild(3).gameObject.SetActive(true);
         } else
         {
-            for (int i = 1; i < sicks.transform.childCount - 1; i++)
+            for (int i = sectionId >= 5 ? 2 : 1; i < sicks.transform.childCount - 1; i++)
             {
                 sicks.transform.GetChild(i).gameObject.SetActive(true);
 

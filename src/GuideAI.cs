@@ -248,6 +248,7 @@ public class GuideAI : MonoBehaviour
             return;
         }
 
+        destinationPos = null;
         myCurrentState = GuideStates.Walking;
         switch (currentGuideTypeOfMovement)
         {
@@ -258,7 +259,7 @@ public class GuideAI : MonoBehaviour
             case TypesOfGuideAIMovement.IdleWithAgentMoveWithTween:
                 agent.enabled = false;
                 LeanTween.move(gameObject, posDirection, 2f).setSpeed(movementSpeed).setOnComplete(OnCompleteTweenMovement);
-                Rotate((informationTutorialSection[currentSecuenceStep].posToGo[walkProcess].x <= transform.position.x));
+                Rotate((posDirection.x <= transform.position.x));
                 break;
         }
 

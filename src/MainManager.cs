@@ -150,6 +150,7 @@ public class MainManager : MonoBehaviour
             case 2:
                 loading.LoadSceneByChapter(ChapterID.Stealth, "C2_1");
                 saveManager.DeleteChapterData(2);
+                GameManagerChapter2.sectionId = 0;
                 break;
             case 3:
                 loading.LoadSceneByChapter(ChapterID.Stealth,"C3_1");

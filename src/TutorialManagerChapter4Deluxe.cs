@@ -430,11 +430,10 @@ public class TutorialManagerChapter4Deluxe : TutorialBase
                 CameraTransitionSettings recruitRoomTransitionCamera = new CameraTransitionSettings();
                 recruitRoomTransitionCamera.cameraToInteract = targetRoom.myCamera.GetComponentInChildren<CinemachineVirtualCamera>();
                 recruitRoomTransitionCamera.CallbackOnComplete = OnCompleteRoomCameraTransition;
-                // The target is set while the room's camera is still on, since its virtual camera is
-                // not found once off. Room cameras are turned off during the pan and turned back on in
-                // Recruit StartTask through ActivateAllCameras.
-                cameras.SetCameraTarget(targetRoom.myCamera.transform, cameras.targetObject, 4.5f);
+                // Room cameras are turned off during the pan and turned back on in Recruit
+                // StartTask through ActivateAllCameras.
                 rooms.DesactivateAllCameras();
+                cameras.SetCameraTarget(targetRoom.myCamera.transform, cameras.targetObject, 4.5f);
 
                 // Pans from x = -150, where the player was warped, to x = -187 over 5 seconds.
                 recruitRoomTransitionCamera.originPoint = new Vector3(-150, 0, 0);

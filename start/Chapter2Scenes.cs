@@ -123,16 +123,14 @@ public static class Chapter2Scenes
         return go;
     }
 
-    // A timeline of the given length, its signals raising the action markers and its end.
-    static PlayableDirector Timeline(GameObject go, float seconds, float[] actions = null, bool playOnStart = false, UnityAction ended = null)
+    // A director's timeline of the given length, its signals raising the action markers and its end.
+    static void Timeline(GameObject go, float seconds, float[] actions = null, bool playOnStart = false, UnityAction ended = null)
     {
-        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
-        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
+        go.GetComponent<PlayableDirector>().playableAsset = new TimelineAsset { name = go.name, duration = seconds };
         TimelineSignals signals = go.AddComponent<TimelineSignals>();
         signals.actions = actions ?? new float[0];
         signals.playOnStart = playOnStart;
         signals.ended = ended;
-        return director;
     }
 
     // A cinematic scene: its timeline plays from the start, and its end does what the scene's last signal does; one
@@ -141,7 +139,7 @@ public static class Chapter2Scenes
     {
         if (!additive)
             new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        Timeline(new GameObject(name + "_Timeline"), 5, null, true, ended);
+        Timeline(new GameObject(name + "_Timeline", typeof(PlayableDirector)), 5, null, true, ended);
     }
 
     static GameObject BuildClockAnimation()
@@ -181,18 +179,19 @@ public static class Chapter2Scenes
         Add("CinematicBars", camera.transform);
         Camera uiCamera = Add("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
 
+        // The music the game waits on and the voices whose clips it sets; other sounds it names are not in the scene.
         GameObject music = new GameObject("Music", typeof(MusicManager));
-        foreach (string track in new[] { "Background_Normal", "Background_Pregnant", "Background_WithSon", "Background_Sick", "Ambience_Kitchen", "Ambience_Market",
-            "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature", "Timelaps", "Clock_Night", "Stealth", "GameOver_Music" })
+        foreach (string track in new[] { "Background_Normal", "GameOver_Music" })
             Add(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
-        GameObject sounds = new GameObject("Sounds");
-        foreach (string sound in new[] { "Voice_Control1", "Voice_Control3", "UI_CashPaid", "UI_ResourceRecollected", "UI_MustFeed", "UI_SoulAlert", "Gaston_Hello" })
-            Add(sound, sounds.transform, typeof(AudioSource));
+        GameObject voices = new GameObject("Voices");
+        foreach (string voice in new[] { "Voice_Control1", "Voice_Control3" })
+            Add(voice, voices.transform, typeof(AudioSource));
 
         Transform level = new GameObject("Level").transform;
         RoomManager rooms = Add("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
-        RoomController[] roomControllers = Rooms.Select(r => BuildRoom(r.name, r.place, r.at, rooms.transform)).ToArray();
+        foreach ((string name, Places place, Vector3 at) in Rooms)
+            BuildRoom(name, place, at, rooms.transform);
 
         DoorManager doorManager = Add("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
         DoorBehaviour[] doors = Doors.Select(d =>
@@ -254,9 +253,7 @@ public static class Chapter2Scenes
 
         Transform managers = new GameObject("Managers").transform;
         MouseInputManager input = Add("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
-        Host.SetField(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" }, new Texture2D { name = "Cursor2" } });
-        Host.SetField(input, "holdParticle", new GameObject("HoldParticle"));
-        Host.SetField(input, "clickParticle", new GameObject("ClickParticle", typeof(Animator)));
+        Host.SetField(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" } });
         CamerasManager cameras = Add("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
         Host.SetField(cameras, "uiCamera", uiCamera);
         cameras.targetObject = Add("CameraTarget", managers).transform;
@@ -272,7 +269,7 @@ public static class Chapter2Scenes
 
         GameObject gaston = Resources.Load<GameObject>("Chapter2/Characters/Gaston");
         GameManagerChapter2 manager = gameManager.GetComponent<GameManagerChapter2>();
-        Host.SetField(manager, "jeanneStates", SectionStates.Select((s, i) => new JeanneChapter2States { jeanneCurrentState = s, walkspeed = 2, runSpeed = s == JeanneChapter2States.JeanneState.Normal ? 5 : 0, followerPrefab = i < 5 ? gaston : null }).ToArray());
+        Host.SetField(manager, "jeanneStates", SectionStates.Select((s, i) => new JeanneChapter2States { jeanneCurrentState = s, walkspeed = 2, runSpeed = s == JeanneChapter2States.JeanneState.Normal ? 5 : 3, followerPrefab = i < 5 ? gaston : null }).ToArray());
         Host.SetField(manager, "sectionSettings", SectionEvents.Select((e, i) => new Chapter2SectionSettings { daysNumber = 3, FinalSectionEvent = e, WayToEndDay = i < 4 ? Chapter2SectionSettings.WaysToEndDay.GastonComes : Chapter2SectionSettings.WaysToEndDay.NormalFade, startMoney = 300, claritySpected = 100 }).ToArray());
         foreach ((string field, object value) in new (string, object)[]
         {
@@ -307,7 +304,7 @@ public static class Chapter2Scenes
     }
 
     // A room: its lights for each time of day and its virtual camera under the room's root.
-    static RoomController BuildRoom(string name, Places place, Vector3 at, Transform parent)
+    static void BuildRoom(string name, Places place, Vector3 at, Transform parent)
     {
         GameObject root = At(Add(name, parent), at);
         RoomController room = Add("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
@@ -317,7 +314,6 @@ public static class Chapter2Scenes
             Add(time, room.night.transform);
         room.myCamera = Add("Camera", root.transform);
         Add("VirtualCamera", room.myCamera.transform, typeof(CinemachineVirtualCamera));
-        return room;
     }
 
     // A workplace: its icon, the PopUp pressed to send a worker and, for a selling post, its store of goods.

@@ -18,10 +18,8 @@ using RunnerType = RunnerGameManager.TypeOfRunner;
 
 public static class Chapter3Scenes
 {
-    /// <summary>
-    /// The convent's days, each with the spirituality and health it starts from.
-    /// </summary>
-    public const int ConventDays = 7;
+    // The convent's days, each with the spirituality and health it starts from.
+    const int ConventDays = 7;
 
     public static void Register()
     {

@@ -1,6 +1,6 @@
 // The host's part of chapter 4: registers its scenes (the intro C4_1(Intro), the plague city Chapter4 with its
-// founders, citizens, shelters and their doors, lords, compass, tutorial and HUD; the outro C4_2(Outro) and
-// GameOver), with the plainest objects their managers need and the fields set as the inspector sets them.
+// founders, citizens, shelters and their doors, lords, compass, tutorial and HUD; the outro C4_2(Outro); its
+// GameOver is chapter 2's), with the plainest objects their managers need and the fields set as the inspector sets them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,7 +48,6 @@ public static class Chapter4Scenes
         Host.RegisterScene("C4_1(Intro)", () => Cinematic("C4_1(Intro)", () => SceneManager.LoadScene("Chapter4")));
         Host.RegisterScene("Chapter4", BuildChapter4);
         Host.RegisterScene("C4_2(Outro)", () => Cinematic("C4_2(Outro)", () => SceneManager.LoadScene("Main")));
-        Host.RegisterScene("GameOver", () => Cinematic("GameOver", () => SceneManager.LoadScene("Main")));
     }
 
     static GameObject Add(string name, Transform parent, params System.Type[] components)

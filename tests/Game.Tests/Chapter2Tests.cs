@@ -16,7 +16,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 static class Castle
 {
-    public static TextWriter DebugLog = new StreamWriter("/tmp/ch2/log.txt") { AutoFlush = true }; //DEBUG
     public static GameManagerChapter2 Game => Object.FindObjectOfType<GameManagerChapter2>();
     public static PlayerAgentMovement Player => Object.FindObjectOfType<PlayerAgentMovement>();
 
@@ -24,11 +23,19 @@ static class Castle
     /// A fresh PlayerPrefs file holding what save writes; the castle is loaded and set as the inspector would, then
     /// started.
     /// </summary>
-    public static GameManagerChapter2 Open(int section = 0, bool tutorial = false, Action<SaveManager> save = null, Action<GameManagerChapter2> inspector = null)
+    public static GameManagerChapter2 Open(bool tutorial = false, Action<SaveManager> save = null, Action<GameManagerChapter2> inspector = null)
+    {
+        Start(0, tutorial, save, "Chapter2");
+        inspector?.Invoke(Game);
+        Host.Step(2);
+        return Game;
+    }
+
+    // The program's start on a fresh PlayerPrefs file holding what save writes, loading the scene given.
+    public static void Start(int section, bool tutorial, Action<SaveManager> save, string scene)
     {
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
         Host.Reset();
-        Host.Log = DebugLog; //DEBUG
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
@@ -36,17 +43,33 @@ static class Castle
         GameManagerChapter2.sectionId = section;
         save?.Invoke(new SaveManager());
         Program.Register();
-        SceneManager.LoadScene("Chapter2");
-        inspector?.Invoke(Game);
-        Host.Step(2);
-        return Game;
+        SceneManager.LoadScene(scene);
     }
+
+    // A saved game at the section given with these stocks, Jeanne in the studio and the resources given.
+    public static Action<SaveManager> Saved(Chapter2Resources[] stocks, float spirit = 0, float trash = 0, int section = 0, string position = "(69.00, 25.00, -4.00)") => save =>
+    {
+        save.SaveSectionChapter2(section);
+        save.SaveChapter2Stocks(stocks);
+        save.SaveChapter2PlayerInfo(position);
+        save.SaveChapter2Resources(300, spirit, trash);
+    };
+
+    public static Chapter2Resources[] Holding(Chapter2Resources resource, int count) => Enumerable.Range(0, 6).Select(i => i < count ? resource : Chapter2Resources.Nothing).ToArray();
 
     // Each phase of the first day lasts a second, so the day ends at once.
     public static void ShortDay(GameManagerChapter2 game)
     {
         DayTimeManager day = game.GetComponent<DayTimeManager>();
         day.morningTime = day.middleTime = day.sunsetTime = day.nightTime = 1;
+    }
+
+    // The first day ends at once and is its section's last.
+    public static void LastDay(GameManagerChapter2 game)
+    {
+        ShortDay(game);
+        foreach (Chapter2SectionSettings section in Get<Chapter2SectionSettings[]>(game, "sectionSettings"))
+            section.daysNumber = 1;
     }
 
     public static Chapter2SectionSettings Section(GameManagerChapter2 game, int section) => Get<Chapter2SectionSettings[]>(game, "sectionSettings")[section];
@@ -180,21 +203,10 @@ public class Chapter2Tests : IDisposable
         Assert.Equal(0, worker.GetComponent<WorkBase>().GetStocks());
     }
 
-    // A saved game at section 0 with these stocks, Jeanne in the studio and the resources given.
-    static Action<SaveManager> Saved(Chapter2Resources[] stocks, float spirit = 0, float trash = 0, int section = 0, string position = "(69.00, 25.00, -4.00)") => save =>
-    {
-        save.SaveSectionChapter2(section);
-        save.SaveChapter2Stocks(stocks);
-        save.SaveChapter2PlayerInfo(position);
-        save.SaveChapter2Resources(300, spirit, trash);
-    };
-
-    static Chapter2Resources[] Holding(Chapter2Resources resource, int count) => Enumerable.Range(0, 6).Select(i => i < count ? resource : Chapter2Resources.Nothing).ToArray();
-
     [Fact]
     public void SellingPostTakesUpToThreeGoodsAndItsSellerEarnsForThem()
     {
-        Castle.Open(save: Saved(Holding(Chapter2Resources.Grapes, 4)));
+        Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 4)));
         Worker seller = Castle.Hire(1);
         Castle.Cross(9);
         Castle.Cross(3);
@@ -212,12 +224,12 @@ public class Chapter2Tests : IDisposable
     [Fact]
     public void NunFedThreeBasketsAtSunsetRaisesTheSpirit()
     {
-        GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.FoodBasket, 3)));
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 3)));
         Transform nun = Castle.Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
         Assert.True(Castle.Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
         Assert.Equal(DayTimes.Sunset, game.GetComponent<DayTimeManager>().currentDayTime);
         Castle.Click(nun);
-        Assert.Equal(Holding(Chapter2Resources.Nothing, 0), Castle.Stocks);
+        Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), Castle.Stocks);
         Assert.Equal(50, game.spiritAmount);
     }
 
@@ -291,27 +303,19 @@ public class Chapter2Tests : IDisposable
         Assert.True(Castle.Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
-    // The first day ends at once and is its section's last.
-    static void LastDay(GameManagerChapter2 game)
-    {
-        Castle.ShortDay(game);
-        foreach (Chapter2SectionSettings section in Castle.Get<Chapter2SectionSettings[]>(game, "sectionSettings"))
-            section.daysNumber = 1;
-    }
-
     [Fact]
     public void SectionEndedWithEnoughSpiritGoesThroughItsInterludeToTheNextAndIsSaved()
     {
-        GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.Grapes, 2), spirit: 100), inspector: LastDay);
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 2), spirit: 100), inspector: Castle.LastDay);
         Worker idle = Castle.Hire(0);
         Assert.True(Castle.Until(() => SceneManager.GetSceneByName("TimeLaps").isLoaded));
         Assert.Equal(1, GameManagerChapter2.sectionId);
         Assert.Equal(1, new SaveManager().LoadSectionChapter2());
-        Assert.Equal(Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
+        Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
         Assert.False(idle.gameObject.activeSelf);
         Assert.True(Castle.Until(() => !SceneManager.GetSceneByName("TimeLaps").isLoaded && game.GetComponent<DayTimeManager>().continueDay));
         Assert.True(Castle.Player.transform.Find("JeannePregnant").gameObject.activeSelf);
-        Assert.True(Castle.Find<Worker>("Worker0").transform.parent.name == "Pool_Section1");
+        Assert.Equal("Pool_Section1", Castle.Find<Worker>("Worker0").transform.parent.name);
     }
 
     [Fact]
@@ -324,9 +328,9 @@ public class Chapter2Tests : IDisposable
             {
                 CultureInfo.CurrentCulture = new CultureInfo(name);
                 Vector3 position = new Vector3(12.5f, 3.25f, -4);
-                GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.FoodBasket, 2), 40, 20, 2, position.ToString()));
+                GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 2), 40, 20, 2, position.ToString()));
                 Assert.Equal(2, GameManagerChapter2.sectionId);
-                Assert.Equal(Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
+                Assert.Equal(Castle.Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
                 Assert.Equal(position, Castle.Player.transform.position);
                 Assert.Equal(40, game.spiritAmount);
                 Assert.InRange(Castle.Get<float>(game, "trashAmount"), 20, 20.1f);
@@ -342,7 +346,7 @@ public class Chapter2Tests : IDisposable
     [Fact]
     public void LastSectionEndedWithEnoughSpiritWinsTheChapter()
     {
-        Castle.Open(save: Saved(Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5), inspector: LastDay);
+        Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5), inspector: Castle.LastDay);
         Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "C2_4"));
         Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "Main"));
     }
@@ -353,9 +357,9 @@ public class Chapter2Tests : IDisposable
     [InlineData(2)]
     public void GameIsLostOnTrashSpiritOrMoneyWithItsCinematic(int way)
     {
-        GameManagerChapter2 game = Castle.Open(save: Saved(Holding(Chapter2Resources.Nothing, 0), trash: way == 0 ? 99.9f : 0), inspector: g =>
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), trash: way == 0 ? 99.9f : 0), inspector: g =>
         {
-            LastDay(g);
+            Castle.LastDay(g);
             Castle.Section(g, 0).startMoney = way == 2 ? 0 : 300;
         });
         TimelineInGameplay lost = Castle.Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
@@ -416,10 +420,10 @@ public class Chapter2Tests : IDisposable
     {
         Castle.Open();
         WorkPlace post = Castle.Find<WorkPlace>("Selling_0");
-        Chapter2Resources[] goods = Holding(Chapter2Resources.Grapes, 3);
+        Chapter2Resources[] goods = Castle.Holding(Chapter2Resources.Grapes, 3);
         post.SetResourcesInMe(ref goods);
         post.DisableWorkPlace(true);
-        goods = Holding(Chapter2Resources.Grapes, 1);
+        goods = Castle.Holding(Chapter2Resources.Grapes, 1);
         post.SetResourcesInMe(ref goods);
         post.RestResources();
         Assert.Equal(0, post.stocks);
@@ -438,7 +442,7 @@ public class Chapter2Tests : IDisposable
     }
 
     [Fact]
-    public void GuideStopsAtItsLastPositionAndFacesWhereItIsSent()
+    public void GuideStopsAtItsLastPointGoesOnceWhereItWasSentAndFacesIt()
     {
         Castle.Open(tutorial: true);
         GuideAI guide = Object.FindObjectOfType<GuideAI>();
@@ -447,10 +451,45 @@ public class Chapter2Tests : IDisposable
             guide.AdvancePos();
         Assert.Equal(points.Last(), guide.transform.position);
 
+        // Sent away while Jeanne is far, it goes once she comes, and then on to its next point, not back there.
+        guide.waitForPlayer = true;
+        guide.AdvancePos(new Vector3(40, 25, -4));
+        Host.Step();
+        guide.StarMovement(new Vector3(30, 25, -4));
+        Castle.Player.WarpNewPosition(new Vector3(41, 25, -4));
+        Assert.True(Castle.Until(() => guide.transform.position.x == 30));
+        guide.AdvancePos(new Vector3(42, 25, -4));
+        Host.StepSeconds(1);
+        Assert.True(guide.transform.position.x > 42);
+
         Host.SetField(guide, "currentGuideTypeOfMovement", TypesOfGuideAIMovement.IdleWithAgentMoveWithTween);
         guide.StarMovement(guide.transform.position + Vector3.left * 10);
         Assert.Equal(1, guide.GetComponentInChildren<AnimatorAI>().transform.localScale.z);
         guide.StarMovement(guide.transform.position + Vector3.right * 10);
         Assert.Equal(-1, guide.GetComponentInChildren<AnimatorAI>().transform.localScale.z);
+    }
+
+    [Fact]
+    public void FromSectionFiveTheSickRoomsFixedPatientKeepsHisHead()
+    {
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 5));
+        SpriteRenderer fixedHead = Castle.Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
+        Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
+        Castle.Cross(6);
+        Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
+    }
+
+    [Fact]
+    public void NewGameFromTheMenuDropsTheSectionReachedPlaysTheIntroAndOpensTheCastle()
+    {
+        Castle.Start(3, false, save => { save.SaveProgress(2); save.SaveSectionChapter2(3); }, "Main");
+        Host.Step();
+        Program.Press("play");
+        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "C2_1"));
+        Assert.False(PlayerPrefs.HasKey("SectionChapter2"));
+        Assert.True(Castle.Until(() => Castle.Game != null));
+        Host.Step();
+        Assert.Equal(0, GameManagerChapter2.sectionId);
+        Assert.Equal(0, new SaveManager().LoadSectionChapter2());
     }
 }

@@ -137,10 +137,13 @@ public class Chapter3Tests
         GameObject good = Chapter3.Field<GameObject[]>(horse, "correctSignals")[1];
         Assert.True(Host.StepUntil(() => good.activeSelf, 300));
 
-        // The other obstacles are passed too; the score's exit goes back to the house through chapter 1's loading.
+        // The other obstacles are passed too; the score's exit goes back to the house through chapter 1's loading,
+        // which saves the level with the minigame that follows the horse.
         Assert.True(Host.StepUntil(() => Chapter3.Find<UIScore>() != null, 60 * 40));
         Chapter3.Find<UIScore>().GetButtons(false).onClick.Invoke();
         Assert.True(Chapter3.Loads("Stealth"));
+        Host.Step();
+        Assert.Equal((2, 2), (PlayerPrefs.GetInt("LevelCap1"), PlayerPrefs.GetInt("ProcessCap1")));
     }
 
     [Fact]

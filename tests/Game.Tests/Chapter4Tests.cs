@@ -22,19 +22,18 @@ static class City
     public static int Life => Get<int>(Get<PlagueController>(Game, "plagueController"), "currentLife");
 
     /// <summary>
-    /// A PlayerPrefs file holding the given saves; the city is loaded, set as the inspector would (the tutorial off
+    /// A PlayerPrefs file holding what save writes; the city is loaded, set as the inspector would (the tutorial off
     /// unless asked, each part of the day lasting the given seconds), then started.
     /// </summary>
-    public static void Open(bool tutorial = false, float section = 60, string prefs = null, Action inspector = null, params (string key, string value)[] saves)
+    public static void Open(bool tutorial = false, float section = 60, Action<SaveManager> save = null, Action inspector = null)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
         Host.Reset();
         Host.FrameSeconds = 0.05f;
         Host.Log = Log = new StringWriter();
         Constants.IsAudioActive = Constants.IsMusicActive = true;
-        foreach ((string key, string value) in saves) PlayerPrefs.SetString(key, value);
+        save?.Invoke(new SaveManager());
         Program.Register();
-        Chapter4Scenes.Register();
         SceneManager.LoadScene("Chapter4");
         Host.SetField(Game, "disableTutorial", !tutorial);
         foreach (string part in new[] { "morning", "midday", "sunset", "night" })
@@ -69,6 +68,9 @@ static class City
                         break;
                     }
     }
+
+    // What the input manager raises for a clicked element.
+    public static void Press(Component element) => Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(element.transform);
 
     // A click on the ground: the founder walks there.
     public static void Walk(Vector3 to)
@@ -236,7 +238,7 @@ public class Chapter4Tests : IDisposable
     [Fact]
     public void AShelterLowOnSuppliesIsResuppliedFromTheSupplier()
     {
-        City.Open(saves: new[] { ("C4_CurrentOrphans", "0,1") }, inspector: () => { PlayerPrefs.SetInt("C4_CurrentDay", 0); PlayerPrefs.SetInt("C4_CurrentLife", 500); });
+        City.Open(save: s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife, s.Chapter4CurrentOrphans) = (0, 500, new[] { 0, 1 }));
         City.Recruit(CitizenType.Orphan);
         City.Deliver("OrphanageDoor");
         Assert.Equal(3, City.Find<Room>("OrphanageDoor").folk.Count(e => e.entity.activeSelf));
@@ -285,7 +287,7 @@ public class Chapter4Tests : IDisposable
         AvatarManager avatars = Object.FindObjectOfType<AvatarManager>();
         PlayerController recruit = avatars.avatars[1];
         Assert.Equal(PlayerState.NotRecluted, recruit.currentWorkState);
-        City.Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(recruit.transform);
+        City.Press(recruit);
         Assert.True(City.Until(() => recruit.currentWorkState == PlayerState.Available));
         Assert.Equal("Player", recruit.tag);
 
@@ -318,7 +320,7 @@ public class Chapter4Tests : IDisposable
         }
         PlayerController recruit = Object.FindObjectOfType<AvatarManager>().avatars[1];
         Assert.True(City.Until(() => !Object.FindObjectOfType<MouseInputManager>().cannotInteract && Object.FindObjectOfType<MouseInputManager>().enabled));
-        City.Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(recruit.transform);
+        City.Press(recruit);
         Assert.True(City.Until(() => Chapter4GameManager.TutorialCompleted));
         Assert.False(tutorial.gameObject.activeSelf);
         Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
@@ -327,24 +329,27 @@ public class Chapter4Tests : IDisposable
     [Fact]
     public void TheDaysSaveLetsContinueResumeTheChapter()
     {
-        string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-        City.Open(section: 2, prefs: prefs);
+        City.Open(save: s => s.Chapter4CurrentOrphans = new[] { 0 });
+        Assert.DoesNotContain(City.Find<Room>("OrphanageDoor").folk, e => e.entity.activeSelf);
+        Assert.False(PlayerPrefs.HasKey("C4_CurrentOrphans"));
+
+        City.Open(section: 2);
         Assert.True(City.Until(() => City.Day.CurrentDay == 2));
         (int day, int life) = (new SaveManager().Chapter4CurrentDay, new SaveManager().Chapter4CurrentLife);
         Assert.Equal((1, 500 - 2 * 130), (day, life));
 
         PlayerPrefs.SetInt("ChapterProcess", 4);
-        SceneManager.sceneLoaded += Debug;
+        SceneManager.sceneLoaded += SkipTutorial;
         SceneManager.LoadScene("Main");
         Host.Step();
         Program.Press("continue");
         Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "Chapter4" && City.Game && City.Day != null));
-        SceneManager.sceneLoaded -= Debug;
+        SceneManager.sceneLoaded -= SkipTutorial;
         Assert.Equal((day, life), (City.Day.CurrentDay, City.Life));
     }
 
     // The inspector's debug setting that skips the tutorial in the scene the menu loads.
-    static void Debug(Scene scene, LoadSceneMode mode)
+    static void SkipTutorial(Scene scene, LoadSceneMode mode)
     {
         if (City.Game) Host.SetField(City.Game, "disableTutorial", true);
     }

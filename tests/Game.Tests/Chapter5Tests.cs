@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
-using Xunit.Abstractions;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -25,7 +24,7 @@ static class School
     /// A fresh PlayerPrefs file holding the given save; the school is loaded, its day phases set to the given
     /// seconds, and started.
     /// </summary>
-    public static Chapter5GameManager Open(bool tutorial = false, string save = null, float phase = 60, Action<Chapter5GameManager> inspector = null)
+    public static Chapter5GameManager Open(bool tutorial = false, string save = null, float phase = 60)
     {
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
         Host.Reset();
@@ -44,7 +43,6 @@ static class School
         SceneManager.LoadScene("C5_1");
         foreach (string field in new[] { "morning", "midday", "sunset", "night" })
             Host.SetField(Game.GetComponent<DayTimeController>(), field, phase);
-        inspector?.Invoke(Game);
         Host.Step(2);
         return Game;
     }
@@ -89,14 +87,13 @@ static class School
     // on until her followers have come through after her.
     public static void Cross(int door)
     {
-        PlayerAgentMovement player = Game.GetComponent<Chapter5GameManager>() ? Get<PlayerAgentMovement>(Game, "currentPlayer") : null;
+        PlayerAgentMovement player = Get<PlayerAgentMovement>(Game, "currentPlayer");
         DoorBehaviour from = Object.FindObjectOfType<DoorManager>().GetCustomDoor(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
         Assert.True(Until(() => player.canMove));
         player.MoveTowards(from.transform, from);
-        bool ok = Until(() => !player.Agent.hasPath && Vector3.Distance(player.transform.position, from.transform.position) < 1);
-        Assert.True(ok, $"{player.transform.position} {player.canMove} {player.Agent.hasPath} {player.Agent.destination} {player.Agent.speed} {player.Agent.enabled}");
+        Assert.True(Until(() => !player.Agent.hasPath && Vector3.Distance(player.transform.position, from.transform.position) < 1));
         Touch(player, from);
-        Assert.True(Until(() => player.transform.position == to.transform.position), $"{Get<bool>(from, "cannotEnter")} {player.GetComponent<PlayerUISignals>().signalPress} {from.playerClose} {Get<bool>(from, "canCross")} {player.canMove} {player.Agent.hasPath} {Get<PlayerAgentMovement>(from, "playerMove")?.name} {player.transform.position} {Get<int>(Object.FindObjectOfType<TutorialChapter5Manager>(), "tutorialID")}");
+        Assert.True(Until(() => player.transform.position == to.transform.position));
         from.playerClose = false;
         Touch(player, Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, to.transform.position)).First());
         Assert.True(Until(() => Get<bool>(from, "canCross")));
@@ -104,12 +101,7 @@ static class School
         Assert.True(Until(() => player.GetComponent<Followable>().followers.All(f => f.inSameRoom)));
     }
 
-    // A HUD button pressed; as with the event system, what its listener throws is logged.
-    public static void Press(string button)
-    {
-        try { Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); }
-        catch (Exception e) { Debug.LogException(e); }
-    }
+    public static void Press(string button) => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
 
     public static string Counter => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/StudentsCounter/Text").GetComponent<UnityEngine.UI.Text>().text;
 
@@ -170,17 +162,18 @@ static class School
 
 public class Chapter5Tests : IDisposable
 {
-    readonly ITestOutputHelper output;
-    public Chapter5Tests(ITestOutputHelper output) { this.output = output; }
-    public void Dispose() { Host.FrameSeconds = 1f / 60f; output.WriteLine(School.Log.ToString().Substring(0, Math.Min(30000, School.Log.ToString().Length))); }
+    public void Dispose()
+    {
+        Host.FrameSeconds = 1f / 60f;
+        Assert.DoesNotContain("Exception", School.Log.ToString());
+    }
 
     [Fact]
     public void AParentWhoAcceptsSendsTheStudentAfterTheTeacher()
     {
         School.Open();
         StudentBehavior student = School.Student(0);
-        School.Click(student);
-        Assert.True(School.Until(() => School.Jeanne.Students.Contains(student), 30));
+        School.Gather(student);
         Assert.Equal(1, School.StudentsAmount);
         Assert.Equal(StudentState.Student, student.CurrentStudentState);
         Assert.Contains(student.GetComponent<Follower>(), School.Jeanne.Followable.followers);
@@ -205,8 +198,7 @@ public class Chapter5Tests : IDisposable
     {
         School.Open();
         StudentBehavior student = School.Student(0);
-        School.Click(student);
-        Assert.True(School.Until(() => School.Jeanne.Students.Contains(student), 30));
+        School.Gather(student);
         School.Cross(1);
         Assert.True(student.transform.position.x > 90);
     }
@@ -247,9 +239,8 @@ public class Chapter5Tests : IDisposable
         Assert.Equal("Player", School.Teacher(1).tag);
         avatars.SelectedAvatar(1);
         Assert.Same(School.Teacher(1), Object.FindObjectOfType<MouseInputManager>().teach);
-        StudentBehavior student = School.Student(0);
-        School.Click(student);
-        Assert.True(School.Until(() => School.Teacher(1).Students.Contains(student), 30));
+        School.Gather(School.Student(0));
+        Assert.Single(School.Teacher(1).Students);
     }
 
     [Fact]
@@ -343,28 +334,25 @@ public class Chapter5Tests : IDisposable
         Assert.True(School.Until(() => GameObject.Find("Arrow3") != null, 10));
         School.Gather(children[0]);
         School.Cross(1);
-        output.WriteLine("CP1");
         School.Enter(1);
-        output.WriteLine("CP2");
         Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1 && School.Jeanne.currentLevel == CurrentLevels.Level_4, 60));
-        output.WriteLine("CP3");
         Host.StepSeconds(20);
         School.Cross(0);
-        output.WriteLine("CP4");
         School.Recruit(1);
-        output.WriteLine("CP5");
         Assert.True(School.Until(() => Object.FindObjectOfType<StudentPool>().gameObject.activeSelf, 10));
         School.Gather(School.Student(0), School.Student(1), School.Student(2), School.Student(3));
-        output.WriteLine("CP6");
         School.Cross(1);
         School.Enter(1);
-        output.WriteLine("CP7");
-        Object.FindObjectOfType<AvatarManager>().SelectedAvatar(1);
+        Assert.True(School.Until(() => Object.FindObjectOfType<MouseInputManager>().teach == School.Teacher(1), 10));
         School.Gather(School.Student(4), School.Student(5));
-        output.WriteLine("CP8");
         School.Cross(1);
         School.Enter(2);
-        output.WriteLine("CP9");
         Assert.True(School.Until(() => PlayerPrefs.GetInt("TutorialChapter5Complete") == 1, 60));
+        PlayerPrefs.Save();
+        Host.Reset();
+        Program.Register();
+        SceneManager.LoadScene("C5_1");
+        Host.Step(2);
+        Assert.False(School.Get<bool>(School.Game, "inTutorial"));
     }
 }
