@@ -303,19 +303,21 @@ public class Chapter2Tests : IDisposable
         Assert.True(Castle.Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
-    [Fact]
-    public void SectionEndedWithEnoughSpiritGoesThroughItsInterludeToTheNextAndIsSaved()
+    [Theory]
+    [InlineData(0, "TimeLaps", "JeannePregnant")]
+    [InlineData(1, "C2_2", "JeanneAged")]
+    public void SectionEndedWithEnoughSpiritGoesThroughItsInterludeToTheNextAndIsSaved(int section, string interlude, string jeanne)
     {
-        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 2), spirit: 100), inspector: Castle.LastDay);
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 2), spirit: 100, section: section), inspector: Castle.LastDay);
         Worker idle = Castle.Hire(0);
-        Assert.True(Castle.Until(() => SceneManager.GetSceneByName("TimeLaps").isLoaded));
-        Assert.Equal(1, GameManagerChapter2.sectionId);
-        Assert.Equal(1, new SaveManager().LoadSectionChapter2());
+        Assert.True(Castle.Until(() => SceneManager.GetSceneByName(interlude).isLoaded));
+        Assert.Equal(section + 1, GameManagerChapter2.sectionId);
+        Assert.Equal(section + 1, new SaveManager().LoadSectionChapter2());
         Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
         Assert.False(idle.gameObject.activeSelf);
-        Assert.True(Castle.Until(() => !SceneManager.GetSceneByName("TimeLaps").isLoaded && game.GetComponent<DayTimeManager>().continueDay));
-        Assert.True(Castle.Player.transform.Find("JeannePregnant").gameObject.activeSelf);
-        Assert.Equal("Pool_Section1", Castle.Find<Worker>("Worker0").transform.parent.name);
+        Assert.True(Castle.Until(() => !SceneManager.GetSceneByName(interlude).isLoaded && game.GetComponent<DayTimeManager>().continueDay));
+        Assert.True(Castle.Player.transform.Find(jeanne).gameObject.activeSelf);
+        Assert.Equal("Pool_Section" + (section + 1), Castle.Find<Worker>("Worker0").transform.parent.name);
     }
 
     [Fact]
