@@ -1,5 +1,5 @@
-// Chapter 1's scenes, loaded by name from the loading screen: the house (Stealth) and the Fencing, Latin and
-// Piano minigames, with the prefabs their managers load. Each holds the plainest objects its managers need,
+// Chapter 1's scenes, loaded by name from the loading screen: the Introduction, the house (Stealth), the Fencing,
+// Latin and Piano minigames and the endings, with the prefabs their managers load. Each holds the plainest objects its managers need,
 // with the fields set as the inspector sets them.
 using System;
 using System.Linq;
@@ -9,8 +9,10 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.Rendering;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
+using static SceneKit;
 
 public static class Chapter1Scenes
 {
@@ -20,47 +22,18 @@ public static class Chapter1Scenes
         Host.RegisterScene("Fencing", BuildFencing);
         Host.RegisterScene("Latin", BuildLatin);
         Host.RegisterScene("Piano", BuildPiano);
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasFade", () => Go("CanvasFade", null, typeof(Canvas), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasDayAndNight", () => Go("CanvasDayAndNight", null, typeof(Canvas), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasClockAnimation", BuildClock);
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasScore", BuildScore);
-        Host.RegisterPrefab("Common/UI/CanvasSaving", () => Go("CanvasSaving", null, typeof(Canvas), typeof(UIController)));
-        Host.RegisterPrefab("Common/UI/PauseScreen", BuildPause);
+        // The intro leads into the house; after Jeanne's fall the house goes on (she wakes where she fell), after the
+        // roof the chapter is over.
+        Host.RegisterScene("Introduction", () => Cinematic("Introduction", () => SceneManager.LoadScene("Stealth")));
+        Host.RegisterScene("Ending1", () => Cinematic("Ending1", () => SceneManager.LoadScene("Stealth")));
+        Host.RegisterScene("Ending2", () => Cinematic("Ending2", () => SceneManager.LoadScene("Main")));
         Host.RegisterPrefab("Chapter1/Prefabs/Guard", BuildGuard);
         Host.RegisterPrefab("Chapter1/Prefabs/GuardCharacter", () => Blinking(Go("GuardCharacter", null, typeof(Animator), typeof(BlinkController))));
         Host.RegisterPrefab("Chapter1/Prefabs/Wardrobe", BuildWardrobe);
         Host.RegisterPrefab("Chapter1/Prefabs/AudetDeadParticle", () => Go("AudetDeadParticle", null, typeof(FollowObject)));
     }
 
-    static GameObject Go(string name, Transform parent, params Type[] types)
-    {
-        GameObject go = new GameObject(name, types);
-        if (parent) go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static T Add<T>(string name, Transform parent) where T : Component => Go(name, parent, typeof(T)).GetComponent<T>();
-
-    // Sets serialized fields given as name, value pairs.
-    static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2) Host.SetField(target, (string)fields[i], fields[i + 1]);
-        return target;
-    }
-
     static Sprite[] Sprites(int count) => Enumerable.Range(0, count).Select(i => new Sprite { name = "Sprite" + i }).ToArray();
-
-    static GameObject Inactive(GameObject go)
-    {
-        go.SetActive(false);
-        return go;
-    }
-
-    static GameObject Blinking(GameObject go)
-    {
-        Set(go.GetComponent<BlinkController>(), "closedEyes", Go("ClosedEyes", go.transform));
-        return go;
-    }
 
     // The main camera, its child camera (the guards' icons render through it) and the scene's music.
     static void CameraAndMusic(params string[] tracks)
@@ -77,29 +50,6 @@ public static class Chapter1Scenes
         Button button = Go(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
         if (click != null) button.onClick.AddListener(click);
         return button;
-    }
-
-    static GameObject BuildClock()
-    {
-        GameObject clock = Go("CanvasClockAnimation", null, typeof(Canvas), typeof(UIController), typeof(ChangeHourBehaviour));
-        Set(clock.GetComponent<ChangeHourBehaviour>(), "clockHand", Go("ClockHand", clock.transform));
-        return clock;
-    }
-
-    static GameObject BuildScore()
-    {
-        GameObject score = Go("CanvasScore", null, typeof(Canvas), typeof(UIScore));
-        GameObject[] stars = Enumerable.Range(1, 3).Select(i => Inactive(Go("Star" + i, score.transform))).ToArray();
-        Set(score.GetComponent<UIScore>(), "timeText", Add<Text>("Time", score.transform), "scoreText", Add<Text>("Score", score.transform),
-            "tryAgainButton", Button("TryAgain", score.transform, null), "exitButton", Button("Exit", score.transform, null), "starsScore", stars);
-        return score;
-    }
-
-    static GameObject BuildPause()
-    {
-        GameObject pause = Go("PauseScreen", null, typeof(Canvas), typeof(PauseScreen));
-        Set(pause.GetComponent<PauseScreen>(), "resumeButton", Button("Resume", pause.transform, null), "backToMainButton", Button("BackToMain", pause.transform, null));
-        return pause;
     }
 
     // A guard: agent, proximity icon (fill and seven skin faces) and, at child 3, the scanner; GuardPool adds its

@@ -4,16 +4,15 @@
 // need, with the fields set as the inspector sets them.
 using System;
 using System.Linq;
-using System.Reflection;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
-using UnityEngine.Timeline;
 using UnityEngine.UI;
 using UnityStandIn;
+using static SceneKit;
 using RunnerType = RunnerGameManager.TypeOfRunner;
 
 public static class Chapter3Scenes
@@ -31,15 +30,10 @@ public static class Chapter3Scenes
         string[] next = { "HorseGameplay", "Convent", "Yomotsu", "Main" };
         for (int i = 0; i < next.Length; i++)
         {
-            string scene = next[i];
-            Host.RegisterScene("C3_" + (i + 1), () => Cinematic(scene));
+            string scene = next[i], name = "C3_" + (i + 1);
+            Host.RegisterScene(name, () => Cinematic(name, () => SceneManager.LoadScene(scene)));
         }
 
-        // The fade's clips raise their end, which the runner's cinematics and the lost run wait for.
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasFade", () => Clips(Go("CanvasFade", null, typeof(Canvas), typeof(Animator), typeof(UIController)), 1,
-            ("Fade_In", "Fade_In"), ("Fade_Out", "Fade_Out")));
-        Host.RegisterPrefab("Common/UI/CanvasSaving", () => Go("CanvasSaving", null, typeof(Canvas), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasScore", BuildScore);
         Host.RegisterPrefab("Chapter3/Prefabs/Ground", () => Tile<HorseGroundController>("Ground", null, 0));
         Host.RegisterPrefab("Chapter3/Prefabs/Background", () => Tile<HorseBackgroundController>("Background", null, 0));
         for (int type = 1; type <= 4; type++)
@@ -50,28 +44,6 @@ public static class Chapter3Scenes
         }
         Host.RegisterPrefab("Chapter3/Prefabs/ChangeDayCinematic", () =>
             Timeline(Go("ChangeDayCinematic", null, typeof(CinematicFinished), typeof(WakeUp)), 2).gameObject);
-    }
-
-    static GameObject Go(string name, Transform parent, params Type[] types)
-    {
-        GameObject go = new GameObject(name, types);
-        if (parent) go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static T Add<T>(string name, Transform parent) where T : Component => Go(name, parent, typeof(T)).GetComponent<T>();
-
-    // Sets serialized fields given as name, value pairs.
-    static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2) Host.SetField(target, (string)fields[i], fields[i + 1]);
-        return target;
-    }
-
-    static GameObject Inactive(GameObject go)
-    {
-        go.SetActive(false);
-        return go;
     }
 
     static GameObject[] Inactives(string name, Transform parent, int count) => Enumerable.Range(0, count).Select(i => Inactive(Go(name + i, parent))).ToArray();
@@ -86,28 +58,6 @@ public static class Chapter3Scenes
         return slider;
     }
 
-    static GameObject Clips(GameObject go, float seconds, params (string parameter, string clip)[] clips)
-    {
-        ClipEnds ends = go.AddComponent<ClipEnds>();
-        ends.parameters = clips.Select(c => c.parameter).ToArray();
-        ends.clips = clips.Select(c => c.clip).ToArray();
-        ends.seconds = seconds;
-        return go;
-    }
-
-    static PlayableDirector Timeline(GameObject go, float seconds, UnityAction ended = null, float[] markers = null, UnityAction<int> reached = null, bool playOnStart = false)
-    {
-        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
-        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
-        if (ended == null && reached == null && !playOnStart) return director;
-        Signals signals = go.AddComponent<Signals>();
-        signals.ended = ended;
-        signals.at = markers ?? new float[0];
-        signals.reached = reached;
-        signals.playOnStart = playOnStart;
-        return director;
-    }
-
     // The main camera with the UI camera under it, and the scene's music.
     static Camera CameraAndMusic(params string[] tracks)
     {
@@ -116,22 +66,6 @@ public static class Chapter3Scenes
         Transform music = Go("Music", null, typeof(MusicManager)).transform;
         foreach (string track in tracks) Add<AudioSource>(track, music).clip = new AudioClip { name = track, length = 4 };
         return Add<Camera>("UI Camera", camera.transform);
-    }
-
-    // A scene that only plays its timeline and, at its end, loads the next scene.
-    static void Cinematic(string next)
-    {
-        CameraAndMusic();
-        Timeline(Go("Timeline", null), 3, () => SceneManager.LoadScene(next), playOnStart: true);
-    }
-
-    static GameObject BuildScore()
-    {
-        GameObject score = Go("CanvasScore", null, typeof(Canvas), typeof(UIScore));
-        Button Button(string name) => Go(name, score.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
-        Set(score.GetComponent<UIScore>(), "timeText", Add<Text>("Time", score.transform), "scoreText", Add<Text>("Score", score.transform),
-            "tryAgainButton", Button("TryAgain"), "exitButton", Button("Exit"), "starsScore", Inactives("Star", score.transform, 3));
-        return score;
     }
 
     // A scrolling tile that reports, at x 0, that the next one has to be spawned.
@@ -241,15 +175,9 @@ public static class Chapter3Scenes
             typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Player_Works), typeof(InventoryConvent));
         jeanne.tag = "Player";
         jeanne.transform.position = at;
-        GameObject model = Go("Model", jeanne.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
-        Set(model.GetComponent<BlinkController>(), "closedEyes", Go("ClosedEyes", model.transform));
-        Clips(model, 2, ("Gather", "Gather"), ("Wash", "CompleteWork"), ("Pray", "CompleteWork"), ("Leave", "Deliver"));
+        Clips(Blinking(Go("Model", jeanne.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController))), 2, ("Gather", "Gather"), ("Wash", "CompleteWork"), ("Pray", "CompleteWork"), ("Leave", "Deliver"));
         jeanne.GetComponent<InventoryConvent>().basket = Inactive(Go("Basket", jeanne.transform));
-        Transform signals = Go("Signals", jeanne.transform, typeof(Canvas)).transform;
-        Image bar = Add<Image>("ProgressBar", signals);
-        Add<Image>("Gear", bar.transform);
-        Set(jeanne.GetComponent<PlayerUISignals>(), "mainIconImage", Add<Image>("Icon", Go("Icons", signals).transform), "keyIconImage", Add<Image>("Key", signals),
-            "imageProgressBar", bar, "signalsSprites", Sprites(Enumerable.Range(0, 15).Select(i => "Signal" + i).ToArray()), "keySprites", new Sprite[0]);
+        PlayerSignals(jeanne, Sprites(Enumerable.Range(0, 15).Select(i => "Signal" + i).ToArray()));
         return jeanne.GetComponent<PlayerAgentMovement>();
     }
 
@@ -359,32 +287,6 @@ public static class Chapter3Scenes
     }
 
     /// <summary>
-    /// What a timeline's signal track does in the editor: at its markers it calls reached with the marker's number
-    /// and at its end ended; with playOnStart the director plays as Play On Awake does.
-    /// </summary>
-    public class Signals : MonoBehaviour
-    {
-        public float[] at = new float[0];
-        public UnityAction<int> reached;
-        public UnityAction ended;
-        public bool playOnStart;
-        int next;
-
-        void Awake() => GetComponent<PlayableDirector>().stopped += director => { next = 0; ended?.Invoke(); };
-
-        void Start()
-        {
-            if (playOnStart) GetComponent<PlayableDirector>().Play();
-        }
-
-        void Update()
-        {
-            PlayableDirector director = GetComponent<PlayableDirector>();
-            while (director.state == PlayState.Playing && next < at.Length && director.time >= at[next]) reached(next++);
-        }
-    }
-
-    /// <summary>
     /// The change-day cinematic: it plays when it appears, and its last signal calls CinematicFinished.FireSignal.
     /// </summary>
     public class WakeUp : MonoBehaviour
@@ -394,38 +296,6 @@ public static class Chapter3Scenes
             PlayableDirector director = GetComponent<PlayableDirector>();
             director.stopped += d => GetComponent<CinematicFinished>().FireSignal();
             director.Play();
-        }
-    }
-
-    /// <summary>
-    /// What an animation clip's end event does in the editor: once one of the parameters is set on the Animator,
-    /// after the clip's seconds it calls OnCompleteAnimation with the clip's name on the object's animator managers,
-    /// once; a trigger is consumed then.
-    /// </summary>
-    public class ClipEnds : MonoBehaviour
-    {
-        public string[] parameters;
-        public string[] clips;
-        public float seconds;
-        int playing = -1;
-        float played;
-
-        static readonly MethodInfo complete = typeof(AnimatorManager).GetMethod("OnCompleteAnimation", BindingFlags.Instance | BindingFlags.NonPublic);
-
-        void Update()
-        {
-            Animator animator = GetComponent<Animator>();
-            int now = Array.FindIndex(parameters, animator.GetBool);
-            if (now != playing)
-            {
-                playing = now;
-                played = 0;
-            }
-            if (playing < 0 || played > seconds || (played += Time.deltaTime) < seconds) return;
-            played = seconds + 1;
-            string parameter = parameters[playing];
-            if (animator.parameters.First(p => p.name == parameter).type == AnimatorControllerParameterType.Trigger) animator.SetBool(parameter, false);
-            foreach (AnimatorManager manager in GetComponents<AnimatorManager>()) complete.Invoke(manager, new object[] { clips[playing] });
         }
     }
 }

@@ -1,21 +1,19 @@
 // The host's part of chapter 4: registers its scenes (the intro C4_1(Intro), the plague city Chapter4 with its
 // founders, citizens, shelters and their doors, lords, compass, tutorial and HUD; the outro C4_2(Outro); its
-// GameOver is chapter 2's), with the plainest objects their managers need and the fields set as the inspector sets them.
+// GameOver is shared), with the plainest objects their managers need and the fields set as the inspector sets them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Cinemachine;
 using Puppet2D;
 using SpriteParticleEmitter;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
-using UnityEngine.Timeline;
 using UnityEngine.UI;
 using UnityStandIn;
+using static SceneKit;
 using Type = Destination.Type;
 
 public static class Chapter4Scenes
@@ -50,47 +48,7 @@ public static class Chapter4Scenes
         Host.RegisterScene("C4_2(Outro)", () => Cinematic("C4_2(Outro)", () => SceneManager.LoadScene("Main")));
     }
 
-    static GameObject Add(string name, Transform parent, params System.Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static GameObject At(GameObject go, Vector3 position)
-    {
-        go.transform.position = position;
-        return go;
-    }
-
-    static T Set<T>(T target, params object[] fields)
-    {
-        for (int i = 0; i < fields.Length; i += 2) Host.SetField(target, (string)fields[i], fields[i + 1]);
-        return target;
-    }
-
-    static T UI<T>(string name, Transform parent, params System.Type[] components) where T : Component =>
-        Add(name, parent, new[] { typeof(RectTransform), typeof(T) }.Concat(components).ToArray()).GetComponent<T>();
-
     static Sprite Sprite(string name) => new Sprite { name = name };
-
-    // A timeline of the given length whose signals, at the marker times, raise signal with the marker's index.
-    static PlayableDirector Timeline(GameObject go, float seconds, float[] at, UnityAction<int> signal)
-    {
-        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
-        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
-        Markers markers = go.AddComponent<Markers>();
-        markers.at = at;
-        markers.signal = signal;
-        return director;
-    }
-
-    // A cinematic scene: its timeline plays from the start and its last signal does what the scene ends with.
-    static void Cinematic(string name, UnityAction ended)
-    {
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        Timeline(new GameObject(name + "_Timeline"), 5, new[] { 4.9f }, i => ended()).Play();
-    }
 
     // The plague city of chapter 4.
     static void BuildChapter4()
@@ -101,34 +59,34 @@ public static class Chapter4Scenes
         mainCamera.GetComponent<Camera>().orthographicSize = 30;
         Transform music = new GameObject("Music", typeof(MusicManager)).transform;
         foreach (string track in new[] { "Background_FirstPart", "Background_SecondPart", "Background_ThirdPart", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature" })
-            Add(track, music, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 60 };
+            Go(track, music, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 60 };
 
         // The founders come first, so they are awake before the avatar manager hides the ones not yet in play.
         PlayerController[] founders = Founders.Select((at, i) => BuildFounder("Founder" + i, at, i == 0 ? "Player" : "Worker")).ToArray();
 
         Transform managers = new GameObject("Managers").transform;
-        GameObject game = Add("GameManager", managers, typeof(SetEffects), typeof(GameplayManager), typeof(Chapter4GameManager));
+        GameObject game = Go("GameManager", managers, typeof(SetEffects), typeof(GameplayManager), typeof(Chapter4GameManager));
         GameplayManager gameplay = game.GetComponent<GameplayManager>();
         Set(game.GetComponent<SetEffects>(), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
-        MouseInputManager input = Set(Add("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>(),
+        MouseInputManager input = Set(Go("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>(),
             "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" } }, "holdParticle", new GameObject("HoldParticle"),
             "clickParticle", new GameObject("ClickParticle", typeof(Animator)));
-        CamerasManager cameras = Set(Add("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>(),
-            "perspectiveCamera", Add("PerspectiveCamera", managers, typeof(Camera)).GetComponent<Camera>(),
-            "orthographicCamera", Add("OrthographicCamera", managers, typeof(Camera)).GetComponent<Camera>(),
-            "uiCamera", Add("UICamera", managers, typeof(Camera)).GetComponent<Camera>());
-        cameras.targetObject = Add("CameraTarget", managers).transform;
+        CamerasManager cameras = Set(Go("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>(),
+            "perspectiveCamera", Go("PerspectiveCamera", managers, typeof(Camera)).GetComponent<Camera>(),
+            "orthographicCamera", Go("OrthographicCamera", managers, typeof(Camera)).GetComponent<Camera>(),
+            "uiCamera", Go("UICamera", managers, typeof(Camera)).GetComponent<Camera>());
+        cameras.targetObject = Go("CameraTarget", managers).transform;
 
-        RoomManager rooms = Set(Add("Rooms", null, typeof(RoomManager)).GetComponent<RoomManager>(), "nightMaterial", new Material { name = "Night" });
+        RoomManager rooms = Set(Go("Rooms", null, typeof(RoomManager)).GetComponent<RoomManager>(), "nightMaterial", new Material { name = "Night" });
         for (int i = 0; i < 8; i++)
-            BuildRoom("Harbour" + i, new Vector3(-160 + 40 * i, 0, 0), rooms.transform);
+            Room("Harbour" + i, Places.Harbour, new Vector3(-160 + 40 * i, 0, 0), rooms.transform);
 
         UIManagerChapter4 ui = BuildHud();
-        DestinationManager destinations = Add("DestinationManager", managers, typeof(DestinationManager)).GetComponent<DestinationManager>();
+        DestinationManager destinations = Go("DestinationManager", managers, typeof(DestinationManager)).GetComponent<DestinationManager>();
         CompassController compass = BuildCompass(gameplay);
         SmartCompassController smartCompass = BuildSmartCompass(managers);
 
-        PlacesInsideManager placesInside = Add("PlacesInside", managers, typeof(PlacesInsideManager)).GetComponent<PlacesInsideManager>();
+        PlacesInsideManager placesInside = Go("PlacesInside", managers, typeof(PlacesInsideManager)).GetComponent<PlacesInsideManager>();
         Set(placesInside, "actionIcons", Tasks.Select((t, i) => BuildIcon(t.action, Shelters[t.shelter].inside + new Vector3(2 + i, 0, 0), placesInside)).ToArray(),
             "schedule", new[]
             {
@@ -136,7 +94,7 @@ public static class Chapter4Scenes
                 Schedule(DaySection.Midday, (PlaceInsideAction.TakeCareSick_0, 5)),
                 Schedule(DaySection.Sunset),
             });
-        PlacesOutsideManager placesOutside = Set(Add("PlacesOutside", managers, typeof(PlacesOutsideManager)).GetComponent<PlacesOutsideManager>(),
+        PlacesOutsideManager placesOutside = Set(Go("PlacesOutside", managers, typeof(PlacesOutsideManager)).GetComponent<PlacesOutsideManager>(),
             "actionPackage", Enumerable.Range(0, 3).Select(d => new ActionPackage
             {
                 actions = new[] { PlaceOutsideAction.PickHomeless, PlaceOutsideAction.PickOrphan, PlaceOutsideAction.PickSick }.Select(a => new FounderAction { type = a }).ToArray()
@@ -144,7 +102,7 @@ public static class Chapter4Scenes
 
         DoorsManagerDeluxe doors = BuildDoors(ui);
         BuildSuppliers(placesInside);
-        LordsManager lords = Set(Add("Lords", managers, typeof(LordsManager)).GetComponent<LordsManager>(), "lords", new[]
+        LordsManager lords = Set(Go("Lords", managers, typeof(LordsManager)).GetComponent<LordsManager>(), "lords", new[]
         {
             new LordInfo { go = BuildLord("Lord0", new Vector3(70, 0, 0)), dayToAppear = 0, icon = Sprite("Lord_0") },
             new LordInfo { go = BuildLord("Lord1", new Vector3(75, 0, 0)), dayToAppear = 1, icon = Sprite("Lord_1") },
@@ -152,9 +110,9 @@ public static class Chapter4Scenes
 
         AvatarManager avatars = BuildAvatars(founders, gameplay, managers);
         CitizenPoolController citizens = BuildCitizens(managers);
-        DayTimeController day = Set(Add("DayTime", managers, typeof(DayTimeController)).GetComponent<DayTimeController>(), "morning", 20f, "midday", 20f, "sunset", 20f, "night", 10f);
-        CorpseCollector corpse = Add("CorpseCollector", null, typeof(PlayableDirector), typeof(CorpseCollector)).GetComponent<CorpseCollector>();
-        Set(corpse, "timeline", Timeline(corpse.gameObject, 3, new[] { 2.5f }, i => corpse.OnTimelineSignal()));
+        DayTimeController day = Set(Go("DayTime", managers, typeof(DayTimeController)).GetComponent<DayTimeController>(), "morning", 20f, "midday", 20f, "sunset", 20f, "night", 10f);
+        CorpseCollector corpse = Go("CorpseCollector", null, typeof(PlayableDirector), typeof(CorpseCollector)).GetComponent<CorpseCollector>();
+        Set(corpse, "timeline", Timeline(corpse.gameObject, 3, null, new[] { 2.5f }, i => corpse.OnTimelineSignal()));
         TutorialManagerChapter4Deluxe tutorial = BuildTutorial();
 
         Set(gameplay, "roomManager", rooms, "lordsManager", lords, "camerasManager", cameras, "inputManager", input, "doorsManager", doors,
@@ -172,27 +130,10 @@ public static class Chapter4Scenes
             typeof(PlayerAgentMovement), typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Founder), typeof(InventoryController),
             typeof(ActionHomelessController), typeof(ActionOrphansController), typeof(ActionSickController)), at);
         founder.tag = tag;
-        GameObject model = Add("Model", founder.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
-        Set(model.GetComponent<BlinkController>(), "closedEyes", Add("ClosedEyes", model.transform));
-        Transform canvas = Add("Signals", founder.transform, typeof(RectTransform), typeof(Canvas)).transform;
-        Image bar = UI<Image>("ProgressBar", canvas);
-        UI<Image>("Gear", bar.transform);
-        Set(founder.GetComponent<PlayerUISignals>(), "mainIconImage", UI<Image>("Icon", Add("Icons", canvas, typeof(RectTransform)).transform),
-            "keyIconImage", UI<Image>("Key", canvas), "imageProgressBar", bar, "signalsSprites", new Sprite[0], "keySprites", new Sprite[0]);
+        Blinking(Go("Model", founder.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController)));
+        PlayerSignals(founder, new Sprite[0]);
         founder.GetComponent<InventoryController>().currentItems = new List<PlayerInventoryItems>();
         return founder.GetComponent<PlayerController>();
-    }
-
-    static void BuildRoom(string name, Vector3 at, Transform parent)
-    {
-        GameObject root = At(Add(name, parent), at);
-        RoomController room = Add("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
-        room.place = Places.Harbour;
-        room.night = Add("DayTime", root.transform);
-        foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" })
-            Add(time, room.night.transform);
-        room.myCamera = Add("Camera", root.transform);
-        Add("VirtualCamera", room.myCamera.transform, typeof(CinemachineVirtualCamera));
     }
 
     // The HUD: the plague bar with its particles, the clock, the task counters, the shelters' supplies and the
@@ -225,8 +166,8 @@ public static class Chapter4Scenes
         for (int i = 0; i < 4; i++)
         {
             CompassBehaviour compass = UI<CompassBehaviour>("Compass" + i, canvas, typeof(CanvasGroup), typeof(InteractableCompass));
-            GameObject pivot = Add("Pivot", compass.transform, typeof(RectTransform));
-            Set(compass, "arrow", Add("Arrow", pivot.transform, typeof(RectTransform)), "pivot", pivot, "icon", UI<Image>("Icon", compass.transform), "from", 0f, "to", 10f);
+            GameObject pivot = Go("Pivot", compass.transform, typeof(RectTransform));
+            Set(compass, "arrow", Go("Arrow", pivot.transform, typeof(RectTransform)), "pivot", pivot, "icon", UI<Image>("Icon", compass.transform), "from", 0f, "to", 10f);
             IndicatorClicked clicked = new IndicatorClicked();
             clicked.AddListener(gameplay.OnIconClickedMovement);
             Set(compass.GetComponent<InteractableCompass>(), "OnClicked", clicked);
@@ -239,7 +180,7 @@ public static class Chapter4Scenes
     static SmartCompassController BuildSmartCompass(Transform parent)
     {
         Transform points = new GameObject("CompassPoints").transform;
-        Transform[] Points(string name, params Vector3[] at) => at.Select(p => At(Add(name, points), p).transform).ToArray();
+        Transform[] Points(string name, params Vector3[] at) => at.Select(p => At(Go(name, points), p).transform).ToArray();
         Vector3[] doors = Shelters.Select(s => s.door).ToArray(), exits = Shelters.Select(s => s.inside + Vector3.left * 5).ToArray();
         List<Destination> destinations = new List<Destination>();
         foreach (Type type in Enum.GetValues(typeof(Type)))
@@ -252,7 +193,7 @@ public static class Chapter4Scenes
                 : type == Type.Supplier_Enter ? new[] { Supplier } : type == Type.Street_Enter ? doors : exits;
             destinations.Add(new Destination { type = type, icon = Sprite(name), points = Points(name, at) });
         }
-        return Set(Add("SmartCompass", parent, typeof(SmartCompassController)).GetComponent<SmartCompassController>(), "destinations", destinations.ToArray());
+        return Set(Go("SmartCompass", parent, typeof(SmartCompassController)).GetComponent<SmartCompassController>(), "destinations", destinations.ToArray());
     }
 
     static InsideActionPackage Schedule(DaySection section, params (PlaceInsideAction action, int priority)[] actions) =>
@@ -264,7 +205,7 @@ public static class Chapter4Scenes
         IconBehaviour icon = At(new GameObject("Icon_" + action, typeof(IconBehaviour)), at).GetComponent<IconBehaviour>();
         InteractionInsideAction clicked = new InteractionInsideAction();
         clicked.AddListener(places.ExecuteAction);
-        return Set(icon, "insideAction", action, "animate", Add("Bubble", icon.transform).transform, "animation", IconBehaviour.Animation.Jumping,
+        return Set(icon, "insideAction", action, "animate", Go("Bubble", icon.transform).transform, "animation", IconBehaviour.Animation.Jumping,
             "interactable", true, "OnInteractionInsideAction", clicked);
     }
 
@@ -272,18 +213,18 @@ public static class Chapter4Scenes
     static DoorsManagerDeluxe BuildDoors(UIManagerChapter4 ui)
     {
         GameObject manager = new GameObject("Doors", typeof(DoorIcons), typeof(DoorsManagerDeluxe));
-        Set(manager.GetComponent<DoorIcons>(), "pool", Add("DoorIconsPool", manager.transform).transform, "doorTypes", new DoorType[0]);
+        Set(manager.GetComponent<DoorIcons>(), "pool", Go("DoorIconsPool", manager.transform).transform, "doorTypes", new DoorType[0]);
         CrossingDoorEvent crossing = new CrossingDoorEvent();
         crossing.AddListener(ui.SetActiveAllWhenCrossingDoor);
         Set(manager.GetComponent<DoorsManagerDeluxe>(), "OnCrossingDoor", crossing, "distanceCalculation", DistanceCalculation.World);
         foreach ((DoorType type, Vector3 door, Vector3 inside) in Shelters)
         {
-            GameObject inDoor = At(Add(type + "Door", manager.transform, typeof(SphereCollider), typeof(Door), typeof(Room)), door);
-            Door(inDoor, type, 0, At(Add("Inside", inDoor.transform), inside).transform);
+            GameObject inDoor = At(Go(type + "Door", manager.transform, typeof(SphereCollider), typeof(Door), typeof(Room)), door);
+            Door(inDoor, type, 0, At(Go("Inside", inDoor.transform), inside).transform);
             GameObject residents = At(new GameObject(type + "Residents"), inside + Vector3.right * 10);
-            inDoor.GetComponent<Room>().folk = Enumerable.Range(0, 4).Select(i => new RoomEntity { entity = Add("Resident" + i, residents.transform) }).ToList();
-            GameObject outDoor = At(Add(type + "Exit", manager.transform, typeof(SphereCollider), typeof(Door)), inside + Vector3.left * 5);
-            Door(outDoor, type, 1, At(Add("Street", outDoor.transform), door + Vector3.right * 4).transform);
+            inDoor.GetComponent<Room>().folk = Enumerable.Range(0, 4).Select(i => new RoomEntity { entity = Go("Resident" + i, residents.transform) }).ToList();
+            GameObject outDoor = At(Go(type + "Exit", manager.transform, typeof(SphereCollider), typeof(Door)), inside + Vector3.left * 5);
+            Door(outDoor, type, 1, At(Go("Street", outDoor.transform), door + Vector3.right * 4).transform);
         }
         return manager.GetComponent<DoorsManagerDeluxe>();
     }
@@ -309,11 +250,11 @@ public static class Chapter4Scenes
     static CitizenController BuildCitizen(string name, CitizenType type, Transform parent)
     {
         bool recruitable = Layers.Contains(type);
-        GameObject citizen = Add(name, parent, typeof(BoxCollider), typeof(DestinationReachedController));
+        GameObject citizen = Go(name, parent, typeof(BoxCollider), typeof(DestinationReachedController));
         if (recruitable)
             citizen.AddComponent<NavMeshAgent>().enabled = false;
-        Add("Model", citizen.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
-        CitizenBehaviour behaviour = Add("Icons", citizen.transform, typeof(RectTransform), typeof(Canvas), typeof(CitizenBehaviour)).GetComponent<CitizenBehaviour>();
+        Go("Model", citizen.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
+        CitizenBehaviour behaviour = Go("Icons", citizen.transform, typeof(RectTransform), typeof(Canvas), typeof(CitizenBehaviour)).GetComponent<CitizenBehaviour>();
         Set(behaviour, "talk", UI<Image>("Talk", behaviour.transform), "type", UI<Image>("Type", behaviour.transform), "destination", UI<Image>("Destination", behaviour.transform),
             "icons", Enum.GetValues(typeof(CitizenType)).Cast<int>().Select(i => new CitizenIconDestination { type = Sprite("Type" + i), destination = Sprite("Destination" + i) }).ToArray());
         CitizenController controller = citizen.AddComponent<CitizenController>();
@@ -324,7 +265,7 @@ public static class Chapter4Scenes
     {
         GameObject lord = At(new GameObject(name, typeof(BoxCollider)), at);
         lord.tag = "Lord";
-        Add("Model", lord.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
+        Go("Model", lord.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
         return lord;
     }
 
@@ -332,34 +273,25 @@ public static class Chapter4Scenes
     static AvatarManager BuildAvatars(PlayerController[] founders, GameplayManager gameplay, Transform parent)
     {
         Transform window = new GameObject("Avatars", typeof(RectTransform), typeof(Canvas)).transform;
-        AvatarsUIsSettings[] buttons = founders.Select(f =>
-        {
-            AvatarsUIsSettings button = UI<AvatarsUIsSettings>(f.name + "Button", window, typeof(LayoutElement));
-            button.imageAvatar = UI<Image>("Avatar", button.transform);
-            button.imageBarWork = UI<Image>("Bar", button.transform);
-            button.imageBackgroundWindow = UI<Image>("Background", button.transform);
-            button.imageBase = UI<Image>("Base", button.transform);
-            button.lockChainImage = UI<Image>("Lock", button.transform);
-            return button;
-        }).ToArray();
+        AvatarsUIsSettings[] buttons = founders.Select(f => AvatarButton(f.name + "Button", window)).ToArray();
         CurrentAvatarEvent changed = new CurrentAvatarEvent();
         changed.AddListener(gameplay.OnFounderChange);
-        return Set(Add("AvatarManager", parent, typeof(AvatarManager)).GetComponent<AvatarManager>(), "avatarsButtons", buttons,
-            "avatarSelectedWindow", Add("Selected", window, typeof(RectTransform)).transform, "OnAvatarChange", changed, "OnAvatarPlayerInfoChange", new CurrentPlayerInfoEvent(),
+        return Set(Go("AvatarManager", parent, typeof(AvatarManager)).GetComponent<AvatarManager>(), "avatarsButtons", buttons,
+            "avatarSelectedWindow", Go("Selected", window, typeof(RectTransform)).transform, "OnAvatarChange", changed, "OnAvatarPlayerInfoChange", new CurrentPlayerInfoEvent(),
             "avatars", founders, "avatarSpawnConfigs", new[] { new AvatarSpawnConfig { daysToAppear = 0, avatarId = 1 } },
-            "spawnPoints", Founders.Select((p, i) => At(Add("Spawn" + i, parent), p).transform).ToArray(),
-            "selectedSpawnPoints", Founders.Select((p, i) => At(Add("SelectedSpawn" + i, parent), p).transform).ToArray(), "teachers", new TeacherBehavior[0]);
+            "spawnPoints", Founders.Select((p, i) => At(Go("Spawn" + i, parent), p).transform).ToArray(),
+            "selectedSpawnPoints", Founders.Select((p, i) => At(Go("SelectedSpawn" + i, parent), p).transform).ToArray(), "teachers", new TeacherBehavior[0]);
     }
 
     // The citizens of each day: a pooled one of each kind, and the street points they stand at.
     static CitizenPoolController BuildCitizens(Transform parent)
     {
-        CitizenPoolController pool = Add("Citizens", parent, typeof(CitizenPoolController)).GetComponent<CitizenPoolController>();
-        Transform layers = Add("Layers", null).transform, spawns = Add("SpawnPoints", null).transform;
+        CitizenPoolController pool = Go("Citizens", parent, typeof(CitizenPoolController)).GetComponent<CitizenPoolController>();
+        Transform layers = Go("Layers", null).transform, spawns = Go("SpawnPoints", null).transform;
         foreach (CitizenType type in Layers)
-            BuildCitizen(type.ToString(), type, Add(type + "Layer", layers).transform).gameObject.SetActive(false);
+            BuildCitizen(type.ToString(), type, Go(type + "Layer", layers).transform).gameObject.SetActive(false);
         foreach (float x in new[] { -12f, -6f, 6f, 12f, 30f, 50f })
-            At(Add("Spawn", spawns), new Vector3(x, 0, 0));
+            At(Go("Spawn", spawns), new Vector3(x, 0, 0));
         return Set(pool, "layersContainer", layers, "layers", Layers, "spawnPointsContainer", spawns,
             "daySettings", Enumerable.Range(0, 3).Select(d => new DaySettings { citizens = new[] { CitizenType.Orphan, CitizenType.Homeless, CitizenType.Sick } }).ToArray());
     }
@@ -369,43 +301,16 @@ public static class Chapter4Scenes
     static TutorialManagerChapter4Deluxe BuildTutorial()
     {
         GameObject guide = At(new GameObject("Guide", typeof(NavMeshAgent), typeof(GuideAIChapter4)), new Vector3(56, 0, 0));
-        Add("Model", guide.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D_GlobalControl));
+        Go("Model", guide.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D_GlobalControl));
         guide.GetComponent<GuideAIChapter4>().followDistance = 1;
-        Set(guide.GetComponent<GuideAIChapter4>(), "points", Enumerable.Range(0, 14).Select(i => At(Add("GuidePoint" + i, null), new Vector3(-130 + 14 * i, 0, 0)).transform).ToArray());
+        Set(guide.GetComponent<GuideAIChapter4>(), "points", Enumerable.Range(0, 14).Select(i => At(Go("GuidePoint" + i, null), new Vector3(-130 + 14 * i, 0, 0)).transform).ToArray());
         TutorialCinematic cinematic = new GameObject("TutorialCinematic", typeof(TutorialCinematic)).GetComponent<TutorialCinematic>();
-        TimelineInGameplay timeline = Add("Cinematic", cinematic.transform, typeof(PlayableDirector), typeof(TimelineInGameplay)).GetComponent<TimelineInGameplay>();
-        Timeline(timeline.gameObject, 3, new[] { 0.4f, 0.8f, 1.2f, 1.6f, 2.8f }, i => { if (i < 4) timeline.OnActionTimeline(i); else timeline.OnCompleteTimeline(); });
+        TimelineInGameplay timeline = Go("Cinematic", cinematic.transform, typeof(PlayableDirector), typeof(TimelineInGameplay)).GetComponent<TimelineInGameplay>();
+        Timeline(timeline.gameObject, 3, null, new[] { 0.4f, 0.8f, 1.2f, 1.6f }, timeline.OnActionTimeline);
         Set(cinematic, "cinematics", new[] { timeline });
-        SpriteIndicatorComponent indicator = Add("GuideIndicator", guide.transform, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();
+        SpriteIndicatorComponent indicator = Go("GuideIndicator", guide.transform, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();
         Set(indicator, "indicatorSpriteRenderer", indicator.GetComponent<SpriteRenderer>(), "spritesToShow", Enumerable.Range(0, 6).Select(i => Sprite("Place" + i)).ToArray());
         return Set(new GameObject("Tutorial", typeof(TutorialManagerChapter4Deluxe)).GetComponent<TutorialManagerChapter4Deluxe>(),
             "guide", guide.GetComponent<GuideAIChapter4>(), "cinematic", cinematic, "guideIndicatorShowingPlace", indicator);
-    }
-
-    /// <summary>
-    /// What a timeline's signal track does in the editor: while it plays, at each marker's time it raises the signal
-    /// with the marker's index. The director stops, back at its start, when its object is turned off.
-    /// </summary>
-    public class Markers : MonoBehaviour
-    {
-        public float[] at;
-        public UnityAction<int> signal;
-        int next;
-
-        void Update()
-        {
-            PlayableDirector director = GetComponent<PlayableDirector>();
-            if (director.state != PlayState.Playing)
-                next = 0;
-            else
-                while (next < at.Length && director.time >= at[next])
-                    signal(next++);
-        }
-
-        void OnDisable()
-        {
-            GetComponent<PlayableDirector>().Stop();
-            GetComponent<PlayableDirector>().time = next = 0;
-        }
     }
 }

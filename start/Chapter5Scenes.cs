@@ -1,18 +1,17 @@
 // The host's part of chapter 5: registers its scenes (the school C5_1 with the street, the hallway and its
 // classrooms, the five teachers, the pooled students with their parents, the tutorial children, the procession
-// and the HUD; the additive cinematics that end a section) and the prefabs they load, with the plainest objects
-// their managers need.
+// and the HUD; the additive cinematics that end a section), with the plainest objects their managers need.
 using System;
 using System.Linq;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using UnityStandIn;
+using static SceneKit;
 
 public static class Chapter5Scenes
 {
@@ -35,69 +34,24 @@ public static class Chapter5Scenes
     };
 
     /// <summary>
-    /// Registers chapter 5's scenes and the prefabs they load.
+    /// Registers chapter 5's scenes.
     /// </summary>
     public static void Register()
     {
         Host.RegisterScene("C5_1", BuildSchool);
         foreach (string cinematic in Enum.GetNames(typeof(Chapter5FinalCinematic)))
-            Host.RegisterScene(cinematic, () => Timeline(new GameObject(cinematic), 5, true, () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex)));
-
-        Host.RegisterPrefab("Common/UI/CanvasSaving", () => new GameObject("CanvasSaving", typeof(Canvas), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasFade", () => new GameObject("CanvasFade", typeof(Canvas), typeof(Animator), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasClockAnimation", () =>
-        {
-            GameObject canvas = new GameObject("CanvasClockAnimation", typeof(Canvas), typeof(UIController), typeof(ChangeHourBehaviour));
-            Host.SetField(canvas.GetComponent<ChangeHourBehaviour>(), "clockHand", UI("ClockHand", canvas.transform, typeof(Image)));
-            return canvas;
-        });
-        Host.RegisterPrefab("Common/UI/PauseScreen", () =>
-        {
-            GameObject canvas = new GameObject("PauseScreen", typeof(Canvas), typeof(PauseScreen));
-            Host.SetField(canvas.GetComponent<PauseScreen>(), "resumeButton", UI<Button>("Resume", canvas.transform, typeof(Image)));
-            Host.SetField(canvas.GetComponent<PauseScreen>(), "backToMainButton", UI<Button>("BackToMain", canvas.transform, typeof(Image)));
-            return canvas;
-        });
+            Host.RegisterScene(cinematic, () => Cinematic(cinematic, () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
     }
-
-    static GameObject Add(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    static GameObject At(GameObject go, Vector3 position)
-    {
-        go.transform.position = position;
-        return go;
-    }
-
-    // A UI element: its transform is a RectTransform.
-    static GameObject UI(string name, Transform parent, params Type[] components) => Add(name, parent, new[] { typeof(RectTransform) }.Concat(components).ToArray());
-
-    static T UI<T>(string name, Transform parent, params Type[] components) where T : Component => UI(name, parent, new[] { typeof(T) }.Concat(components).ToArray()).GetComponent<T>();
 
     static Image[] Images(string name, Transform parent, int count) => Enumerable.Range(0, count).Select(i => UI<Image>(name + i, parent)).ToArray();
 
-    static Transform[] Points(string name, Transform parent, int count, Func<int, Vector3> at) => Enumerable.Range(0, count).Select(i => At(Add(name + i, parent), at(i)).transform).ToArray();
+    static Transform[] Points(string name, Transform parent, int count, Func<int, Vector3> at) => Enumerable.Range(0, count).Select(i => At(Go(name + i, parent), at(i)).transform).ToArray();
 
     static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, bool active = false)
     {
-        GameObject holder = Add(name, parent);
+        GameObject holder = Go(name, parent);
         holder.SetActive(active);
-        return Add("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
-    }
-
-    // A timeline of the given length; when it stops its TimelineInGameplay completes and the scene's end runs.
-    static PlayableDirector Timeline(GameObject go, float seconds, bool playOnStart = false, UnityAction ended = null)
-    {
-        PlayableDirector director = go.GetComponent<PlayableDirector>() ?? go.AddComponent<PlayableDirector>();
-        director.playableAsset = new TimelineAsset { name = go.name, duration = seconds };
-        TimelineEnd end = go.AddComponent<TimelineEnd>();
-        end.playOnStart = playOnStart;
-        end.ended = ended;
-        return director;
+        return Go("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
     }
 
     // The school of chapter 5.
@@ -106,28 +60,28 @@ public static class Chapter5Scenes
         GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(GrayEffect));
         camera.tag = "MainCamera";
         camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
-        Add("CinematicBars", camera.transform);
-        Camera uiCamera = Add("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
+        Go("CinematicBars", camera.transform);
+        Camera uiCamera = Go("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
 
         GameObject music = new GameObject("Music", typeof(MusicManager));
         foreach (string track in new[] { "Background_Normal", "Background_Sick", "Ambience_Kitchen", "Ambience_Market", "Ambience_EarlyNature",
             "Ambience_AfternoonNature", "Ambience_NightNature", "Clock_Night", "Stealth" })
-            Add(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
+            Go(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
 
         Transform level = new GameObject("Level").transform;
-        RoomManager rooms = Add("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
+        RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
-        RoomController[] roomControllers = Rooms.Select(r => BuildRoom(r.name, r.place, r.at, rooms.transform)).ToArray();
+        RoomController[] roomControllers = Rooms.Select(r => Room(r.name, r.place, r.at, rooms.transform)).ToArray();
 
         // Door 0 takes the hallway out to the street, door 1 the street into the school.
-        DoorManager doorManager = Add("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
+        DoorManager doorManager = Go("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
         DoorBehaviour[] doors = { BuildDoor("DoorFrom_School_to_Street", new Vector3(95, 0, 0), DoorTransitionType.Left, doorManager.transform),
             BuildDoor("DoorFrom_Street_to_School", new Vector3(40, 0, 0), DoorTransitionType.Right, doorManager.transform) };
         doors[0].doorToGo = doors[1].transform;
         doors[1].doorToGo = doors[0].transform;
-        GameObject doors3D = Add("Doors3D", level, typeof(DoorIcons), typeof(DoorsManagerDeluxe));
+        GameObject doors3D = Go("Doors3D", level, typeof(DoorIcons), typeof(DoorsManagerDeluxe));
 
-        ClassRoomManager classRooms = Add("Classrooms", level, typeof(ClassRoomManager)).GetComponent<ClassRoomManager>();
+        ClassRoomManager classRooms = Go("Classrooms", level, typeof(ClassRoomManager)).GetComponent<ClassRoomManager>();
         for (int i = 0; i < 3; i++)
             BuildClassRoom(i, new Vector3(110 + 10 * i, 0, 0), classRooms.transform);
 
@@ -135,10 +89,10 @@ public static class Chapter5Scenes
         UIManagerChapter5 ui = BuildHud(hud);
 
         // The children walk out of the classroom to this point when their class is over.
-        GameObject classExit = At(Add("ClassExit", level, typeof(Followable)), new Vector3(140, 0, 0));
+        GameObject classExit = At(Go("ClassExit", level, typeof(Followable)), new Vector3(140, 0, 0));
         GameObject pool = new GameObject("Students", typeof(StudentsManager), typeof(StudentPool));
         pool.GetComponent<StudentsManager>().qtyStudents = new StudentBehavior[0];
-        Transform allTypes = Add("AllTypes", pool.transform).transform;
+        Transform allTypes = Go("AllTypes", pool.transform).transform;
         StudentBehavior[] students = Enumerable.Range(0, Students).Select(i => BuildStudent("Student" + i, i, i / 3, allTypes, classExit.transform, false)).ToArray();
         StudentPool studentPool = pool.GetComponent<StudentPool>();
         Host.SetField(studentPool, "studentType", new[] { StudentPoolType.AllTypes });
@@ -150,35 +104,26 @@ public static class Chapter5Scenes
             At(BuildStudent("TutorialChild" + i, Students + i, 0, tutorialChildren.transform, classExit.transform, true).gameObject, new Vector3(30 + 3 * i, 0, 0));
 
         Transform managers = new GameObject("Managers").transform;
-        MouseInputManager input = Add("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
+        MouseInputManager input = Go("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
         Host.SetField(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" }, new Texture2D { name = "Cursor2" } });
         Host.SetField(input, "holdParticle", new GameObject("HoldParticle"));
         Host.SetField(input, "clickParticle", new GameObject("ClickParticle", typeof(Animator)));
-        CamerasManager cameras = Add("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
+        CamerasManager cameras = Go("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
         Host.SetField(cameras, "uiCamera", uiCamera);
-        Host.SetField(cameras, "perspectiveCamera", Add("PerspectiveCamera", managers, typeof(Camera)).GetComponent<Camera>());
-        Host.SetField(cameras, "orthographicCamera", Add("OrthographicCamera", managers, typeof(Camera)).GetComponent<Camera>());
-        cameras.targetObject = Add("CameraTarget", managers).transform;
-        CompassController compass = Add("Compass", managers, typeof(CompassController)).GetComponent<CompassController>();
-        Host.SetField(compass, "comapassesContainer", Add("Compasses", compass.transform).transform);
+        Host.SetField(cameras, "perspectiveCamera", Go("PerspectiveCamera", managers, typeof(Camera)).GetComponent<Camera>());
+        Host.SetField(cameras, "orthographicCamera", Go("OrthographicCamera", managers, typeof(Camera)).GetComponent<Camera>());
+        cameras.targetObject = Go("CameraTarget", managers).transform;
+        CompassController compass = Go("Compass", managers, typeof(CompassController)).GetComponent<CompassController>();
+        Host.SetField(compass, "comapassesContainer", Go("Compasses", compass.transform).transform);
 
         // Jeanne and the four teachers who come to the street one a day from the first day on.
         TeacherBehavior[] teachers = Enumerable.Range(0, Teachers).Select(i => BuildTeacher(i, new Vector3(5 + 4 * i, 0, 0), ui)).ToArray();
         teachers[0].GetComponent<PlayerController>().currentRoom = roomControllers[0];
-        AvatarManager avatars = Add("AvatarManager", managers, typeof(AvatarManager)).GetComponent<AvatarManager>();
+        AvatarManager avatars = Go("AvatarManager", managers, typeof(AvatarManager)).GetComponent<AvatarManager>();
         avatars.teachers = teachers;
         Host.SetField(avatars, "avatars", teachers.Select(t => t.GetComponent<PlayerController>()).ToArray());
         Transform buttons = UI("Avatars", hud).transform;
-        Host.SetField(avatars, "avatarsButtons", Enumerable.Range(0, Teachers).Select(i =>
-        {
-            AvatarsUIsSettings button = UI<AvatarsUIsSettings>("Avatar" + i, buttons, typeof(LayoutElement));
-            button.imageAvatar = UI<Image>("Avatar", button.transform);
-            button.imageBarWork = UI<Image>("BarWork", button.transform);
-            button.imageBackgroundWindow = UI<Image>("Window", button.transform);
-            button.imageBase = UI<Image>("Base", button.transform);
-            button.lockChainImage = UI<Image>("Lock", button.transform);
-            return button;
-        }).ToArray());
+        Host.SetField(avatars, "avatarsButtons", Enumerable.Range(0, Teachers).Select(i => AvatarButton("Avatar" + i, buttons)).ToArray());
         Host.SetField(avatars, "avatarSelectedWindow", UI("SelectedWindow", buttons).transform);
         Host.SetField(avatars, "avatarSpawnConfigs", Enumerable.Range(1, Teachers - 1).Select(i => new AvatarSpawnConfig { daysToAppear = i, avatarId = i }).ToArray());
         Host.SetField(avatars, "spawnPoints", Points("Spawn", level, Teachers, i => new Vector3(5 + 4 * i, 0, 0)));
@@ -186,25 +131,25 @@ public static class Chapter5Scenes
 
         ProcessionManager procession = BuildProcession(managers);
 
-        GameObject gameManager = Add("GameManager", managers, typeof(DayTimeController), typeof(SetEffects), typeof(TutorialChapter5Manager), typeof(Chapter5GameManager));
+        GameObject gameManager = Go("GameManager", managers, typeof(DayTimeController), typeof(SetEffects), typeof(TutorialChapter5Manager), typeof(Chapter5GameManager));
         foreach ((string field, float seconds) in new[] { ("morning", 60f), ("midday", 60f), ("sunset", 45f), ("night", 15f) })
             Host.SetField(gameManager.GetComponent<DayTimeController>(), field, seconds);
         Host.SetField(gameManager.GetComponent<SetEffects>(), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
         TutorialChapter5Manager tutorial = gameManager.GetComponent<TutorialChapter5Manager>();
-        Transform guide = Add("Tutorial", managers).transform;
+        Transform guide = Go("Tutorial", managers).transform;
         foreach ((string field, object value) in new (string, object)[]
         {
-            ("doorFlicker", Add("DoorFlicker", guide, typeof(Animator)).GetComponent<Animator>()), ("streenIndicator", Add("StreetIndicator", guide)), ("go", Add("Go", guide)),
-            ("arrowToGuide", Enumerable.Range(0, 6).Select(i => { GameObject arrow = Add("Arrow" + i, guide, typeof(FollowObject)); arrow.SetActive(false); return arrow; }).ToArray()),
+            ("doorFlicker", Go("DoorFlicker", guide, typeof(Animator)).GetComponent<Animator>()), ("streenIndicator", Go("StreetIndicator", guide)), ("go", Go("Go", guide)),
+            ("arrowToGuide", Enumerable.Range(0, 6).Select(i => { GameObject arrow = Go("Arrow" + i, guide, typeof(FollowObject)); arrow.SetActive(false); return arrow; }).ToArray()),
             ("pointsGuide", Points("Guide", guide, 9, i => i < 4 ? new Vector3(5 + 10 * i, 0, 0) : new Vector3(100 + 5 * i, 0, 0))),
             ("cardenalShowingSchool", BuildCinematic("CardenalShowingSchool", guide)), ("teacher", teachers),
         })
             Host.SetField(tutorial, field, value);
 
-        Transform cinema = Add("Cinema", managers).transform;
-        GameObject childrenInClass = Add("ChildrenInClass", cinema), childrenFinishingClass = Add("ChildrenFinishingClass", cinema);
-        Add("Children", childrenInClass.transform);
-        Add("Children", childrenFinishingClass.transform);
+        Transform cinema = Go("Cinema", managers).transform;
+        GameObject childrenInClass = Go("ChildrenInClass", cinema), childrenFinishingClass = Go("ChildrenFinishingClass", cinema);
+        Go("Children", childrenInClass.transform);
+        Go("Children", childrenFinishingClass.transform);
         Chapter5GameManager manager = gameManager.GetComponent<Chapter5GameManager>();
         foreach ((string field, object value) in new (string, object)[]
         {
@@ -232,23 +177,9 @@ public static class Chapter5Scenes
         }
     }
 
-    // A room: its lights for each time of day and its virtual camera under the room's root.
-    static RoomController BuildRoom(string name, Places place, Vector3 at, Transform parent)
-    {
-        GameObject root = At(Add(name, parent), at);
-        RoomController room = Add("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
-        room.place = place;
-        room.night = Add("DayTime", root.transform);
-        foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" })
-            Add(time, room.night.transform);
-        room.myCamera = Add("Camera", root.transform);
-        Add("VirtualCamera", room.myCamera.transform, typeof(CinemachineVirtualCamera));
-        return room;
-    }
-
     static DoorBehaviour BuildDoor(string name, Vector3 at, DoorTransitionType type, Transform parent)
     {
-        GameObject door = At(Add(name, parent, typeof(BoxCollider), typeof(DoorBehaviour)), at);
+        GameObject door = At(Go(name, parent, typeof(BoxCollider), typeof(DoorBehaviour)), at);
         door.tag = "Door";
         DoorBehaviour behaviour = door.GetComponent<DoorBehaviour>();
         behaviour.myDoorType = type;
@@ -260,7 +191,7 @@ public static class Chapter5Scenes
     // A classroom's door: its slots for the teacher's face and for her students and their pupils.
     static void BuildClassRoom(int index, Vector3 at, Transform parent)
     {
-        GameObject door = At(Add("Classroom" + index, parent, typeof(BoxCollider), typeof(ClassRoomController)), at);
+        GameObject door = At(Go("Classroom" + index, parent, typeof(BoxCollider), typeof(ClassRoomController)), at);
         door.tag = "Classroom";
         ClassRoomController classRoom = door.GetComponent<ClassRoomController>();
         Transform canvas = UI("Slots", door.transform, typeof(Canvas)).transform;
@@ -271,16 +202,16 @@ public static class Chapter5Scenes
     // A student with the parent who brings it, the parent's answer bubbles and the point it speaks from.
     static StudentBehavior BuildStudent(string name, int id, int studentsNeeded, Transform parent, Transform classExit, bool active)
     {
-        GameObject go = Add(name, parent, typeof(BoxCollider), typeof(NavMeshAgent), typeof(Follower), typeof(StudentBehavior));
+        GameObject go = Go(name, parent, typeof(BoxCollider), typeof(NavMeshAgent), typeof(Follower), typeof(StudentBehavior));
         go.tag = "Student";
         StudentBehavior student = go.GetComponent<StudentBehavior>();
         Transform canvas = UI("Bubbles", go.transform, typeof(Canvas)).transform;
-        student.parent = At(Add("Parent", go.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D.Puppet2D_GlobalControl), typeof(NavMeshAgent)), new Vector3(1.5f, 0, 0));
-        student.pointToSpeak = Add("PointToSpeak", go.transform).transform;
+        student.parent = At(Go("Parent", go.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D.Puppet2D_GlobalControl), typeof(NavMeshAgent)), new Vector3(1.5f, 0, 0));
+        student.pointToSpeak = Go("PointToSpeak", go.transform).transform;
         student.studentSettings = new StudentSettings { studentID = id };
         foreach ((string field, object value) in new (string, object)[]
         {
-            ("studentBody", Add("Body", go.transform, typeof(SpriteRenderer))), ("positiveResponse", UI<Image>("Yes", canvas)), ("negativeResponse", UI<Image>("No", canvas)),
+            ("studentBody", Go("Body", go.transform, typeof(SpriteRenderer))), ("positiveResponse", UI<Image>("Yes", canvas)), ("negativeResponse", UI<Image>("No", canvas)),
             ("speak", new[] { UI<Image>("Speak", canvas) }), ("pointToMove", classExit), ("studentsNeeded", studentsNeeded), ("experienceManagement", new ExperienceManagement()),
         })
             Host.SetField(student, field, value);
@@ -296,21 +227,10 @@ public static class Chapter5Scenes
         teacher.tag = index == 0 ? "Player" : "Worker";
         Host.SetField(teacher.GetComponent<PlayerController>(), "playerComponents", new PlayerComponents());
         Host.SetField(teacher.GetComponent<PlayerController>(), "playerData", new PlayerData());
-        GameObject body = Add("Body", teacher.transform);
+        GameObject body = Go("Body", teacher.transform);
         foreach (string dress in Enum.GetNames(typeof(Chapter5Dresses)))
-        {
-            GameObject model = Add(dress, body.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
-            Host.SetField(model.GetComponent<BlinkController>(), "closedEyes", Add("ClosedEyes", model.transform));
-        }
-        Transform canvas = UI("Signals", teacher.transform, typeof(Canvas)).transform;
-        PlayerUISignals signals = teacher.GetComponent<PlayerUISignals>();
-        Host.SetField(signals, "mainIconImage", UI<Image>("Icon", UI("Icons", canvas).transform));
-        Host.SetField(signals, "keyIconImage", UI<Image>("Key", canvas));
-        Image bar = UI<Image>("ProgressBar", canvas);
-        UI("Gear", bar.transform, typeof(Image));
-        Host.SetField(signals, "imageProgressBar", bar);
-        Host.SetField(signals, "signalsSprites", new Sprite[15]);
-        Host.SetField(signals, "keySprites", new Sprite[0]);
+            Blinking(Go(dress, body.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController)));
+        Transform canvas = PlayerSignals(teacher, new Sprite[15]);
         TeacherBehavior behaviour = teacher.GetComponent<TeacherBehavior>();
         foreach ((string field, object value) in new (string, object)[]
         {
@@ -354,55 +274,29 @@ public static class Chapter5Scenes
     // join it, and the timeline that plays while it walks.
     static ProcessionManager BuildProcession(Transform parent)
     {
-        ProcessionManager manager = Add("ProcessionManager", parent, typeof(ProcessionManager)).GetComponent<ProcessionManager>();
-        GameObject procession = At(Add("Procession", manager.transform, typeof(PlayableDirector)), new Vector3(-50, 0, 0));
+        ProcessionManager manager = Go("ProcessionManager", parent, typeof(ProcessionManager)).GetComponent<ProcessionManager>();
+        GameObject procession = At(Go("Procession", manager.transform, typeof(PlayableDirector)), new Vector3(-50, 0, 0));
         procession.GetComponent<PlayableDirector>().playableAsset = new TimelineAsset { name = "Procession", duration = 10 };
         manager.procession = procession;
         manager.camera = VirtualCamera("ProcessionCamera", manager.transform);
         Host.SetField(manager, "regions", Enumerable.Range(1, 5).Select(i =>
         {
-            GameObject region = Add("Region" + i, procession.transform, typeof(ProcessionType));
+            GameObject region = Go("Region" + i, procession.transform, typeof(ProcessionType));
             region.GetComponent<ProcessionType>().region = (ProcessionRegionType)i;
             region.GetComponent<ProcessionType>().studentsRequired = 2 * i;
             region.SetActive(false);
             return region.GetComponent<ProcessionType>();
         }).ToArray());
-        Host.SetField(manager, "avatars", Enumerable.Range(0, 4).Select(i => { GameObject avatar = Add("Avatar" + i, procession.transform); avatar.SetActive(false); return avatar; }).ToArray());
+        Host.SetField(manager, "avatars", Enumerable.Range(0, 4).Select(i => { GameObject avatar = Go("Avatar" + i, procession.transform); avatar.SetActive(false); return avatar; }).ToArray());
         Host.SetField(manager, "processionSpeed", 10);
         return manager;
     }
 
     static TimelineInGameplay BuildCinematic(string name, Transform parent)
     {
-        GameObject cinematic = Add(name, parent, typeof(PlayableDirector), typeof(TimelineInGameplay));
+        GameObject cinematic = Go(name, parent, typeof(PlayableDirector), typeof(TimelineInGameplay));
         Timeline(cinematic, 4);
         cinematic.SetActive(false);
         return cinematic.GetComponent<TimelineInGameplay>();
-    }
-
-    /// <summary>
-    /// What a timeline's last signal does in the editor: when it stops, its TimelineInGameplay completes and the
-    /// scene's end runs.
-    /// </summary>
-    public class TimelineEnd : MonoBehaviour
-    {
-        public bool playOnStart;
-        public UnityAction ended;
-
-        void Awake()
-        {
-            GetComponent<PlayableDirector>().stopped += d =>
-            {
-                if (TryGetComponent(out TimelineInGameplay timeline))
-                    timeline.OnCompleteTimeline();
-                ended?.Invoke();
-            };
-        }
-
-        void Start()
-        {
-            if (playOnStart)
-                GetComponent<PlayableDirector>().Play();
-        }
     }
 }

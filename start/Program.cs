@@ -74,10 +74,10 @@ public static class Program
         Host.RegisterPrefab("Common/UI/CanvasSettings", BuildSettings);
         Chapter1Scenes.Register();
         Chapter2Scenes.Register();
+        Chapter3Scenes.Register();
         Chapter4Scenes.Register();
         Chapter5Scenes.Register();
-        // Last, so that the shared fade is chapter 3's, whose clips raise their end as the runner's cinematics need.
-        Chapter3Scenes.Register();
+        SharedScenes.Register();
     }
 
     /// <summary>

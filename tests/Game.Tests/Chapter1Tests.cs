@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -7,6 +5,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestKit;
 using Object = UnityEngine.Object;
 
 // Opens chapter 1's scenes as the start program registers them, and sends what the engine's physics and
@@ -16,8 +15,7 @@ static class Ch1
     // A fresh run: own PlayerPrefs file, the program's scenes (chapter 1's among them), and the chapter's statics at the given level and process.
     public static void Reset(int level, int process)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-        Host.Reset();
+        Fresh();
         Program.Register();
         Level1Manager.playerLevel = level;
         Level1Manager.playerProcess = process;
@@ -53,26 +51,6 @@ static class Ch1
 
     public static T Named<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
-    // A message as the engine sends it: a Unity message by name, or an animation event.
-    public static void Send(Component to, string message, object arg = null)
-    {
-        foreach (MonoBehaviour script in to.GetComponents<MonoBehaviour>())
-            for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (m == null) continue;
-                m.Invoke(script, m.GetParameters().Length == 0 ? null : new[] { arg });
-                break;
-            }
-    }
-
-    // Two colliders meeting: each side's scripts get the message with the other's collider.
-    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
-    {
-        Send(a, message, b.GetComponent<Collider>());
-        Send(b, message, a.GetComponent<Collider>());
-    }
-
     public static void Click(Transform button) => button.GetComponent<Button>().OnPointerClick(null);
 
     public static string Score() => Find<UIScore>().transform.Find("Score").GetComponent<Text>().text;
@@ -91,23 +69,23 @@ public class Chapter1Tests
         jeanne.Movement(door.transform.position);
         Assert.True(Host.StepUntil(() => jeanne.transform.position == door.transform.position, 60 * 20));
         jeanne.MoveTowards(door.transform, door);
-        Ch1.Touch(jeanne, door);
+        Touch(jeanne, door);
         Host.StepSeconds(4);
         Assert.Equal(door.transform.position, jeanne.transform.position);
-        Ch1.Touch(jeanne, door, "OnTriggerExit");
+        Touch(jeanne, door, "OnTriggerExit");
 
         SearchPlace furniture = Ch1.Named<SearchPlace>("musicFurniture");
         jeanne.WarpNewPosition(furniture.transform.position);
         jeanne.MoveTowards(furniture.transform, null, furniture);
-        Ch1.Touch(jeanne, furniture.GetComponentInChildren<NearObjectTrigger>());
-        Ch1.Touch(jeanne, furniture, "OnTriggerStay");
+        Touch(jeanne, furniture.GetComponentInChildren<NearObjectTrigger>());
+        Touch(jeanne, furniture, "OnTriggerStay");
         Host.StepSeconds(2.5f);
         Assert.Equal(1, jeanne.GetComponent<PlayerStealthKeys>().GetIfPlayerHaveKey(1));
         Assert.Equal("1", Ch1.Find<StealthUIManager>().GetComponentsInChildren<Image>().First(i => i.transform.parent.name == "Keys").name);
 
         jeanne.WarpNewPosition(door.transform.position);
         jeanne.MoveTowards(door.transform, door);
-        Ch1.Touch(jeanne, door);
+        Touch(jeanne, door);
         Host.StepSeconds(4);
         Assert.Equal(door.doorToGo.position, jeanne.transform.position);
     }
@@ -121,11 +99,11 @@ public class Chapter1Tests
         Transform wardrobe = GameObject.Find("HidePlaces").transform.GetChild(0);
         Assert.Equal(34f, wardrobe.position.x);
         jeanne.WarpNewPosition(wardrobe.position);
-        Ch1.Touch(jeanne, wardrobe, "OnTriggerStay");
+        Touch(jeanne, wardrobe, "OnTriggerStay");
         Host.StepSeconds(2);
         Assert.True(jeanne.canMove);
 
-        Ch1.Touch(jeanne, wardrobe, "OnTriggerExit");
+        Touch(jeanne, wardrobe, "OnTriggerExit");
         Host.StepSeconds(2);
         Assert.Equal(new Vector3(0, -1, -1), jeanne.transform.position);
         Assert.False(jeanne.canMove);
@@ -144,7 +122,7 @@ public class Chapter1Tests
         jeanne.Movement(new Vector3(2, -1, -1));
         Assert.True(Host.StepUntil(() => left, 60 * 15));
 
-        Ch1.Touch(jeanne, GameObject.Find("Level_Kitchen").GetComponentInChildren<RoomController>());
+        Touch(jeanne, GameObject.Find("Level_Kitchen").GetComponentInChildren<RoomController>());
         Host.Step();
         Assert.Equal(new Vector3(25, -20, -1), audet.transform.position);
         jeanne.WarpNewPosition(new Vector3(24, -20, -1));
@@ -168,7 +146,7 @@ public class Chapter1Tests
     public void TheFinalDoorLeadsToTheNextMinigameAndLeavingItReturnsToTheSavedHouse()
     {
         Ch1.House(2, 0);
-        Ch1.Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor0"));
+        Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor0"));
         Assert.True(Ch1.Loads("Fencing"));
         Assert.Equal(1, Level1Manager.playerProcess);
 
@@ -184,7 +162,7 @@ public class Chapter1Tests
     {
         Ch1.House(1, 3);
         // Process 3's final door first sends Jeanne to sit at the piano.
-        Ch1.Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor3"));
+        Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor3"));
         Assert.True(Ch1.Loads("Piano"));
         Assert.Equal(0, Level1Manager.playerProcess);
 
@@ -193,7 +171,7 @@ public class Chapter1Tests
         Assert.True(Ch1.Loads("Ending1"));
         Ch1.Load("Stealth");
         Ch1.Play();
-        Ch1.Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor4"));
+        Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor4"));
         Assert.True(Ch1.Loads("Ending2"));
         new SaveManager().LoadProgress(1);
         Assert.Equal(2, Constants.chapterprogress);
@@ -242,12 +220,12 @@ public class Chapter1Tests
         {
             tiles[tile].BeginDrag();
             tiles[tile].Drag();
-            Ch1.Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
+            Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
             tiles[tile].Drop();
-            Ch1.Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
+            Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
             Host.Step(2);
         }
-        void Leave(int blank, int tile) => Ch1.Send(board[blank], "OnCollisionExit2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
+        void Leave(int blank, int tile) => Send(board[blank], "OnCollisionExit2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
 
         Host.StepSeconds(5.2f);
         Put(1, 0);      // R_SA with O
@@ -276,16 +254,16 @@ public class Chapter1Tests
         Host.StepSeconds(2.1f);
         foreach (string move in new[] { "A1", "D2", "A3", "D1" })
         {
-            Ch1.Send(audet, "OnReadyForAction");
+            Send(audet, "OnReadyForAction");
             Assert.True(GameObject.Find((move[0] == 'A' ? "Defence" : "Attack") + "Marker" + move[1]).activeSelf);
             Host.StepSeconds(move[0] == 'A' ? 2.6f : 2.3f);
             Ch1.Click(GameObject.Find((move[0] == 'A' ? "Defence" : "Attack") + move[1]).transform);
             Host.StepSeconds(0.4f);
-            Ch1.Send(jeanne, "OnShockSword");
-            Ch1.Send(audet, "OnCompleteAnimation", move);
+            Send(jeanne, "OnShockSword");
+            Send(audet, "OnCompleteAnimation", move);
             Host.StepSeconds(0.5f);
         }
-        Ch1.Send(jeanne, "OnCompleteAnimation", "Attack");
+        Send(jeanne, "OnCompleteAnimation", "Attack");
         Host.StepSeconds(4);
         Assert.Equal("300", Ch1.Score());
         Assert.Equal(3, Ch1.Stars());
@@ -301,10 +279,10 @@ public class Chapter1Tests
         for (int miss = 0; miss < 3; miss++)
         {
             Assert.Null(Ch1.Find<UIScore>());
-            Ch1.Send(audet, "OnReadyForAction");
+            Send(audet, "OnReadyForAction");
             Host.StepSeconds(3.5f);
-            Ch1.Send(audet, "OnCompleteAnimation", "A1");
-            Ch1.Send(audet, "OnCompleteAnimation", "IdleUncorrect");
+            Send(audet, "OnCompleteAnimation", "A1");
+            Send(audet, "OnCompleteAnimation", "IdleUncorrect");
         }
         Host.StepSeconds(2);
         Assert.Equal("0", Ch1.Score());
@@ -356,7 +334,7 @@ public class Chapter1Tests
         RoomManager rooms = Ch1.Find<RoomManager>();
         int entries = 0;
         rooms.EnterRoom += (room, first, place) => entries++;
-        Ch1.Touch(Ch1.Find<PlayerAgentMovement>(), rooms.GetComponentInChildren<RoomController>());
+        Touch(Ch1.Find<PlayerAgentMovement>(), rooms.GetComponentInChildren<RoomController>());
         Assert.Equal(1, entries);
     }
 

@@ -1,13 +1,11 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
+using static TestKit;
 using Object = UnityEngine.Object;
 
 public class Chapter3Tests
@@ -18,8 +16,7 @@ public class Chapter3Tests
     {
         public static void Load(string scene, params (string key, int value)[] saves)
         {
-            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-            Host.Reset();
+            Fresh();
             Constants.IsAudioActive = Constants.IsMusicActive = Constants.IsTutorialsActive = true;
             foreach ((string key, int value) in saves) PlayerPrefs.SetInt(key, value);
             Program.Register();
@@ -31,29 +28,10 @@ public class Chapter3Tests
 
         public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
 
-        public static T Field<T>(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-                if (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) is FieldInfo field) return (T)field.GetValue(target);
-            throw new MissingFieldException(name);
-        }
-
-        // A Unity message with one argument, sent to every script of the object.
-        public static void Send(Component to, string message, object argument)
-        {
-            foreach (MonoBehaviour script in to.GetComponents<MonoBehaviour>())
-                for (Type type = script.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
-                    if (type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is MethodInfo m)
-                    {
-                        m.Invoke(script, new[] { argument });
-                        break;
-                    }
-        }
-
         public static float Distance(Component a, Component b) => Vector2.Distance(a.transform.position, b.transform.position);
 
         // The runner's horse and the obstacle it faces next.
-        public static HorsePlayerController Horse => Field<HorsePlayerController>(Find<RunnerGameManager>(), "player");
+        public static HorsePlayerController Horse => Get<HorsePlayerController>(Find<RunnerGameManager>(), "player");
 
         public static Transform Obstacle(int i) => Find<HorseObstaculesManager>().transform.GetChild(i);
 
@@ -74,10 +52,10 @@ public class Chapter3Tests
         public static void RunPast(Transform obstacle, int taps)
         {
             HorsePlayerController horse = Horse;
-            Host.StepUntil(() => Field<bool>(horse, "timeToPress"));
+            Host.StepUntil(() => Get<bool>(horse, "timeToPress"));
             for (int i = 0; i < taps; i++)
             {
-                Field<Image>(horse, "buttonImage").GetComponent<Button>().OnPointerClick(null);
+                Get<Image>(horse, "buttonImage").GetComponent<Button>().OnPointerClick(null);
                 Host.Step();
             }
             Host.StepUntil(() => Distance(horse, obstacle) <= 1);
@@ -86,16 +64,16 @@ public class Chapter3Tests
 
         public static Convent_Manager Convent => Find<Convent_Manager>();
 
-        public static PlayerAgentMovement Jeanne => Field<PlayerAgentMovement>(Convent, "playerMove");
+        public static PlayerAgentMovement Jeanne => Get<PlayerAgentMovement>(Convent, "playerMove");
 
-        public static Work_Info[] Cards => Field<Works_Manager>(Convent, "works_Manager").GetComponentsInChildren<Work_Info>(true);
+        public static Work_Info[] Cards => Get<Works_Manager>(Convent, "works_Manager").GetComponentsInChildren<Work_Info>(true);
 
         // Presses a chore's pop-up, lets Jeanne walk there and waits for the chore's animation to end.
         public static void Chore(string spot)
         {
             Works_Interactable work = GameObject.Find(spot).GetComponent<Works_Interactable>();
             PlayerAgentMovement jeanne = Jeanne;
-            Field<MouseInputManager>(Convent, "inputManager").PressingElement(work.transform.Find("UI/PopUp"));
+            Get<MouseInputManager>(Convent, "inputManager").PressingElement(work.transform.Find("UI/PopUp"));
             Assert.True(Host.StepUntil(() => Distance(jeanne, work) < 0.1f, 1200));
             Send(work, "OnTriggerEnter", jeanne.GetComponent<Collider>());
             Assert.True(Host.StepUntil(() => jeanne.GetComponent<Player_Works>().CurrentWork == null, 300));
@@ -105,9 +83,9 @@ public class Chapter3Tests
         // Clicks an open door, which Jeanne reaches, and waits until she is through.
         public static void Cross(int id)
         {
-            DoorManager doors = Field<DoorManager>(Convent, "doorManager");
+            DoorManager doors = Get<DoorManager>(Convent, "doorManager");
             DoorBehaviour door = doors.GetCustomDoor(id);
-            Assert.False(Field<bool>(door, "cannotEnter"));
+            Assert.False(Get<bool>(door, "cannotEnter"));
             bool crossed = false;
             doors.CrossDoor += d => crossed = true;
             Jeanne.WarpNewPosition(door.transform.position);
@@ -129,12 +107,12 @@ public class Chapter3Tests
         Assert.True(Chapter3.Ridden());
         HorsePlayerController horse = Chapter3.Horse;
         // Level 2 starts with an obstacle of type 1: its own bar (target 310) shows, not the next one's.
-        GameObject[] bars = Chapter3.Field<Image[]>(horse, "jumpIndicators").Select(i => i.gameObject).ToArray();
+        GameObject[] bars = Get<Image[]>(horse, "jumpIndicators").Select(i => i.gameObject).ToArray();
         Assert.Equal(new[] { true, false, false }, bars.Select(b => b.activeSelf));
 
         Chapter3.Jump(Chapter3.Obstacle(0), 305);
         Assert.True(horse.GetComponentInChildren<Animator>().GetBool("Jump"));
-        GameObject good = Chapter3.Field<GameObject[]>(horse, "correctSignals")[1];
+        GameObject good = Get<GameObject[]>(horse, "correctSignals")[1];
         Assert.True(Host.StepUntil(() => good.activeSelf, 300));
 
         // The other obstacles are passed too; the score's exit goes back to the house through chapter 1's loading,
@@ -154,7 +132,7 @@ public class Chapter3Tests
         RunnerGameManager first = Chapter3.Find<RunnerGameManager>();
         // The horse runs into the first obstacle without jumping.
         Host.StepUntil(() => Chapter3.Distance(Chapter3.Horse, Chapter3.Obstacle(0)) <= 1);
-        Chapter3.Send(Chapter3.Horse, "OnTriggerEnter2D", Chapter3.Obstacle(0).GetComponent<Collider2D>());
+        Send(Chapter3.Horse, "OnTriggerEnter2D", Chapter3.Obstacle(0).GetComponent<Collider2D>());
         Assert.True(Host.StepUntil(() => Chapter3.Find<RunnerGameManager>() != first, 600));
 
         Assert.True(Chapter3.Ridden());
@@ -189,7 +167,7 @@ public class Chapter3Tests
     {
         Chapter3.Load("RunnerGameplay");
         RunnerTimelineManager timelines = Chapter3.Find<RunnerTimelineManager>();
-        PlayableDirector intro = Chapter3.Field<PlayableDirector>(timelines, "timelineIntroDirector");
+        PlayableDirector intro = Get<PlayableDirector>(timelines, "timelineIntroDirector");
         Assert.True(Host.StepUntil(() => intro.state == PlayState.Playing, 300));
         Assert.False(Chapter3.Horse.gameObject.activeSelf);
         Assert.True(Chapter3.Ridden());
@@ -197,7 +175,7 @@ public class Chapter3Tests
 
         int obstacles = Chapter3.Find<HorseObstaculesManager>().transform.childCount;
         for (int i = 0; i < obstacles; i++) Chapter3.RunPast(Chapter3.Obstacle(i), 5);
-        PlayableDirector final = Chapter3.Field<PlayableDirector>(timelines, "timelineFinalDirector");
+        PlayableDirector final = Get<PlayableDirector>(timelines, "timelineFinalDirector");
         Assert.True(Host.StepUntil(() => final.state == PlayState.Playing, 600));
         Assert.False(Chapter3.Horse.gameObject.activeSelf);
         Assert.True(Chapter3.Loads("C3_2", 30));
@@ -213,7 +191,7 @@ public class Chapter3Tests
         Assert.Equal(6, PlayerPrefs.GetInt("Chapter3Day"));
         // Five seconds into the morning Jeanne is put back where the day starts.
         Vector3 spawn = Chapter3.Jeanne.transform.position;
-        Chapter3.Field<MouseInputManager>(Chapter3.Convent, "inputManager").PressingElement(GameObject.Find("Well").transform.Find("UI/PopUp"));
+        Get<MouseInputManager>(Chapter3.Convent, "inputManager").PressingElement(GameObject.Find("Well").transform.Find("UI/PopUp"));
         Host.StepSeconds(5.2f);
         Assert.Equal(spawn, Chapter3.Jeanne.transform.position);
 
@@ -224,13 +202,13 @@ public class Chapter3Tests
         Assert.Equal(new[] { false, true, true }, Chapter3.Cards.Take(3).Select(c => c.isDone));
         // With the pails' card not done, the morning keeps its time: nothing is judged yet.
         Host.StepSeconds(3);
-        Assert.Equal(34f, Chapter3.Field<float>(Chapter3.Convent, "amountSpirituality"));
+        Assert.Equal(34f, Get<float>(Chapter3.Convent, "amountSpirituality"));
 
         // At the end of the morning the pails' card costs twice its health; the wash and the prayer give their
         // spirituality, which reaches the convent's target: the stage is saved and the next scene follows.
         Assert.True(Host.StepUntil(() => PlayerPrefs.GetInt("Chapter3Process") == 4, 60 * 40));
-        Assert.Equal(14f, Chapter3.Field<float>(Chapter3.Convent, "amountHealth"));
-        Assert.Equal(40f, Chapter3.Field<float>(Chapter3.Convent, "amountSpirituality"));
+        Assert.Equal(14f, Get<float>(Chapter3.Convent, "amountHealth"));
+        Assert.Equal(40f, Get<float>(Chapter3.Convent, "amountSpirituality"));
         Assert.True(Chapter3.Loads("C3_3"));
     }
 
@@ -239,8 +217,8 @@ public class Chapter3Tests
     {
         Chapter3.Load("Convent", ("Chapter3Day", 1));
         // The morning's card of two pails is left undone and judged at the morning's end.
-        Assert.True(Host.StepUntil(() => Chapter3.Field<DayTimes>(Chapter3.Convent, "timeDay") == DayTimes.Sunset, 60 * 60));
-        Assert.Equal(14f, Chapter3.Field<float>(Chapter3.Convent, "amountHealth"));
+        Assert.True(Host.StepUntil(() => Get<DayTimes>(Chapter3.Convent, "timeDay") == DayTimes.Sunset, 60 * 60));
+        Assert.Equal(14f, Get<float>(Chapter3.Convent, "amountHealth"));
 
         // The midday's card of one pail takes the first card again.
         Host.StepSeconds(5);
@@ -248,7 +226,7 @@ public class Chapter3Tests
         Chapter3.Chore("NunBasket");
         Assert.True(Chapter3.Cards[0].isDone);
         // Every card is done: the clock runs out at once, long before the midday's 20 seconds.
-        Assert.True(Host.StepUntil(() => Chapter3.Field<float>(Chapter3.Convent, "amountSpirituality") == 11f, 60 * 4));
+        Assert.True(Host.StepUntil(() => Get<float>(Chapter3.Convent, "amountSpirituality") == 11f, 60 * 4));
     }
 
     [Fact]
@@ -256,10 +234,10 @@ public class Chapter3Tests
     {
         Chapter3.Load("Convent");
         Hud_View hud = Chapter3.Find<Hud_View>();
-        Canvas frame = Chapter3.Field<Canvas>(hud, "tutorialCanvas");
+        Canvas frame = Get<Canvas>(hud, "tutorialCanvas");
         Assert.True(Host.StepUntil(() => frame.enabled, 60 * 15));
-        DoorManager doors = Chapter3.Field<DoorManager>(Chapter3.Convent, "doorManager");
-        Assert.Equal(new[] { 8 }, Enumerable.Range(0, 14).Where(i => !Chapter3.Field<bool>(doors.GetCustomDoor(i), "cannotEnter")));
+        DoorManager doors = Get<DoorManager>(Chapter3.Convent, "doorManager");
+        Assert.Equal(new[] { 8 }, Enumerable.Range(0, 14).Where(i => !Get<bool>(doors.GetCustomDoor(i), "cannotEnter")));
 
         foreach (int door in new[] { 8, 2, 11, 5 }) Chapter3.Cross(door);
         Chapter3.Chore("Well");
@@ -268,7 +246,7 @@ public class Chapter3Tests
 
         // The tutorial ends: its frame goes, the day's clock starts and soon judges the morning's card.
         Assert.False(frame.enabled);
-        Assert.True(Host.StepUntil(() => Chapter3.Field<float>(Chapter3.Convent, "amountHealth") < 20, 60 * 4));
+        Assert.True(Host.StepUntil(() => Get<float>(Chapter3.Convent, "amountHealth") < 20, 60 * 4));
     }
 
     [Fact]
@@ -276,11 +254,11 @@ public class Chapter3Tests
     {
         Chapter3.Load("Yomotsu", ("ChapterProcess", 3));
         CisterDreamManager dream = Chapter3.Find<CisterDreamManager>();
-        PlayableDirector intro = Chapter3.Field<PlayableDirector>(dream, "timelineIntroDirector");
-        PlayableDirector rescue = Chapter3.Field<PlayableDirector>(dream, "timelineFinalDirector");
+        PlayableDirector intro = Get<PlayableDirector>(dream, "timelineIntroDirector");
+        PlayableDirector rescue = Get<PlayableDirector>(dream, "timelineFinalDirector");
         DreamUIManager ui = Chapter3.Find<DreamUIManager>();
-        Button[] first = Chapter3.Field<Canvas>(ui, "firstActionsCanvas").GetComponentsInChildren<Button>();
-        Button[] second = Chapter3.Field<Canvas>(ui, "SecondActionsCanvas").GetComponentsInChildren<Button>();
+        Button[] first = Get<Canvas>(ui, "firstActionsCanvas").GetComponentsInChildren<Button>();
+        Button[] second = Get<Canvas>(ui, "SecondActionsCanvas").GetComponentsInChildren<Button>();
 
         foreach (Button button in first)
         {
@@ -311,7 +289,7 @@ public class Chapter3Tests
         Program.Press("continue");
         Assert.True(Chapter3.Loads("Convent"));
         Host.Step();
-        Assert.Equal(2, Chapter3.Field<int>(Chapter3.Convent, "actualDay"));
-        Assert.Equal(14f, Chapter3.Field<float>(Chapter3.Convent, "amountSpirituality"));
+        Assert.Equal(2, Get<int>(Chapter3.Convent, "actualDay"));
+        Assert.Equal(14f, Get<float>(Chapter3.Convent, "amountSpirituality"));
     }
 }

@@ -1,11 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
+using static TestKit;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -15,7 +14,6 @@ using Object = UnityEngine.Object;
 /// </summary>
 static class City
 {
-    public static StringWriter Log;
     public static Chapter4GameManager Game => Object.FindObjectOfType<Chapter4GameManager>();
     public static Founder Founder => Object.FindObjectOfType<AvatarManager>().CurrentPlayerSelected.GetComponent<Founder>();
     public static DayController Day => Get<DayController>(Game, "dayController");
@@ -27,10 +25,8 @@ static class City
     /// </summary>
     public static void Open(bool tutorial = false, float section = 60, Action<SaveManager> save = null, Action inspector = null)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-        Host.Reset();
+        Fresh();
         Host.FrameSeconds = 0.05f;
-        Host.Log = Log = new StringWriter();
         Constants.IsAudioActive = Constants.IsMusicActive = true;
         save?.Invoke(new SaveManager());
         Program.Register();
@@ -42,32 +38,8 @@ static class City
         Host.Step();
     }
 
-    public static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-                return (T)f.GetValue(target);
-        throw new MissingFieldException(field);
-    }
-
-    public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
-
     public static IconBehaviour Icon(PlaceInsideAction action) => Get<IconBehaviour[]>(Object.FindObjectOfType<PlacesInsideManager>(), "actionIcons").First(i => i.name == "Icon_" + action);
 
-    public static bool Until(Func<bool> condition, float seconds = 60) => Host.StepUntil(condition, (int)(seconds / Host.FrameSeconds));
-
-    // What the physics raises on two touching colliders: each one's scripts get the other's collider.
-    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
-    {
-        foreach ((Component self, Component other) in new[] { (a, b), (b, a) })
-            foreach (MonoBehaviour script in self.GetComponents<MonoBehaviour>())
-                for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                    if (t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is MethodInfo m)
-                    {
-                        m.Invoke(script, new object[] { other.GetComponent<Collider>() });
-                        break;
-                    }
-    }
 
     // What the input manager raises for a clicked element.
     public static void Press(Component element) => Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(element.transform);
@@ -132,40 +104,34 @@ static class City
     }
 }
 
-public class Chapter4Tests : IDisposable
+public class Chapter4Tests : LogChecked
 {
-    public void Dispose()
-    {
-        Host.FrameSeconds = 1f / 60f;
-        Assert.DoesNotContain("Exception", City.Log.ToString());
-    }
-
     [Fact]
     public void ADayRunsItsSectionsPopulatesTheStreetAndEndsOnThePlagueMeter()
     {
         City.Open(section: 4);
-        Material night = City.Get<Material>(Object.FindObjectOfType<RoomManager>(), "nightMaterial");
+        Material night = Get<Material>(Object.FindObjectOfType<RoomManager>(), "nightMaterial");
         Assert.Equal(3, Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable));
         Assert.InRange(Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand").eulerAngles.z, 80, 90);
         Host.StepSeconds(2);
         Assert.True(City.Icon(PlaceInsideAction.FeedOrphan).gameObject.activeSelf);
         Host.StepSeconds(11);
         Assert.Equal(1, night.GetFloat("_Night_Switch"));
-        Assert.True(City.Until(() => Object.FindObjectOfType<CorpseCollector>() != null));
-        Assert.True(City.Until(() => City.Day.CurrentDay == 1));
+        Assert.True(Until(() => Object.FindObjectOfType<CorpseCollector>() != null));
+        Assert.True(Until(() => City.Day.CurrentDay == 1));
         Assert.Equal(500 - 100 - 3 * 10, City.Life);
-        Assert.True(City.Until(() => night.GetFloat("_Night_Switch") == 0 && Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
+        Assert.True(Until(() => night.GetFloat("_Night_Switch") == 0 && Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
     }
 
     [Fact]
     public void ThePlagueBoundsEndTheChapterInGameOverOrTheOutro()
     {
         City.Open(section: 2, inspector: () => Host.SetField(City.Game, "plagueLife", 200));
-        Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "GameOver"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "GameOver"));
 
         City.Open(inspector: () => Host.SetField(City.Game, "plagueLife", 100));
         Object.FindObjectOfType<MouseInputManager>().LordClicked(GameObject.Find("Lord0"));
-        Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "C4_2(Outro)"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C4_2(Outro)"));
     }
 
     [Fact]
@@ -175,7 +141,7 @@ public class Chapter4Tests : IDisposable
         City.Walk(new Vector3(-8, 0, 0));
         Vector3 to = new Vector3(10, 0, 0);
         Object.FindObjectOfType<GameplayManager>().OnIconClickedMovement(to);
-        Assert.True(City.Until(() => City.Founder.transform.position == to));
+        Assert.True(Until(() => City.Founder.transform.position == to));
     }
 
     [Fact]
@@ -186,12 +152,12 @@ public class Chapter4Tests : IDisposable
         Assert.Equal(3.5f, Mathf.Abs(City.Founder.transform.position.x - orphan.transform.position.x), 2);
         Assert.NotNull(City.Founder.CurrentDestinationData.ID);
         City.Walk(orphan.transform.position + Vector3.left * 20);
-        Assert.True(City.Until(() => Vector3.Distance(orphan.transform.position, City.Founder.transform.position) <= 5));
+        Assert.True(Until(() => Vector3.Distance(orphan.transform.position, City.Founder.transform.position) <= 5));
 
         City.Deliver("OrphanageDoor");
-        Assert.Single(City.Find<Room>("OrphanageDoor").folk, e => e.entity.activeSelf);
+        Assert.Single(Find<Room>("OrphanageDoor").folk, e => e.entity.activeSelf);
         Assert.True(PlacesOutsideManager.Package.actions.Single(a => a.type == PlaceOutsideAction.PickOrphan).Complete);
-        Assert.True(City.Until(() => City.Life == 500 + 10 + 10));
+        Assert.True(Until(() => City.Life == 500 + 10 + 10));
         Assert.False(orphan.gameObject.activeSelf);
         Assert.Equal("1/1", Object.FindObjectOfType<UIManagerChapter4>().transform.Find("OrphansCount").GetComponent<TMPro.TMP_Text>().text);
     }
@@ -202,9 +168,9 @@ public class Chapter4Tests : IDisposable
         City.Open();
         CitizenController orphan = City.Recruit(CitizenType.Orphan);
         City.Cross("RefugeDoor");
-        Assert.True(City.Until(() => Vector3.Distance(orphan.transform.position, City.Founder.transform.position) <= 5));
+        Assert.True(Until(() => Vector3.Distance(orphan.transform.position, City.Founder.transform.position) <= 5));
         Assert.True(City.Founder.HasFollower);
-        Assert.DoesNotContain(City.Find<Room>("RefugeDoor").folk, e => e.entity.activeSelf);
+        Assert.DoesNotContain(Find<Room>("RefugeDoor").folk, e => e.entity.activeSelf);
     }
 
     [Fact]
@@ -225,14 +191,14 @@ public class Chapter4Tests : IDisposable
     {
         City.Open(section: 8);
         IconBehaviour feed = City.Icon(PlaceInsideAction.FeedOrphan);
-        Assert.True(City.Until(() => feed.gameObject.activeSelf));
+        Assert.True(Until(() => feed.gameObject.activeSelf));
         City.Cross("OrphanageDoor");
         City.Care(PlaceInsideAction.FeedOrphan);
         Assert.Equal(500 + 30, City.Life);
         Assert.Equal(47.5f, PlacesInsideManager.OrphanagePlace.Progress);
         Object.FindObjectOfType<PlacesInsideManager>().FireAction(PlaceInsideAction.FeedOrphan);
         Assert.False(feed.gameObject.activeSelf);
-        Assert.True(City.Until(() => City.Day.CurrentDay == 1 && feed.gameObject.activeSelf));
+        Assert.True(Until(() => City.Day.CurrentDay == 1 && feed.gameObject.activeSelf));
     }
 
     [Fact]
@@ -241,7 +207,7 @@ public class Chapter4Tests : IDisposable
         City.Open(save: s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife, s.Chapter4CurrentOrphans) = (0, 500, new[] { 0, 1 }));
         City.Recruit(CitizenType.Orphan);
         City.Deliver("OrphanageDoor");
-        Assert.Equal(3, City.Find<Room>("OrphanageDoor").folk.Count(e => e.entity.activeSelf));
+        Assert.Equal(3, Find<Room>("OrphanageDoor").folk.Count(e => e.entity.activeSelf));
         Assert.Equal(new[] { 0, 1, 2 }, new SaveManager().Chapter4CurrentOrphans);
         PlacesInsideManager places = Object.FindObjectOfType<PlacesInsideManager>();
         for (int i = 0; i < 3; i++)
@@ -249,13 +215,13 @@ public class Chapter4Tests : IDisposable
         Assert.Equal(27.5f, PlacesInsideManager.OrphanagePlace.Progress);
         Assert.True(PlacesInsideManager.OrphanagePlace.FoodAlert);
 
-        City.Talk(City.Find<CitizenController>("Supplier"));
+        City.Talk(Find<CitizenController>("Supplier"));
         InventoryController inventory = City.Founder.GetComponent<InventoryController>();
-        Assert.True(City.Until(() => inventory.IsCarrying));
+        Assert.True(Until(() => inventory.IsCarrying));
         Assert.Equal(new[] { PlayerInventoryItems.OrphanResupplies }, inventory.currentItems);
         City.Cross("OrphanageDoor");
-        City.Talk(City.Find<CitizenController>("OrphanageSuppliesReceiver"));
-        Assert.True(City.Until(() => !inventory.IsCarrying));
+        City.Talk(Find<CitizenController>("OrphanageSuppliesReceiver"));
+        Assert.True(Until(() => !inventory.IsCarrying));
         Assert.Equal(100, PlacesInsideManager.OrphanagePlace.Progress);
         Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert);
     }
@@ -267,11 +233,11 @@ public class Chapter4Tests : IDisposable
         Transform hand = Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand");
         MouseInputManager input = Object.FindObjectOfType<MouseInputManager>();
         input.LordClicked(GameObject.Find("Lord0"));
-        Assert.True(City.Until(() => !City.Founder.GetComponent<PlayerAgentMovement>().canMove));
+        Assert.True(Until(() => !City.Founder.GetComponent<PlayerAgentMovement>().canMove));
         float angle = hand.eulerAngles.z;
         Host.StepSeconds(2);
         Assert.Equal(angle, hand.eulerAngles.z);
-        Assert.True(City.Until(() => City.Life == 550));
+        Assert.True(Until(() => City.Life == 550));
         Assert.NotEqual(angle, hand.eulerAngles.z);
         Assert.Equal((false, true, false), (GameObject.Find("Background_FirstPart").GetComponent<AudioSource>().mute,
             GameObject.Find("Background_SecondPart").GetComponent<AudioSource>().mute, GameObject.Find("Background_ThirdPart").GetComponent<AudioSource>().mute));
@@ -288,10 +254,10 @@ public class Chapter4Tests : IDisposable
         PlayerController recruit = avatars.avatars[1];
         Assert.Equal(PlayerState.NotRecluted, recruit.currentWorkState);
         City.Press(recruit);
-        Assert.True(City.Until(() => recruit.currentWorkState == PlayerState.Available));
+        Assert.True(Until(() => recruit.currentWorkState == PlayerState.Available));
         Assert.Equal("Player", recruit.tag);
 
-        City.Touch(recruit, Object.FindObjectsOfType<RoomController>().First());
+        Touch(recruit, Object.FindObjectsOfType<RoomController>().First());
         avatars.SelectedAvatar(1);
         Assert.Equal(recruit.GetComponent<Founder>(), City.Founder);
         Assert.Equal((true, false), (recruit.GetComponent<Founder>().IsActive, avatars.avatars[0].GetComponent<Founder>().IsActive));
@@ -309,32 +275,32 @@ public class Chapter4Tests : IDisposable
             (CitizenType.Homeless, "Refuge", PlaceInsideAction.FeedHomeless),
         })
         {
-            Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Any(c => c.Type == type && c.Recruitable)));
-            Assert.True(City.Until(() => Object.FindObjectOfType<MouseInputManager>().enabled));
+            Assert.True(Until(() => Object.FindObjectsOfType<CitizenController>().Any(c => c.Type == type && c.Recruitable)));
+            Assert.True(Until(() => Object.FindObjectOfType<MouseInputManager>().enabled));
             City.Recruit(type);
             City.Deliver(shelter + "Door");
             City.Cross(shelter + "Door");
-            Assert.True(City.Until(() => City.Icon(task).gameObject.activeSelf));
+            Assert.True(Until(() => City.Icon(task).gameObject.activeSelf));
             City.Care(task);
             City.Cross(shelter + "Exit");
         }
         PlayerController recruit = Object.FindObjectOfType<AvatarManager>().avatars[1];
-        Assert.True(City.Until(() => !Object.FindObjectOfType<MouseInputManager>().cannotInteract && Object.FindObjectOfType<MouseInputManager>().enabled));
+        Assert.True(Until(() => !Object.FindObjectOfType<MouseInputManager>().cannotInteract && Object.FindObjectOfType<MouseInputManager>().enabled));
         City.Press(recruit);
-        Assert.True(City.Until(() => Chapter4GameManager.TutorialCompleted));
+        Assert.True(Until(() => Chapter4GameManager.TutorialCompleted));
         Assert.False(tutorial.gameObject.activeSelf);
-        Assert.True(City.Until(() => Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
+        Assert.True(Until(() => Object.FindObjectsOfType<CitizenController>().Count(c => c.Recruitable) == 3));
     }
 
     [Fact]
     public void TheDaysSaveLetsContinueResumeTheChapter()
     {
         City.Open(save: s => s.Chapter4CurrentOrphans = new[] { 0 });
-        Assert.DoesNotContain(City.Find<Room>("OrphanageDoor").folk, e => e.entity.activeSelf);
+        Assert.DoesNotContain(Find<Room>("OrphanageDoor").folk, e => e.entity.activeSelf);
         Assert.False(PlayerPrefs.HasKey("C4_CurrentOrphans"));
 
         City.Open(section: 2);
-        Assert.True(City.Until(() => City.Day.CurrentDay == 2));
+        Assert.True(Until(() => City.Day.CurrentDay == 2));
         (int day, int life) = (new SaveManager().Chapter4CurrentDay, new SaveManager().Chapter4CurrentLife);
         Assert.Equal((1, 500 - 2 * 130), (day, life));
 
@@ -343,7 +309,7 @@ public class Chapter4Tests : IDisposable
         SceneManager.LoadScene("Main");
         Host.Step();
         Program.Press("continue");
-        Assert.True(City.Until(() => SceneManager.GetActiveScene().name == "Chapter4" && City.Game && City.Day != null));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "Chapter4" && City.Game && City.Day != null));
         SceneManager.sceneLoaded -= SkipTutorial;
         Assert.Equal((day, life), (City.Day.CurrentDay, City.Life));
     }

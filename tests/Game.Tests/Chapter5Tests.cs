@@ -1,11 +1,10 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
 using Xunit;
+using static TestKit;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -18,7 +17,6 @@ static class School
     public static TeacherBehavior Teacher(int i) => Object.FindObjectOfType<AvatarManager>().teachers[i];
     public static TeacherBehavior Jeanne => Teacher(0);
     public static StudentBehavior Student(int i) => Find<StudentBehavior>("Student" + i);
-    public static StringWriter Log;
 
     /// <summary>
     /// A fresh PlayerPrefs file holding the given save; the school is loaded, its day phases set to the given
@@ -26,9 +24,7 @@ static class School
     /// </summary>
     public static Chapter5GameManager Open(bool tutorial = false, string save = null, float phase = 60)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-        Host.Reset();
-        Host.Log = Log = new StringWriter();
+        Fresh();
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
@@ -47,19 +43,7 @@ static class School
         return Game;
     }
 
-    public static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-                return (T)f.GetValue(target);
-        throw new MissingFieldException(field);
-    }
-
-    public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
-
     public static int StudentsAmount => Get<int>(Game, "studentsAmount");
-
-    public static bool Until(Func<bool> condition, float seconds = 60) => Host.StepUntil(condition, (int)(seconds / Host.FrameSeconds));
 
     // What the input manager does when the click hits a student: the manager hears of it and the teacher goes to talk.
     public static void Click(StudentBehavior student)
@@ -69,18 +53,6 @@ static class School
         input.teach.Interaction(student.CurrentStudentState == StudentState.Call ? InteractionTeacherType.Call : InteractionTeacherType.Talkk, student);
         student.BoxCollider.enabled = false;
         student.ActiveMovement += input.teach.MovementActivated;
-    }
-    // What the physics raises on two touching colliders: each one's scripts get the other's collider.
-    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
-    {
-        foreach ((Component self, Component other) in new[] { (a, b), (b, a) })
-            foreach (MonoBehaviour script in self.GetComponents<MonoBehaviour>())
-                for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                    if (t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is MethodInfo m)
-                    {
-                        m.Invoke(script, new object[] { other.GetComponent<Collider>() });
-                        break;
-                    }
     }
 
     // The teacher walks to a door she clicked, touches it and comes out of its pair into its room; then she walks
@@ -160,14 +132,8 @@ static class School
     }
 }
 
-public class Chapter5Tests : IDisposable
+public class Chapter5Tests : LogChecked
 {
-    public void Dispose()
-    {
-        Host.FrameSeconds = 1f / 60f;
-        Assert.DoesNotContain("Exception", School.Log.ToString());
-    }
-
     [Fact]
     public void AParentWhoAcceptsSendsTheStudentAfterTheTeacher()
     {
@@ -185,8 +151,8 @@ public class Chapter5Tests : IDisposable
         School.Open();
         StudentBehavior student = School.Student(9);
         School.Click(student);
-        Assert.True(School.Until(() => student.IsAsked, 30));
-        Assert.True(School.Until(() => !student.IsAsked && student.BoxCollider.enabled, 10));
+        Assert.True(Until(() => student.IsAsked, 30));
+        Assert.True(Until(() => !student.IsAsked && student.BoxCollider.enabled, 10));
         Host.StepSeconds(5);
         Assert.Equal(0, School.StudentsAmount);
         Assert.Empty(School.Jeanne.Students);
@@ -215,7 +181,7 @@ public class Chapter5Tests : IDisposable
         Assert.Empty(School.Jeanne.Students);
 
         // The next day the recruited student goes straight into the school, and a second class levels Jeanne up.
-        Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1 && first.gameObject.activeSelf, 120));
+        Assert.True(Until(() => Get<int>(School.Game, "currentDay") == 1 && first.gameObject.activeSelf, 120));
         Host.StepSeconds(5);
         Assert.False(first.transform.Find("Body").gameObject.activeSelf);
         Assert.True(second.transform.Find("Body").gameObject.activeSelf);
@@ -249,10 +215,10 @@ public class Chapter5Tests : IDisposable
         Chapter5GameManager game = School.Open(save: "4|0|5", phase: 15);
         for (int i = 1; i < Chapter5Scenes.Teachers; i++)
             School.Recruit(i);
-        Assert.True(School.Until(() => SceneManager.GetSceneByName("C5_2").isLoaded, 60));
-        Assert.True(School.Until(() => game.sectionId == 1, 10));
+        Assert.True(Until(() => SceneManager.GetSceneByName("C5_2").isLoaded, 60));
+        Assert.True(Until(() => game.sectionId == 1, 10));
         Assert.False(SceneManager.GetSceneByName("C5_2").isLoaded);
-        Assert.Equal(4, School.Get<int>(game, "currentDay"));
+        Assert.Equal(4, Get<int>(game, "currentDay"));
         Assert.True(School.Jeanne.transform.Find("Body/Nun").gameObject.activeSelf);
     }
 
@@ -261,7 +227,7 @@ public class Chapter5Tests : IDisposable
     {
         School.Open(phase: 5);
         School.Click(School.Student(0));
-        Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1, 60));
+        Assert.True(Until(() => Get<int>(School.Game, "currentDay") == 1, 60));
         Assert.Equal("1|0|1", PlayerPrefs.GetString("Chapter5SectionSettings"));
 
         PlayerPrefs.SetInt("ChapterProcess", 5);
@@ -271,9 +237,9 @@ public class Chapter5Tests : IDisposable
         SceneManager.LoadScene("Main");
         Host.Step();
         Program.Press("continue");
-        Assert.True(School.Until(() => School.Game != null, 30));
+        Assert.True(Until(() => School.Game != null, 30));
         Host.Step(2);
-        Assert.Equal(1, School.Get<int>(School.Game, "currentDay"));
+        Assert.Equal(1, Get<int>(School.Game, "currentDay"));
         Assert.Equal(1, School.StudentsAmount);
     }
 
@@ -306,7 +272,7 @@ public class Chapter5Tests : IDisposable
         Assert.Equal(start, procession.localPosition);
 
         School.Press("GoToProcession");
-        Assert.True(School.Until(() => SceneManager.GetActiveScene().name == "C3_2", 20));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C3_2", 20));
         Assert.Equal(5, PlayerPrefs.GetInt("ChapterProcess"));
     }
 
@@ -322,7 +288,7 @@ public class Chapter5Tests : IDisposable
         Host.Step();
         School.Press("Pause");
         Object.FindObjectOfType<PauseScreen>().GetPauseButtons(true).onClick.Invoke();
-        Assert.True(School.Until(() => SceneManager.GetActiveScene().name == "Main", 1));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "Main", 1));
         Assert.Equal(1, Time.timeScale);
     }
 
@@ -331,28 +297,28 @@ public class Chapter5Tests : IDisposable
     {
         School.Open(tutorial: true);
         StudentBehavior[] children = Object.FindObjectOfType<TutorialChildrenManager>().tutorialChildren;
-        Assert.True(School.Until(() => GameObject.Find("Arrow3") != null, 10));
+        Assert.True(Until(() => GameObject.Find("Arrow3") != null, 10));
         School.Gather(children[0]);
         School.Cross(1);
         School.Enter(1);
-        Assert.True(School.Until(() => School.Get<int>(School.Game, "currentDay") == 1 && School.Jeanne.currentLevel == CurrentLevels.Level_4, 60));
+        Assert.True(Until(() => Get<int>(School.Game, "currentDay") == 1 && School.Jeanne.currentLevel == CurrentLevels.Level_4, 60));
         Host.StepSeconds(20);
         School.Cross(0);
         School.Recruit(1);
-        Assert.True(School.Until(() => Object.FindObjectOfType<StudentPool>().gameObject.activeSelf, 10));
+        Assert.True(Until(() => Object.FindObjectOfType<StudentPool>().gameObject.activeSelf, 10));
         School.Gather(School.Student(0), School.Student(1), School.Student(2), School.Student(3));
         School.Cross(1);
         School.Enter(1);
-        Assert.True(School.Until(() => Object.FindObjectOfType<MouseInputManager>().teach == School.Teacher(1), 10));
+        Assert.True(Until(() => Object.FindObjectOfType<MouseInputManager>().teach == School.Teacher(1), 10));
         School.Gather(School.Student(4), School.Student(5));
         School.Cross(1);
         School.Enter(2);
-        Assert.True(School.Until(() => PlayerPrefs.GetInt("TutorialChapter5Complete") == 1, 60));
+        Assert.True(Until(() => PlayerPrefs.GetInt("TutorialChapter5Complete") == 1, 60));
         PlayerPrefs.Save();
         Host.Reset();
         Program.Register();
         SceneManager.LoadScene("C5_1");
         Host.Step(2);
-        Assert.False(School.Get<bool>(School.Game, "inTutorial"));
+        Assert.False(Get<bool>(School.Game, "inTutorial"));
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,8 +12,7 @@ public class StartTests
     // the chapter reached and the given saves.
     static void OpenMenu(int chapter, Language language, params (string key, int value)[] saves)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-        Host.Reset();
+        TestKit.Fresh();
         Constants.language = language;
         Constants.IsMusicActive = Constants.IsAudioActive = true;
         PlayerPrefs.SetInt("ChapterProcess", chapter);
