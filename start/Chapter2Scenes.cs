@@ -13,6 +13,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
 using UnityStandIn;
+using static SceneKit;
 
 public static class Chapter2Scenes
 {
@@ -70,13 +71,7 @@ public static class Chapter2Scenes
         Host.RegisterScene("C2_2", () => Cinematic("C2_2", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
         Host.RegisterScene("C2_3", () => Cinematic("C2_3", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
         Host.RegisterScene("C2_4", () => Cinematic("C2_4", () => SceneManager.LoadScene("Main")));
-        Host.RegisterScene("GameOver", () => Cinematic("GameOver", () => SceneManager.LoadScene("Main")));
 
-        Host.RegisterPrefab("Common/UI/CanvasSaving", () => new GameObject("CanvasSaving", typeof(Canvas), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasFade", () => new GameObject("CanvasFade", typeof(Canvas), typeof(Animator), typeof(UIController)));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasDayAndNight", () => Clip(new GameObject("CanvasDayAndNight", typeof(Canvas), typeof(Animator), typeof(UIController)), "NightToDay", "NightToDay", 1, true));
-        Host.RegisterPrefab("Chapter1/Prefabs/UI/CanvasClockAnimation", BuildClockAnimation);
-        Host.RegisterPrefab("Common/UI/PauseScreen", BuildPauseScreen);
         Host.RegisterPrefab("Chapter2/Characters/Gaston", BuildGaston);
         Host.RegisterPrefab("Chapter2/Particles/Puff", () => new GameObject("Puff", typeof(ParticleSystem)));
         for (int skin = 1; skin <= Skins; skin++)
@@ -90,24 +85,6 @@ public static class Chapter2Scenes
     static Sprite Art(string name) => Resources.Load<Sprite>("Chapter2/2D/" + name);
 
     static Sprite[] Arts(string name, int count) => Enumerable.Range(0, count).Select(i => Art(name + i)).ToArray();
-
-    static GameObject Add(string name, Transform parent, params Type[] components)
-    {
-        GameObject go = new GameObject(name, components);
-        go.transform.SetParent(parent, false);
-        return go;
-    }
-
-    // A UI element: its transform is a RectTransform.
-    static GameObject UI(string name, Transform parent, params Type[] components) => Add(name, parent, new[] { typeof(RectTransform) }.Concat(components).ToArray());
-
-    static T UI<T>(string name, Transform parent, params Type[] components) where T : Component => UI(name, parent, new[] { typeof(T) }.Concat(components).ToArray()).GetComponent<T>();
-
-    static GameObject At(GameObject go, Vector3 position)
-    {
-        go.transform.position = position;
-        return go;
-    }
 
     static T[] Children<T>(string name, Transform parent, int count, params Type[] components) where T : Component =>
         Enumerable.Range(0, count).Select(i => UI<T>(name + i, parent, components)).ToArray();
@@ -142,27 +119,12 @@ public static class Chapter2Scenes
         Timeline(new GameObject(name + "_Timeline", typeof(PlayableDirector)), 5, null, true, ended);
     }
 
-    static GameObject BuildClockAnimation()
-    {
-        GameObject canvas = new GameObject("CanvasClockAnimation", typeof(Canvas), typeof(UIController), typeof(ChangeHourBehaviour));
-        Host.SetField(canvas.GetComponent<ChangeHourBehaviour>(), "clockHand", UI("ClockHand", canvas.transform, typeof(Image)));
-        return canvas;
-    }
-
-    static GameObject BuildPauseScreen()
-    {
-        GameObject canvas = new GameObject("PauseScreen", typeof(Canvas), typeof(PauseScreen));
-        Host.SetField(canvas.GetComponent<PauseScreen>(), "resumeButton", UI<Button>("Resume", canvas.transform, typeof(Image)));
-        Host.SetField(canvas.GetComponent<PauseScreen>(), "backToMainButton", UI<Button>("BackToMain", canvas.transform, typeof(Image)));
-        return canvas;
-    }
-
     // Gaston: his model, whose canvas holds his three collection points and the Wait button pressed as "Gaston".
     static GameObject BuildGaston()
     {
         GameObject gaston = new GameObject("Gaston", typeof(NavMeshAgent), typeof(BoxCollider), typeof(FollowAI), typeof(GastonAI));
         gaston.tag = "Follower";
-        GameObject model = Add("Model", gaston.transform, typeof(Animator), typeof(AnimatorAI));
+        GameObject model = Go("Model", gaston.transform, typeof(Animator), typeof(AnimatorAI));
         Transform canvas = UI("Canvas", model.transform, typeof(Canvas)).transform;
         Children<Image>("Point", UI("Points", canvas).transform, 3);
         GameObject wait = UI("Wait", canvas, typeof(Image), typeof(Button));
@@ -176,27 +138,27 @@ public static class Chapter2Scenes
         GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(GrayEffect));
         camera.tag = "MainCamera";
         camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
-        Add("CinematicBars", camera.transform);
-        Camera uiCamera = Add("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
+        Go("CinematicBars", camera.transform);
+        Camera uiCamera = Go("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
 
         // The music the game waits on and the voices whose clips it sets; other sounds it names are not in the scene.
         GameObject music = new GameObject("Music", typeof(MusicManager));
         foreach (string track in new[] { "Background_Normal", "GameOver_Music" })
-            Add(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
+            Go(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
         GameObject voices = new GameObject("Voices");
         foreach (string voice in new[] { "Voice_Control1", "Voice_Control3" })
-            Add(voice, voices.transform, typeof(AudioSource));
+            Go(voice, voices.transform, typeof(AudioSource));
 
         Transform level = new GameObject("Level").transform;
-        RoomManager rooms = Add("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
+        RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
         foreach ((string name, Places place, Vector3 at) in Rooms)
-            BuildRoom(name, place, at, rooms.transform);
+            Room(name, place, at, rooms.transform);
 
-        DoorManager doorManager = Add("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
+        DoorManager doorManager = Go("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
         DoorBehaviour[] doors = Doors.Select(d =>
         {
-            GameObject door = At(Add(d.name, doorManager.transform, typeof(BoxCollider), typeof(DoorBehaviour)), Rooms[d.room].at + new Vector3(d.x, 0, 0));
+            GameObject door = At(Go(d.name, doorManager.transform, typeof(BoxCollider), typeof(DoorBehaviour)), Rooms[d.room].at + new Vector3(d.x, 0, 0));
             door.tag = "Door";
             return door.GetComponent<DoorBehaviour>();
         }).ToArray();
@@ -208,17 +170,17 @@ public static class Chapter2Scenes
             Host.SetField(doors[i], "tweensDoor", new DoorBehaviour[0]);
         }
 
-        WorkPlacesManager workPlaces = Add("WorkPlaces", level, typeof(WorkPlacesManager)).GetComponent<WorkPlacesManager>();
+        WorkPlacesManager workPlaces = Go("WorkPlaces", level, typeof(WorkPlacesManager)).GetComponent<WorkPlacesManager>();
         foreach ((Works work, int count, int room) in WorkPlaces)
             for (int i = 0; i < count; i++)
                 BuildWorkPlace(work, i, Rooms[room].at + new Vector3(4 * i + 2, 2, 0), workPlaces.transform);
 
-        SearchPlaceManager searchPlaces = Add("SearchPlaces", level, typeof(SearchPlaceManager)).GetComponent<SearchPlaceManager>();
+        SearchPlaceManager searchPlaces = Go("SearchPlaces", level, typeof(SearchPlaceManager)).GetComponent<SearchPlaceManager>();
         for (int i = 0; i < Rooms.Length; i++)
         {
-            GameObject place = At(Add("SearchPlace_" + Rooms[i].name, searchPlaces.transform, typeof(BoxCollider), typeof(SearchPlace)), Rooms[i].at + new Vector3(-4, 2, 0));
+            GameObject place = At(Go("SearchPlace_" + Rooms[i].name, searchPlaces.transform, typeof(BoxCollider), typeof(SearchPlace)), Rooms[i].at + new Vector3(-4, 2, 0));
             place.tag = "Search";
-            Add("NearTrigger", place.transform, typeof(BoxCollider), typeof(NearObjectTrigger));
+            Go("NearTrigger", place.transform, typeof(BoxCollider), typeof(NearObjectTrigger));
         }
 
         Transform hud = new GameObject("HUD", typeof(Canvas)).transform;
@@ -236,7 +198,7 @@ public static class Chapter2Scenes
             BuildPool(section, workPool.transform, player);
 
         GameObject nun = At(new GameObject("Nun"), new Vector3(8.5f, -37, -2.5f));
-        Add("Body", nun.transform, typeof(Animator));
+        Go("Body", nun.transform, typeof(Animator));
         Transform nunCanvas = UI("Canvas", nun.transform, typeof(Canvas)).transform;
         UI("Nun", nunCanvas, typeof(Image), typeof(BoxCollider)).tag = "AI_Advice";
         Children<Image>("Basket", UI("Baskets", nunCanvas).transform, 3);
@@ -244,21 +206,21 @@ public static class Chapter2Scenes
 
         GameObject sicks = new GameObject("Sicks");
         for (int i = 0; i < 4; i++)
-            At(Add("Sick" + i, sicks.transform, typeof(SpriteRenderer)), Rooms[4].at + new Vector3(3 * i, 1, 0)).SetActive(false);
+            At(Go("Sick" + i, sicks.transform, typeof(SpriteRenderer)), Rooms[4].at + new Vector3(3 * i, 1, 0)).SetActive(false);
         GameObject gastonInHome = new GameObject("GastonInHome");
-        Add("Model", gastonInHome.transform, typeof(Animator));
+        Go("Model", gastonInHome.transform, typeof(Animator));
         gastonInHome.SetActive(false);
         GameObject francois = new GameObject("Francois", typeof(RestlessCharacter));
         GameObject girls = new GameObject("GirlsPlayingMusic");
 
         Transform managers = new GameObject("Managers").transform;
-        MouseInputManager input = Add("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
+        MouseInputManager input = Go("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
         Host.SetField(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" } });
-        CamerasManager cameras = Add("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
+        CamerasManager cameras = Go("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
         Host.SetField(cameras, "uiCamera", uiCamera);
-        cameras.targetObject = Add("CameraTarget", managers).transform;
+        cameras.targetObject = Go("CameraTarget", managers).transform;
 
-        GameObject gameManager = Add("GameManager", managers, typeof(DayTimeManager), typeof(SetEffects), typeof(TutorialChapter2Manager), typeof(GameManagerChapter2));
+        GameObject gameManager = Go("GameManager", managers, typeof(DayTimeManager), typeof(SetEffects), typeof(TutorialChapter2Manager), typeof(GameManagerChapter2));
         Host.SetField(gameManager.GetComponent<SetEffects>(), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
         DayTimeManager day = gameManager.GetComponent<DayTimeManager>();
         day.morningTime = 60;
@@ -289,56 +251,43 @@ public static class Chapter2Scenes
 
     static CinemachineVirtualCamera VirtualCamera(string name, Transform parent)
     {
-        GameObject holder = Add(name, parent);
+        GameObject holder = Go(name, parent);
         holder.SetActive(false);
-        return Add("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
+        return Go("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
     }
 
     // A timeline paused in the scene, two markers into its four seconds; a hidden one is shown when it plays.
     static TimelineInGameplay Cinematic(string name, Transform parent, bool shown = false)
     {
-        GameObject cinematic = Add(name, Add(name + "Holder", parent).transform, typeof(PlayableDirector), typeof(TimelineInGameplay));
+        GameObject cinematic = Go(name, Go(name + "Holder", parent).transform, typeof(PlayableDirector), typeof(TimelineInGameplay));
         Timeline(cinematic, 4, new[] { 1f, 2f });
         cinematic.SetActive(shown);
         return cinematic.GetComponent<TimelineInGameplay>();
     }
 
-    // A room: its lights for each time of day and its virtual camera under the room's root.
-    static void BuildRoom(string name, Places place, Vector3 at, Transform parent)
-    {
-        GameObject root = At(Add(name, parent), at);
-        RoomController room = Add("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
-        room.place = place;
-        room.night = Add("DayTime", root.transform);
-        foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" })
-            Add(time, room.night.transform);
-        room.myCamera = Add("Camera", root.transform);
-        Add("VirtualCamera", room.myCamera.transform, typeof(CinemachineVirtualCamera));
-    }
-
     // A workplace: its icon, the PopUp pressed to send a worker and, for a selling post, its store of goods.
     static void BuildWorkPlace(Works work, int index, Vector3 at, Transform parent)
     {
-        GameObject place = At(Add(work + "_" + index, parent, typeof(BoxCollider), typeof(WorkPlace)), at);
+        GameObject place = At(Go(work + "_" + index, parent, typeof(BoxCollider), typeof(WorkPlace)), at);
         place.tag = "WorkPlace";
         WorkPlace workPlace = place.GetComponent<WorkPlace>();
         workPlace.workPlaceType = work;
-        GameObject icon = Add("Icon", place.transform, typeof(Animator), typeof(SpriteRenderer), typeof(SpriteIcon));
-        Add("Sprite", icon.transform, typeof(SpriteRenderer));
-        Transform ui = Add("UI", place.transform).transform;
-        Add("PopUp", ui, typeof(BoxCollider)).tag = "PopUp";
+        GameObject icon = Go("Icon", place.transform, typeof(Animator), typeof(SpriteRenderer), typeof(SpriteIcon));
+        Go("Sprite", icon.transform, typeof(SpriteRenderer));
+        Transform ui = Go("UI", place.transform).transform;
+        Go("PopUp", ui, typeof(BoxCollider)).tag = "PopUp";
         if (work != Works.Selling)
             return;
-        Add("Shop", ui, typeof(BoxCollider)).tag = "Hide";
+        Go("Shop", ui, typeof(BoxCollider)).tag = "Hide";
         Transform canvas = UI("Stocks", place.transform, typeof(Canvas)).transform;
         UI("Title", canvas, typeof(Image));
         Children<Image>("Slot", UI("Slots", canvas).transform, 3);
-        GameObject store = Add("Store", place.transform);
+        GameObject store = Go("Store", place.transform);
         foreach (string part in new[] { "Signs", "Goods" })
         {
-            Transform group = Add(part, store.transform).transform;
-            Add("Baskets", group);
-            Add("Grapes", group);
+            Transform group = Go(part, store.transform).transform;
+            Go("Baskets", group);
+            Go("Grapes", group);
         }
         Host.SetField(workPlace, "store", store);
         Host.SetField(workPlace, "storeType", Chapter2Resources.Grapes);
@@ -347,14 +296,14 @@ public static class Chapter2Scenes
     // A section's pool: its workers wait to be sent to the castle door, two on the first day and one a day after.
     static void BuildPool(int section, Transform parent, PlayerAgentMovement player)
     {
-        PoolWorkers pool = Add("Pool_Section" + section, parent, typeof(PoolWorkers)).GetComponent<PoolWorkers>();
+        PoolWorkers pool = Go("Pool_Section" + section, parent, typeof(PoolWorkers)).GetComponent<PoolWorkers>();
         pool.player = player;
         Host.SetField(pool, "mySymbols", Arts("UI/SP_Symbol", 9));
-        Host.SetField(pool, "hirePoint", At(Add("HirePoint", pool.transform), new Vector3(75, 25, -3)).transform);
+        Host.SetField(pool, "hirePoint", At(Go("HirePoint", pool.transform), new Vector3(75, 25, -3)).transform);
         Host.SetField(pool, "daysSendWorkers", new[] { 2, 1, 1, 1 });
         for (int i = 0; i < Skins; i++)
         {
-            GameObject go = At(Add("Worker" + i, pool.transform, typeof(NavMeshAgent), typeof(BoxCollider), typeof(Worker), typeof(FollowAI)), new Vector3(79, 27, -3.5f));
+            GameObject go = At(Go("Worker" + i, pool.transform, typeof(NavMeshAgent), typeof(BoxCollider), typeof(Worker), typeof(FollowAI)), new Vector3(79, 27, -3.5f));
             go.tag = "Worker";
             Worker worker = go.GetComponent<Worker>();
             worker.skin = i + 1;
@@ -380,12 +329,12 @@ public static class Chapter2Scenes
         player.tag = "Player";
         foreach (string model in new[] { "Jeanne", "JeannePregnant", "JeanneAged" })
         {
-            GameObject go = Add(model, player.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
-            Host.SetField(go.GetComponent<BlinkController>(), "closedEyes", Add("ClosedEyes", go.transform));
+            GameObject go = Go(model, player.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
+            Host.SetField(go.GetComponent<BlinkController>(), "closedEyes", Go("ClosedEyes", go.transform));
             foreach (string clip in new[] { "Letter", "Contraction", "Listen", "Son_Mom" })
                 Clip(go, clip, clip, 2, true);
             if (model == "JeanneAged")
-                Host.SetField(go.AddComponent<JeanneAgeController>(), "faces", new[] { Add("Face20", go.transform), Add("Face30", go.transform), Add("Face36", go.transform) });
+                Host.SetField(go.AddComponent<JeanneAgeController>(), "faces", new[] { Go("Face20", go.transform), Go("Face30", go.transform), Go("Face36", go.transform) });
         }
         Transform canvas = UI("Signals", player.transform, typeof(Canvas)).transform;
         PlayerUISignals signals = player.GetComponent<PlayerUISignals>();
@@ -403,7 +352,7 @@ public static class Chapter2Scenes
     static FollowAI BuildAssistant(Vector3 at)
     {
         GameObject assistant = At(new GameObject("Assistant", typeof(NavMeshAgent), typeof(FollowAI), typeof(GuideAI)), at);
-        Add("Model", assistant.transform, typeof(Animator), typeof(AnimatorAI));
+        Go("Model", assistant.transform, typeof(Animator), typeof(AnimatorAI));
         Vector3[] points = { new Vector3(73, 25, -4), new Vector3(61, 25, -4), new Vector3(2, 0, -3), new Vector3(-8, 0, -3), new Vector3(12, 0, -3), new Vector3(18, 0, -3) };
         Host.SetField(assistant.GetComponent<GuideAI>(), "informationTutorialSection", Enum.GetValues(typeof(TutorialChapter2Manager.Tutorials)).Cast<TutorialChapter2Manager.Tutorials>()
             .Select(t => new AssistantTutorialSettings { tutorialSection = t, posToAppear = points, posToGo = points.Skip(1).Concat(points.Take(1)).ToArray() }).ToArray());
@@ -412,18 +361,18 @@ public static class Chapter2Scenes
 
     static TutorialChapter2Manager BuildTutorial(TutorialChapter2Manager tutorial, Transform parent)
     {
-        Transform holder = Add("Tutorial", parent).transform;
-        Host.SetField(tutorial, "handsTutorial", Enumerable.Range(0, 4).Select(i => { GameObject hand = Add("Hand" + i, holder, typeof(FollowObject)); hand.SetActive(false); return hand; }).ToArray());
+        Transform holder = Go("Tutorial", parent).transform;
+        Host.SetField(tutorial, "handsTutorial", Enumerable.Range(0, 4).Select(i => { GameObject hand = Go("Hand" + i, holder, typeof(FollowObject)); hand.SetActive(false); return hand; }).ToArray());
         Host.SetField(tutorial, "highlights", Enumerable.Range(0, 7).Select(i =>
         {
-            GameObject highlight = Add("Highlight" + i, holder, typeof(SpriteRenderer), typeof(HighlightBase));
+            GameObject highlight = Go("Highlight" + i, holder, typeof(SpriteRenderer), typeof(HighlightBase));
             highlight.GetComponent<SpriteRenderer>().sharedMaterial = new Material { name = "Highlight" };
             return highlight.GetComponent<HighlightBase>();
         }).ToArray());
         Host.SetField(tutorial, "cinematics", new[] { "GastonTask", "GastonShowsResource", "GastonHappy", "Dirt" }.Select(n => Cinematic(n, holder, true)).ToArray());
         Host.SetField(tutorial, "spriteIndicators", Enumerable.Range(0, 5).Select(i =>
         {
-            SpriteIndicatorComponent indicator = Add("Indicator" + i, holder, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();
+            SpriteIndicatorComponent indicator = Go("Indicator" + i, holder, typeof(SpriteRenderer), typeof(SpriteIndicatorComponent)).GetComponent<SpriteIndicatorComponent>();
             Host.SetField(indicator, "indicatorSpriteRenderer", indicator.GetComponent<SpriteRenderer>());
             Host.SetField(indicator, "spritesToShow", Arts("UI/SP_Indicator", 2));
             return indicator;
@@ -514,12 +463,12 @@ public static class Chapter2Scenes
     static void BuildTimeLaps()
     {
         Transform holder = new GameObject("TimeLaps").transform;
-        GameObject jeanne = Clip(Add("Jeanne", holder, typeof(Animator), typeof(MyCharacterController)), "Pregnant", "Pregnant_Idle", 2, false);
-        GameObject son = Add("Son", holder, typeof(Animator), typeof(AnimatorAI));
-        GameObject gaston = Add("Gaston", holder, typeof(Animator), typeof(AnimatorAI));
+        GameObject jeanne = Clip(Go("Jeanne", holder, typeof(Animator), typeof(MyCharacterController)), "Pregnant", "Pregnant_Idle", 2, false);
+        GameObject son = Go("Son", holder, typeof(Animator), typeof(AnimatorAI));
+        GameObject gaston = Go("Gaston", holder, typeof(Animator), typeof(AnimatorAI));
         son.SetActive(false);
         gaston.SetActive(false);
-        TimeLapManager timeLaps = Add("TimeLapManager", holder, typeof(TimeLapManager)).GetComponent<TimeLapManager>();
+        TimeLapManager timeLaps = Go("TimeLapManager", holder, typeof(TimeLapManager)).GetComponent<TimeLapManager>();
         Host.SetField(timeLaps, "jeanne", jeanne.GetComponent<MyCharacterController>());
         Host.SetField(timeLaps, "son", son.GetComponent<AnimatorAI>());
         Host.SetField(timeLaps, "gaston", gaston.GetComponent<AnimatorAI>());

@@ -3,7 +3,6 @@
 // and the HUD; the additive cinematics that end a section), with the plainest objects their managers need.
 using System;
 using System.Linq;
-using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Playables;
@@ -46,13 +45,6 @@ public static class Chapter5Scenes
     static Image[] Images(string name, Transform parent, int count) => Enumerable.Range(0, count).Select(i => UI<Image>(name + i, parent)).ToArray();
 
     static Transform[] Points(string name, Transform parent, int count, Func<int, Vector3> at) => Enumerable.Range(0, count).Select(i => At(Go(name + i, parent), at(i)).transform).ToArray();
-
-    static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, bool active = false)
-    {
-        GameObject holder = Go(name, parent);
-        holder.SetActive(active);
-        return Go("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
-    }
 
     // The school of chapter 5.
     static void BuildSchool()

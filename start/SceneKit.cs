@@ -77,6 +77,13 @@ public static class SceneKit
         return canvas;
     }
 
+    public static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, bool active = false)
+    {
+        GameObject holder = Go(name, parent);
+        holder.SetActive(active);
+        return Go("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
+    }
+
     public static AvatarsUIsSettings AvatarButton(string name, Transform parent)
     {
         AvatarsUIsSettings button = UI<AvatarsUIsSettings>(name, parent, typeof(LayoutElement));

@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
 using Object = UnityEngine.Object;
+using static TestKit;
 
 /// <summary>
 /// Opens chapter 2's castle as the program's start registers it, and plays what the tests need of the input and
@@ -73,16 +74,6 @@ static class Castle
     }
 
     public static Chapter2SectionSettings Section(GameManagerChapter2 game, int section) => Get<Chapter2SectionSettings[]>(game, "sectionSettings")[section];
-
-    public static T Get<T>(object target, string field)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-            if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is FieldInfo f)
-                return (T)f.GetValue(target);
-        throw new MissingFieldException(field);
-    }
-
-    public static T Find<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
 
     public static int Money => Get<int>(Game, "money");
     public static Chapter2Resources[] Stocks => Get<Chapter2Resources[]>(Game, "playerStocks");
@@ -152,7 +143,7 @@ public class Chapter2Tests : IDisposable
         Castle.Open();
         FollowAI gaston = Castle.Player.GetAllFollowers().Single();
         Castle.Cross(9);
-        Assert.Equal(Places.Hallway, Castle.Get<Places>(Castle.Game, "currentPlace"));
+        Assert.Equal(Places.Hallway, TestKit.Get<Places>(Castle.Game, "currentPlace"));
         Assert.True(Vector3.Distance(gaston.transform.position, Castle.Player.transform.position) < 8);
     }
 
@@ -163,9 +154,9 @@ public class Chapter2Tests : IDisposable
         Worker hired = Castle.Hire(0);
         Assert.Equal(Works.NoWork, hired.myCurrentWork);
         Assert.Contains(hired.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
-        Assert.True(Castle.Find<Image>("WorkerSlot0").gameObject.activeSelf);
+        Assert.True(TestKit.Find<Image>("WorkerSlot0").gameObject.activeSelf);
 
-        Worker vagabond = Castle.Find<Worker>("Worker1");
+        Worker vagabond = TestKit.Find<Worker>("Worker1");
         Castle.Click(vagabond);
         Castle.Touch(vagabond, Castle.Player, "OnTriggerStay");
         Object.FindObjectOfType<UIActionsManager>().FireButton();
@@ -210,7 +201,7 @@ public class Chapter2Tests : IDisposable
         Worker seller = Castle.Hire(1);
         Castle.Cross(9);
         Castle.Cross(3);
-        WorkPlace post = Castle.Find<WorkPlace>("Selling_0");
+        WorkPlace post = TestKit.Find<WorkPlace>("Selling_0");
         Castle.Click(post.transform.Find("UI/Shop"));
         Assert.Equal(3, post.stocks);
         Assert.Single(Castle.Stocks, Chapter2Resources.Grapes);
@@ -225,7 +216,7 @@ public class Chapter2Tests : IDisposable
     public void NunFedThreeBasketsAtSunsetRaisesTheSpirit()
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 3)));
-        Transform nun = Castle.Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
+        Transform nun = TestKit.Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
         Assert.True(Castle.Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
         Assert.Equal(DayTimes.Sunset, game.GetComponent<DayTimeManager>().currentDayTime);
         Castle.Click(nun);
@@ -244,7 +235,7 @@ public class Chapter2Tests : IDisposable
         Castle.Assign("Harvest_0");
         Castle.Cross(5);
         Assert.True(Castle.Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0, 90));
-        Castle.Find<UIGameplay>("UIGameplay").SetOfficeToCheck(0);
+        TestKit.Find<UIGameplay>("UIGameplay").SetOfficeToCheck(0);
         Assert.True(Castle.Until(() => Castle.Stocks[0] == Chapter2Resources.Grapes));
         Assert.Contains(gaston.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
 
@@ -261,7 +252,7 @@ public class Chapter2Tests : IDisposable
     {
         GameManagerChapter2 game = Castle.Open();
         DayTimeManager day = game.GetComponent<DayTimeManager>();
-        SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => Castle.Get<bool>(p, "iHaveTheLetter"));
+        SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => TestKit.Get<bool>(p, "iHaveTheLetter"));
         Castle.Click(place);
         Assert.True(Castle.Until(() => !Castle.Player.Agent.hasPath));
         Castle.Touch(place.GetComponentInChildren<NearObjectTrigger>(), Castle.Player);
@@ -280,7 +271,7 @@ public class Chapter2Tests : IDisposable
         Castle.Assign("HouseKeeping_0");
         Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Working));
         game.AssistantCall();
-        GameObject map = Castle.Get<GameObject>(Castle.Find<UIGameplay>("UIGameplay"), "map");
+        GameObject map = TestKit.Get<GameObject>(TestKit.Find<UIGameplay>("UIGameplay"), "map");
         Assert.True(map.activeSelf);
         Assert.True(map.transform.Find("HouseKeeper0").gameObject.activeSelf);
         Assert.False(map.transform.Find("HouseKeeper1").gameObject.activeSelf);
@@ -293,14 +284,14 @@ public class Chapter2Tests : IDisposable
     public void NextDayBringsAWorkerAndItsBannerMarksThePastDays()
     {
         GameManagerChapter2 game = Castle.Open(inspector: Castle.ShortDay);
-        Canvas banner = Castle.Find<Canvas>("DayTimeText");
+        Canvas banner = TestKit.Find<Canvas>("DayTimeText");
         Assert.True(Castle.Until(() => banner.enabled));
         Assert.Equal(2, Castle.Section(game, 0).daysNumber);
         Image[] days = banner.GetComponentsInChildren<Image>();
         Assert.Equal(3, days.Length);
         Assert.Equal("UI_DaysFinished", days[0].sprite.name);
         Assert.Null(days[2].sprite);
-        Assert.True(Castle.Find<Worker>("Worker2").gameObject.activeSelf);
+        Assert.True(TestKit.Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
     [Theory]
@@ -317,7 +308,7 @@ public class Chapter2Tests : IDisposable
         Assert.False(idle.gameObject.activeSelf);
         Assert.True(Castle.Until(() => !SceneManager.GetSceneByName(interlude).isLoaded && game.GetComponent<DayTimeManager>().continueDay));
         Assert.True(Castle.Player.transform.Find(jeanne).gameObject.activeSelf);
-        Assert.Equal("Pool_Section" + (section + 1), Castle.Find<Worker>("Worker0").transform.parent.name);
+        Assert.Equal("Pool_Section" + (section + 1), TestKit.Find<Worker>("Worker0").transform.parent.name);
     }
 
     [Fact]
@@ -335,7 +326,7 @@ public class Chapter2Tests : IDisposable
                 Assert.Equal(Castle.Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
                 Assert.Equal(position, Castle.Player.transform.position);
                 Assert.Equal(40, game.spiritAmount);
-                Assert.InRange(Castle.Get<float>(game, "trashAmount"), 20, 20.1f);
+                Assert.InRange(TestKit.Get<float>(game, "trashAmount"), 20, 20.1f);
                 Assert.True(Castle.Player.transform.Find("JeanneAged").gameObject.activeSelf);
             }
         }
@@ -364,9 +355,9 @@ public class Chapter2Tests : IDisposable
             Castle.LastDay(g);
             Castle.Section(g, 0).startMoney = way == 2 ? 0 : 300;
         });
-        TimelineInGameplay lost = Castle.Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
+        TimelineInGameplay lost = TestKit.Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
         Assert.True(Castle.Until(() => lost.gameObject.activeSelf));
-        Assert.Single(Castle.Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
+        Assert.Single(TestKit.Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
         Assert.False(Castle.Player.canMove);
         Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "GameOver"));
     }
@@ -376,21 +367,21 @@ public class Chapter2Tests : IDisposable
     {
         GameManagerChapter2 game = Castle.Open(tutorial: true);
         TutorialChapter2Manager tutorial = game.GetComponent<TutorialChapter2Manager>();
-        TimelineInGameplay[] cinematics = Castle.Get<TimelineInGameplay[]>(tutorial, "cinematics");
-        Assert.True(Castle.Find<Canvas>("Tutorial").enabled);
-        Assert.False(Castle.Get<Button>(Castle.Find<UIGameplay>("UIGameplay"), "assistantButton").gameObject.activeSelf);
+        TimelineInGameplay[] cinematics = TestKit.Get<TimelineInGameplay[]>(tutorial, "cinematics");
+        Assert.True(TestKit.Find<Canvas>("Tutorial").enabled);
+        Assert.False(TestKit.Get<Button>(TestKit.Find<UIGameplay>("UIGameplay"), "assistantButton").gameObject.activeSelf);
         Assert.False(game.GetComponent<DayTimeManager>().continueDay);
         Assert.False(Object.FindObjectOfType<MouseInputManager>().enabled);
         Assert.Equal(UnityEngine.Playables.PlayState.Playing, cinematics[0].GetComponent<UnityEngine.Playables.PlayableDirector>().state);
 
-        GameObject hand = Castle.Get<GameObject[]>(tutorial, "handsTutorial")[2];
+        GameObject hand = TestKit.Get<GameObject[]>(tutorial, "handsTutorial")[2];
         Assert.True(Castle.Until(() => hand.activeSelf));
         Assert.True(Object.FindObjectOfType<MouseInputManager>().enabled);
-        Worker worker = Castle.Find<Worker>("Worker0");
+        Worker worker = TestKit.Find<Worker>("Worker0");
         Assert.Equal(worker.transform, hand.GetComponent<FollowObject>().target);
         Castle.Hire(0);
         Assert.False(hand.activeSelf);
-        Assert.True(Castle.Until(() => Castle.Find<CamerasManager>("CamerasManager").targetObject.position == new Vector3(-23, 0, 0)));
+        Assert.True(Castle.Until(() => TestKit.Find<CamerasManager>("CamerasManager").targetObject.position == new Vector3(-23, 0, 0)));
         Assert.True(Castle.Until(() => cinematics[1].GetComponent<UnityEngine.Playables.PlayableDirector>().state == UnityEngine.Playables.PlayState.Playing));
     }
 
@@ -421,7 +412,7 @@ public class Chapter2Tests : IDisposable
     public void SellingPostEmptiedWhenItsWorkerLeavesForgetsItsGoods()
     {
         Castle.Open();
-        WorkPlace post = Castle.Find<WorkPlace>("Selling_0");
+        WorkPlace post = TestKit.Find<WorkPlace>("Selling_0");
         Chapter2Resources[] goods = Castle.Holding(Chapter2Resources.Grapes, 3);
         post.SetResourcesInMe(ref goods);
         post.DisableWorkPlace(true);
@@ -438,7 +429,7 @@ public class Chapter2Tests : IDisposable
         tutorial.tutorialState = TutorialChapter2Manager.Tutorials.CookingAndNun;
         Host.SetField(tutorial, "tutorialID", 23);
         tutorial.AdvanceTutorialProgress();
-        Transform holder = Castle.Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform.parent;
+        Transform holder = TestKit.Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform.parent;
         Assert.Equal(new Vector3(0, -30, -4), holder.position);
         Assert.Equal(Vector3.one, holder.localScale);
     }
@@ -448,7 +439,7 @@ public class Chapter2Tests : IDisposable
     {
         Castle.Open(tutorial: true);
         GuideAI guide = Object.FindObjectOfType<GuideAI>();
-        Vector3[] points = Castle.Get<AssistantTutorialSettings[]>(guide, "informationTutorialSection")[0].posToAppear;
+        Vector3[] points = TestKit.Get<AssistantTutorialSettings[]>(guide, "informationTutorialSection")[0].posToAppear;
         for (int i = 0; i < points.Length + 2; i++)
             guide.AdvancePos();
         Assert.Equal(points.Last(), guide.transform.position);
@@ -475,7 +466,7 @@ public class Chapter2Tests : IDisposable
     public void FromSectionFiveTheSickRoomsFixedPatientKeepsHisHead()
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 5));
-        SpriteRenderer fixedHead = Castle.Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
+        SpriteRenderer fixedHead = TestKit.Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
         Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
         Castle.Cross(6);
         Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
