@@ -4,13 +4,10 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
-using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
-using UnityEngine.Timeline;
 using UnityEngine.UI;
 using UnityStandIn;
 using static SceneKit;
@@ -65,12 +62,12 @@ public static class Chapter2Scenes
     /// </summary>
     public static void Register()
     {
-        Host.RegisterScene("C2_1", () => Cinematic("C2_1", () => SceneManager.LoadScene("Chapter2")));
+        Host.RegisterScene("C2_1", () => SceneKit.Cinematic("C2_1", () => SceneManager.LoadScene("Chapter2")));
         Host.RegisterScene("Chapter2", BuildChapter2);
         Host.RegisterScene("TimeLaps", BuildTimeLaps);
-        Host.RegisterScene("C2_2", () => Cinematic("C2_2", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
-        Host.RegisterScene("C2_3", () => Cinematic("C2_3", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
-        Host.RegisterScene("C2_4", () => Cinematic("C2_4", () => SceneManager.LoadScene("Main")));
+        Host.RegisterScene("C2_2", () => SceneKit.Cinematic("C2_2", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
+        Host.RegisterScene("C2_3", () => SceneKit.Cinematic("C2_3", () => SceneManager.UnloadSceneAsync(Constants.currentCinematicIndex), true));
+        Host.RegisterScene("C2_4", () => SceneKit.Cinematic("C2_4", () => SceneManager.LoadScene("Main")));
 
         Host.RegisterPrefab("Chapter2/Characters/Gaston", BuildGaston);
         Host.RegisterPrefab("Chapter2/Particles/Puff", () => new GameObject("Puff", typeof(ParticleSystem)));
@@ -98,25 +95,6 @@ public static class Chapter2Scenes
         events.seconds = seconds;
         events.consume = consume;
         return go;
-    }
-
-    // A director's timeline of the given length, its signals raising the action markers and its end.
-    static void Timeline(GameObject go, float seconds, float[] actions = null, bool playOnStart = false, UnityAction ended = null)
-    {
-        go.GetComponent<PlayableDirector>().playableAsset = new TimelineAsset { name = go.name, duration = seconds };
-        TimelineSignals signals = go.AddComponent<TimelineSignals>();
-        signals.actions = actions ?? new float[0];
-        signals.playOnStart = playOnStart;
-        signals.ended = ended;
-    }
-
-    // A cinematic scene: its timeline plays from the start, and its end does what the scene's last signal does; one
-    // loaded over the castle uses the castle's camera.
-    static void Cinematic(string name, UnityAction ended, bool additive = false)
-    {
-        if (!additive)
-            new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        Timeline(new GameObject(name + "_Timeline", typeof(PlayableDirector)), 5, null, true, ended);
     }
 
     // Gaston: his model, whose canvas holds his three collection points and the Wait button pressed as "Gaston".
@@ -249,18 +227,11 @@ public static class Chapter2Scenes
             Host.SetField(manager, field, value);
     }
 
-    static CinemachineVirtualCamera VirtualCamera(string name, Transform parent)
-    {
-        GameObject holder = Go(name, parent);
-        holder.SetActive(false);
-        return Go("VirtualCamera", holder.transform, typeof(CinemachineVirtualCamera)).GetComponent<CinemachineVirtualCamera>();
-    }
-
     // A timeline paused in the scene, two markers into its four seconds; a hidden one is shown when it plays.
     static TimelineInGameplay Cinematic(string name, Transform parent, bool shown = false)
     {
         GameObject cinematic = Go(name, Go(name + "Holder", parent).transform, typeof(PlayableDirector), typeof(TimelineInGameplay));
-        Timeline(cinematic, 4, new[] { 1f, 2f });
+        Timeline(cinematic, 4, null, new[] { 1f, 2f }, cinematic.GetComponent<TimelineInGameplay>().OnActionTimeline);
         cinematic.SetActive(shown);
         return cinematic.GetComponent<TimelineInGameplay>();
     }
@@ -329,22 +300,13 @@ public static class Chapter2Scenes
         player.tag = "Player";
         foreach (string model in new[] { "Jeanne", "JeannePregnant", "JeanneAged" })
         {
-            GameObject go = Go(model, player.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController));
-            Host.SetField(go.GetComponent<BlinkController>(), "closedEyes", Go("ClosedEyes", go.transform));
+            GameObject go = Blinking(Go(model, player.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController)));
             foreach (string clip in new[] { "Letter", "Contraction", "Listen", "Son_Mom" })
                 Clip(go, clip, clip, 2, true);
             if (model == "JeanneAged")
                 Host.SetField(go.AddComponent<JeanneAgeController>(), "faces", new[] { Go("Face20", go.transform), Go("Face30", go.transform), Go("Face36", go.transform) });
         }
-        Transform canvas = UI("Signals", player.transform, typeof(Canvas)).transform;
-        PlayerUISignals signals = player.GetComponent<PlayerUISignals>();
-        Host.SetField(signals, "mainIconImage", UI<Image>("Icon", UI("Icons", canvas).transform));
-        Host.SetField(signals, "keyIconImage", UI<Image>("Key", canvas));
-        Image bar = UI<Image>("ProgressBar", canvas);
-        UI("Gear", bar.transform, typeof(Image));
-        Host.SetField(signals, "imageProgressBar", bar);
-        Host.SetField(signals, "signalsSprites", Arts("UI/SP_Signal", 15));
-        Host.SetField(signals, "keySprites", new Sprite[0]);
+        PlayerSignals(player, Arts("UI/SP_Signal", 15));
         return player.GetComponent<PlayerAgentMovement>();
     }
 
@@ -472,39 +434,6 @@ public static class Chapter2Scenes
         Host.SetField(timeLaps, "jeanne", jeanne.GetComponent<MyCharacterController>());
         Host.SetField(timeLaps, "son", son.GetComponent<AnimatorAI>());
         Host.SetField(timeLaps, "gaston", gaston.GetComponent<AnimatorAI>());
-    }
-
-    /// <summary>
-    /// What a timeline's signal track does in the editor: at its markers it calls TimelineInGameplay.OnActionTimeline
-    /// and at its end OnCompleteTimeline, then whatever the scene's last signal does.
-    /// </summary>
-    public class TimelineSignals : MonoBehaviour
-    {
-        public float[] actions;
-        public bool playOnStart;
-        public UnityAction ended;
-        int next;
-
-        void Start()
-        {
-            PlayableDirector director = GetComponent<PlayableDirector>();
-            director.stopped += d =>
-            {
-                next = 0;
-                if (TryGetComponent(out TimelineInGameplay timeline))
-                    timeline.OnCompleteTimeline();
-                ended?.Invoke();
-            };
-            if (playOnStart)
-                director.Play();
-        }
-
-        void Update()
-        {
-            PlayableDirector director = GetComponent<PlayableDirector>();
-            while (director.state == PlayState.Playing && next < actions.Length && director.time >= actions[next] && TryGetComponent(out TimelineInGameplay timeline))
-                timeline.OnActionTimeline(next++);
-        }
     }
 
     /// <summary>

@@ -1,15 +1,13 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityStandIn;
 using Xunit;
-using Object = UnityEngine.Object;
 using static TestKit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Opens chapter 2's castle as the program's start registers it, and plays what the tests need of the input and
@@ -35,8 +33,7 @@ static class Castle
     // The program's start on a fresh PlayerPrefs file holding what save writes, loading the scene given.
     public static void Start(int section, bool tutorial, Action<SaveManager> save, string scene)
     {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
-        Host.Reset();
+        Fresh();
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
@@ -80,21 +77,6 @@ static class Castle
 
     // What the input manager raises for a clicked element.
     public static void Click(Component element) => Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(element.transform);
-
-    // What the physics raises on two touching colliders: each one's scripts get the other's collider.
-    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
-    {
-        foreach ((Component self, Component other) in new[] { (a, b), (b, a) })
-            foreach (MonoBehaviour script in self.GetComponents<MonoBehaviour>())
-                for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-                    if (t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) is MethodInfo m)
-                    {
-                        m.Invoke(script, new object[] { other.GetComponent<Collider>() });
-                        break;
-                    }
-    }
-
-    public static bool Until(Func<bool> condition, float seconds = 60) => Host.StepUntil(condition, (int)(seconds / Host.FrameSeconds));
 
     // Jeanne walks to a door she clicked, touches it and comes out of its pair into its room; then she walks on
     // until her followers have come through after her.
@@ -143,7 +125,7 @@ public class Chapter2Tests : IDisposable
         Castle.Open();
         FollowAI gaston = Castle.Player.GetAllFollowers().Single();
         Castle.Cross(9);
-        Assert.Equal(Places.Hallway, TestKit.Get<Places>(Castle.Game, "currentPlace"));
+        Assert.Equal(Places.Hallway, Get<Places>(Castle.Game, "currentPlace"));
         Assert.True(Vector3.Distance(gaston.transform.position, Castle.Player.transform.position) < 8);
     }
 
@@ -154,11 +136,11 @@ public class Chapter2Tests : IDisposable
         Worker hired = Castle.Hire(0);
         Assert.Equal(Works.NoWork, hired.myCurrentWork);
         Assert.Contains(hired.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
-        Assert.True(TestKit.Find<Image>("WorkerSlot0").gameObject.activeSelf);
+        Assert.True(Find<Image>("WorkerSlot0").gameObject.activeSelf);
 
-        Worker vagabond = TestKit.Find<Worker>("Worker1");
+        Worker vagabond = Find<Worker>("Worker1");
         Castle.Click(vagabond);
-        Castle.Touch(vagabond, Castle.Player, "OnTriggerStay");
+        Touch(vagabond, Castle.Player, "OnTriggerStay");
         Object.FindObjectOfType<UIActionsManager>().FireButton();
         Assert.False(vagabond.gameObject.activeSelf);
         Assert.DoesNotContain(vagabond.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
@@ -174,7 +156,7 @@ public class Chapter2Tests : IDisposable
         Host.Step(2);
         Assert.Equal(Worker.myStates.Walking, worker.myCurrentState);
         Assert.Equal(300, Castle.Money);
-        Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Working));
+        Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Working));
         Assert.Equal(285, Castle.Money);
         Assert.DoesNotContain(worker.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
     }
@@ -187,7 +169,7 @@ public class Chapter2Tests : IDisposable
         Castle.Cross(9);
         Castle.Cross(2);
         Castle.Assign("Harvest_0");
-        Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Ready, 90));
+        Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Ready, 90));
         Castle.Click(worker.transform.Find("UI/Advice"));
         Assert.Equal(Chapter2Resources.Grapes, Castle.Stocks[0]);
         Assert.Equal(Chapter2Resources.Nothing, Castle.Stocks[1]);
@@ -201,12 +183,12 @@ public class Chapter2Tests : IDisposable
         Worker seller = Castle.Hire(1);
         Castle.Cross(9);
         Castle.Cross(3);
-        WorkPlace post = TestKit.Find<WorkPlace>("Selling_0");
+        WorkPlace post = Find<WorkPlace>("Selling_0");
         Castle.Click(post.transform.Find("UI/Shop"));
         Assert.Equal(3, post.stocks);
         Assert.Single(Castle.Stocks, Chapter2Resources.Grapes);
         Castle.Assign("Selling_0");
-        Assert.True(Castle.Until(() => seller.myCurrentState == Worker.myStates.Ready && seller.GetComponent<WorkBase>().GetStocks() == 3, 120));
+        Assert.True(Until(() => seller.myCurrentState == Worker.myStates.Ready && seller.GetComponent<WorkBase>().GetStocks() == 3, 120));
         Assert.Equal(0, post.stocks);
         Castle.Click(seller.transform.Find("UI/Advice"));
         Assert.Equal(300 - 10 + 60, Castle.Money);
@@ -216,8 +198,8 @@ public class Chapter2Tests : IDisposable
     public void NunFedThreeBasketsAtSunsetRaisesTheSpirit()
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 3)));
-        Transform nun = TestKit.Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
-        Assert.True(Castle.Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
+        Transform nun = Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
+        Assert.True(Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
         Assert.Equal(DayTimes.Sunset, game.GetComponent<DayTimeManager>().currentDayTime);
         Castle.Click(nun);
         Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), Castle.Stocks);
@@ -234,14 +216,14 @@ public class Chapter2Tests : IDisposable
         Castle.Cross(2);
         Castle.Assign("Harvest_0");
         Castle.Cross(5);
-        Assert.True(Castle.Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0, 90));
-        TestKit.Find<UIGameplay>("UIGameplay").SetOfficeToCheck(0);
-        Assert.True(Castle.Until(() => Castle.Stocks[0] == Chapter2Resources.Grapes));
+        Assert.True(Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0, 90));
+        Find<UIGameplay>("UIGameplay").SetOfficeToCheck(0);
+        Assert.True(Until(() => Castle.Stocks[0] == Chapter2Resources.Grapes));
         Assert.Contains(gaston.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
 
         Assert.Equal(3, gaston.stocks);
         int money = Castle.Money;
-        Castle.Touch(gaston, Castle.Player);
+        Touch(gaston, Castle.Player);
         Castle.Click(gaston.transform.Find("Model/Canvas/Wait/Gaston"));
         Assert.Equal(money + 50, Castle.Money);
         Assert.Equal(0, gaston.stocks);
@@ -252,14 +234,14 @@ public class Chapter2Tests : IDisposable
     {
         GameManagerChapter2 game = Castle.Open();
         DayTimeManager day = game.GetComponent<DayTimeManager>();
-        SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => TestKit.Get<bool>(p, "iHaveTheLetter"));
+        SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => Get<bool>(p, "iHaveTheLetter"));
         Castle.Click(place);
-        Assert.True(Castle.Until(() => !Castle.Player.Agent.hasPath));
-        Castle.Touch(place.GetComponentInChildren<NearObjectTrigger>(), Castle.Player);
-        Castle.Touch(Castle.Player, place, "OnTriggerStay");
-        Assert.True(Castle.Until(() => !day.continueDay));
+        Assert.True(Until(() => !Castle.Player.Agent.hasPath));
+        Touch(place.GetComponentInChildren<NearObjectTrigger>(), Castle.Player);
+        Touch(Castle.Player, place, "OnTriggerStay");
+        Assert.True(Until(() => !day.continueDay));
         Assert.Single(Object.FindObjectsOfType<SearchPlace>());
-        Assert.True(Castle.Until(() => day.continueDay && Castle.Player.canMove));
+        Assert.True(Until(() => day.continueDay && Castle.Player.canMove));
     }
 
     [Fact]
@@ -269,9 +251,9 @@ public class Chapter2Tests : IDisposable
         Worker worker = Castle.Hire(0);
         Castle.Cross(9);
         Castle.Assign("HouseKeeping_0");
-        Assert.True(Castle.Until(() => worker.myCurrentState == Worker.myStates.Working));
+        Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Working));
         game.AssistantCall();
-        GameObject map = TestKit.Get<GameObject>(TestKit.Find<UIGameplay>("UIGameplay"), "map");
+        GameObject map = Get<GameObject>(Find<UIGameplay>("UIGameplay"), "map");
         Assert.True(map.activeSelf);
         Assert.True(map.transform.Find("HouseKeeper0").gameObject.activeSelf);
         Assert.False(map.transform.Find("HouseKeeper1").gameObject.activeSelf);
@@ -284,14 +266,14 @@ public class Chapter2Tests : IDisposable
     public void NextDayBringsAWorkerAndItsBannerMarksThePastDays()
     {
         GameManagerChapter2 game = Castle.Open(inspector: Castle.ShortDay);
-        Canvas banner = TestKit.Find<Canvas>("DayTimeText");
-        Assert.True(Castle.Until(() => banner.enabled));
+        Canvas banner = Find<Canvas>("DayTimeText");
+        Assert.True(Until(() => banner.enabled));
         Assert.Equal(2, Castle.Section(game, 0).daysNumber);
         Image[] days = banner.GetComponentsInChildren<Image>();
         Assert.Equal(3, days.Length);
         Assert.Equal("UI_DaysFinished", days[0].sprite.name);
         Assert.Null(days[2].sprite);
-        Assert.True(TestKit.Find<Worker>("Worker2").gameObject.activeSelf);
+        Assert.True(Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
     [Theory]
@@ -301,14 +283,14 @@ public class Chapter2Tests : IDisposable
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 2), spirit: 100, section: section), inspector: Castle.LastDay);
         Worker idle = Castle.Hire(0);
-        Assert.True(Castle.Until(() => SceneManager.GetSceneByName(interlude).isLoaded));
+        Assert.True(Until(() => SceneManager.GetSceneByName(interlude).isLoaded));
         Assert.Equal(section + 1, GameManagerChapter2.sectionId);
         Assert.Equal(section + 1, new SaveManager().LoadSectionChapter2());
         Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
         Assert.False(idle.gameObject.activeSelf);
-        Assert.True(Castle.Until(() => !SceneManager.GetSceneByName(interlude).isLoaded && game.GetComponent<DayTimeManager>().continueDay));
+        Assert.True(Until(() => !SceneManager.GetSceneByName(interlude).isLoaded && game.GetComponent<DayTimeManager>().continueDay));
         Assert.True(Castle.Player.transform.Find(jeanne).gameObject.activeSelf);
-        Assert.Equal("Pool_Section" + (section + 1), TestKit.Find<Worker>("Worker0").transform.parent.name);
+        Assert.Equal("Pool_Section" + (section + 1), Find<Worker>("Worker0").transform.parent.name);
     }
 
     [Fact]
@@ -326,7 +308,7 @@ public class Chapter2Tests : IDisposable
                 Assert.Equal(Castle.Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
                 Assert.Equal(position, Castle.Player.transform.position);
                 Assert.Equal(40, game.spiritAmount);
-                Assert.InRange(TestKit.Get<float>(game, "trashAmount"), 20, 20.1f);
+                Assert.InRange(Get<float>(game, "trashAmount"), 20, 20.1f);
                 Assert.True(Castle.Player.transform.Find("JeanneAged").gameObject.activeSelf);
             }
         }
@@ -340,8 +322,8 @@ public class Chapter2Tests : IDisposable
     public void LastSectionEndedWithEnoughSpiritWinsTheChapter()
     {
         Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5), inspector: Castle.LastDay);
-        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "C2_4"));
-        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "Main"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C2_4"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "Main"));
     }
 
     [Theory]
@@ -355,11 +337,11 @@ public class Chapter2Tests : IDisposable
             Castle.LastDay(g);
             Castle.Section(g, 0).startMoney = way == 2 ? 0 : 300;
         });
-        TimelineInGameplay lost = TestKit.Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
-        Assert.True(Castle.Until(() => lost.gameObject.activeSelf));
-        Assert.Single(TestKit.Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
+        TimelineInGameplay lost = Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
+        Assert.True(Until(() => lost.gameObject.activeSelf));
+        Assert.Single(Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
         Assert.False(Castle.Player.canMove);
-        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "GameOver"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "GameOver"));
     }
 
     [Fact]
@@ -367,22 +349,22 @@ public class Chapter2Tests : IDisposable
     {
         GameManagerChapter2 game = Castle.Open(tutorial: true);
         TutorialChapter2Manager tutorial = game.GetComponent<TutorialChapter2Manager>();
-        TimelineInGameplay[] cinematics = TestKit.Get<TimelineInGameplay[]>(tutorial, "cinematics");
-        Assert.True(TestKit.Find<Canvas>("Tutorial").enabled);
-        Assert.False(TestKit.Get<Button>(TestKit.Find<UIGameplay>("UIGameplay"), "assistantButton").gameObject.activeSelf);
+        TimelineInGameplay[] cinematics = Get<TimelineInGameplay[]>(tutorial, "cinematics");
+        Assert.True(Find<Canvas>("Tutorial").enabled);
+        Assert.False(Get<Button>(Find<UIGameplay>("UIGameplay"), "assistantButton").gameObject.activeSelf);
         Assert.False(game.GetComponent<DayTimeManager>().continueDay);
         Assert.False(Object.FindObjectOfType<MouseInputManager>().enabled);
         Assert.Equal(UnityEngine.Playables.PlayState.Playing, cinematics[0].GetComponent<UnityEngine.Playables.PlayableDirector>().state);
 
-        GameObject hand = TestKit.Get<GameObject[]>(tutorial, "handsTutorial")[2];
-        Assert.True(Castle.Until(() => hand.activeSelf));
+        GameObject hand = Get<GameObject[]>(tutorial, "handsTutorial")[2];
+        Assert.True(Until(() => hand.activeSelf));
         Assert.True(Object.FindObjectOfType<MouseInputManager>().enabled);
-        Worker worker = TestKit.Find<Worker>("Worker0");
+        Worker worker = Find<Worker>("Worker0");
         Assert.Equal(worker.transform, hand.GetComponent<FollowObject>().target);
         Castle.Hire(0);
         Assert.False(hand.activeSelf);
-        Assert.True(Castle.Until(() => TestKit.Find<CamerasManager>("CamerasManager").targetObject.position == new Vector3(-23, 0, 0)));
-        Assert.True(Castle.Until(() => cinematics[1].GetComponent<UnityEngine.Playables.PlayableDirector>().state == UnityEngine.Playables.PlayState.Playing));
+        Assert.True(Until(() => Find<CamerasManager>("CamerasManager").targetObject.position == new Vector3(-23, 0, 0)));
+        Assert.True(Until(() => cinematics[1].GetComponent<UnityEngine.Playables.PlayableDirector>().state == UnityEngine.Playables.PlayState.Playing));
     }
 
     [Fact]
@@ -412,7 +394,7 @@ public class Chapter2Tests : IDisposable
     public void SellingPostEmptiedWhenItsWorkerLeavesForgetsItsGoods()
     {
         Castle.Open();
-        WorkPlace post = TestKit.Find<WorkPlace>("Selling_0");
+        WorkPlace post = Find<WorkPlace>("Selling_0");
         Chapter2Resources[] goods = Castle.Holding(Chapter2Resources.Grapes, 3);
         post.SetResourcesInMe(ref goods);
         post.DisableWorkPlace(true);
@@ -429,7 +411,7 @@ public class Chapter2Tests : IDisposable
         tutorial.tutorialState = TutorialChapter2Manager.Tutorials.CookingAndNun;
         Host.SetField(tutorial, "tutorialID", 23);
         tutorial.AdvanceTutorialProgress();
-        Transform holder = TestKit.Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform.parent;
+        Transform holder = Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform.parent;
         Assert.Equal(new Vector3(0, -30, -4), holder.position);
         Assert.Equal(Vector3.one, holder.localScale);
     }
@@ -439,7 +421,7 @@ public class Chapter2Tests : IDisposable
     {
         Castle.Open(tutorial: true);
         GuideAI guide = Object.FindObjectOfType<GuideAI>();
-        Vector3[] points = TestKit.Get<AssistantTutorialSettings[]>(guide, "informationTutorialSection")[0].posToAppear;
+        Vector3[] points = Get<AssistantTutorialSettings[]>(guide, "informationTutorialSection")[0].posToAppear;
         for (int i = 0; i < points.Length + 2; i++)
             guide.AdvancePos();
         Assert.Equal(points.Last(), guide.transform.position);
@@ -450,7 +432,7 @@ public class Chapter2Tests : IDisposable
         Host.Step();
         guide.StarMovement(new Vector3(30, 25, -4));
         Castle.Player.WarpNewPosition(new Vector3(41, 25, -4));
-        Assert.True(Castle.Until(() => guide.transform.position.x == 30));
+        Assert.True(Until(() => guide.transform.position.x == 30));
         guide.AdvancePos(new Vector3(42, 25, -4));
         Host.StepSeconds(1);
         Assert.True(guide.transform.position.x > 42);
@@ -466,7 +448,7 @@ public class Chapter2Tests : IDisposable
     public void FromSectionFiveTheSickRoomsFixedPatientKeepsHisHead()
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 5));
-        SpriteRenderer fixedHead = TestKit.Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
+        SpriteRenderer fixedHead = Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
         Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
         Castle.Cross(6);
         Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
@@ -478,9 +460,9 @@ public class Chapter2Tests : IDisposable
         Castle.Start(3, false, save => { save.SaveProgress(2); save.SaveSectionChapter2(3); }, "Main");
         Host.Step();
         Program.Press("play");
-        Assert.True(Castle.Until(() => SceneManager.GetActiveScene().name == "C2_1"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C2_1"));
         Assert.False(PlayerPrefs.HasKey("SectionChapter2"));
-        Assert.True(Castle.Until(() => Castle.Game != null));
+        Assert.True(Until(() => Castle.Game != null));
         Host.Step();
         Assert.Equal(0, GameManagerChapter2.sectionId);
         Assert.Equal(0, new SaveManager().LoadSectionChapter2());
