@@ -113,16 +113,10 @@ public static class Chapter2Scenes
     // The castle of chapter 2.
     static void BuildChapter2()
     {
-        GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(GrayEffect));
-        camera.tag = "MainCamera";
-        camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
-        Go("CinematicBars", camera.transform);
-        Camera uiCamera = Go("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
+        Camera uiCamera = GrayCamera();
 
         // The music the game waits on and the voices whose clips it sets; other sounds it names are not in the scene.
-        GameObject music = new GameObject("Music", typeof(MusicManager));
-        foreach (string track in new[] { "Background_Normal", "GameOver_Music" })
-            Go(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
+        Music(4, "Background_Normal", "GameOver_Music");
         GameObject voices = new GameObject("Voices");
         foreach (string voice in new[] { "Voice_Control1", "Voice_Control3" })
             Go(voice, voices.transform, typeof(AudioSource));

@@ -63,8 +63,7 @@ public static class Chapter3Scenes
     {
         GameObject camera = Go("Main Camera", null, typeof(Camera));
         camera.tag = "MainCamera";
-        Transform music = Go("Music", null, typeof(MusicManager)).transform;
-        foreach (string track in tracks) Add<AudioSource>(track, music).clip = new AudioClip { name = track, length = 4 };
+        Music(4, tracks);
         return Add<Camera>("UI Camera", camera.transform);
     }
 

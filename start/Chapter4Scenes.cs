@@ -57,9 +57,7 @@ public static class Chapter4Scenes
         mainCamera.tag = "MainCamera";
         mainCamera.GetComponent<Camera>().orthographic = true;
         mainCamera.GetComponent<Camera>().orthographicSize = 30;
-        Transform music = new GameObject("Music", typeof(MusicManager)).transform;
-        foreach (string track in new[] { "Background_FirstPart", "Background_SecondPart", "Background_ThirdPart", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature" })
-            Go(track, music, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 60 };
+        Music(60, "Background_FirstPart", "Background_SecondPart", "Background_ThirdPart", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature");
 
         // The founders come first, so they are awake before the avatar manager hides the ones not yet in play.
         PlayerController[] founders = Founders.Select((at, i) => BuildFounder("Founder" + i, at, i == 0 ? "Player" : "Worker")).ToArray();

@@ -49,16 +49,10 @@ public static class Chapter5Scenes
     // The school of chapter 5.
     static void BuildSchool()
     {
-        GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(GrayEffect));
-        camera.tag = "MainCamera";
-        camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
-        Go("CinematicBars", camera.transform);
-        Camera uiCamera = Go("UI Camera", camera.transform, typeof(Camera)).GetComponent<Camera>();
+        Camera uiCamera = GrayCamera();
 
-        GameObject music = new GameObject("Music", typeof(MusicManager));
-        foreach (string track in new[] { "Background_Normal", "Background_Sick", "Ambience_Kitchen", "Ambience_Market", "Ambience_EarlyNature",
-            "Ambience_AfternoonNature", "Ambience_NightNature", "Clock_Night", "Stealth" })
-            Go(track, music.transform, typeof(AudioSource)).GetComponent<AudioSource>().clip = new AudioClip { name = track, length = 4 };
+        Music(4, "Background_Normal", "Background_Sick", "Ambience_Kitchen", "Ambience_Market", "Ambience_EarlyNature",
+            "Ambience_AfternoonNature", "Ambience_NightNature", "Clock_Night", "Stealth");
 
         Transform level = new GameObject("Level").transform;
         RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();

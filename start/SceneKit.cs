@@ -33,6 +33,23 @@ public static class SceneKit
         return go;
     }
 
+    // The scene's music: a source for each track the game plays by name, under the MusicManager.
+    public static void Music(float seconds, params string[] tracks)
+    {
+        Transform music = Go("Music", null, typeof(MusicManager)).transform;
+        foreach (string track in tracks) Add<AudioSource>(track, music).clip = new AudioClip { name = track, length = seconds };
+    }
+
+    // The main camera with its gray effect and cinematic bars; returns the UI camera under it.
+    public static Camera GrayCamera()
+    {
+        GameObject camera = Go("Main Camera", null, typeof(Camera), typeof(GrayEffect));
+        camera.tag = "MainCamera";
+        camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
+        Go("CinematicBars", camera.transform);
+        return Add<Camera>("UI Camera", camera.transform);
+    }
+
     public static GameObject Inactive(GameObject go)
     {
         go.SetActive(false);
