@@ -34,6 +34,7 @@ public class DestinationReachedController : MonoBehaviour
     }
     private void AfterRepath(Vector3 targetPosition, Action completed)
     {
+        agent.isStopped = false;
         agent.SetDestination(targetPosition);
 
         // Path calculation is asynchronous, so hasPath is checked after a frame delay and, if

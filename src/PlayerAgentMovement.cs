@@ -1114,6 +1114,7 @@ public class PlayerAgentMovement : MonoBehaviour
 
                 if (Agent.isActiveAndEnabled && canMove)
                 {
+                    Agent.isStopped = false;
                     Agent.destination = posToMove;
                 }
 	            

@@ -17,7 +17,6 @@ namespace UnityStandIn
             internal MonoBehaviour owner;
             internal string methodName;
             internal double at;
-            internal float rate;
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -192,16 +191,15 @@ namespace UnityStandIn
             }
         }
 
-        internal static void Invoke(MonoBehaviour owner, string methodName, float time, float rate) =>
-            invokes.Add(new Invocation { owner = owner, methodName = methodName, at = clock + time, rate = rate });
+        internal static void Invoke(MonoBehaviour owner, string methodName, float time) =>
+            invokes.Add(new Invocation { owner = owner, methodName = methodName, at = clock + time });
 
         static void RunInvokes()
         {
             foreach (Invocation i in invokes.ToArray())
             {
                 if (clock + 1e-6 < i.at || !invokes.Contains(i)) continue;
-                if (i.rate > 0f) i.at += i.rate;
-                else invokes.Remove(i);
+                invokes.Remove(i);
                 MethodInfo m = Method(i.owner.GetType(), i.methodName, 0);
                 if (m == null) { Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.methodName + " couldn't be called."); continue; }
                 try { m.Invoke(i.owner, null); }

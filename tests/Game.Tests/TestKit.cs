@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityStandIn;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -44,6 +45,46 @@ static class TestKit
                     m.Invoke(script, m.GetParameters().Length == 0 ? null : new[] { arg });
                     break;
                 }
+    }
+
+    /// <summary>
+    /// A player's click. On a UI element, what the event system sends: pointer down, then (after hold) up and click, each
+    /// to the first of the element and its parents that handles it, while the element is active. On an object in the
+    /// world: the mouse over its collider's center (on screen), Mouse0 pressed for hold seconds (a frame at least) and
+    /// released, stepped until MouseInputManager has read the release.
+    /// </summary>
+    public static void Click(Component target, float hold = 0)
+    {
+        if (target.transform is RectTransform)
+        {
+            if (!target.gameObject.activeInHierarchy) return;
+            Handler<IPointerDownHandler>(target)?.OnPointerDown(new PointerEventData(EventSystem.current));
+            Host.StepSeconds(hold);
+            Handler<IPointerUpHandler>(target)?.OnPointerUp(new PointerEventData(EventSystem.current));
+            Handler<IPointerClickHandler>(target)?.OnPointerClick(new PointerEventData(EventSystem.current));
+            Host.Step();
+            return;
+        }
+        Vector3 at = target.TryGetComponent(out BoxCollider box) ? target.transform.TransformPoint(box.center) : target.transform.position;
+        Click(at, hold);
+    }
+
+    public static void Click(Vector3 world, float hold = 0)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(world);
+        Assert.True(screen.x >= 0 && screen.x <= Screen.width && screen.y >= 0 && screen.y <= Screen.height, $"{world} is off screen");
+        Host.MousePosition = screen;
+        Host.Press(KeyCode.Mouse0);
+        Host.Step(Math.Max(1, (int)Math.Ceiling(hold / Host.FrameSeconds - 1e-4)));
+        Host.Release(KeyCode.Mouse0);
+        Host.Step();
+    }
+
+    static T Handler<T>(Component target) where T : class
+    {
+        for (Transform t = target.transform; t; t = t.parent)
+            if (t.GetComponents<MonoBehaviour>().OfType<T>().FirstOrDefault() is T handler) return handler;
+        return null;
     }
 
     // Two colliders meeting: each side's scripts get the message with the other's collider.

@@ -41,8 +41,6 @@ namespace UnityEngine.AI
                 return false;
             }
             m_Destination = target;
-            // A new destination resumes an agent that was stopped, as the callers expect.
-            isStopped = false;
             hasPath = pathPending = true;
             return true;
         }

@@ -16,12 +16,10 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => Set(name, AnimatorControllerParameterType.Bool, value ? 1f : 0f);
         public void SetFloat(string name, float value) => Set(name, AnimatorControllerParameterType.Float, value);
-        public void SetInteger(string name, int value) => Set(name, AnimatorControllerParameterType.Int, value);
         // Nothing consumes a trigger here, so it stays set.
         public void SetTrigger(string name) => Set(name, AnimatorControllerParameterType.Trigger, 1f);
         public bool GetBool(string name) => Get(name) != 0f;
         public float GetFloat(string name) => Get(name);
-        public int GetInteger(string name) => (int)Get(name);
 
         void Set(string name, AnimatorControllerParameterType type, float value)
         {

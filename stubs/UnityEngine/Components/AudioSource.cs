@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.AudioSource: plays its clip silently, in time: a clip that is not looped ends after its length.
+// Stand-in for UnityEngine.AudioSource: plays its clip silently, in unscaled time as Unity's audio does: a clip that is
+// not looped ends after its length.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
@@ -29,12 +30,11 @@ namespace UnityEngine
 
         public void Stop() { playing = paused = false; time = 0f; }
         public void Pause() => paused = playing;
-        public void UnPause() => paused = false;
 
         internal override void StandInTick()
         {
             if (!playing || paused) return;
-            time += Time.deltaTime;
+            time += Time.unscaledDeltaTime;
             if (clip == null || (!loop && time >= clip.length)) Stop();
             else if (loop && clip.length > 0f) time %= clip.length;
         }

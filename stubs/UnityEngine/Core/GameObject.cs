@@ -101,8 +101,5 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) => Loop.Found().Find(g => g.name == name);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag) => Loop.Found().Find(g => g.tag == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Loop.Found().FindAll(g => g.tag == tag).ToArray();
     }
 }

@@ -29,12 +29,9 @@ namespace UnityEngine
         public void StopAllCoroutines() => Loop.StopCoroutines(this, c => true);
 
         // Scaled time; an invoke still fires while the object is inactive, and stops when it is destroyed.
-        public void Invoke(string methodName, float time) => Loop.Invoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Loop.Invoke(this, methodName, time, repeatRate);
+        public void Invoke(string methodName, float time) => Loop.Invoke(this, methodName, time);
         public void CancelInvoke() => Loop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
         public void CancelInvoke(string methodName) => Loop.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.methodName == methodName);
-        public bool IsInvoking() => Loop.invokes.Exists(i => ReferenceEquals(i.owner, this));
-        public bool IsInvoking(string methodName) => Loop.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.methodName == methodName);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -10,8 +10,6 @@ namespace UnityEngine
         }
 
         public Vector2 sizeDelta { get; set; }
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
     }
 }

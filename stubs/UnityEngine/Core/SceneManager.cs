@@ -40,13 +40,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(active);
         public static Scene GetSceneByName(string name) => new Scene(loaded.Find(s => s.name == name));
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            active = scene.data;
-            return true;
-        }
-
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
         // At the end of the current frame, or at once when called outside a frame.

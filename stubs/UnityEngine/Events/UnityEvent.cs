@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         List<UnityAction> Calls => calls ??= new List<UnityAction>();
 
         public void AddListener(UnityAction call) => Calls.Add(call);
-        public void RemoveListener(UnityAction call) => Calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => Calls.Clear();
         public void Invoke() { foreach (UnityAction c in Calls.ToArray()) c(); }
     }
 
@@ -24,8 +22,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0>> Calls => calls ??= new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => Calls.Clear();
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in Calls.ToArray()) c(arg0); }
     }
 
@@ -36,8 +32,6 @@ namespace UnityEngine.Events
         List<UnityAction<T0, T1>> Calls => calls ??= new List<UnityAction<T0, T1>>();
 
         public void AddListener(UnityAction<T0, T1> call) => Calls.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => Calls.RemoveAll(c => c == call);
-        public void RemoveAllListeners() => Calls.Clear();
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> c in Calls.ToArray()) c(arg0, arg1); }
     }
 }

@@ -4,8 +4,17 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
+        public float distance;
         public Collider collider;
 
-        public Transform transform => collider ? collider.transform : null;
+        // As in Unity, the transform of the rigidbody the collider belongs to, else the collider's own.
+        public Transform transform
+        {
+            get
+            {
+                Rigidbody body = collider ? collider.GetComponentInParent<Rigidbody>() : null;
+                return body ? body.transform : collider ? collider.transform : null;
+            }
+        }
     }
 }

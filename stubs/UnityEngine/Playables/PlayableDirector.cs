@@ -1,17 +1,14 @@
 // Stand-in for UnityEngine.Playables.PlayableDirector: while playing, its time advances by the scaled frame time up
-// to its asset's duration, where it stops (wrap mode None), holds (Hold) or starts over (Loop). Nothing is animated.
+// to its asset's duration, where it stops (wrap mode None). Nothing is animated.
 using System;
 
 namespace UnityEngine.Playables
 {
     public enum PlayState { Paused, Playing }
 
-    public enum DirectorWrapMode { Hold, Loop, None }
-
     public class PlayableDirector : Behaviour
     {
         public PlayableAsset playableAsset { get; set; }
-        public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
         public double time { get; set; }
         public double duration => playableAsset ? playableAsset.duration : 0d;
         public PlayState state { get; private set; }
@@ -50,9 +47,8 @@ namespace UnityEngine.Playables
             if (state != PlayState.Playing) return;
             time += Time.deltaTime;
             if (time < duration) return;
-            if (extrapolationMode == DirectorWrapMode.Loop) time = duration > 0d ? time % duration : 0d;
-            else if (extrapolationMode == DirectorWrapMode.Hold) time = duration;
-            else { time = 0d; Stop(); }
+            time = 0d;
+            Stop();
         }
     }
 }

@@ -1,11 +1,12 @@
-// Stand-in for UnityEngine.UI.Button: a click calls onClick's listeners while the button is active and interactable.
+// Stand-in for UnityEngine.UI.Button: a click calls onClick's listeners while the button is active, interactable and
+// reachable through its canvas groups.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -14,13 +15,10 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        // How a host or test clicks the button.
-        public virtual void OnPointerClick(PointerEventData eventData) => Press();
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
-
-        void Press()
+        // How the event system (a host or test) clicks the button.
+        public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (isActiveAndEnabled && interactable) m_OnClick.Invoke();
+            if (isActiveAndEnabled && Clickable) m_OnClick.Invoke();
         }
     }
 }
