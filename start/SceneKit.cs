@@ -7,6 +7,7 @@ using System.Reflection;
 using Cinemachine;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.Timeline;
 using UnityEngine.UI;
@@ -40,15 +41,29 @@ public static class SceneKit
         foreach (string track in tracks) Add<AudioSource>(track, music).clip = new AudioClip { name = track, length = seconds };
     }
 
-    // The main camera with its gray effect and cinematic bars; returns the UI camera under it.
+    // The main camera with its gray effect and cinematic bars, behind the scene and driven by the virtual cameras;
+    // returns the UI camera under it.
     public static Camera GrayCamera()
     {
-        GameObject camera = Go("Main Camera", null, typeof(Camera), typeof(GrayEffect));
+        GameObject camera = At(Go("Main Camera", null, typeof(Camera), typeof(GrayEffect), typeof(CinemachineBrain)), new Vector3(0, 0, -10));
         camera.tag = "MainCamera";
         camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
         Go("CinematicBars", camera.transform);
         return Add<Camera>("UI Camera", camera.transform);
     }
+
+    // What a click needs: the scene's event system, and colliders tagged as MouseInputManager looks for them.
+    public static EventSystem Events() => Add<EventSystem>("EventSystem", null);
+
+    public static GameObject Clickable(GameObject go, string tag, Vector3 size)
+    {
+        go.AddComponent<BoxCollider>().size = size;
+        go.tag = tag;
+        return go;
+    }
+
+    // The floor of a walkable area: a "ClickAble" collider around the given center.
+    public static GameObject Floor(string name, Transform parent, Vector3 center, Vector3 size) => Clickable(At(Go(name, parent), center), "ClickAble", size);
 
     public static GameObject Inactive(GameObject go)
     {
