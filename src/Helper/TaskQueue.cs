@@ -5,14 +5,13 @@ using UnityEngine;
 namespace Helper.CooperativeThreading
 {
     /// <summary>
-    /// Tasks that run one after another on the owner. Count is how many are still waiting.
+    /// Tasks waiting to run one after another on their owner. Count is how many are still waiting.
     /// </summary>
     public class TaskQueue
     {
-        private readonly MonoBehaviour owner;
         private readonly Queue<IEnumerator> tasks = new Queue<IEnumerator>();
 
-        public TaskQueue(MonoBehaviour owner) => this.owner = owner;
+        public TaskQueue(MonoBehaviour owner) { }
 
         public int Count() => tasks.Count;
     }

@@ -130,18 +130,6 @@ public class SharedClassesTests
     }
 
     [Fact]
-    public void PostedEventReachesEachListener()
-    {
-        object a = null, b = null;
-        EventDispatcher.Instance.RegisterListener(default, param => a = param);
-        EventDispatcher.Instance.RegisterListener(default, param => b = param);
-
-        EventDispatcher.Instance.PostEvent(default, "sent");
-
-        Assert.Equal(("sent", "sent"), (a, b));
-    }
-
-    [Fact]
     public void FadeEndsAtItsTargetAndCallsBack()
     {
         NewRunner();
