@@ -642,7 +642,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
         RoomController currentRoom = rooms.GetCustomRoom(placeToMakeTransition);
 
         CameraTransitionSettings cameraTransition = new();
-        cameraTransition.cameraToInteract = currentRoom.myCamera.GetComponentInChildren<CinemachineVirtualCamera>();
+        cameraTransition.cameraToInteract = currentRoom.myCamera.GetComponentInChildren<CinemachineVirtualCamera>(true);
         cameraTransition.CallbackOnComplete = OnCompleteRoomCameraTransition;
         // All other room cameras are turned off so only the panning camera renders;
         // OnCompleteRoomCameraTransition turns them back on.
@@ -2334,6 +2334,8 @@ public sealed class GameManagerChapter2 : MonoBehaviour
                     else
                     {
                         print("Se acabó el juego!");
+                        saveManager.SaveProgress(3);
+                        sectionId = 0;
                         SceneManager.LoadScene("C2_4");
                     }
                 }

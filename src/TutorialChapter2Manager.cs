@@ -289,14 +289,13 @@ public class TutorialChapter2Manager : MonoBehaviour
                 // cinematics[0] was paused by action event 1 during GastonTaskRequired in
                 // OnActionEvent, so it is resumed here instead of being played again.
                 cinematics[0].Resume();
-                cinematics[0].CompleteTimeline += OnCompleteCinematic;
                 cinematics[0].ActionEvent += OnActionEvent;
                 break;
             case HarvestTutorialStep.ShowsRoom:
                 CameraTransitionTime?.Invoke(Places.Crops);
                 break;
             case HarvestTutorialStep.AssistantAgree:
-                cinematics[1].Resume();
+                cinematics[0].Resume();
                 break;
             case HarvestTutorialStep.AssistantLeaveRoom:
                 cinematics[1].gameObject.SetActive(false);

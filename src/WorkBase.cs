@@ -391,7 +391,7 @@ public class WorkBase : MonoBehaviour
         progressImage.fillAmount = 0;
         adviceImage.gameObject.SetActive(false);
         progressImage.gameObject.SetActive(false);
-        GetComponentInChildren<AnimatorAI>().DeactiveAnimations();
+        GetComponentInChildren<AnimatorAI>(true).DeactiveAnimations();
         if(myWorkPlace)
             myWorkPlace.DisableWorkPlace(true);
 

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.Events;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -42,7 +43,7 @@ public static class Chapter2Scenes
         (Works.Harvest, 4, 1), (Works.CollectBasket, 2, 3), (Works.HouseKeeping, 3, 0), (Works.Selling, 3, 5), (Works.SicknessCare, 2, 4),
     };
 
-    // What ends each section, and Jeanne in it; the follower of sections 0 to 4 is Gaston.
+    // What ends each section, and Jeanne in it; the follower of sections 0 to 4 is Gaston, whose homecoming ends their days.
     static readonly Chapter2SectionSettings.FinalSectionEvents[] SectionEvents =
     {
         Chapter2SectionSettings.FinalSectionEvents.JeanneFirstPregnant, Chapter2SectionSettings.FinalSectionEvents.JeanneLostSon,
@@ -104,6 +105,7 @@ public static class Chapter2Scenes
         gaston.tag = "Follower";
         GameObject model = Go("Model", gaston.transform, typeof(Animator), typeof(AnimatorAI));
         Transform canvas = UI("Canvas", model.transform, typeof(Canvas)).transform;
+        canvas.localPosition = new Vector3(0, 5, 0);
         Children<Image>("Point", UI("Points", canvas).transform, 3);
         GameObject wait = UI("Wait", canvas, typeof(Image), typeof(Button));
         UI("Gaston", wait.transform, typeof(Image), typeof(BoxCollider)).tag = "AI_Advice";
@@ -114,6 +116,7 @@ public static class Chapter2Scenes
     static void BuildChapter2()
     {
         Camera uiCamera = GrayCamera();
+        Events();
 
         // The music the game waits on and the voices whose clips it sets; other sounds it names are not in the scene.
         Music(4, "Background_Normal", "GameOver_Music");
@@ -125,7 +128,13 @@ public static class Chapter2Scenes
         RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
         foreach ((string name, Places place, Vector3 at) in Rooms)
-            Room(name, place, at, rooms.transform);
+        {
+            // The floor a click walks on; only the room Jeanne starts in has its camera on, as each room's camera goes on
+            // while she stays in it.
+            RoomController room = Room(name, place, at, rooms.transform);
+            Floor("Floor", room.transform.parent, at, new Vector3(50, 2, 0.1f));
+            room.myCamera.SetActive(place == Places.Studio);
+        }
 
         DoorManager doorManager = Go("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
         DoorBehaviour[] doors = Doors.Select(d =>
@@ -159,7 +168,7 @@ public static class Chapter2Scenes
         UIGameplay ui = BuildHud(hud);
         UIActionsManager actions = BuildActionsWindow(hud);
         PickUpWorkerUI selector = UI<PickUpWorkerUI>("WorkerSelector", hud);
-        Host.SetField(selector, "workersSlots", Enumerable.Range(0, 4).Select(i => Slot("Slot" + i, selector.transform, typeof(HighlightColor))).ToArray());
+        Host.SetField(selector, "workersSlots", Enumerable.Range(0, 4).Select(i => Slot("Slot" + i, selector.transform, typeof(HighlightColor), typeof(Button))).ToArray());
 
         PlayerAgentMovement player = BuildPlayer(new Vector3(69, 25, -4));
         GameObject assistantPoint = At(new GameObject("AssistantPoint"), new Vector3(72, 25, -4));
@@ -187,7 +196,8 @@ public static class Chapter2Scenes
 
         Transform managers = new GameObject("Managers").transform;
         MouseInputManager input = Go("InputManager", managers, typeof(MouseInputManager)).GetComponent<MouseInputManager>();
-        Host.SetField(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" } });
+        Set(input, "cursors", new[] { new Texture2D { name = "Cursor0" }, new Texture2D { name = "Cursor1" } }, "holdParticle", Go("HoldParticle", managers),
+            "clickParticle", Go("ClickParticle", managers, typeof(Animator)));
         CamerasManager cameras = Go("CamerasManager", managers, typeof(CamerasManager)).GetComponent<CamerasManager>();
         Host.SetField(cameras, "uiCamera", uiCamera);
         cameras.targetObject = Go("CameraTarget", managers).transform;
@@ -204,7 +214,7 @@ public static class Chapter2Scenes
         GameObject gaston = Resources.Load<GameObject>("Chapter2/Characters/Gaston");
         GameManagerChapter2 manager = gameManager.GetComponent<GameManagerChapter2>();
         Host.SetField(manager, "jeanneStates", SectionStates.Select((s, i) => new JeanneChapter2States { jeanneCurrentState = s, walkspeed = 2, runSpeed = s == JeanneChapter2States.JeanneState.Normal ? 5 : 3, followerPrefab = i < 5 ? gaston : null }).ToArray());
-        Host.SetField(manager, "sectionSettings", SectionEvents.Select((e, i) => new Chapter2SectionSettings { daysNumber = 3, FinalSectionEvent = e, WayToEndDay = i < 4 ? Chapter2SectionSettings.WaysToEndDay.GastonComes : Chapter2SectionSettings.WaysToEndDay.NormalFade, startMoney = 300, claritySpected = 100 }).ToArray());
+        Host.SetField(manager, "sectionSettings", SectionEvents.Select((e, i) => new Chapter2SectionSettings { daysNumber = 3, FinalSectionEvent = e, WayToEndDay = i < 5 ? Chapter2SectionSettings.WaysToEndDay.GastonComes : Chapter2SectionSettings.WaysToEndDay.NormalFade, startMoney = 300, claritySpected = 100 }).ToArray());
         foreach ((string field, object value) in new (string, object)[]
         {
             ("resoursesSelling", 60), ("resoursesSweeping", 30f), ("resoursesHealing", 40f), ("limitOfWorkers", 4), ("salaryHarvest", 20), ("salaryRecollect", 20),
@@ -219,6 +229,27 @@ public static class Chapter2Scenes
             ("lostCinematics", new[] { "LoseForTrash", "LoseForSpirit", "LoseForCash" }.Select(n => Cinematic(n, managers)).ToArray()),
         })
             Host.SetField(manager, field, value);
+
+        // The buttons, joined as the inspector joins them.
+        void Join(Transform parent, string path, UnityAction click) => parent.Find(path).GetComponent<Button>().onClick.AddListener(click);
+        Join(actions.transform, "Hire", actions.HireButton);
+        Join(actions.transform, "Fire", actions.FireButton);
+        Join(actions.transform, "Exit", actions.ExitButton);
+        Join(ui.transform, "AssistantButton", manager.AssistantCall);
+        Join(ui.transform, "Map/Close", manager.AssistantClose);
+        Join(ui.transform, "Pause", manager.PauseButton);
+        for (int i = 0; i < 5; i++)
+        {
+            int id = i;
+            Join(actions.transform, "Work" + id, () => actions.PressOfficeButton(id));
+            Join(ui.transform, "GastonWork/Office" + id, () => ui.SetOfficeToCheck(id));
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            int id = i;
+            Join(selector.transform, "Slot" + id, () => selector.SelectWorker(id));
+            Join(ui.transform, "WorkerSlot" + id, () => manager.ButtonWorker(id));
+        }
     }
 
     // A timeline paused in the scene, two markers into its four seconds; a hidden one is shown when it plays.
@@ -240,10 +271,10 @@ public static class Chapter2Scenes
         GameObject icon = Go("Icon", place.transform, typeof(Animator), typeof(SpriteRenderer), typeof(SpriteIcon));
         Go("Sprite", icon.transform, typeof(SpriteRenderer));
         Transform ui = Go("UI", place.transform).transform;
-        Go("PopUp", ui, typeof(BoxCollider)).tag = "PopUp";
+        At(Go("PopUp", ui, typeof(BoxCollider)), at + new Vector3(0, 3, 0)).tag = "PopUp";
         if (work != Works.Selling)
             return;
-        Go("Shop", ui, typeof(BoxCollider)).tag = "Hide";
+        At(Go("Shop", ui, typeof(BoxCollider)), at + new Vector3(2, 0, 0)).tag = "Hide";
         Transform canvas = UI("Stocks", place.transform, typeof(Canvas)).transform;
         UI("Title", canvas, typeof(Image));
         Children<Image>("Slot", UI("Slots", canvas).transform, 3);
@@ -274,12 +305,14 @@ public static class Chapter2Scenes
             worker.skin = i + 1;
             worker.harvestStatus = worker.collectBasketStatus = worker.sicknessStatus = worker.housekeepingStatus = worker.sellingStatus = 50 + 10 * i;
             Transform ui = UI("UI", go.transform, typeof(Canvas)).transform;
+            ui.localPosition = new Vector3(0, 5, 0);
             GameObject advice = UI("Advice", ui, typeof(Image), typeof(BoxCollider));
             advice.tag = "AI_Advice";
             UI("Progress", advice.transform, typeof(Image));
             UI("Symbol", advice.transform, typeof(Image));
             Children<Image>("Stock", UI("Stocks", ui).transform, 3);
-            GameObject cancel = UI("Button_Cancel", ui, typeof(Image), typeof(Button));
+            GameObject cancel = UI("Button_Cancel", ui, typeof(Image), typeof(Button), typeof(BoxCollider));
+            cancel.transform.localPosition = new Vector3(1.5f, 0, 0);
             cancel.tag = "AI_Advice";
             Host.SetField(worker, "cancelWorkButton", cancel.GetComponent<Button>());
         }
@@ -336,10 +369,11 @@ public static class Chapter2Scenes
         return tutorial;
     }
 
+    // A slot the player clicks, with the head of the worker it stands for.
     static GameObject Slot(string name, Transform parent, params Type[] components)
     {
-        GameObject slot = UI(name, parent, typeof(Image));
-        UI(name + "Head", slot.transform, new[] { typeof(Image) }.Concat(components).ToArray());
+        GameObject slot = UI(name, parent, new[] { typeof(Image) }.Concat(components).ToArray());
+        UI(name + "Head", slot.transform, typeof(Image));
         slot.SetActive(false);
         return slot;
     }
@@ -353,11 +387,20 @@ public static class Chapter2Scenes
         return slot;
     }).ToArray();
 
+    // Gaston's office: a button for each job he can collect from, in the order his office numbers them.
+    static Canvas Offices(Canvas office)
+    {
+        Children<Button>("Office", office.transform, 5, typeof(Image));
+        return office;
+    }
+
     static UIGameplay BuildHud(Transform hud)
     {
         UIGameplay ui = UI<UIGameplay>("UIGameplay", hud);
         Transform root = ui.transform;
         GameObject map = UI("Map", root);
+        UI("Close", map.transform, typeof(Image), typeof(Button));
+        UI("Pause", root, typeof(Image), typeof(Button));
         Transform nurses = UI("Nurses", map.transform).transform;
         Slider Bar(string name) => UI<Slider>("Slider", UI(name, root).transform);
         Text Label(string name) => UI<Text>(name, root);
@@ -381,19 +424,19 @@ public static class Chapter2Scenes
             ("nursesImages", MapRow("Nurse", nurses, 2)), ("houseKeepersImages", MapRow("HouseKeeper", map.transform, 3)), ("sellersImages", MapRow("Seller", map.transform, 3)),
             ("jeanneFace", UI<JeanneIconFaceMap>("JeanneFace", map.transform)), ("spritesWorkingStates", Arts("UI/SP_WorkerHead", Skins + 1)),
             ("stacksImages", stocks.gameObject), ("clockHandAnimation", UI("ClockHandAnimation", root)), ("losetypes", new[] { UI("LoseForTrash", root), UI("LoseForSpirit", root) }),
-            ("loseCanvas", Canvas("LoseCanvas")), ("clockCanvas", Canvas("ClockCanvas")), ("dayTimeTextCanvas", dayText), ("gastonWorkCanvas", Canvas("GastonWork")),
+            ("loseCanvas", Canvas("LoseCanvas")), ("clockCanvas", Canvas("ClockCanvas")), ("dayTimeTextCanvas", dayText), ("gastonWorkCanvas", Offices(Canvas("GastonWork"))),
             ("stockEffect", Arts("HUD/SP_StockEffect", 2)), ("assistantButton", assistant), ("spiritAura", UI<Image>("SpiritAura", root)),
             ("spiritAuraIndicator", UI<Image>("SpiritAuraIndicator", root, typeof(CanvasGroup))), ("spiritJeanne", UI<Image>("SpiritJeanne", root)),
             ("trashIcon", UI<Image>("TrashIcon", root)), ("trashAlert", UI<Image>("TrashAlert", root)), ("spiritAlert", UI<Image>("SpiritAlert", root)),
             ("trashSlider", Bar("Trash")), ("spiritSlider", Bar("Spirit")), ("goodColor", Color.white), ("badColor", Color.black), ("clockHand", clockHand),
-            ("workersSlots", Enumerable.Range(0, 4).Select(i => Slot("WorkerSlot" + i, root)).ToArray()), ("tutorialCanvas", Canvas("Tutorial")),
+            ("workersSlots", Enumerable.Range(0, 4).Select(i => Slot("WorkerSlot" + i, root, typeof(Button))).ToArray()), ("tutorialCanvas", Canvas("Tutorial")),
             ("moneyText", Label("Money")), ("addText", Label("Add")), ("restText", Label("Rest")), ("normalMoneyColor", Color.white), ("alertMoneyColor", Color.red),
         })
             Host.SetField(ui, field, value);
         return ui;
     }
 
-    // The worker's window: face, five skill rows of three bars, the five job buttons and the hire button.
+    // The worker's window: face, five skill rows of three bars, the five job buttons and the hire, fire and exit buttons.
     static UIActionsManager BuildActionsWindow(Transform hud)
     {
         GameObject window = UI("WorkerWindow", hud, typeof(UIActionsManager));
@@ -408,6 +451,8 @@ public static class Chapter2Scenes
         Host.SetField(actions, "faceImage", UI<Image>("Face", window.transform));
         Host.SetField(actions, "worksButtons", Children<Button>("Work", window.transform, 5, typeof(Image)));
         Host.SetField(actions, "hireButton", UI<Button>("Hire", window.transform, typeof(Image)));
+        foreach (string button in new[] { "Fire", "Exit" })
+            UI(button, window.transform, typeof(Image), typeof(Button));
         Host.SetField(actions, "buttonsPressed", Arts("UI/SP_WorkPressed", 5));
         Host.SetField(actions, "buttonsUnpressed", Arts("UI/SP_WorkUnpressed", 5));
         Host.SetField(actions, "facesSprites", Arts("UI/SP_WorkerFace", Skins));

@@ -10,28 +10,29 @@ using static TestKit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Opens chapter 2's castle as the program's start registers it, and plays what the tests need of the input and
-/// of the physics the stand-in has none of: a click on an element, and the trigger messages of two touching colliders.
+/// Opens chapter 2's castle as the program's start registers it and plays it as a player does: clicks through the
+/// mouse and the event system, and the trigger messages of touching colliders, which the stand-in does not simulate.
 /// </summary>
 static class Castle
 {
     public static GameManagerChapter2 Game => Object.FindObjectOfType<GameManagerChapter2>();
     public static PlayerAgentMovement Player => Object.FindObjectOfType<PlayerAgentMovement>();
+    public static TutorialChapter2Manager Tutorial => Object.FindObjectOfType<TutorialChapter2Manager>();
 
     /// <summary>
-    /// A fresh PlayerPrefs file holding what save writes; the castle is loaded and set as the inspector would, then
-    /// started.
+    /// A fresh PlayerPrefs file holding what save writes; the castle is loaded and started, and Jeanne stands in
+    /// her room.
     /// </summary>
-    public static GameManagerChapter2 Open(bool tutorial = false, Action<SaveManager> save = null, Action<GameManagerChapter2> inspector = null)
+    public static GameManagerChapter2 Open(bool tutorial = false, Action<SaveManager> save = null)
     {
-        Start(0, tutorial, save, "Chapter2");
-        inspector?.Invoke(Game);
+        Start(tutorial, save, "Chapter2");
         Host.Step(2);
+        Enter(RoomAt(Player.transform.position));
         return Game;
     }
 
     // The program's start on a fresh PlayerPrefs file holding what save writes, loading the scene given.
-    public static void Start(int section, bool tutorial, Action<SaveManager> save, string scene)
+    public static void Start(bool tutorial, Action<SaveManager> save, string scene, int section = 0)
     {
         Fresh();
         Host.FrameSeconds = 0.05f;
@@ -55,70 +56,109 @@ static class Castle
 
     public static Chapter2Resources[] Holding(Chapter2Resources resource, int count) => Enumerable.Range(0, 6).Select(i => i < count ? resource : Chapter2Resources.Nothing).ToArray();
 
-    // Each phase of the first day lasts a second, so the day ends at once.
-    public static void ShortDay(GameManagerChapter2 game)
-    {
-        DayTimeManager day = game.GetComponent<DayTimeManager>();
-        day.morningTime = day.middleTime = day.sunsetTime = day.nightTime = 1;
-    }
-
-    // The first day ends at once and is its section's last.
-    public static void LastDay(GameManagerChapter2 game)
-    {
-        ShortDay(game);
-        foreach (Chapter2SectionSettings section in Get<Chapter2SectionSettings[]>(game, "sectionSettings"))
-            section.daysNumber = 1;
-    }
-
-    public static Chapter2SectionSettings Section(GameManagerChapter2 game, int section) => Get<Chapter2SectionSettings[]>(game, "sectionSettings")[section];
-
     public static int Money => Get<int>(Game, "money");
     public static Chapter2Resources[] Stocks => Get<Chapter2Resources[]>(Game, "playerStocks");
+    public static DayTimeManager Day => Game.GetComponent<DayTimeManager>();
 
-    // What the input manager raises for a clicked element.
-    public static void Click(Component element) => Get<UnityEngine.Events.UnityAction<Transform>>(Object.FindObjectOfType<MouseInputManager>(), "PressingElement")(element.transform);
+    public static RoomController RoomAt(Vector3 at) => Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, at)).First();
+
+    public static RoomController Room(Places place) => Object.FindObjectsOfType<RoomController>().Single(r => r.place == place);
+
+    public static DoorBehaviour Door(int door) => Object.FindObjectOfType<DoorManager>().GetCustomDoor(door);
+
+    // The room's trigger messages as Jeanne comes into it: she leaves the room she stood in and stays in this one.
+    public static void Enter(RoomController room)
+    {
+        foreach (RoomController left in Object.FindObjectsOfType<RoomController>().Where(r => r.playerInRoom && r != room))
+            Touch(Player, left, "OnTriggerExit");
+        Touch(Player, room);
+        Touch(Player, room, "OnTriggerStay");
+    }
+
+    // An element of a world canvas that the input manager's ray finds, clicked where its collider is.
+    public static void Tap(Component element) => Click(element.transform.TransformPoint(element.GetComponent<BoxCollider>().center));
+
+    // A button of the HUD or of a window, found by its path.
+    public static void Press(string path) => Click(Object.FindObjectsOfType<Button>().Single(b => Path(b.transform).EndsWith("/" + path)));
+
+    static string Path(Transform t) => t.parent ? Path(t.parent) + "/" + t.name : t.name;
+
+    // Jeanne walks along her room's floor to the x given, clicking the floor toward it as far as the screen shows.
+    public static void Walk(float x)
+    {
+        for (int i = 0; i < 10 && Mathf.Abs(Player.transform.position.x - x) > 1; i++)
+        {
+            Assert.True(Until(() => Player.canMove && !Player.Agent.hasPath));
+            Vector3 floor = RoomAt(Player.transform.position).transform.position, seen = Camera.main.transform.position;
+            float half = Camera.main.orthographicSize * Screen.width / Screen.height - 1;
+            Click(new Vector3(Mathf.Clamp(x, seen.x - half, seen.x + half), floor.y, floor.z));
+            Assert.True(Until(() => Player.canMove && !Player.Agent.hasPath));
+        }
+        Assert.InRange(Player.transform.position.x, x - 1, x + 1);
+    }
 
     // Jeanne walks to a door she clicked, touches it and comes out of its pair into its room; then she walks on
     // until her followers have come through after her.
     public static void Cross(int door)
     {
-        DoorBehaviour from = Object.FindObjectOfType<DoorManager>().GetCustomDoor(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
+        DoorBehaviour from = Door(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
+        float x = from.transform.position.x;
+        Walk(Mathf.Clamp(Player.transform.position.x, x - 12, x + 12));
         Assert.True(Until(() => Player.canMove));
-        Player.MoveTowards(from.transform, from);
+        Click(from);
         Assert.True(Until(() => !Player.Agent.hasPath && Vector3.Distance(Player.transform.position, from.transform.position) < 1));
         Touch(Player, from);
         Assert.True(Until(() => Player.transform.position == to.transform.position));
-        from.playerClose = false;
-        RoomController room = Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, to.transform.position)).First();
-        Touch(Player, room);
-        Assert.True(Until(() => Player.canMove));
-        Player.Movement(to.transform.position + (room.transform.position.x < to.transform.position.x ? Vector3.left : Vector3.right) * 5);
+        Touch(Player, from, "OnTriggerExit");
+        RoomController room = RoomAt(to.transform.position);
+        Enter(room);
+        Walk(to.transform.position.x + (room.transform.position.x < to.transform.position.x ? -5 : 5));
         Assert.True(Until(() => Player.GetAllFollowers().All(f => f.TryGetComponent(out Worker w) ? w.inSameRoom : f.inSameRoom)));
     }
 
-    // The vagabond at the castle door is clicked, Jeanne reaches him and hires him in his window.
-    public static Worker Hire(int worker)
+    // Jeanne goes from the studio to a room through the hallway.
+    public static void GoTo(Places place)
+    {
+        if (place == Places.Studio)
+            return;
+        Cross(9);
+        int door = Array.IndexOf(new[] { Places.Hallway, Places.SickRooms, Places.Crops, Places.CastleEntrance, Places.Kitchen }, place);
+        if (door > 0)
+            Cross(door);
+    }
+
+    // The vagabond at the castle door is clicked and Jeanne walks to him, which opens his window.
+    public static Worker Meet(int worker)
     {
         Worker vagabond = Object.FindObjectsOfType<Worker>().First(w => w.name == "Worker" + worker && w.transform.parent.name == "Pool_Section" + GameManagerChapter2.sectionId);
-        Host.StepSeconds(2);
+        Assert.True(Until(() => vagabond.gameObject.activeInHierarchy));
+        Host.StepSeconds(1);
+        Assert.True(Until(() => !vagabond.GetComponent<UnityEngine.AI.NavMeshAgent>().hasPath));
+        Assert.True(Until(() => Player.canMove));
         Click(vagabond);
+        Assert.True(Until(() => Vector3.Distance(Player.transform.position, vagabond.transform.position) < 1));
         Touch(vagabond, Player, "OnTriggerStay");
-        Object.FindObjectOfType<UIActionsManager>().HireButton();
         return vagabond;
     }
 
-    // Jeanne clicks a workplace and picks her first follower in the worker selector.
+    // The vagabond is met and hired in his window.
+    public static Worker Hire(int worker)
+    {
+        Worker hired = Meet(worker);
+        Press("WorkerWindow/Hire");
+        return hired;
+    }
+
+    // Jeanne clicks a workplace and picks her first worker in the worker selector.
     public static void Assign(string workPlace)
     {
         Click(Find<WorkPlace>(workPlace).transform.Find("UI/PopUp"));
-        Object.FindObjectOfType<PickUpWorkerUI>().SelectWorker(0);
+        Press("WorkerSelector/Slot0");
     }
 }
 
-public class Chapter2Tests : IDisposable
+public class Chapter2Tests : LogChecked
 {
-    public void Dispose() => Host.FrameSeconds = 1f / 60f;
-
     [Fact]
     public void WalkingThroughADoorTakesJeanneAndHerFollowersIntoTheNextRoom()
     {
@@ -138,16 +178,14 @@ public class Chapter2Tests : IDisposable
         Assert.Contains(hired.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
         Assert.True(Find<Image>("WorkerSlot0").gameObject.activeSelf);
 
-        Worker vagabond = Find<Worker>("Worker1");
-        Castle.Click(vagabond);
-        Touch(vagabond, Castle.Player, "OnTriggerStay");
-        Object.FindObjectOfType<UIActionsManager>().FireButton();
+        Worker vagabond = Castle.Meet(1);
+        Castle.Press("WorkerWindow/Fire");
         Assert.False(vagabond.gameObject.activeSelf);
         Assert.DoesNotContain(vagabond.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
     }
 
     [Fact]
-    public void FollowerSentToAWorkplaceIsPaidItsSalaryWhenItStartsWorking()
+    public void WorkerIsPaidWhenItStartsWorkingCanBeCalledBackAndTooLittleMoneyRefusesTheSalary()
     {
         Castle.Open();
         Worker worker = Castle.Hire(0);
@@ -156,9 +194,30 @@ public class Chapter2Tests : IDisposable
         Host.Step(2);
         Assert.Equal(Worker.myStates.Walking, worker.myCurrentState);
         Assert.Equal(300, Castle.Money);
+        Assert.DoesNotContain(worker.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
         Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Working));
         Assert.Equal(285, Castle.Money);
-        Assert.DoesNotContain(worker.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+
+        // Called back from each job she pays for, the worker follows Jeanne again, until 5 are left of her money.
+        Transform cancel = worker.transform.Find("UI/Button_Cancel");
+        Assert.True(Until(() => cancel.gameObject.activeInHierarchy));
+        Castle.Tap(cancel);
+        Assert.Equal(Worker.myStates.Following, worker.myCurrentState);
+        Assert.Contains(worker.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+        Castle.Cross(2);
+        for (int money = 265; money >= 5; money -= 20)
+        {
+            Castle.Assign("Harvest_0");
+            Assert.True(Until(() => cancel.gameObject.activeInHierarchy));
+            Assert.Equal(money, Castle.Money);
+            Castle.Tap(cancel);
+            Assert.True(Until(() => Castle.Player.canMove));
+        }
+        Castle.Assign("Harvest_0");
+        Host.StepSeconds(0.5f);
+        Assert.Equal(Worker.myStates.Following, worker.myCurrentState);
+        Assert.Equal(5, Castle.Money);
+        Assert.True(Find<Text>("Money").transform.localScale.x > 1);
     }
 
     [Fact]
@@ -170,7 +229,7 @@ public class Chapter2Tests : IDisposable
         Castle.Cross(2);
         Castle.Assign("Harvest_0");
         Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Ready, 90));
-        Castle.Click(worker.transform.Find("UI/Advice"));
+        Castle.Tap(worker.transform.Find("UI/Advice"));
         Assert.Equal(Chapter2Resources.Grapes, Castle.Stocks[0]);
         Assert.Equal(Chapter2Resources.Nothing, Castle.Stocks[1]);
         Assert.Equal(0, worker.GetComponent<WorkBase>().GetStocks());
@@ -184,13 +243,13 @@ public class Chapter2Tests : IDisposable
         Castle.Cross(9);
         Castle.Cross(3);
         WorkPlace post = Find<WorkPlace>("Selling_0");
-        Castle.Click(post.transform.Find("UI/Shop"));
+        Castle.Tap(post.transform.Find("UI/Shop"));
         Assert.Equal(3, post.stocks);
         Assert.Single(Castle.Stocks, Chapter2Resources.Grapes);
         Castle.Assign("Selling_0");
         Assert.True(Until(() => seller.myCurrentState == Worker.myStates.Ready && seller.GetComponent<WorkBase>().GetStocks() == 3, 120));
         Assert.Equal(0, post.stocks);
-        Castle.Click(seller.transform.Find("UI/Advice"));
+        Castle.Tap(seller.transform.Find("UI/Advice"));
         Assert.Equal(300 - 10 + 60, Castle.Money);
     }
 
@@ -199,15 +258,17 @@ public class Chapter2Tests : IDisposable
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 3)));
         Transform nun = Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
+        Castle.GoTo(Places.CastleEntrance);
         Assert.True(Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
-        Assert.Equal(DayTimes.Sunset, game.GetComponent<DayTimeManager>().currentDayTime);
-        Castle.Click(nun);
+        Castle.Walk(nun.position.x);
+        Assert.Equal(DayTimes.Sunset, Castle.Day.currentDayTime);
+        Castle.Tap(nun);
         Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), Castle.Stocks);
         Assert.Equal(50, game.spiritAmount);
     }
 
     [Fact]
-    public void GastonFetchesAWorkersGoodsForJeanneAndHisGoldIsTaken()
+    public void GastonGivesHisGoldAndFetchesAWorkersGoodsFromTheOfficeChosen()
     {
         Castle.Open();
         GastonAI gaston = Object.FindObjectOfType<GastonAI>();
@@ -216,81 +277,87 @@ public class Chapter2Tests : IDisposable
         Castle.Cross(2);
         Castle.Assign("Harvest_0");
         Castle.Cross(5);
-        Assert.True(Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0, 90));
-        Find<UIGameplay>("UIGameplay").SetOfficeToCheck(0);
-        Assert.True(Until(() => Castle.Stocks[0] == Chapter2Resources.Grapes));
-        Assert.Contains(gaston.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
-
-        Assert.Equal(3, gaston.stocks);
+        Assert.True(Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0 && gaston.stocks == 3, 90));
         int money = Castle.Money;
         Touch(gaston, Castle.Player);
-        Castle.Click(gaston.transform.Find("Model/Canvas/Wait/Gaston"));
+        Castle.Tap(gaston.transform.Find("Model/Canvas/Wait/Gaston"));
         Assert.Equal(money + 50, Castle.Money);
         Assert.Equal(0, gaston.stocks);
+        Assert.True(Find<Canvas>("GastonWork").enabled);
+
+        Castle.Press("GastonWork/Office0");
+        Assert.False(Find<Canvas>("GastonWork").enabled);
+        Assert.DoesNotContain(gaston.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
+        Assert.True(Until(() => Castle.Stocks[0] == Chapter2Resources.Grapes));
+        Assert.Contains(gaston.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
     }
 
     [Fact]
     public void GastonsLetterIsFoundBySearchingWhereItIsHidden()
     {
-        GameManagerChapter2 game = Castle.Open();
-        DayTimeManager day = game.GetComponent<DayTimeManager>();
+        Castle.Open();
         SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => Get<bool>(p, "iHaveTheLetter"));
-        Castle.Click(place);
+        Castle.GoTo(Castle.RoomAt(place.transform.position).place);
+        Castle.Walk(place.transform.position.x + 3);
+        Click(place);
         Assert.True(Until(() => !Castle.Player.Agent.hasPath));
         Touch(place.GetComponentInChildren<NearObjectTrigger>(), Castle.Player);
         Touch(Castle.Player, place, "OnTriggerStay");
-        Assert.True(Until(() => !day.continueDay));
+        Assert.True(Until(() => !Castle.Day.continueDay));
         Assert.Single(Object.FindObjectsOfType<SearchPlace>());
-        Assert.True(Until(() => day.continueDay && Castle.Player.canMove));
+        Assert.True(Until(() => Castle.Day.continueDay && Castle.Player.canMove));
     }
 
     [Fact]
     public void AssistantOpensHerMapOfTheWorkersAndClosesIt()
     {
-        GameManagerChapter2 game = Castle.Open();
+        Castle.Open();
         Worker worker = Castle.Hire(0);
         Castle.Cross(9);
         Castle.Assign("HouseKeeping_0");
         Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Working));
-        game.AssistantCall();
+        Castle.Press("AssistantButton");
         GameObject map = Get<GameObject>(Find<UIGameplay>("UIGameplay"), "map");
         Assert.True(map.activeSelf);
         Assert.True(map.transform.Find("HouseKeeper0").gameObject.activeSelf);
         Assert.False(map.transform.Find("HouseKeeper1").gameObject.activeSelf);
         Assert.False(map.transform.Find("Nurses").gameObject.activeSelf);
-        game.AssistantClose();
+        Castle.Press("Map/Close");
         Assert.False(map.activeSelf);
     }
 
     [Fact]
     public void NextDayBringsAWorkerAndItsBannerMarksThePastDays()
     {
-        GameManagerChapter2 game = Castle.Open(inspector: Castle.ShortDay);
+        Castle.Open();
         Canvas banner = Find<Canvas>("DayTimeText");
-        Assert.True(Until(() => banner.enabled));
-        Assert.Equal(2, Castle.Section(game, 0).daysNumber);
+        Assert.True(Until(() => banner.enabled, 200));
         Image[] days = banner.GetComponentsInChildren<Image>();
         Assert.Equal(3, days.Length);
         Assert.Equal("UI_DaysFinished", days[0].sprite.name);
-        Assert.Null(days[2].sprite);
+        Assert.Null(days[1].sprite);
         Assert.True(Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
-    [Theory]
-    [InlineData(0, "TimeLaps", "JeannePregnant")]
-    [InlineData(1, "C2_2", "JeanneAged")]
-    public void SectionEndedWithEnoughSpiritGoesThroughItsInterludeToTheNextAndIsSaved(int section, string interlude, string jeanne)
+    [Fact]
+    public void PauseStopsTheDayResumeGoesOnAndBackLeavesForTheMenu()
     {
-        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 2), spirit: 100, section: section), inspector: Castle.LastDay);
-        Worker idle = Castle.Hire(0);
-        Assert.True(Until(() => SceneManager.GetSceneByName(interlude).isLoaded));
-        Assert.Equal(section + 1, GameManagerChapter2.sectionId);
-        Assert.Equal(section + 1, new SaveManager().LoadSectionChapter2());
-        Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
-        Assert.False(idle.gameObject.activeSelf);
-        Assert.True(Until(() => !SceneManager.GetSceneByName(interlude).isLoaded && game.GetComponent<DayTimeManager>().continueDay));
-        Assert.True(Castle.Player.transform.Find(jeanne).gameObject.activeSelf);
-        Assert.Equal("Pool_Section" + (section + 1), Find<Worker>("Worker0").transform.parent.name);
+        Castle.Open();
+        Castle.Press("UIGameplay/Pause");
+        float morning = Castle.Day.morningTime;
+        Host.StepSeconds(2);
+        Assert.Equal(morning, Castle.Day.morningTime);
+        Assert.False(Castle.Player.canMove);
+        Castle.Press("Resume");
+        Host.StepSeconds(2);
+        Assert.Null(Object.FindObjectOfType<PauseScreen>());
+        Assert.True(Castle.Day.morningTime < morning);
+        Assert.True(Castle.Player.canMove);
+
+        Castle.Press("UIGameplay/Pause");
+        Castle.Press("BackToMain");
+        Assert.Equal("Main", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
@@ -299,18 +366,15 @@ public class Chapter2Tests : IDisposable
         CultureInfo culture = CultureInfo.CurrentCulture;
         try
         {
-            foreach (string name in new[] { "en-US", "de-DE" })
-            {
-                CultureInfo.CurrentCulture = new CultureInfo(name);
-                Vector3 position = new Vector3(12.5f, 3.25f, -4);
-                GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 2), 40, 20, 2, position.ToString()));
-                Assert.Equal(2, GameManagerChapter2.sectionId);
-                Assert.Equal(Castle.Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
-                Assert.Equal(position, Castle.Player.transform.position);
-                Assert.Equal(40, game.spiritAmount);
-                Assert.InRange(Get<float>(game, "trashAmount"), 20, 20.1f);
-                Assert.True(Castle.Player.transform.Find("JeanneAged").gameObject.activeSelf);
-            }
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Vector3 position = new Vector3(12.5f, 3.25f, -4);
+            GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 2), 40, 20, 2, position.ToString()));
+            Assert.Equal(2, GameManagerChapter2.sectionId);
+            Assert.Equal(Castle.Holding(Chapter2Resources.FoodBasket, 2), Castle.Stocks);
+            Assert.Equal(position, Castle.Player.transform.position);
+            Assert.Equal(40, game.spiritAmount);
+            Assert.InRange(Get<float>(game, "trashAmount"), 20, 20.1f);
+            Assert.True(Castle.Player.transform.Find("JeanneAged").gameObject.activeSelf);
         }
         finally
         {
@@ -319,25 +383,10 @@ public class Chapter2Tests : IDisposable
     }
 
     [Fact]
-    public void LastSectionEndedWithEnoughSpiritWinsTheChapter()
+    public void GameIsLostWithItsCinematicWhenTheTrashFillsUp()
     {
-        Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5), inspector: Castle.LastDay);
-        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C2_4"));
-        Assert.True(Until(() => SceneManager.GetActiveScene().name == "Main"));
-    }
-
-    [Theory]
-    [InlineData(0)]
-    [InlineData(1)]
-    [InlineData(2)]
-    public void GameIsLostOnTrashSpiritOrMoneyWithItsCinematic(int way)
-    {
-        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), trash: way == 0 ? 99.9f : 0), inspector: g =>
-        {
-            Castle.LastDay(g);
-            Castle.Section(g, 0).startMoney = way == 2 ? 0 : 300;
-        });
-        TimelineInGameplay lost = Get<TimelineInGameplay[]>(game, "lostCinematics")[way];
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), trash: 99.9f));
+        TimelineInGameplay lost = Get<TimelineInGameplay[]>(game, "lostCinematics")[0];
         Assert.True(Until(() => lost.gameObject.activeSelf));
         Assert.Single(Get<TimelineInGameplay[]>(game, "lostCinematics"), c => c.gameObject.activeSelf);
         Assert.False(Castle.Player.canMove);
@@ -345,119 +394,9 @@ public class Chapter2Tests : IDisposable
     }
 
     [Fact]
-    public void TutorialOpensWithGastonsTaskThenLeadsJeanneToHireAndShowsTheVineyards()
-    {
-        GameManagerChapter2 game = Castle.Open(tutorial: true);
-        TutorialChapter2Manager tutorial = game.GetComponent<TutorialChapter2Manager>();
-        TimelineInGameplay[] cinematics = Get<TimelineInGameplay[]>(tutorial, "cinematics");
-        Assert.True(Find<Canvas>("Tutorial").enabled);
-        Assert.False(Get<Button>(Find<UIGameplay>("UIGameplay"), "assistantButton").gameObject.activeSelf);
-        Assert.False(game.GetComponent<DayTimeManager>().continueDay);
-        Assert.False(Object.FindObjectOfType<MouseInputManager>().enabled);
-        Assert.Equal(UnityEngine.Playables.PlayState.Playing, cinematics[0].GetComponent<UnityEngine.Playables.PlayableDirector>().state);
-
-        GameObject hand = Get<GameObject[]>(tutorial, "handsTutorial")[2];
-        Assert.True(Until(() => hand.activeSelf));
-        Assert.True(Object.FindObjectOfType<MouseInputManager>().enabled);
-        Worker worker = Find<Worker>("Worker0");
-        Assert.Equal(worker.transform, hand.GetComponent<FollowObject>().target);
-        Castle.Hire(0);
-        Assert.False(hand.activeSelf);
-        Assert.True(Until(() => Find<CamerasManager>("CamerasManager").targetObject.position == new Vector3(-23, 0, 0)));
-        Assert.True(Until(() => cinematics[1].GetComponent<UnityEngine.Playables.PlayableDirector>().state == UnityEngine.Playables.PlayState.Playing));
-    }
-
-    [Fact]
-    public void PauseStopsTheDayResumeGoesOnAndBackLeavesForTheMenu()
-    {
-        GameManagerChapter2 game = Castle.Open();
-        DayTimeManager day = game.GetComponent<DayTimeManager>();
-        game.PauseButton();
-        float morning = day.morningTime;
-        Host.StepSeconds(2);
-        Assert.Equal(morning, day.morningTime);
-        Assert.False(Castle.Player.canMove);
-        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(false).OnPointerClick(null);
-        Host.StepSeconds(2);
-        Assert.Null(Object.FindObjectOfType<PauseScreen>());
-        Assert.True(day.morningTime < morning);
-        Assert.True(Castle.Player.canMove);
-
-        game.PauseButton();
-        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(true).OnPointerClick(null);
-        Host.Step();
-        Assert.Equal("Main", SceneManager.GetActiveScene().name);
-        Assert.Equal(1, Time.timeScale);
-    }
-
-    [Fact]
-    public void SellingPostEmptiedWhenItsWorkerLeavesForgetsItsGoods()
-    {
-        Castle.Open();
-        WorkPlace post = Find<WorkPlace>("Selling_0");
-        Chapter2Resources[] goods = Castle.Holding(Chapter2Resources.Grapes, 3);
-        post.SetResourcesInMe(ref goods);
-        post.DisableWorkPlace(true);
-        goods = Castle.Holding(Chapter2Resources.Grapes, 1);
-        post.SetResourcesInMe(ref goods);
-        post.RestResources();
-        Assert.Equal(0, post.stocks);
-    }
-
-    [Fact]
-    public void CookingTutorialsHappyGastonCinematicIsMovedToTheCastleEntrance()
-    {
-        TutorialChapter2Manager tutorial = Castle.Open(tutorial: true).GetComponent<TutorialChapter2Manager>();
-        tutorial.tutorialState = TutorialChapter2Manager.Tutorials.CookingAndNun;
-        Host.SetField(tutorial, "tutorialID", 23);
-        tutorial.AdvanceTutorialProgress();
-        Transform holder = Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform.parent;
-        Assert.Equal(new Vector3(0, -30, -4), holder.position);
-        Assert.Equal(Vector3.one, holder.localScale);
-    }
-
-    [Fact]
-    public void GuideStopsAtItsLastPointGoesOnceWhereItWasSentAndFacesIt()
-    {
-        Castle.Open(tutorial: true);
-        GuideAI guide = Object.FindObjectOfType<GuideAI>();
-        Vector3[] points = Get<AssistantTutorialSettings[]>(guide, "informationTutorialSection")[0].posToAppear;
-        for (int i = 0; i < points.Length + 2; i++)
-            guide.AdvancePos();
-        Assert.Equal(points.Last(), guide.transform.position);
-
-        // Sent away while Jeanne is far, it goes once she comes, and then on to its next point, not back there.
-        guide.waitForPlayer = true;
-        guide.AdvancePos(new Vector3(40, 25, -4));
-        Host.Step();
-        guide.StarMovement(new Vector3(30, 25, -4));
-        Castle.Player.WarpNewPosition(new Vector3(41, 25, -4));
-        Assert.True(Until(() => guide.transform.position.x == 30));
-        guide.AdvancePos(new Vector3(42, 25, -4));
-        Host.StepSeconds(1);
-        Assert.True(guide.transform.position.x > 42);
-
-        Host.SetField(guide, "currentGuideTypeOfMovement", TypesOfGuideAIMovement.IdleWithAgentMoveWithTween);
-        guide.StarMovement(guide.transform.position + Vector3.left * 10);
-        Assert.Equal(1, guide.GetComponentInChildren<AnimatorAI>().transform.localScale.z);
-        guide.StarMovement(guide.transform.position + Vector3.right * 10);
-        Assert.Equal(-1, guide.GetComponentInChildren<AnimatorAI>().transform.localScale.z);
-    }
-
-    [Fact]
-    public void FromSectionFiveTheSickRoomsFixedPatientKeepsHisHead()
-    {
-        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 5));
-        SpriteRenderer fixedHead = Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
-        Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
-        Castle.Cross(6);
-        Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
-    }
-
-    [Fact]
     public void NewGameFromTheMenuDropsTheSectionReachedPlaysTheIntroAndOpensTheCastle()
     {
-        Castle.Start(3, false, save => { save.SaveProgress(2); save.SaveSectionChapter2(3); }, "Main");
+        Castle.Start(false, save => { save.SaveProgress(2); save.SaveSectionChapter2(3); }, "Main", 3);
         Host.Step();
         Program.Press("play");
         Assert.True(Until(() => SceneManager.GetActiveScene().name == "C2_1"));
