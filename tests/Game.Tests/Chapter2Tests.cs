@@ -26,6 +26,13 @@ static class Castle
     public static GameManagerChapter2 Open(bool tutorial = false, Action<SaveManager> save = null)
     {
         Start(tutorial, save, "Chapter2");
+        return Started();
+    }
+
+    // The castle loaded starts, and Jeanne stands in her room.
+    public static GameManagerChapter2 Started()
+    {
+        Assert.True(Until(() => Game != null));
         Host.Step(2);
         Enter(RoomAt(Player.transform.position));
         return Game;
@@ -83,7 +90,8 @@ static class Castle
 
     static string Path(Transform t) => t.parent ? Path(t.parent) + "/" + t.name : t.name;
 
-    // Jeanne walks along her room's floor to the x given, clicking the floor toward it as far as the screen shows.
+    // Jeanne walks along her room's floor to the x given, clicking the floor toward it as far as the screen shows, in
+    // front of the doors and people standing on it.
     public static void Walk(float x)
     {
         for (int i = 0; i < 10 && Mathf.Abs(Player.transform.position.x - x) > 1; i++)
@@ -91,7 +99,7 @@ static class Castle
             Assert.True(Until(() => Player.canMove && !Player.Agent.hasPath));
             Vector3 floor = RoomAt(Player.transform.position).transform.position, seen = Camera.main.transform.position;
             float half = Camera.main.orthographicSize * Screen.width / Screen.height - 1;
-            Click(new Vector3(Mathf.Clamp(x, seen.x - half, seen.x + half), floor.y, floor.z));
+            Click(new Vector3(Mathf.Clamp(x, seen.x - half, seen.x + half), floor.y - 0.8f, floor.z));
             Assert.True(Until(() => Player.canMove && !Player.Agent.hasPath));
         }
         Assert.InRange(Player.transform.position.x, x - 1, x + 1);
@@ -112,7 +120,7 @@ static class Castle
         Touch(Player, from, "OnTriggerExit");
         RoomController room = RoomAt(to.transform.position);
         Enter(room);
-        Walk(to.transform.position.x + (room.transform.position.x < to.transform.position.x ? -5 : 5));
+        Walk(to.transform.position.x + (room.transform.position.x < to.transform.position.x ? -10 : 10));
         Assert.True(Until(() => Player.GetAllFollowers().All(f => f.TryGetComponent(out Worker w) ? w.inSameRoom : f.inSameRoom)));
     }
 
@@ -147,6 +155,18 @@ static class Castle
         Worker hired = Meet(worker);
         Press("WorkerWindow/Hire");
         return hired;
+    }
+
+    // Jeanne sends her first worker to sweep the hallway she is in and takes the first sweeping it does, which keeps the
+    // trash from filling up for the three days of a section.
+    public static void Sweep()
+    {
+        Worker sweeper = Player.GetAllFollowers().Select(f => f.GetComponent<Worker>()).First(w => w);
+        Assign("HouseKeeping_0");
+        Assert.True(Until(() => sweeper.myCurrentState == Worker.myStates.Ready, 150));
+        float trash = Get<float>(Game, "trashAmount");
+        Tap(sweeper.transform.Find("UI/Advice"));
+        Assert.True(Get<float>(Game, "trashAmount") < trash - 20);
     }
 
     // Jeanne clicks a workplace and picks her first worker in the worker selector.
@@ -405,5 +425,44 @@ public class Chapter2Tests : LogChecked
         Host.Step();
         Assert.Equal(0, GameManagerChapter2.sectionId);
         Assert.Equal(0, new SaveManager().LoadSectionChapter2());
+    }
+
+    [Fact]
+    public void SectionEndedWithEnoughSpiritGoesThroughItsInterludeToTheNextAndIsSaved()
+    {
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Grapes, 2), spirit: 100));
+        Worker sweeper = Castle.Hire(0), idle = Castle.Hire(1);
+        Castle.Cross(9);
+        Castle.Sweep();
+        Assert.True(Until(() => SceneManager.GetSceneByName("TimeLaps").isLoaded, 600));
+        Assert.Equal(1, GameManagerChapter2.sectionId);
+        Assert.Equal(1, new SaveManager().LoadSectionChapter2());
+        Assert.Equal(Castle.Holding(Chapter2Resources.Nothing, 0), new SaveManager().LoadChapter2Stocks());
+        Assert.False(sweeper.gameObject.activeSelf);
+        Assert.False(idle.gameObject.activeSelf);
+        Assert.False(Find<WorkPlace>("HouseKeeping_0").someoneIsWorkingHere);
+        Assert.True(Until(() => !SceneManager.GetSceneByName("TimeLaps").isLoaded && Castle.Day.continueDay));
+        Assert.Null(sweeper.GetComponent<WorkBase>());
+        Assert.True(Castle.Player.transform.Find("JeannePregnant").gameObject.activeSelf);
+        Assert.Equal("Pool_Section1", Find<Worker>("Worker0").transform.parent.name);
+    }
+
+    [Fact]
+    public void LastSectionWonFromTheMenuLeadsThePlayToChapterThree()
+    {
+        Castle.Start(false, save => { save.SaveProgress(2); Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), spirit: 100, section: 5)(save); }, "Main");
+        Host.Step();
+        Program.Press("continue");
+        Castle.Started();
+        Castle.Hire(0);
+        Castle.Cross(9);
+        Castle.Sweep();
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C2_4", 600));
+        Assert.Equal(3, PlayerPrefs.GetInt("ChapterProcess"));
+        Assert.Equal(0, GameManagerChapter2.sectionId);
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "Main"));
+        Host.Step();
+        Program.Press("play");
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C3_1"));
     }
 }
