@@ -110,8 +110,8 @@ static class Castle
     public static void Cross(int door)
     {
         DoorBehaviour from = Door(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
-        float x = from.transform.position.x;
-        Walk(Mathf.Clamp(Player.transform.position.x, x - 12, x + 12));
+        float x = from.transform.position.x, near = Camera.main.orthographicSize * Screen.width / Screen.height - 2;
+        Walk(Mathf.Clamp(Player.transform.position.x, x - near, x + near));
         Assert.True(Until(() => Player.canMove));
         Click(from);
         Assert.True(Until(() => !Player.Agent.hasPath && Vector3.Distance(Player.transform.position, from.transform.position) < 1));
@@ -197,6 +197,16 @@ public class Chapter2Tests : LogChecked
         Assert.Equal(Works.NoWork, hired.myCurrentWork);
         Assert.Contains(hired.GetComponent<FollowAI>(), Castle.Player.GetAllFollowers());
         Assert.True(Find<Image>("WorkerSlot0").gameObject.activeSelf);
+
+        // His slot on the HUD opens his window, where a job is picked and the window left.
+        Castle.Press("WorkerSlot0");
+        GameObject window = Find<UIActionsManager>("WorkerWindow").gameObject;
+        Assert.False(window.transform.Find("Hire").gameObject.activeSelf);
+        Castle.Press("WorkerWindow/Work2");
+        Assert.Equal("SP_WorkPressed2", Find<Image>("Work2").sprite.name);
+        Castle.Press("WorkerWindow/Exit");
+        Assert.False(window.activeSelf);
+        Assert.True(Castle.Player.canMove);
 
         Worker vagabond = Castle.Meet(1);
         Castle.Press("WorkerWindow/Fire");
@@ -464,5 +474,128 @@ public class Chapter2Tests : LogChecked
         Host.Step();
         Program.Press("play");
         Assert.True(Until(() => SceneManager.GetActiveScene().name == "C3_1"));
+    }
+
+    [Fact]
+    public void FromSectionFiveTheSickRoomsFixedPatientKeepsHisHead()
+    {
+        GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 5));
+        SpriteRenderer fixedHead = Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
+        Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
+        Castle.GoTo(Places.SickRooms);
+        Castle.Cross(6);
+        Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
+    }
+
+    [Fact]
+    public void TutorialLeadsJeanneThroughHarvestSellingCookingAndSweepingAndTheCastleReloadsWithoutIt()
+    {
+        Castle.Open(tutorial: true);
+        TutorialChapter2Manager tutorial = Castle.Tutorial;
+        GameObject hand = Get<GameObject[]>(tutorial, "handsTutorial")[2];
+        Assert.True(Find<Canvas>("Tutorial").enabled);
+        Assert.False(Object.FindObjectOfType<MouseInputManager>().enabled);
+        Assert.False(Castle.Day.continueDay);
+
+        // Each job is taught alike: Jeanne hires the vagabond shown, follows the assistant through the doors shown to
+        // the workplace shown, sends him there and takes what he makes.
+        Worker Teach(int vagabond, int[] doors, string workPlace)
+        {
+            Castle.Enter(Castle.Room(Places.Studio));
+            Assert.True(Until(() => hand.activeSelf));
+            Assert.Equal(Castle.Hire(vagabond).transform, hand.GetComponent<FollowObject>().target);
+            foreach (int door in doors)
+            {
+                Assert.True(Until(() => Castle.Door(door).alwaysIconOn, 120));
+                Castle.Cross(door);
+            }
+            WorkPlace place = Find<WorkPlace>(workPlace);
+            Assert.True(Until(() => place.alwaysIconOn));
+            Castle.Walk(place.transform.position.x - 3);
+            Castle.Assign(workPlace);
+            Worker worker = Find<Worker>("Worker" + vagabond);
+            Assert.True(Until(() => worker.myCurrentState == Worker.myStates.Ready && worker.GetComponent<WorkBase>().GetStocks() == 3, 60));
+            Castle.Tap(worker.transform.Find("UI/Advice"));
+            return worker;
+        }
+        Teach(0, new[] { 9, 2 }, "Harvest_3");
+        Assert.True(Until(() => tutorial.tutorialState == TutorialChapter2Manager.Tutorials.Selling, 120));
+        Teach(1, new[] { 9, 3 }, "Selling_2");
+        Assert.True(Until(() => tutorial.tutorialState == TutorialChapter2Manager.Tutorials.CookingAndNun, 120));
+        Worker chef = Teach(2, new[] { 9, 4 }, "CollectBasket_1");
+
+        // The nun comes while Jeanne holds the baskets: she takes them to the castle's entrance.
+        foreach (int door in new[] { 8, 3 })
+        {
+            Assert.True(Until(() => Castle.Door(door).alwaysIconOn, 120));
+            Castle.Cross(door);
+        }
+        Transform nun = Get<GameObject>(Castle.Game, "nun").transform.Find("Canvas/Nun");
+        Assert.True(Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove));
+        Castle.Walk(nun.position.x);
+        Castle.Tap(nun);
+        Transform happy = Get<TimelineInGameplay[]>(tutorial, "cinematics")[2].transform;
+        Assert.True(Until(() => happy.gameObject.activeSelf));
+        Assert.Equal(new Vector3(0, -30, -4), happy.parent.position);
+        Assert.True(Until(() => tutorial.tutorialState == TutorialChapter2Manager.Tutorials.Sweeping, 120));
+
+        // The chef is called back from the kitchen to sweep the hallway.
+        Castle.Enter(Castle.Room(Places.Studio));
+        foreach (int door in new[] { 9, 4 })
+        {
+            Assert.True(Until(() => Castle.Door(door).alwaysIconOn, 120));
+            Castle.Cross(door);
+        }
+        Transform cancel = chef.transform.Find("UI/Button_Cancel");
+        Assert.True(Until(() => cancel.gameObject.activeInHierarchy));
+        Castle.Tap(cancel);
+        Assert.True(Until(() => Castle.Door(8).alwaysIconOn, 120));
+        Castle.Cross(8);
+        WorkPlace broom = Find<WorkPlace>("HouseKeeping_2");
+        Assert.True(Until(() => broom.alwaysIconOn, 120));
+        Castle.Walk(broom.transform.position.x - 3);
+        Castle.Assign("HouseKeeping_2");
+        Assert.True(Until(() => chef.myCurrentState == Worker.myStates.Ready, 60));
+        Castle.Tap(chef.transform.Find("UI/Advice"));
+
+        GameManagerChapter2 game = Castle.Game;
+        Assert.True(Until(() => Castle.Game != game, 120));
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialChapter2Complete"));
+        Castle.Started();
+        Assert.False(Find<Canvas>("Tutorial").enabled);
+        Assert.True(Object.FindObjectOfType<MouseInputManager>().enabled);
+        Assert.True(Until(() => Castle.Day.continueDay && Castle.Player.canMove));
+    }
+
+    [Fact]
+    public void SicknessTutorialOfTheFifthSectionTeachesNursingAndTheCastleReloadsWithoutIt()
+    {
+        Castle.Open(tutorial: true, save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 4));
+        Assert.Equal(TutorialChapter2Manager.Tutorials.Sickness, Castle.Tutorial.tutorialState);
+        GameObject hand = Get<GameObject[]>(Castle.Tutorial, "handsTutorial")[2];
+        Assert.True(Until(() => hand.activeSelf));
+        Worker nurse = Castle.Hire(0);
+        foreach (int door in new[] { 9, 1 })
+        {
+            Assert.True(Until(() => Castle.Door(door).alwaysIconOn, 120));
+            Castle.Cross(door);
+        }
+        WorkPlace bed = Find<WorkPlace>("SicknessCare_1");
+        Assert.True(Until(() => bed.alwaysIconOn));
+        Castle.Walk(bed.transform.position.x - 3);
+        Castle.Assign("SicknessCare_1");
+        Assert.True(Until(() => nurse.myCurrentState == Worker.myStates.Ready, 60));
+        Castle.Tap(nurse.transform.Find("UI/Advice"));
+
+        GameManagerChapter2 game = Castle.Game;
+        Assert.True(Until(() => Castle.Game != game, 120));
+        Assert.Equal(1, PlayerPrefs.GetInt("TutorialChapter2Complete"));
+        Castle.Started();
+        Assert.Equal(4, GameManagerChapter2.sectionId);
+        Assert.True(Object.FindObjectOfType<MouseInputManager>().enabled);
+        Assert.True(Until(() => Castle.Day.continueDay && Castle.Player.canMove));
+        float morning = Castle.Day.morningTime;
+        Host.StepSeconds(1);
+        Assert.True(Castle.Day.morningTime < morning);
     }
 }
