@@ -1,6 +1,7 @@
-// The host's part of chapter 2: registers its scenes (the intro C2_1, the castle Chapter2 with its rooms, doors,
-// workplaces, section pools of workers, Gaston, the nun and the HUD; the additive TimeLaps, C2_2 and C2_3; the end
-// C2_4 and GameOver) and the prefabs they load, with the plainest objects their managers need.
+// The host's part of chapter 2: registers its scenes (the intro C2_1, the castle Chapter2 with its rooms and their
+// floors, doors, workplaces, section pools of workers, Gaston, the nun, the HUD with its buttons joined and the event
+// system; the additive TimeLaps, C2_2 and C2_3; the end C2_4 and GameOver) and the prefabs they load, with the plainest
+// objects their managers need.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -98,7 +99,8 @@ public static class Chapter2Scenes
         return go;
     }
 
-    // Gaston: his model, whose canvas holds his three collection points and the Wait button pressed as "Gaston".
+    // Gaston: his model, whose canvas above his head holds his three collection points and the Wait button pressed as
+    // "Gaston".
     static GameObject BuildGaston()
     {
         GameObject gaston = new GameObject("Gaston", typeof(NavMeshAgent), typeof(BoxCollider), typeof(FollowAI), typeof(GastonAI));
@@ -261,7 +263,8 @@ public static class Chapter2Scenes
         return cinematic.GetComponent<TimelineInGameplay>();
     }
 
-    // A workplace: its icon, the PopUp pressed to send a worker and, for a selling post, its store of goods.
+    // A workplace: its icon, the PopUp above it pressed to send a worker and, for a selling post, the shop beside it that
+    // takes goods and its store of them.
     static void BuildWorkPlace(Works work, int index, Vector3 at, Transform parent)
     {
         GameObject place = At(Go(work + "_" + index, parent, typeof(BoxCollider), typeof(WorkPlace)), at);
@@ -289,7 +292,8 @@ public static class Chapter2Scenes
         Host.SetField(workPlace, "storeType", Chapter2Resources.Grapes);
     }
 
-    // A section's pool: its workers wait to be sent to the castle door, two on the first day and one a day after.
+    // A section's pool: its workers wait to be sent to the castle door, two on the first day and one a day after; each has
+    // his advice and the button that calls him back from a job above his head.
     static void BuildPool(int section, Transform parent, PlayerAgentMovement player)
     {
         PoolWorkers pool = Go("Pool_Section" + section, parent, typeof(PoolWorkers)).GetComponent<PoolWorkers>();
