@@ -217,6 +217,8 @@ public class Chapter4GameManager : MonoBehaviour
                 break;
             
             case Chapter4GameState.GameCompleted:
+                // The chapter reached is recorded, so the menu's play goes on to chapter 5.
+                saveManager.SaveProgress(5);
                 SceneManager.LoadScene("C4_2(Outro)");
                 break;
         }

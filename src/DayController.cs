@@ -163,14 +163,14 @@ public class DayController
 	private void OnDayBegan() => DayBegan?.Invoke(CurrentDay);
 
 	/// <summary>
-	/// When the day change phase has ended
+	/// When the day change phase has ended; DayEnd gets the day that begins, which is the one saved
 	/// </summary>
 	private void OnDayEnd()
 	{
-		DayEnd?.Invoke(CurrentDay);
-
 		//Initiates the next day operations 
 		CurrentDay = (CurrentDay + 1) >= Days ? 0 : CurrentDay + 1;
+		DayEnd?.Invoke(CurrentDay);
+
 		// Marks a save as present after the first finished day, so later loads read
 		// Chapter4CurrentDay.
 		if (!SaveManager.HasData)

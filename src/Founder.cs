@@ -383,18 +383,29 @@ public class Founder : MonoBehaviour
                     // again for later deliveries.
                     citizenController.CitizenBehaviour.InteractionDone = false;
                     // One resupply item is granted for each shelter currently raising a food
-                    // alert. With no alerts, nothing is added.
+                    // alert, and the compass turns from the supplier to that shelter's receiver.
+                    // With no alerts, nothing is added.
+                    destinationManager.RemoveDestination(global::Destination.Type.Supplier_Enter);
                     if (PlacesInsideManager.OrphanagePlace.FoodAlert)
+                    {
                         PlayerController.GetPlayersComponents().inventoryController.AddItem(
                             PlayerInventoryItems.OrphanResupplies);
+                        destinationManager.AddDestination(new DestinationData(global::Destination.Type.Orphanage_Receiver));
+                    }
 
                     if (PlacesInsideManager.RefugePlace.FoodAlert)
+                    {
                         PlayerController.GetPlayersComponents().inventoryController.AddItem(
                             PlayerInventoryItems.RefugeResupplies);
+                        destinationManager.AddDestination(new DestinationData(global::Destination.Type.Refuge_Receiver));
+                    }
 
                     if (PlacesInsideManager.NurseryPlace.FoodAlert)
+                    {
                         PlayerController.GetPlayersComponents().inventoryController.AddItem(
                             PlayerInventoryItems.NurseryResupplies);
+                        destinationManager.AddDestination(new DestinationData(global::Destination.Type.Nursery_0_Receiver));
+                    }
                     break;
                 case CitizenType.OrphanageSuppliesReceiver:
                     citizenController.CitizenBehaviour.InteractionDone = false;

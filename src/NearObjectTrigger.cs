@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Reports the player entering and leaving, but only while the player's work state is Avaible.
+/// Reports the player entering and leaving, but only while the player is not working (Busy).
 /// </summary>
 public class NearObjectTrigger : MonoBehaviour
 {
@@ -21,13 +21,13 @@ public class NearObjectTrigger : MonoBehaviour
     }
     void OnTriggerEnter(Collider col)
     {
-        if (!keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerState.Available)
+        if (!keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState != PlayerState.Busy)
             IsNear?.Invoke(true);
     }
 
     void OnTriggerStay(Collider col)
     {
-        if(keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerState.Available)
+        if(keepUpdateIsNear && col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState != PlayerState.Busy)
             IsNear?.Invoke(true);
     }
 
@@ -35,7 +35,7 @@ public class NearObjectTrigger : MonoBehaviour
     {
         // A player who leaves while busy sends no false, so the icon can stay on until the next
         // UpdatePlayer.
-        if (col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState == PlayerState.Available)
+        if (col.CompareTag(PLAYER) && col.GetComponent<PlayerController>().currentWorkState != PlayerState.Busy)
             IsNear?.Invoke(false);
     }
 }

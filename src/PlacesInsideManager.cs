@@ -154,8 +154,16 @@ public class PlacesInsideManager : MonoBehaviour
         Score?.Invoke(OrphanagePlace.Progress > 50.0f && RefugePlace.Progress > 50.0f && NurseryPlace.Progress > 50.0f);
     }
 
+    /// <summary>
+    /// Also clears the one-shot flags and the icons' clicks, so the tasks the tutorial fired and
+    /// did can fire again in the first day of play.
+    /// </summary>
     public void Stop()
     {
+        feedOrphanActionFired = feedHomelessActionFired = feedSick_0_ActionFired = feedSick_1_ActionFired = feedSick_2_ActionFired = false;
+        takeCareSick_0_ActionFired = takeCareSick_1_ActionFired = takeCareSick_2_ActionFired = false;
+        foreach (IconBehaviour icon in actionIcons) icon.InteractionDone = false;
+
         float progress = 50.0f;
         OrphanagePlace.Progress = progress;
         NurseryPlace.Progress = progress;

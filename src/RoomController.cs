@@ -152,7 +152,7 @@ public class RoomController : MonoBehaviour
                 player.currentRoom = this;
                 // A player who is working sets currentRoom but raises no EnterRoom event, so
                 // firstTimePlayer is not used up.
-                if (player.currentWorkState != PlayerState.Available)
+                if (player.currentWorkState == PlayerState.Busy)
                 {
                     return;
                 }
@@ -191,7 +191,7 @@ public class RoomController : MonoBehaviour
         if (col.CompareTag("Player"))
         {
             if (col.GetComponent<PlayerController>()) {
-                if (col.GetComponent<PlayerController>().currentWorkState != PlayerState.Available)
+                if (col.GetComponent<PlayerController>().currentWorkState == PlayerState.Busy)
                 {
                     return;
                 }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Cinemachine;
 using Puppet2D;
 using SpriteParticleEmitter;
 using TMPro;
@@ -35,7 +36,7 @@ public static class Chapter4Scenes
     };
 
     public static readonly Vector3 Supplier = new Vector3(60, 0, 0);
-    public static readonly Vector3[] Founders = { Vector3.zero, new Vector3(-140, 0, 0) };
+    public static readonly Vector3[] Founders = { Vector3.zero, new Vector3(-145, 0, 0) };
     static readonly CitizenType[] Layers = { CitizenType.Homeless, CitizenType.Orphan, CitizenType.Sick };
 
     /// <summary>
@@ -53,10 +54,11 @@ public static class Chapter4Scenes
     // The plague city of chapter 4.
     static void BuildChapter4()
     {
-        GameObject mainCamera = new GameObject("Main Camera", typeof(Camera));
+        // The main camera behind the city, where the room the played founder stands in puts it.
+        GameObject mainCamera = At(new GameObject("Main Camera", typeof(Camera), typeof(CinemachineBrain)), new Vector3(0, 0, -10));
         mainCamera.tag = "MainCamera";
         mainCamera.GetComponent<Camera>().orthographic = true;
-        mainCamera.GetComponent<Camera>().orthographicSize = 30;
+        Events();
         Music(60, "Background_FirstPart", "Background_SecondPart", "Background_ThirdPart", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature");
 
         // The founders come first, so they are awake before the avatar manager hides the ones not yet in play.
@@ -75,9 +77,16 @@ public static class Chapter4Scenes
             "uiCamera", Go("UICamera", managers, typeof(Camera)).GetComponent<Camera>());
         cameras.targetObject = Go("CameraTarget", managers).transform;
 
+        // The street's harbour rooms, numbered from its east end, and a room in each shelter; each room's camera is on
+        // only while the played founder stands in it. The floors are what a click walks on.
         RoomManager rooms = Set(Go("Rooms", null, typeof(RoomManager)).GetComponent<RoomManager>(), "nightMaterial", new Material { name = "Night" });
         for (int i = 0; i < 8; i++)
-            Room("Harbour" + i, Places.Harbour, new Vector3(-160 + 40 * i, 0, 0), rooms.transform);
+            CityRoom("Harbour" + i, Places.Harbour, new Vector3(120 - 40 * i, 0, 0), new Vector3(40, 20, 20), rooms.transform);
+        foreach ((DoorType type, Vector3 _, Vector3 inside) in Shelters)
+            CityRoom(type + "Room", Places.Hallway, inside + Vector3.left * 25, new Vector3(110, 20, 20), rooms.transform);
+        Floor("StreetFloor", null, new Vector3(-20, 1.5f, 0), new Vector3(360, 5, 0));
+        foreach ((DoorType type, Vector3 _, Vector3 inside) in Shelters)
+            Floor(type + "Floor", null, inside + new Vector3(-25, 1.5f, 0), new Vector3(110, 5, 0));
 
         UIManagerChapter4 ui = BuildHud();
         DestinationManager destinations = Go("DestinationManager", managers, typeof(DestinationManager)).GetComponent<DestinationManager>();
@@ -108,7 +117,7 @@ public static class Chapter4Scenes
 
         AvatarManager avatars = BuildAvatars(founders, gameplay, managers);
         CitizenPoolController citizens = BuildCitizens(managers);
-        DayTimeController day = Set(Go("DayTime", managers, typeof(DayTimeController)).GetComponent<DayTimeController>(), "morning", 20f, "midday", 20f, "sunset", 20f, "night", 10f);
+        DayTimeController day = Set(Go("DayTime", managers, typeof(DayTimeController)).GetComponent<DayTimeController>(), "morning", 120f, "midday", 120f, "sunset", 120f, "night", 30f);
         CorpseCollector corpse = Go("CorpseCollector", null, typeof(PlayableDirector), typeof(CorpseCollector)).GetComponent<CorpseCollector>();
         Set(corpse, "timeline", Timeline(corpse.gameObject, 3, null, new[] { 2.5f }, i => corpse.OnTimelineSignal()));
         TutorialManagerChapter4Deluxe tutorial = BuildTutorial();
@@ -121,13 +130,26 @@ public static class Chapter4Scenes
             "citizenPoolController", citizens, "corpseCollector", corpse, "placesOutsideManager", placesOutside, "workTimePerDay", new[] { 3f });
     }
 
+    static void CityRoom(string name, Places place, Vector3 at, Vector3 size, Transform parent)
+    {
+        RoomController room = Room(name, place, at, parent);
+        room.GetComponent<BoxCollider>().size = size;
+        room.myCamera.SetActive(false);
+    }
+
+    // A standing body's collider, tagged as a click on it is taken.
+    static GameObject Body(GameObject go, string tag)
+    {
+        Clickable(go, tag, new Vector3(2, 4, 1)).GetComponent<BoxCollider>().center = Vector3.up * 2;
+        return go;
+    }
+
     // A founder: her model, whose clips the animator keeps, the signals over her head and the three care tasks.
     static PlayerController BuildFounder(string name, Vector3 at, string tag)
     {
-        GameObject founder = At(new GameObject(name, typeof(BoxCollider), typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(PlayerController),
+        GameObject founder = Body(At(new GameObject(name, typeof(NavMeshAgent), typeof(NavMeshObstacle), typeof(PlayerController),
             typeof(PlayerAgentMovement), typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Founder), typeof(InventoryController),
-            typeof(ActionHomelessController), typeof(ActionOrphansController), typeof(ActionSickController)), at);
-        founder.tag = tag;
+            typeof(ActionHomelessController), typeof(ActionOrphansController), typeof(ActionSickController)), at), tag);
         Blinking(Go("Model", founder.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController)));
         PlayerSignals(founder, new Sprite[0]);
         founder.GetComponent<InventoryController>().currentItems = new List<PlayerInventoryItems>();
@@ -197,10 +219,10 @@ public static class Chapter4Scenes
     static InsideActionPackage Schedule(DaySection section, params (PlaceInsideAction action, int priority)[] actions) =>
         new InsideActionPackage { daySection = section, schedule = actions.Select(a => new ActionSchedule { action = a.action, priority = a.priority }).ToArray() };
 
-    // A task's icon inside its shelter; a click on it sends the founder to the task.
+    // A task's icon inside its shelter, on a canvas in the world; a click on it sends the founder to the task.
     static IconBehaviour BuildIcon(PlaceInsideAction action, Vector3 at, PlacesInsideManager places)
     {
-        IconBehaviour icon = At(new GameObject("Icon_" + action, typeof(IconBehaviour)), at).GetComponent<IconBehaviour>();
+        IconBehaviour icon = At(UI("Icon_" + action, null, typeof(Canvas), typeof(IconBehaviour)), at).GetComponent<IconBehaviour>();
         InteractionInsideAction clicked = new InteractionInsideAction();
         clicked.AddListener(places.ExecuteAction);
         return Set(icon, "insideAction", action, "animate", Go("Bubble", icon.transform).transform, "animation", IconBehaviour.Animation.Jumping,
@@ -261,8 +283,7 @@ public static class Chapter4Scenes
 
     static GameObject BuildLord(string name, Vector3 at)
     {
-        GameObject lord = At(new GameObject(name, typeof(BoxCollider)), at);
-        lord.tag = "Lord";
+        GameObject lord = Body(At(new GameObject(name), at), "Lord");
         Go("Model", lord.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
         return lord;
     }
@@ -271,10 +292,16 @@ public static class Chapter4Scenes
     static AvatarManager BuildAvatars(PlayerController[] founders, GameplayManager gameplay, Transform parent)
     {
         Transform window = new GameObject("Avatars", typeof(RectTransform), typeof(Canvas)).transform;
-        AvatarsUIsSettings[] buttons = founders.Select(f => AvatarButton(f.name + "Button", window)).ToArray();
+        AvatarManager avatars = Go("AvatarManager", parent, typeof(AvatarManager)).GetComponent<AvatarManager>();
+        AvatarsUIsSettings[] buttons = founders.Select((f, i) =>
+        {
+            AvatarsUIsSettings button = AvatarButton(f.name + "Button", window);
+            button.gameObject.AddComponent<Button>().onClick.AddListener(() => avatars.SelectedAvatar(i));
+            return button;
+        }).ToArray();
         CurrentAvatarEvent changed = new CurrentAvatarEvent();
         changed.AddListener(gameplay.OnFounderChange);
-        return Set(Go("AvatarManager", parent, typeof(AvatarManager)).GetComponent<AvatarManager>(), "avatarsButtons", buttons,
+        return Set(avatars, "avatarsButtons", buttons,
             "avatarSelectedWindow", Go("Selected", window, typeof(RectTransform)).transform, "OnAvatarChange", changed, "OnAvatarPlayerInfoChange", new CurrentPlayerInfoEvent(),
             "avatars", founders, "avatarSpawnConfigs", new[] { new AvatarSpawnConfig { daysToAppear = 0, avatarId = 1 } },
             "spawnPoints", Founders.Select((p, i) => At(Go("Spawn" + i, parent), p).transform).ToArray(),
