@@ -84,9 +84,9 @@ public static class Chapter4Scenes
             CityRoom("Harbour" + i, Places.Harbour, new Vector3(120 - 40 * i, 0, 0), new Vector3(40, 20, 20), rooms.transform);
         foreach ((DoorType type, Vector3 _, Vector3 inside) in Shelters)
             CityRoom(type + "Room", Places.Hallway, inside + Vector3.left * 25, new Vector3(110, 20, 20), rooms.transform);
-        Floor("StreetFloor", null, new Vector3(-20, 1.5f, 0), new Vector3(360, 5, 0));
+        Floor("StreetFloor", null, new Vector3(-20, 2.5f, 0), new Vector3(360, 7, 0));
         foreach ((DoorType type, Vector3 _, Vector3 inside) in Shelters)
-            Floor(type + "Floor", null, inside + new Vector3(-25, 1.5f, 0), new Vector3(110, 5, 0));
+            Floor(type + "Floor", null, inside + new Vector3(-25, 2.5f, 0), new Vector3(110, 7, 0));
 
         UIManagerChapter4 ui = BuildHud();
         DestinationManager destinations = Go("DestinationManager", managers, typeof(DestinationManager)).GetComponent<DestinationManager>();

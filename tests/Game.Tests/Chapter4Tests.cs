@@ -56,6 +56,15 @@ static class City
         Assert.True(Until(() => Recruitable == 3));
     }
 
+    // A wait through a day's time, with nothing to do but watch, at a slower frame rate.
+    public static bool Later(Func<bool> condition)
+    {
+        Host.FrameSeconds = 0.5f;
+        bool met = Until(condition, 400);
+        Host.FrameSeconds = 0.05f;
+        return met;
+    }
+
     public static IconBehaviour Icon(PlaceInsideAction action) =>
         Get<IconBehaviour[]>(Object.FindObjectOfType<PlacesInsideManager>(), "actionIcons").First(i => i.name == "Icon_" + action);
 
@@ -67,18 +76,21 @@ static class City
     }
 
     /// <summary>
-    /// What the physics sends the rooms about the played founder: leaving the one she left, entering and staying in
-    /// the one she stands in.
+    /// What the physics sends the rooms about the founders in the street, the played one last: leaving the room one
+    /// left and entering the one she stands in, and staying there for the played one, the one who moves.
     /// </summary>
     public static void Settle()
     {
-        RoomController room = Object.FindObjectsOfType<RoomController>().First(r => Inside(r, Played.transform.position));
-        if (Played.currentRoom != room)
+        foreach (PlayerController founder in Avatars.avatars.Where(a => a.gameObject.activeInHierarchy).OrderBy(a => a == Played))
         {
-            if (Played.currentRoom) Touch(Played, Played.currentRoom, "OnTriggerExit");
-            Touch(Played, room);
+            RoomController room = Object.FindObjectsOfType<RoomController>().First(r => Inside(r, founder.transform.position));
+            if (founder.currentRoom != room)
+            {
+                if (founder.currentRoom) Touch(founder, founder.currentRoom, "OnTriggerExit");
+                Touch(founder, room);
+            }
+            if (founder == Played) Touch(founder, room, "OnTriggerStay");
         }
-        Touch(Played, room, "OnTriggerStay");
         Host.Step();
     }
 
@@ -86,20 +98,24 @@ static class City
     public static void Walk(Vector3 to)
     {
         Transform founder = Played.transform;
+        Vector3 leg;
         do
         {
-            Vector3 leg = new Vector3(founder.position.x + Mathf.Clamp(to.x - founder.position.x, -12, 12), to.y, to.z);
+            Camera camera = Camera.main;
+            float ahead = camera.orthographicSize * Screen.width / Screen.height - 1;
+            leg = new Vector3(founder.position.x + Mathf.Clamp(to.x - founder.position.x, -ahead, ahead),
+                Math.Max(to.y, camera.transform.position.y - camera.orthographicSize + 0.5f), to.z);
             Assert.True(Until(() => Input.enabled && !Input.cannotInteract && Played.GetComponent<PlayerAgentMovement>().canMove));
             Click(leg);
-            Assert.True(Until(() => Vector3.Distance(founder.position, leg) < 0.1f));
+            Assert.True(Until(() => Vector3.Distance(founder.position, leg) < 0.1f), $"{founder.position} {leg} cam {camera.transform.position} {camera.orthographicSize} {Input.cannotInteract} {Played.GetComponent<PlayerAgentMovement>().canMove}");
             Settle();
-        } while (Vector3.Distance(founder.position, to) >= 0.1f);
+        } while (leg.x != to.x);
     }
 
     // The founder walks up to someone, who shows her talk icon, and clicks it.
     public static void Talk(CitizenController citizen)
     {
-        Walk(new Vector3(citizen.transform.position.x + 4, citizen.transform.position.y, 0));
+        Walk(new Vector3(citizen.transform.position.x + 5, citizen.transform.position.y, 0));
         Touch(Founder, citizen);
         Click(citizen.CitizenBehaviour);
     }
@@ -196,5 +212,128 @@ public class Chapter4Tests : LogChecked
         Assert.True(Until(() => City.Recruitable == 3 && !Object.FindObjectOfType<TutorialManagerChapter4Deluxe>()));
         Assert.Equal(0, City.Day.CurrentDay);
         Assert.True(Until(() => City.Icon(PlaceInsideAction.FeedOrphan).gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void ADayRunsItsSectionsAndSavesTheNextUntilThePlagueEndsTheChapter()
+    {
+        City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife) = (2, 100));
+        Material night = Get<Material>(Object.FindObjectOfType<RoomManager>(), "nightMaterial");
+        Assert.Equal((2, 100 + 150), (City.Day.CurrentDay, City.Life));
+        Assert.InRange(Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand").eulerAngles.z, 80, 90);
+        Assert.True(City.Later(() => night.GetFloat("_Night_Switch") == 1));
+        Assert.True(Until(() => Object.FindObjectOfType<CorpseCollector>() != null));
+        Assert.True(Until(() => City.Day.CurrentDay == 0));
+        Assert.Equal((0, 250 - 100 - 3 * 10), (new SaveManager().Chapter4CurrentDay, new SaveManager().Chapter4CurrentLife));
+        Assert.True(Until(() => night.GetFloat("_Night_Switch") == 0 && City.Recruitable == 3));
+        Assert.True(City.Later(() => SceneManager.GetActiveScene().name == "GameOver"));
+    }
+
+    [Fact]
+    public void ContinueResumesTheSavedDayWhoseLordWinsTheChapterAndLeadsToChapterFive()
+    {
+        City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife) = (1, 800), "continue");
+        Assert.Equal((1, 800 + 150), (City.Day.CurrentDay, City.Life));
+        City.Walk(new Vector3(63, 0, 0));
+        Click(GameObject.Find("Lord1").transform);
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C4_2(Outro)"));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "Main"));
+        Program.Press("play");
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C5_1"));
+    }
+
+    [Fact]
+    public void ACareTaskIsReachedByItsCompassAndDoneOnceADay()
+    {
+        City.Tutored();
+        IconBehaviour feed = City.Icon(PlaceInsideAction.FeedOrphan);
+        Assert.True(Until(() => feed.gameObject.activeSelf));
+        City.Walk(new Vector3(-35, 0, 0));
+        City.Compass(Get<System.Collections.Generic.List<DestinationData>>(Object.FindObjectOfType<SmartCompassController>(), "DestinationData")
+            .First(d => d.Type == Destination.Type.Orphanage_Inside));
+        Assert.True(Until(() => Mathf.Abs(City.Played.transform.position.x + 20) < 0.5f), City.Played.transform.position.ToString());
+        City.Cross("OrphanageDoor");
+        int life = City.Life;
+        City.Care(PlaceInsideAction.FeedOrphan);
+        Assert.Equal(life + 30, City.Life);
+        Assert.Equal(50 - 2.5f, PlacesInsideManager.OrphanagePlace.Progress);
+        Host.StepSeconds(20);
+        Assert.False(feed.gameObject.activeSelf);
+        Assert.True(City.Later(() => City.Day.CurrentDay == 1 && feed.gameObject.activeSelf));
+    }
+
+    [Fact]
+    public void AFollowerIsTakenInOnlyAtHerOwnShelter()
+    {
+        City.Tutored();
+        CitizenController orphan = City.Recruit(CitizenType.Orphan);
+        City.Cross("RefugeDoor");
+        Assert.True(Until(() => Vector3.Distance(orphan.transform.position, City.Played.transform.position) <= 5));
+        Assert.True(City.Founder.HasFollower);
+        Assert.Single(Find<Room>("RefugeDoor").folk, e => e.entity.activeSelf);
+    }
+
+    [Fact]
+    public void AShelterLowOnSuppliesIsResuppliedFromTheSupplierTheCompassShows()
+    {
+        City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife, s.Chapter4CurrentOrphans) = (0, 500, new[] { 0, 1, 2 }));
+        SmartCompassController compass = Object.FindObjectOfType<SmartCompassController>();
+        bool Points(Destination.Type type) => Get<System.Collections.Generic.List<DestinationData>>(compass, "DestinationData").Any(d => d.Type == type);
+        for (int day = 0; day < 2; day++)
+        {
+            Assert.True(City.Later(() => City.Icon(PlaceInsideAction.FeedOrphan).gameObject.activeSelf));
+            if (City.Played.transform.position.y < 50) City.Cross("OrphanageDoor");
+            City.Care(PlaceInsideAction.FeedOrphan);
+        }
+        Assert.Equal(30, PlacesInsideManager.OrphanagePlace.Progress);
+        Assert.True(PlacesInsideManager.OrphanagePlace.FoodAlert && Points(Destination.Type.Supplier_Enter));
+
+        City.Cross("OrphanageExit");
+        City.Talk(Find<CitizenController>("Supplier"));
+        InventoryController inventory = City.Played.GetComponent<InventoryController>();
+        Assert.True(Until(() => inventory.IsCarrying));
+        Assert.Equal(new[] { PlayerInventoryItems.OrphanResupplies }, inventory.currentItems);
+        Assert.True(!Points(Destination.Type.Supplier_Enter) && Points(Destination.Type.Orphanage_Receiver));
+        City.Cross("OrphanageDoor");
+        City.Talk(Find<CitizenController>("OrphanageSuppliesReceiver"));
+        Assert.True(Until(() => !inventory.IsCarrying));
+        Assert.Equal(100, PlacesInsideManager.OrphanagePlace.Progress);
+        Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert || Points(Destination.Type.Orphanage_Receiver));
+    }
+
+    [Fact]
+    public void ALordPausesTheClockWhileVisitedAndRewardsTheCityOnceADay()
+    {
+        City.Tutored();
+        Transform hand = Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand");
+        City.Walk(new Vector3(58, 0, 0));
+        int life = City.Life;
+        Click(GameObject.Find("Lord0").transform);
+        float angle = hand.eulerAngles.z;
+        Assert.True(Until(() => !City.Played.GetComponent<PlayerAgentMovement>().canMove));
+        Assert.Equal(angle, hand.eulerAngles.z);
+        Assert.True(Until(() => City.Life == life + 50));
+        Host.Step();
+        Assert.NotEqual(angle, hand.eulerAngles.z);
+        Assert.Equal((false, true, false), (GameObject.Find("Background_FirstPart").GetComponent<AudioSource>().mute,
+            GameObject.Find("Background_SecondPart").GetComponent<AudioSource>().mute, GameObject.Find("Background_ThirdPart").GetComponent<AudioSource>().mute));
+        Click(GameObject.Find("Lord0").transform);
+        Host.StepSeconds(10);
+        Assert.Equal(life + 50, City.Life);
+    }
+
+    [Fact]
+    public void TheRecruitedFounderIsPlayedFromHerPortraitAndTheRoomsFollowHer()
+    {
+        City.Tutored();
+        PlayerController recruit = City.Avatars.avatars[1];
+        Click(GameObject.Find("Founder1Button").transform);
+        Assert.Equal(recruit, City.Played);
+        Assert.Equal((true, false), (recruit.GetComponent<Founder>().IsActive, City.Avatars.avatars[0].GetComponent<Founder>().IsActive));
+        City.Walk(new Vector3(-110, 0, 0));
+        RoomController room = Object.FindObjectsOfType<RoomController>().First(r => r.transform.parent.name == "Harbour6");
+        Assert.Equal(room, recruit.currentRoom);
+        Assert.Equal((-110f, 0f), (Camera.main.transform.position.x, Camera.main.transform.position.y));
+        Assert.True(room.night.transform.Find("Morning").gameObject.activeSelf);
     }
 }
