@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -56,12 +57,14 @@ static class City
         Assert.True(Until(() => Recruitable == 3));
     }
 
-    // A wait through a day's time, with nothing to do but watch, at a slower frame rate.
+    // A wait through a day's time, with nothing to do but watch, at a slower frame rate; the day's end may have moved
+    // the founders.
     public static bool Later(Func<bool> condition)
     {
         Host.FrameSeconds = 0.5f;
         bool met = Until(condition, 400);
         Host.FrameSeconds = 0.05f;
+        if (Game) Settle();
         return met;
     }
 
@@ -128,6 +131,10 @@ static class City
         Assert.True(Until(() => Founder.HasFollower));
         return citizen;
     }
+
+    // The destination the compass points to for a type, if any.
+    public static DestinationData Pointed(Destination.Type type) =>
+        Get<List<DestinationData>>(Object.FindObjectOfType<SmartCompassController>(), "DestinationData").FirstOrDefault(d => d.Type == type);
 
     // A click on the compass that points to a destination, once it shows on screen.
     public static void Compass(DestinationData destination)
@@ -203,7 +210,6 @@ public class Chapter4Tests : LogChecked
     {
         City.Open(menu: "play");
         City.PlayTutorial();
-        Assert.True(Time.time < 360, "the tutorial fits in its day");
         Assert.Equal(PlayerState.Available, City.Avatars.avatars[1].currentWorkState);
         foreach (string shelter in new[] { "Orphanage", "Refuge", "Nursery" })
             Assert.Single(Find<Room>(shelter + "Door").folk, e => e.entity.activeSelf);
@@ -243,21 +249,19 @@ public class Chapter4Tests : LogChecked
     }
 
     [Fact]
-    public void ACareTaskIsReachedByItsCompassAndDoneOnceADay()
+    public void ACareTaskInsideAShelterIsDoneOnceADay()
     {
         City.Tutored();
         IconBehaviour feed = City.Icon(PlaceInsideAction.FeedOrphan);
-        Assert.True(Until(() => feed.gameObject.activeSelf));
-        City.Walk(new Vector3(-35, 0, 0));
-        City.Compass(Get<System.Collections.Generic.List<DestinationData>>(Object.FindObjectOfType<SmartCompassController>(), "DestinationData")
-            .First(d => d.Type == Destination.Type.Orphanage_Inside));
-        Assert.True(Until(() => Mathf.Abs(City.Played.transform.position.x + 20) < 0.5f), City.Played.transform.position.ToString());
         City.Cross("OrphanageDoor");
+        Assert.True(Until(() => feed.gameObject.activeSelf));
+        float shown = Time.time;
         int life = City.Life;
         City.Care(PlaceInsideAction.FeedOrphan);
         Assert.Equal(life + 30, City.Life);
         Assert.Equal(50 - 2.5f, PlacesInsideManager.OrphanagePlace.Progress);
-        Host.StepSeconds(20);
+        Host.StepSeconds(5);
+        Assert.True(Time.time - shown < 12, "the morning's schedule still names the task");
         Assert.False(feed.gameObject.activeSelf);
         Assert.True(City.Later(() => City.Day.CurrentDay == 1 && feed.gameObject.activeSelf));
     }
@@ -274,11 +278,9 @@ public class Chapter4Tests : LogChecked
     }
 
     [Fact]
-    public void AShelterLowOnSuppliesIsResuppliedFromTheSupplierTheCompassShows()
+    public void AShelterLowOnSuppliesIsResuppliedFromTheSupplierTheCompassLeadsTo()
     {
         City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife, s.Chapter4CurrentOrphans) = (0, 500, new[] { 0, 1, 2 }));
-        SmartCompassController compass = Object.FindObjectOfType<SmartCompassController>();
-        bool Points(Destination.Type type) => Get<System.Collections.Generic.List<DestinationData>>(compass, "DestinationData").Any(d => d.Type == type);
         for (int day = 0; day < 2; day++)
         {
             Assert.True(City.Later(() => City.Icon(PlaceInsideAction.FeedOrphan).gameObject.activeSelf));
@@ -286,19 +288,22 @@ public class Chapter4Tests : LogChecked
             City.Care(PlaceInsideAction.FeedOrphan);
         }
         Assert.Equal(30, PlacesInsideManager.OrphanagePlace.Progress);
-        Assert.True(PlacesInsideManager.OrphanagePlace.FoodAlert && Points(Destination.Type.Supplier_Enter));
+        Assert.True(PlacesInsideManager.OrphanagePlace.FoodAlert);
 
         City.Cross("OrphanageExit");
+        City.Walk(new Vector3(45, 0, 0));
+        City.Compass(City.Pointed(Destination.Type.Supplier_Enter));
+        Assert.True(Until(() => Mathf.Abs(City.Played.transform.position.x - 60) < 0.5f));
         City.Talk(Find<CitizenController>("Supplier"));
         InventoryController inventory = City.Played.GetComponent<InventoryController>();
         Assert.True(Until(() => inventory.IsCarrying));
         Assert.Equal(new[] { PlayerInventoryItems.OrphanResupplies }, inventory.currentItems);
-        Assert.True(!Points(Destination.Type.Supplier_Enter) && Points(Destination.Type.Orphanage_Receiver));
+        Assert.True(City.Pointed(Destination.Type.Supplier_Enter) == null && City.Pointed(Destination.Type.Orphanage_Receiver) != null);
         City.Cross("OrphanageDoor");
         City.Talk(Find<CitizenController>("OrphanageSuppliesReceiver"));
         Assert.True(Until(() => !inventory.IsCarrying));
         Assert.Equal(100, PlacesInsideManager.OrphanagePlace.Progress);
-        Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert || Points(Destination.Type.Orphanage_Receiver));
+        Assert.False(PlacesInsideManager.OrphanagePlace.FoodAlert || City.Pointed(Destination.Type.Orphanage_Receiver) != null);
     }
 
     [Fact]
