@@ -36,6 +36,8 @@ public static class Chapter4Scenes
     };
 
     public static readonly Vector3 Supplier = new Vector3(60, 0, 0);
+    // Where the founders first stand: the one played in the street's middle, the one to recruit where the tutorial's
+    // camera shows her.
     public static readonly Vector3[] Founders = { Vector3.zero, new Vector3(-145, 0, 0) };
     static readonly CitizenType[] Layers = { CitizenType.Homeless, CitizenType.Orphan, CitizenType.Sick };
 
@@ -77,8 +79,8 @@ public static class Chapter4Scenes
             "uiCamera", Go("UICamera", managers, typeof(Camera)).GetComponent<Camera>());
         cameras.targetObject = Go("CameraTarget", managers).transform;
 
-        // The street's harbour rooms, numbered from its east end, and a room in each shelter; each room's camera is on
-        // only while the played founder stands in it. The floors are what a click walks on.
+        // The street's harbour rooms, numbered from its east end, and a room in each shelter; a room's camera is on while
+        // a founder stands in it. The floors are what a click walks on.
         RoomManager rooms = Set(Go("Rooms", null, typeof(RoomManager)).GetComponent<RoomManager>(), "nightMaterial", new Material { name = "Night" });
         for (int i = 0; i < 8; i++)
             CityRoom("Harbour" + i, Places.Harbour, new Vector3(120 - 40 * i, 0, 0), new Vector3(40, 20, 20), rooms.transform);

@@ -97,7 +97,8 @@ static class City
         Host.Step();
     }
 
-    // A walk by clicks on the floor, each as far ahead as the camera shows, the rooms told as she goes.
+    // A walk by clicks on the floor, each as far ahead as the camera shows and no lower than it shows, the rooms told as
+    // she goes.
     public static void Walk(Vector3 to)
     {
         Transform founder = Played.transform;
@@ -110,12 +111,12 @@ static class City
                 Math.Max(to.y, camera.transform.position.y - camera.orthographicSize + 0.5f), to.z);
             Assert.True(Until(() => Input.enabled && !Input.cannotInteract && Played.GetComponent<PlayerAgentMovement>().canMove));
             Click(leg);
-            Assert.True(Until(() => Vector3.Distance(founder.position, leg) < 0.1f), $"{founder.position} {leg} cam {camera.transform.position} {camera.orthographicSize} {Input.cannotInteract} {Played.GetComponent<PlayerAgentMovement>().canMove}");
+            Assert.True(Until(() => Vector3.Distance(founder.position, leg) < 0.1f));
             Settle();
         } while (leg.x != to.x);
     }
 
-    // The founder walks up to someone, who shows her talk icon, and clicks it.
+    // The founder walks up to someone, who shows her talk icon, and clicks it; she steps to her place to talk.
     public static void Talk(CitizenController citizen)
     {
         Walk(new Vector3(citizen.transform.position.x + 5, citizen.transform.position.y, 0));
@@ -189,6 +190,7 @@ static class City
             Assert.True(Until(() => Input.enabled && Recruitable == 1));
             Settle();
             Recruit(type);
+            // The homeless waits inside the refuge.
             if (Played.transform.position.y > 100) Cross(shelter + "Exit");
             Deliver(shelter + "Door");
             Cross(shelter + "Door");
