@@ -368,24 +368,29 @@ public class Convent_Manager : MonoBehaviour
 
     void EvaluationLose()
     {
-        // Reaching zero health only flags the game over and stops later results being counted.
+        // Reaching zero health ends the chapter at the GameOver scene; the day saved that morning is
+        // where it resumes.
         if(amountHealth <= 0)
         {
+            StartCoroutine(ChangeSceneTime("GameOver"));
             Debug.Log("Has perdido");
             isGameOver = true;
         }
     }
 
-    IEnumerator ChangeSceneTime()
+    IEnumerator ChangeSceneTime(string scene = "C3_3")
     {
         managersEffects.SetFade(true, transform, 10);
         yield return new WaitForSeconds(1);
-        GameObject savePanel = Resources.Load<GameObject>("Common/UI/CanvasSaving");
-        UIFactory.SetUI(savePanel, transform).SetLifeTime(3);
-        saveManager.SaveChapter3Process(4);
+        if(scene == "C3_3")
+        {
+            GameObject savePanel = Resources.Load<GameObject>("Common/UI/CanvasSaving");
+            UIFactory.SetUI(savePanel, transform).SetLifeTime(3);
+            saveManager.SaveChapter3Process(4);
+        }
         yield return new WaitForSeconds(3f);
 
-        SceneManager.LoadScene("C3_3");
+        SceneManager.LoadScene(scene);
     }
 
     /// <summary>

@@ -182,6 +182,10 @@ public class HorsePlayerController : MonoBehaviour
         if (obstaculesCount < obstaculesInGame.transform.childCount)
         {
             currentObstacule = obstaculesInGame.transform.GetChild(obstaculesCount).gameObject;
+            if (typeOfRunner == RunnerGameManager.TypeOfRunner.JeannetRunner)
+            {
+                currentNumberOfTaps = tapsAmounts[obstaculesID[obstaculesCount] - 1];
+            }
             // ID 3 here starts charging at 11 rather than 13 as in SetObstaculesID, and ID 4 has
             // no case, so the previous values stay.
             switch (obstaculesID[obstaculesCount])

@@ -76,15 +76,12 @@ public class Hud_View : MonoBehaviour
         // cap 10 gives max 12, and 10 shows at about 83%.
         spiritSlider.maxValue = maxSpirit + maxSpirit * 0.2f;
 
-        // A new target is dropped while the previous one-second tween still runs, so a quick
-        // second update leaves the slider at the older value.
-        if (!LeanTween.isTweening(spiritSlider.gameObject))
+        // A new target replaces the running tween, which goes on from the value shown.
+        LeanTween.cancel(spiritSlider.gameObject);
+        LeanTween.value(spiritSlider.gameObject, (float value) =>
         {
-            LeanTween.value(spiritSlider.gameObject, (float value) =>
-            {
-                spiritSlider.value = value;
-            }, spiritSlider.value, valueToSet, 1f);
-        }
+            spiritSlider.value = value;
+        }, spiritSlider.value, valueToSet, 1f);
 
         // Ratio is value over the real cap, so at or below 0 it shows badColor and at the cap
         // goodColor. A zero cap divides by zero.
@@ -179,13 +176,11 @@ public class Hud_View : MonoBehaviour
     {
         // Same 20% headroom as the spirit slider.
         healhtBar.maxValue = amountBar + amountBar * 0.2f;
-        if (!LeanTween.isTweening(healhtBar.gameObject))
+        LeanTween.cancel(healhtBar.gameObject);
+        LeanTween.value(healhtBar.gameObject, (float value) =>
         {
-            LeanTween.value(healhtBar.gameObject, (float value) =>
-            {
-                healhtBar.value = value;
-            }, healhtBar.value, amountHealth, 1f);
-        }
+            healhtBar.value = value;
+        }, healhtBar.value, amountHealth, 1f);
 
         // Above 80% of the cap is normal, above 40% is cool, and anything lower is heat. Each call
         // restarts the matching music track.
