@@ -8,6 +8,7 @@ using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -58,10 +59,10 @@ public static class Chapter3Scenes
         return slider;
     }
 
-    // The main camera with the UI camera under it, and the scene's music.
+    // The main camera, behind the scene, with the UI camera under it, and the scene's music.
     static Camera CameraAndMusic(params string[] tracks)
     {
-        GameObject camera = Go("Main Camera", null, typeof(Camera));
+        GameObject camera = At(Go("Main Camera", null, typeof(Camera)), new Vector3(0, 0, -10));
         camera.tag = "MainCamera";
         Music(4, tracks);
         return Add<Camera>("UI Camera", camera.transform);
@@ -100,12 +101,25 @@ public static class Chapter3Scenes
         HorsePlayerController player = Set(horse.AddComponent<HorsePlayerController>(), "jumpIndicators", Inactives("JumpIndicator", bars, 3).Select(i => i.AddComponent<Image>()).ToArray(),
             "jumpSlider", Bar("JumpSlider", bars, 250, 400), "correctSignals", Inactives("Signal", bars, 2), "jeanneDifferentFaces", Inactives("Face", bars, 2),
             "jeanneFace", Go("JeanneFace", bars));
-        // The runner's button counts a tap on each click.
+        // The runner's button counts a tap on each click; the horses' jump button charges while pressed and jumps when
+        // let go.
         if (runner)
         {
-            Button tap = Go("TapButton", bars, typeof(Image), typeof(Button)).GetComponent<Button>();
+            Button tap = UI<Button>("TapButton", bars, typeof(Image));
             tap.onClick.AddListener(player.OnUnpressjumpButton);
-            Set(player, "buttonImage", tap.image, "buttonSprites", Sprites("Button", "ButtonPressed"));
+            Sprite[] sprites = Sprites("Button", "ButtonPressed");
+            tap.image.sprite = sprites[0];
+            Set(player, "buttonImage", tap.image, "buttonSprites", sprites);
+        }
+        else
+        {
+            EventTrigger jump = UI<EventTrigger>("JumpButton", canvas, typeof(Image));
+            foreach ((EventTriggerType id, UnityAction action) in new (EventTriggerType, UnityAction)[] { (EventTriggerType.PointerDown, player.OnPressjumpButton), (EventTriggerType.PointerUp, player.OnUnpressjumpButton) })
+            {
+                EventTrigger.Entry entry = new EventTrigger.Entry { eventID = id };
+                entry.callback.AddListener(e => action());
+                jump.triggers.Add(entry);
+            }
         }
 
         HorseGroundManager grounds = Set(Add<HorseGroundManager>("Grounds", null), "groundPrefab", Resources.Load<GameObject>("Chapter3/Prefabs/Ground"), "distanceToInstantiate", 20f);
@@ -139,13 +153,14 @@ public static class Chapter3Scenes
 
     static CycleDay Part(int seconds, params Work_Convent[] works) => Set(new CycleDay(), "time", seconds, "works", works);
 
-    // Every morning asks for two pails of water, from day 3 also a wash and from day 5 a prayer; the other parts
-    // for one pail.
+    // Every morning asks for two pails of water, from day 3 also a wash and from day 5 a prayer, but the mornings of
+    // the tutorials (days 0, 3 and 5) ask only for the chore the tutorial leads to; the other parts ask for one pail.
     static Day ConventDay(int day)
     {
-        Work_Convent[] morning = new[] { Work(Works_Convent_Type.Collect, 4, 3, ItemsType.Water, ItemsType.Water) }
-            .Concat(day >= 3 ? new[] { Work(Works_Convent_Type.Wash, 3, 2, ItemsType.No_Need) } : new Work_Convent[0])
-            .Concat(day >= 5 ? new[] { Work(Works_Convent_Type.Pray, 3, 2, ItemsType.No_Need) } : new Work_Convent[0]).ToArray();
+        Work_Convent wash = Work(Works_Convent_Type.Wash, 3, 2, ItemsType.No_Need), pray = Work(Works_Convent_Type.Pray, 3, 2, ItemsType.No_Need);
+        Work_Convent[] morning = day == 0 ? new[] { Work(Works_Convent_Type.Collect, 4, 3, ItemsType.Water) } : day == 3 ? new[] { wash } : day == 5 ? new[] { pray }
+            : new[] { Work(Works_Convent_Type.Collect, 4, 3, ItemsType.Water, ItemsType.Water) }.Concat(day >= 3 ? new[] { wash } : new Work_Convent[0])
+                .Concat(day >= 5 ? new[] { pray } : new Work_Convent[0]).ToArray();
         Work_Convent pail = Work(Works_Convent_Type.Collect, 2, 2, ItemsType.Water);
         return Set(new Day(), "morning", Part(40, morning), "midday", Part(20, pail), "sunset", Part(20, pail), "night", Part(10, pail));
     }
@@ -157,13 +172,19 @@ public static class Chapter3Scenes
         return (CheckPointsConvent)checkPoint;
     }
 
-    // A chore's spot: its icon, the PopUp pressed to send Jeanne there, and the trigger she walks into.
-    static Works_Interactable WorkSpot(string name, Transform parent, Vector3 at, Works_Convent_Type type, ItemsType item, AnimationConvent animation, NunReciever nun = null)
+    // The convent's rooms in a row, each with its floor: the bedroom where Jeanne wakes, the hallway with the laundry,
+    // the corridor and the stairs to the patio's well, the passage to the kitchen's nun, and the chapel.
+    static readonly (string name, float x)[] Rooms = { ("Bedroom", 0), ("Hallway", 21), ("Corridor", 40), ("Stairs", 60), ("Patio", 80), ("Passage", 97), ("Kitchen", 120), ("Chapel", 140) };
+
+    // Where each door stands in its room; door i leads to door i ^ 1.
+    static readonly float[] DoorsAt = { 136, 26, 16, 36, 76, 64, 98, 116, 4, 20, 56, 44, 96, 83 };
+
+    // A chore's spot (clicked, and the trigger she walks into): its icon, and the PopUp over it, clicked to send Jeanne
+    // there.
+    static Works_Interactable WorkSpot(string name, Transform parent, float x, Works_Convent_Type type, ItemsType item, AnimationConvent animation, NunReciever nun = null)
     {
-        GameObject spot = Go(name, parent, typeof(BoxCollider), typeof(Works_Interactable));
-        spot.tag = "WorkConvent";
-        spot.transform.position = at;
-        Go("PopUp", Go("UI", spot.transform).transform, typeof(BoxCollider)).tag = "PopUp";
+        GameObject spot = Clickable(At(Go(name, parent, typeof(Works_Interactable)), new Vector3(x, 0, -3)), "WorkConvent", Vector3.one);
+        Clickable(At(Go("PopUp", Go("UI", spot.transform).transform), new Vector3(x, 2, -3)), "PopUp", Vector3.one);
         return Set(spot.GetComponent<Works_Interactable>(), "typeWork", type, "item", item, "animC", animation, "icon", Go("Icon", spot.transform), "nun", nun);
     }
 
@@ -206,32 +227,35 @@ public static class Chapter3Scenes
         return hud;
     }
 
-    // The convent: Jeanne, the HUD, the clock, the chores' spots (wash, chapel, well and the nun's basket in the
-    // kitchen), fourteen doors in pairs, the guide and compass of the tutorials, and its days.
+    // The convent: Jeanne, the HUD with its pause button, the clock, its rooms, the chores' spots (wash, chapel, well
+    // and the nun's basket in the kitchen), fourteen doors in pairs, the guide and compass of the tutorials, and its
+    // days; the room's camera follows Jeanne.
     static void BuildConvent()
     {
         Camera uiCamera = CameraAndMusic("Convent_Gameplay", "Convent_Gameplay_Cool", "Convent_Gameplay_Heat", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature");
+        uiCamera.transform.parent.gameObject.AddComponent<CinemachineBrain>();
+        Events();
         Transform spawn = Go("Spawn", null).transform;
         spawn.position = new Vector3(0, 0, -3);
         PlayerAgentMovement jeanne = BuildJeanne(spawn.position);
         Hud_View hud = BuildHud(out Works_Manager works);
         Set(Add<SpritePool>("SpritePool", null), "sprites", Sprites("No_Need", "Water"));
+        RoomManager rooms = Set(Add<RoomManager>("Rooms", null), "nightMaterial", new Material { name = "Night" });
+        foreach ((string name, float x) in Rooms) Floor("Floor", Go(name, rooms.transform).transform, new Vector3(x, 0, -3), new Vector3(12, 1, 0.1f));
 
-        GameObject nun = Go("Nun", null, typeof(Animator), typeof(NunReciever));
-        nun.transform.position = new Vector3(-6, 0, -3);
+        GameObject nun = At(Go("Nun", null, typeof(Animator), typeof(NunReciever)), new Vector3(117, 0, -3));
         Set(nun.GetComponent<NunReciever>(), "basket", Go("Basket", nun.transform));
         ManagerWorksLocations spots = Add<ManagerWorksLocations>("WorkSpots", null);
-        WorkSpot("Laundry", spots.transform, new Vector3(4, 0, -3), Works_Convent_Type.Wash, ItemsType.No_Need, AnimationConvent.Wash);
-        WorkSpot("Chapel", spots.transform, new Vector3(8, 0, -3), Works_Convent_Type.Pray, ItemsType.No_Need, AnimationConvent.Pray);
-        WorkSpot("Well", spots.transform, new Vector3(12, 0, -3), Works_Convent_Type.Collect, ItemsType.Water, AnimationConvent.Gather);
-        WorkSpot("NunBasket", spots.transform, nun.transform.position + Vector3.right, Works_Convent_Type.Collect, ItemsType.No_Need, AnimationConvent.Leave, nun.GetComponent<NunReciever>());
+        WorkSpot("Laundry", spots.transform, 23, Works_Convent_Type.Wash, ItemsType.No_Need, AnimationConvent.Wash);
+        WorkSpot("Chapel", spots.transform, 140, Works_Convent_Type.Pray, ItemsType.No_Need, AnimationConvent.Pray);
+        WorkSpot("Well", spots.transform, 80, Works_Convent_Type.Collect, ItemsType.Water, AnimationConvent.Gather);
+        WorkSpot("NunBasket", spots.transform, 118, Works_Convent_Type.Collect, ItemsType.No_Need, AnimationConvent.Leave, nun.GetComponent<NunReciever>());
 
         DoorManager doors = Add<DoorManager>("Doors", null);
         DoorBehaviour[] all = Enumerable.Range(0, 14).Select(i =>
         {
-            GameObject door = Go("Door" + i, doors.transform, typeof(BoxCollider), typeof(DoorBehaviour));
+            GameObject door = At(Go("Door" + i, doors.transform, typeof(BoxCollider), typeof(DoorBehaviour)), new Vector3(DoorsAt[i], 0, -3));
             door.tag = "Door";
-            door.transform.position = new Vector3(10 * i, 30, -3);
             return Set(door.GetComponent<DoorBehaviour>(), "spriteDoortransitions", new Sprite[0], "tweensDoor", new DoorBehaviour[0]);
         }).ToArray();
         for (int i = 0; i < all.Length; i++) all[i].doorToGo = all[i ^ 1].transform;
@@ -247,19 +271,21 @@ public static class Chapter3Scenes
         Clock clock = Set(Add<Clock>("Clock", hud.transform), "clockHand", Go("ClockHand", hud.transform));
         SetEffects effects = Set(Add<SetEffects>("Effects", managers), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
         MouseInputManager input = Set(Add<MouseInputManager>("Input", managers), "cursors", new[] { new Texture2D(), new Texture2D() },
-            "holdParticle", Go("HoldParticle", managers), "clickParticle", Go("ClickParticle", managers, typeof(Animator)));
-        RoomManager rooms = Set(Add<RoomManager>("Rooms", null), "nightMaterial", new Material { name = "Night" });
+            "holdParticle", Go("HoldParticle", managers), "clickParticle", Go("ClickParticle", managers, typeof(Animator)), "playerWorks", jeanne.GetComponent<Player_Works>());
         Convent_Tutorial tutorial = Set(Add<Convent_Tutorial>("Tutorial", managers), "posAI", Enumerable.Range(0, 15).Select(i => Go("GuidePoint" + i, managers).transform).ToArray(),
             "guide", guide.GetComponent<GuideAI>(), "doorManager", doors, "playerWorks", jeanne.GetComponent<Player_Works>(), "inventory", jeanne.GetComponent<InventoryConvent>(),
             "managerWorks", spots, "compassController", compass);
 
-        Set(Add<Convent_Manager>("ConventManager", managers), "playerMove", jeanne, "player_Works", jeanne.GetComponent<Player_Works>(),
+        CinemachineVirtualCamera roomCamera = Add<CinemachineVirtualCamera>("RoomCamera", null);
+        roomCamera.Follow = jeanne.transform;
+        Convent_Manager manager = Set(Add<Convent_Manager>("ConventManager", managers), "playerMove", jeanne, "player_Works", jeanne.GetComponent<Player_Works>(),
             "player_myCharacter", jeanne.GetComponentInChildren<MyCharacterController>(), "hud", hud, "clock", clock, "inventory", jeanne.GetComponent<InventoryConvent>(),
             "poolPos", hud.GetComponentInChildren<PoolPositions>(), "posSpawn", spawn, "managersEffects", effects, "UICamera", uiCamera,
             "conventTutorial", tutorial, "nun", nun.GetComponent<NunReciever>(), "inputManager", input, "doorManager", doors, "works_Manager", works, "roomManager", rooms,
             "worksLocationManager", spots, "changeDayCinematic", Resources.Load<GameObject>("Chapter3/Prefabs/ChangeDayCinematic"),
-            "roomVirtualCamera", Add<CinemachineVirtualCamera>("RoomCamera", null), "days", Enumerable.Range(0, ConventDays).Select(ConventDay).ToArray(),
+            "roomVirtualCamera", roomCamera, "days", Enumerable.Range(0, ConventDays).Select(ConventDay).ToArray(),
             "checkPoints", Enumerable.Range(0, ConventDays).Select(d => CheckPoint(5 * d + 4, 20)).ToArray(), "health", 20f, "spirituality", 40f);
+        UI<Button>("Pause", hud.transform, typeof(Image)).onClick.AddListener(manager.PauseButton);
     }
 
     // The dream: its two timelines stop at their prompts, whose buttons the player presses to go on.
@@ -275,7 +301,7 @@ public static class Chapter3Scenes
             for (int i = 0; i < 2; i++)
             {
                 int id = i;
-                Go("Action" + i, canvas.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.PressInteractionButton(id));
+                UI("Action" + i, canvas.transform, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(() => manager.PressInteractionButton(id));
             }
             return canvas;
         }

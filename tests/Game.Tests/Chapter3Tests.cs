@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -8,10 +10,10 @@ using Xunit;
 using static TestKit;
 using Object = UnityEngine.Object;
 
-public class Chapter3Tests
+public class Chapter3Tests : LogChecked
 {
     // Plays chapter 3's scenes as the start program registers them, and does what the engine does for them: the
-    // trigger messages of the colliders that meet, and the player's clicks and presses.
+    // trigger messages of the colliders that meet, and the player's clicks.
     static class Chapter3
     {
         public static void Load(string scene, params (string key, int value)[] saves)
@@ -24,101 +26,112 @@ public class Chapter3Tests
             Host.Step();
         }
 
-        public static bool Loads(string scene, float seconds = 15) => Host.StepUntil(() => SceneManager.GetActiveScene().name == scene, (int)(seconds * 60));
+        public static bool Loads(string scene, float seconds = 15) => Until(() => SceneManager.GetActiveScene().name == scene, seconds);
 
-        public static T Find<T>() where T : Object => Object.FindObjectOfType<T>();
+        public static T One<T>() where T : Object => Object.FindObjectOfType<T>();
 
         public static float Distance(Component a, Component b) => Vector2.Distance(a.transform.position, b.transform.position);
 
-        // The runner's horse and the obstacle it faces next.
-        public static HorsePlayerController Horse => Get<HorsePlayerController>(Find<RunnerGameManager>(), "player");
+        // The runner's horse, the obstacle it faces, and the force its obstacle asks for as the screen shows it.
+        public static HorsePlayerController Horse => Get<HorsePlayerController>(One<RunnerGameManager>(), "player");
 
-        public static Transform Obstacle(int i) => Find<HorseObstaculesManager>().transform.GetChild(i);
+        public static Transform Obstacle(int i) => One<HorseObstaculesManager>().transform.GetChild(i);
 
-        public static bool Ridden() => Host.StepUntil(() => Horse.gameObject.activeSelf && Find<HorseObstaculesManager>().transform.childCount > 0, 1200);
+        public static int Force => Array.FindIndex(Get<GameObject[]>(One<HorseUIManager>(), "forceIndicators"), i => i.activeSelf);
 
-        // Holds the jump button when the obstacle is near and lets it go at the given impulse.
-        public static void Jump(Transform obstacle, float impulse)
+        public static bool Ridden() => Until(() => Horse.gameObject.activeSelf && One<HorseObstaculesManager>().transform.childCount > 0, 20);
+
+        // Once the horse's jump bar shows the next obstacle near, and time slows, holds the jump button until the
+        // charge (100 a second, in slowed time up to 300) reaches the force's target (310, 345, 376) plus the miss.
+        public static void Jump(float miss = 0)
         {
-            HorsePlayerController horse = Horse;
-            Host.StepUntil(() => Distance(horse, obstacle) <= 6.5f);
-            horse.OnPressjumpButton();
-            Host.StepUntil(() => horse.impulse >= impulse);
-            horse.OnUnpressjumpButton();
+            Slider bar = Get<Slider>(Horse, "jumpSlider");
+            Assert.True(Until(() => bar.value <= 250, 10) && Until(() => bar.value > 250, 10));
+            float target = new[] { 310, 345, 376 }[Force] + miss, slow = Math.Min(target, 300) - 250;
+            Click(TestKit.Find<EventTrigger>("JumpButton"), slow / 100 / Time.timeScale + (target - 250 - slow) / 100);
         }
 
-        // Taps the runner's button in the obstacle's window; when the obstacle reaches the horse with its collider
-        // still on, they collide.
-        public static void RunPast(Transform obstacle, int taps)
+        // The obstacle reaches the horse, and their colliders meet.
+        public static void Meet(Transform obstacle)
         {
-            HorsePlayerController horse = Horse;
-            Host.StepUntil(() => Get<bool>(horse, "timeToPress"));
-            for (int i = 0; i < taps; i++)
-            {
-                Get<Image>(horse, "buttonImage").GetComponent<Button>().OnPointerClick(null);
-                Host.Step();
-            }
-            Host.StepUntil(() => Distance(horse, obstacle) <= 1);
-            if (horse.GetComponent<BoxCollider>().enabled) Send(horse, "OnTriggerEnter", obstacle.GetComponent<Collider>());
+            Assert.True(Until(() => Distance(Horse, obstacle) <= 1, 10));
+            if (obstacle.TryGetComponent(out Collider2D collider)) Send(Horse, "OnTriggerEnter2D", collider);
+            else Touch(Horse, obstacle);
         }
 
-        public static Convent_Manager Convent => Find<Convent_Manager>();
+        public static Convent_Manager Convent => One<Convent_Manager>();
 
         public static PlayerAgentMovement Jeanne => Get<PlayerAgentMovement>(Convent, "playerMove");
 
         public static Work_Info[] Cards => Get<Works_Manager>(Convent, "works_Manager").GetComponentsInChildren<Work_Info>(true);
 
-        // Presses a chore's pop-up, lets Jeanne walk there and waits for the chore's animation to end.
-        public static void Chore(string spot)
+        public static float Amount(string bar) => Get<float>(Convent, "amount" + bar);
+
+        // Clicks what sends Jeanne to the target and lets her walk until their triggers meet.
+        static void WalkTo(Component clicked, Component target)
         {
-            Works_Interactable work = GameObject.Find(spot).GetComponent<Works_Interactable>();
-            PlayerAgentMovement jeanne = Jeanne;
-            Get<MouseInputManager>(Convent, "inputManager").PressingElement(work.transform.Find("UI/PopUp"));
-            Assert.True(Host.StepUntil(() => Distance(jeanne, work) < 0.1f, 1200));
-            Send(work, "OnTriggerEnter", jeanne.GetComponent<Collider>());
-            Assert.True(Host.StepUntil(() => jeanne.GetComponent<Player_Works>().CurrentWork == null, 300));
-            Send(work, "OnTriggerExit", jeanne.GetComponent<Collider>());
+            Click(clicked);
+            Assert.True(Until(() => Distance(Jeanne, target) < 1, 20));
+            Touch(Jeanne, target);
         }
 
-        // Clicks an open door, which Jeanne reaches, and waits until she is through.
-        public static void Cross(int id)
+        // Clicks a chore's pop-up, lets Jeanne walk there and waits for the chore's animation to end.
+        public static void Chore(string spot)
         {
-            DoorManager doors = Get<DoorManager>(Convent, "doorManager");
-            DoorBehaviour door = doors.GetCustomDoor(id);
-            Assert.False(Get<bool>(door, "cannotEnter"));
-            bool crossed = false;
-            doors.CrossDoor += d => crossed = true;
-            Jeanne.WarpNewPosition(door.transform.position);
-            Jeanne.MoveTowards(door.transform, door);
-            Send(Jeanne, "OnTriggerEnter", door.GetComponent<Collider>());
-            Send(door, "OnTriggerEnter", Jeanne.GetComponent<Collider>());
-            Assert.True(Host.StepUntil(() => crossed, 600));
-            Send(door, "OnTriggerExit", Jeanne.GetComponent<Collider>());
-            Host.StepUntil(() => Jeanne.canMove, 300);
+            Works_Interactable work = TestKit.Find<Works_Interactable>(spot);
+            WalkTo(work.transform.Find("UI/PopUp"), work);
+            Assert.True(Until(() => Jeanne.GetComponent<Player_Works>().CurrentWork == null, 5));
+            Touch(Jeanne, work, "OnTriggerExit");
+        }
+
+        // Clicks doors, which Jeanne reaches and crosses one after another.
+        public static void Cross(params int[] ids)
+        {
+            foreach (int id in ids)
+            {
+                DoorBehaviour door = Get<DoorManager>(Convent, "doorManager").GetCustomDoor(id);
+                WalkTo(door, door);
+                Assert.True(Until(() => Distance(Jeanne, door.doorToGo) < 0.1f, 10));
+                Touch(Jeanne, door, "OnTriggerExit");
+                Assert.True(Until(() => Jeanne.canMove, 5));
+            }
+        }
+
+        // The day's first part, once the wake-up has given the input back and Jeanne stands where the day starts.
+        public static void Morning()
+        {
+            Assert.True(Until(() => Cards.Any(c => c.InUse), 15));
+            Host.StepSeconds(5.2f);
         }
     }
 
     [Fact]
-    public void Chapter1HorseJumpIsGradedAgainstEachObstacleAndWinningReturnsToTheHouse()
+    public void Chapter1HorseJumpIsGradedAgainstEachObstacleAndAMistimedOneFalls()
     {
         Level1Manager.playerLevel = 2;
         Level1Manager.playerProcess = 2;
         Chapter3.Load("Horse");
         Assert.True(Chapter3.Ridden());
         HorsePlayerController horse = Chapter3.Horse;
-        // Level 2 starts with an obstacle of type 1: its own bar (target 310) shows, not the next one's.
-        GameObject[] bars = Get<Image[]>(horse, "jumpIndicators").Select(i => i.gameObject).ToArray();
-        Assert.Equal(new[] { true, false, false }, bars.Select(b => b.activeSelf));
+        GameObject[] signals = Get<GameObject[]>(horse, "correctSignals");
+        // Level 2 starts with an obstacle of type 1: its own bar shows, not the next one's.
+        Assert.Equal(new[] { true, false, false }, Get<Image[]>(horse, "jumpIndicators").Select(i => i.gameObject.activeSelf));
 
-        Chapter3.Jump(Chapter3.Obstacle(0), 305);
-        Assert.True(horse.GetComponentInChildren<Animator>().GetBool("Jump"));
-        GameObject good = Get<GameObject[]>(horse, "correctSignals")[1];
-        Assert.True(Host.StepUntil(() => good.activeSelf, 300));
+        // Each jump charged to its obstacle's force shows the good signal; the third is let go far too soon, and the
+        // horse falls on its obstacle.
+        for (int i = 0; i < 4; i++)
+        {
+            Chapter3.Jump(i == 2 ? -100 : 0);
+            Assert.True(horse.GetComponentInChildren<Animator>().GetBool("Jump"));
+            if (i == 2) Chapter3.Meet(Chapter3.Obstacle(i));
+            Assert.True(Until(() => signals[i == 2 ? 0 : 1].activeSelf, 5));
+        }
 
-        // The other obstacles are passed too; the score's exit goes back to the house through chapter 1's loading,
+        // The fall costs a hundred of the score; the score's exit goes back to the house through chapter 1's loading,
         // which saves the level with the minigame that follows the horse.
-        Assert.True(Host.StepUntil(() => Chapter3.Find<UIScore>() != null, 60 * 40));
-        Chapter3.Find<UIScore>().GetButtons(false).onClick.Invoke();
+        Assert.True(Until(() => Chapter3.One<UIScore>() != null, 40));
+        Assert.Equal("500", TestKit.Find<Text>("Score").text);
+        Click(Chapter3.One<UIScore>().GetButtons(false));
         Assert.True(Chapter3.Loads("Stealth"));
         Host.Step();
         Assert.Equal((2, 2), (PlayerPrefs.GetInt("LevelCap1"), PlayerPrefs.GetInt("ProcessCap1")));
@@ -129,17 +142,16 @@ public class Chapter3Tests
     {
         Chapter3.Load("HorseGameplay");
         Assert.True(Chapter3.Ridden());
-        RunnerGameManager first = Chapter3.Find<RunnerGameManager>();
+        RunnerGameManager first = Chapter3.One<RunnerGameManager>();
         // The horse runs into the first obstacle without jumping.
-        Host.StepUntil(() => Chapter3.Distance(Chapter3.Horse, Chapter3.Obstacle(0)) <= 1);
-        Send(Chapter3.Horse, "OnTriggerEnter2D", Chapter3.Obstacle(0).GetComponent<Collider2D>());
-        Assert.True(Host.StepUntil(() => Chapter3.Find<RunnerGameManager>() != first, 600));
+        Chapter3.Meet(Chapter3.Obstacle(0));
+        Assert.True(Until(() => Chapter3.One<RunnerGameManager>() != first, 10));
 
         Assert.True(Chapter3.Ridden());
-        int obstacles = Chapter3.Find<HorseObstaculesManager>().transform.childCount;
+        int obstacles = Chapter3.One<HorseObstaculesManager>().transform.childCount;
         for (int i = 0; i < obstacles; i++)
         {
-            Chapter3.Jump(Chapter3.Obstacle(i), 320);
+            Chapter3.Jump();
             Assert.True(Chapter3.Horse.GetComponent<Rigidbody2D>().velocity.y > 0);
         }
         Assert.True(Chapter3.Loads("RunnerGameplay", 30));
@@ -147,149 +159,188 @@ public class Chapter3Tests
     }
 
     [Fact]
-    public void RunnerDodgesOnlyWhenTappedEnoughInTheWindowAndAHitRestartsIt()
+    public void RunnerDodgesEachObstacleOnItsOwnTapsBetweenItsCinematicsAndItsEndSavesTheConventStage()
     {
         Chapter3.Load("RunnerGameplay");
-        Assert.True(Chapter3.Ridden());
-        RunnerGameManager first = Chapter3.Find<RunnerGameManager>();
-        // The first obstacle asks for three taps: the third one makes the horse dodge.
-        Chapter3.RunPast(Chapter3.Obstacle(0), 3);
-        Assert.False(Chapter3.Horse.GetComponent<BoxCollider>().enabled);
-        Assert.True(Chapter3.Horse.GetComponentInChildren<Animator>().GetBool("Dodge"));
-        Assert.Same(first, Chapter3.Find<RunnerGameManager>());
-
-        Chapter3.RunPast(Chapter3.Obstacle(1), 2);
-        Assert.True(Host.StepUntil(() => Chapter3.Find<RunnerGameManager>() != first, 600));
-    }
-
-    [Fact]
-    public void RunnerCinematicsLeadInAndOutAndItsEndSavesTheConventStage()
-    {
-        Chapter3.Load("RunnerGameplay");
-        RunnerTimelineManager timelines = Chapter3.Find<RunnerTimelineManager>();
-        PlayableDirector intro = Get<PlayableDirector>(timelines, "timelineIntroDirector");
-        Assert.True(Host.StepUntil(() => intro.state == PlayState.Playing, 300));
+        PlayableDirector intro = Get<PlayableDirector>(Chapter3.One<RunnerTimelineManager>(), "timelineIntroDirector");
+        Assert.True(Until(() => intro.state == PlayState.Playing, 5));
         Assert.False(Chapter3.Horse.gameObject.activeSelf);
         Assert.True(Chapter3.Ridden());
         Assert.False(intro.gameObject.activeSelf);
 
-        int obstacles = Chapter3.Find<HorseObstaculesManager>().transform.childCount;
-        for (int i = 0; i < obstacles; i++) Chapter3.RunPast(Chapter3.Obstacle(i), 5);
-        PlayableDirector final = Get<PlayableDirector>(timelines, "timelineFinalDirector");
-        Assert.True(Host.StepUntil(() => final.state == PlayState.Playing, 600));
-        Assert.False(Chapter3.Horse.gameObject.activeSelf);
+        // Each obstacle asks for the taps registered for its force (3, 4, 5), tapped while the button shakes: one
+        // fewer leaves the horse in its way, the last one makes it dodge.
+        HorsePlayerController horse = Chapter3.Horse;
+        Button tap = TestKit.Find<Button>("TapButton");
+        int obstacles = Chapter3.One<HorseObstaculesManager>().transform.childCount;
+        for (int i = 0; i < obstacles; i++)
+        {
+            Assert.True(Until(() => !horse.GetComponentInChildren<Animator>().GetBool("Dodge") && tap.image.sprite.name == "ButtonPressed", 10));
+            for (int taps = 3 + Chapter3.Force; taps > 1; taps--) Click(tap);
+            Assert.True(horse.GetComponent<Collider>().enabled);
+            Click(tap);
+            Assert.False(horse.GetComponent<Collider>().enabled);
+            Assert.True(horse.GetComponentInChildren<Animator>().GetBool("Dodge"));
+        }
+        PlayableDirector final = Get<PlayableDirector>(Chapter3.One<RunnerTimelineManager>(), "timelineFinalDirector");
+        Assert.True(Until(() => final.state == PlayState.Playing, 10));
+        Assert.False(horse.gameObject.activeSelf);
         Assert.True(Chapter3.Loads("C3_2", 30));
         Assert.Equal(3, PlayerPrefs.GetInt("Chapter3Process"));
         Assert.True(Chapter3.Loads("Convent"));
     }
 
     [Fact]
+    public void RunnerHitByAnObstacleTappedTooLittleRestarts()
+    {
+        Chapter3.Load("RunnerGameplay");
+        Assert.True(Chapter3.Ridden());
+        RunnerGameManager first = Chapter3.One<RunnerGameManager>();
+        Button tap = TestKit.Find<Button>("TapButton");
+        Assert.True(Until(() => tap.image.sprite.name == "ButtonPressed", 10));
+        Click(tap);
+        Click(tap);
+        Host.StepSeconds(1);
+        Assert.True(Chapter3.Horse.GetComponent<Collider>().enabled);
+        Chapter3.Meet(Chapter3.Obstacle(0));
+        Assert.True(Until(() => Chapter3.One<RunnerGameManager>() != first, 10));
+    }
+
+    [Fact]
     public void ConventChoresAreJudgedOnTheCardsIntoSpiritualityAndHealth()
     {
         Chapter3.Load("Convent", ("Chapter3Day", 6));
-        Assert.True(Host.StepUntil(() => Chapter3.Cards.Any(c => c.InUse), 60 * 15));
+        Chapter3.Morning();
         Assert.Equal(6, PlayerPrefs.GetInt("Chapter3Day"));
-        // Five seconds into the morning Jeanne is put back where the day starts.
-        Vector3 spawn = Chapter3.Jeanne.transform.position;
-        Get<MouseInputManager>(Chapter3.Convent, "inputManager").PressingElement(GameObject.Find("Well").transform.Find("UI/PopUp"));
-        Host.StepSeconds(5.2f);
-        Assert.Equal(spawn, Chapter3.Jeanne.transform.position);
-
-        // The cards ask for two pails, a wash and a prayer; after the wash and the prayer one pail is brought to
-        // the nun.
+        // The cards ask for two pails, a wash and a prayer; the wash is in the hallway, the chapel beyond it.
         Assert.Equal(3, Chapter3.Cards.Count(c => c.InUse));
-        foreach (string spot in new[] { "Laundry", "Chapel", "Well", "NunBasket" }) Chapter3.Chore(spot);
+        Chapter3.Cross(8);
+        Chapter3.Chore("Laundry");
+        Chapter3.Cross(1);
+        Chapter3.Chore("Chapel");
         Assert.Equal(new[] { false, true, true }, Chapter3.Cards.Take(3).Select(c => c.isDone));
         // With the pails' card not done, the morning keeps its time: nothing is judged yet.
         Host.StepSeconds(3);
-        Assert.Equal(34f, Get<float>(Chapter3.Convent, "amountSpirituality"));
+        Assert.Equal(34f, Chapter3.Amount("Spirituality"));
 
-        // At the end of the morning the pails' card costs twice its health; the wash and the prayer give their
-        // spirituality, which reaches the convent's target: the stage is saved and the next scene follows.
-        Assert.True(Host.StepUntil(() => PlayerPrefs.GetInt("Chapter3Process") == 4, 60 * 40));
-        Assert.Equal(14f, Get<float>(Chapter3.Convent, "amountHealth"));
-        Assert.Equal(40f, Get<float>(Chapter3.Convent, "amountSpirituality"));
+        // At the end of the morning the cards are judged half a second apart: the pails' card costs twice its health,
+        // the wash and the prayer give their spirituality, which reaches the convent's target and the bar shows it. The
+        // stage is saved and the next scene follows.
+        Assert.True(Until(() => Chapter3.Amount("Spirituality") == 40f, 40));
+        Assert.Equal(14f, Chapter3.Amount("Health"));
+        Host.StepSeconds(1.2f);
+        Assert.Equal(40f, Get<Slider>(Chapter3.One<Hud_View>(), "spiritSlider").value);
         Assert.True(Chapter3.Loads("C3_3"));
+        Assert.Equal(4, PlayerPrefs.GetInt("Chapter3Process"));
     }
 
     [Fact]
     public void AReusedCardAsksOnlyForItsOwnItemsAndFinishingEveryCardEndsThePart()
     {
         Chapter3.Load("Convent", ("Chapter3Day", 1));
-        // The morning's card of two pails is left undone and judged at the morning's end.
-        Assert.True(Host.StepUntil(() => Get<DayTimes>(Chapter3.Convent, "timeDay") == DayTimes.Sunset, 60 * 60));
-        Assert.Equal(14f, Get<float>(Chapter3.Convent, "amountHealth"));
+        // The morning's card of two pails is left undone while Jeanne goes to the patio; it is judged at the
+        // morning's end.
+        Chapter3.Morning();
+        Chapter3.Cross(8, 2, 11, 5);
+        Assert.True(Until(() => Get<DayTimes>(Chapter3.Convent, "timeDay") == DayTimes.Sunset, 60));
+        Assert.Equal(14f, Chapter3.Amount("Health"));
 
         // The midday's card of one pail takes the first card again.
-        Host.StepSeconds(5);
+        Assert.True(Until(() => Chapter3.Cards[0].InUse, 5));
         Chapter3.Chore("Well");
+        Chapter3.Cross(13, 6);
         Chapter3.Chore("NunBasket");
         Assert.True(Chapter3.Cards[0].isDone);
         // Every card is done: the clock runs out at once, long before the midday's 20 seconds.
-        Assert.True(Host.StepUntil(() => Get<float>(Chapter3.Convent, "amountSpirituality") == 11f, 60 * 4));
+        Assert.True(Until(() => Chapter3.Amount("Spirituality") == 11f, 1.5f));
+    }
+
+    [Fact]
+    public void HealthAtZeroEndsAtGameOverAndContinueResumesTheSavedDay()
+    {
+        Chapter3.Load("Convent", ("ChapterProcess", 3), ("Chapter3Process", 3), ("Chapter3Day", 4));
+        // Nothing is done: the morning's pails and wash cost 6 and 4 health, judged half a second apart, and the bar
+        // shows the last; midday, sunset and night cost 4 each.
+        Assert.True(Until(() => Chapter3.Amount("Health") == 10f, 60));
+        Host.StepSeconds(1.2f);
+        Assert.Equal(10f, Get<Slider>(Chapter3.One<Hud_View>(), "healhtBar").value);
+        Assert.True(Chapter3.Loads("GameOver", 90));
+        Assert.True(Chapter3.Loads("Main"));
+        Host.Step();
+        Program.Press("continue");
+        Assert.True(Chapter3.Loads("Convent"));
+        Host.Step();
+        Assert.Equal((4, 24f, 20f), (Get<int>(Chapter3.Convent, "actualDay"), Chapter3.Amount("Spirituality"), Chapter3.Amount("Health")));
+    }
+
+    [Fact]
+    public void ConventPauseHoldsTheDayUntilResumedAndLeavesForTheMenu()
+    {
+        Chapter3.Load("Convent", ("Chapter3Day", 1));
+        Chapter3.Morning();
+        Button pause = TestKit.Find<Button>("Pause");
+        Click(pause);
+        Assert.Equal(0, Time.timeScale);
+        Click(Chapter3.One<PauseScreen>().GetPauseButtons(false));
+        Assert.Equal(1, Time.timeScale);
+        Click(pause);
+        Click(Chapter3.One<PauseScreen>().GetPauseButtons(true));
+        Assert.True(Chapter3.Loads("Main"));
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
     public void ConventTutorialLeadsTheFirstDayThroughItsDoorsToThePailAndTheNun()
     {
         Chapter3.Load("Convent");
-        Hud_View hud = Chapter3.Find<Hud_View>();
-        Canvas frame = Get<Canvas>(hud, "tutorialCanvas");
-        Assert.True(Host.StepUntil(() => frame.enabled, 60 * 15));
+        Chapter3.Morning();
+        Canvas frame = Get<Canvas>(Chapter3.One<Hud_View>(), "tutorialCanvas");
+        Assert.True(frame.enabled);
         DoorManager doors = Get<DoorManager>(Chapter3.Convent, "doorManager");
         Assert.Equal(new[] { 8 }, Enumerable.Range(0, 14).Where(i => !Get<bool>(doors.GetCustomDoor(i), "cannotEnter")));
 
-        foreach (int door in new[] { 8, 2, 11, 5 }) Chapter3.Cross(door);
+        Chapter3.Cross(8, 2, 11, 5);
         Chapter3.Chore("Well");
-        foreach (int door in new[] { 13, 6 }) Chapter3.Cross(door);
+        Chapter3.Cross(13, 6);
         Chapter3.Chore("NunBasket");
 
-        // The tutorial ends: its frame goes, the day's clock starts and soon judges the morning's card.
+        // The tutorial ends: its frame goes, the day's clock starts and soon judges the morning's one card, the pail
+        // the tutorial led to, which costs no health.
         Assert.False(frame.enabled);
-        Assert.True(Host.StepUntil(() => Get<float>(Chapter3.Convent, "amountHealth") < 20, 60 * 4));
+        Assert.True(Until(() => Chapter3.Amount("Spirituality") == 8f, 4));
+        Assert.Equal(20f, Chapter3.Amount("Health"));
     }
 
     [Fact]
     public void DreamPromptsHoldItsTimelinesUntilPressedAndItsEndSavesTheNextChapter()
     {
         Chapter3.Load("Yomotsu", ("ChapterProcess", 3));
-        CisterDreamManager dream = Chapter3.Find<CisterDreamManager>();
+        CisterDreamManager dream = Chapter3.One<CisterDreamManager>();
         PlayableDirector intro = Get<PlayableDirector>(dream, "timelineIntroDirector");
         PlayableDirector rescue = Get<PlayableDirector>(dream, "timelineFinalDirector");
-        DreamUIManager ui = Chapter3.Find<DreamUIManager>();
+        DreamUIManager ui = Chapter3.One<DreamUIManager>();
         Button[] first = Get<Canvas>(ui, "firstActionsCanvas").GetComponentsInChildren<Button>();
         Button[] second = Get<Canvas>(ui, "SecondActionsCanvas").GetComponentsInChildren<Button>();
 
         foreach (Button button in first)
         {
-            Assert.True(Host.StepUntil(() => button.image.enabled, 600));
+            Assert.True(Until(() => button.image.enabled, 10));
             Assert.Equal(1, first.Count(b => b.image.enabled));
             Host.StepSeconds(1);
             Assert.Equal(PlayState.Paused, intro.state);
-            button.OnPointerClick(null);
+            Click(button);
         }
         // The rescue follows with its buttons hidden until their prompts.
-        Assert.True(Host.StepUntil(() => rescue.state == PlayState.Playing, 600));
+        Assert.True(Until(() => rescue.state == PlayState.Playing, 10));
         Assert.All(second, b => Assert.False(b.image.enabled));
         foreach (Button button in second)
         {
-            Assert.True(Host.StepUntil(() => button.image.enabled, 600));
+            Assert.True(Until(() => button.image.enabled, 10));
             Assert.Equal(PlayState.Paused, rescue.state);
-            button.OnPointerClick(null);
+            Click(button);
         }
         Assert.True(Chapter3.Loads("C3_4"));
         Assert.Equal(5, PlayerPrefs.GetInt("Chapter3Process"));
         Assert.Equal(4, PlayerPrefs.GetInt("ChapterProcess"));
-    }
-
-    [Fact]
-    public void ContinueResumesChapter3AtTheSavedStageAndConventDay()
-    {
-        Chapter3.Load("Main", ("ChapterProcess", 3), ("Chapter3Process", 3), ("Chapter3Day", 2));
-        Program.Press("continue");
-        Assert.True(Chapter3.Loads("Convent"));
-        Host.Step();
-        Assert.Equal(2, Get<int>(Chapter3.Convent, "actualDay"));
-        Assert.Equal(14f, Get<float>(Chapter3.Convent, "amountSpirituality"));
     }
 }

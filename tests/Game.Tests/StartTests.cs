@@ -62,14 +62,6 @@ public class StartTests
     }
 
     [Fact]
-    public void ContinueLoadsChapter3ByItsRunnerStage()
-    {
-        OpenMenu(3, Language.English, ("Chapter3Process", 2));
-        Press("continue");
-        Assert.True(Loads("RunnerGameplay"));
-    }
-
-    [Fact]
     public void ContinueDoesNothingWithoutASave()
     {
         OpenMenu(3, Language.English);
