@@ -274,10 +274,12 @@ public class Chapter3Tests : LogChecked
     }
 
     [Fact]
-    public void ConventPauseHoldsTheDayUntilResumedAndLeavesForTheMenu()
+    public void ConventFloorWalksJeanneAndPauseHoldsTheDayUntilResumedAndLeavesForTheMenu()
     {
         Chapter3.Load("Convent", ("Chapter3Day", 1));
         Chapter3.Morning();
+        Click(new Vector3(-4, 0, -3));
+        Assert.True(Until(() => Chapter3.Jeanne.transform.position.x < -3.5f, 5));
         Button pause = TestKit.Find<Button>("Pause");
         Click(pause);
         Assert.Equal(0, Time.timeScale);
