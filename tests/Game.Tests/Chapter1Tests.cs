@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -8,21 +10,23 @@ using Xunit;
 using static TestKit;
 using Object = UnityEngine.Object;
 
-// Opens chapter 1's scenes as the start program registers them, and sends what the engine's physics and
-// animation events would send, which the stand-in does not simulate.
+// Opens chapter 1's scenes as the start program registers them, walks and clicks as a player does, and sends what the
+// engine's physics and animation events would send, which the stand-in does not simulate.
 static class Ch1
 {
-    // A fresh run: own PlayerPrefs file, the program's scenes (chapter 1's among them), and the chapter's statics at the given level and process.
-    public static void Reset(int level, int process)
+    // A fresh run: own PlayerPrefs file, the program's scenes (chapter 1's among them), and the chapter's statics at the
+    // given level and process, Jeanne's fall behind her or not.
+    public static void Reset(int level, int process, bool tutorials = false, bool fallen = false)
     {
         Fresh();
         Program.Register();
         Level1Manager.playerLevel = level;
         Level1Manager.playerProcess = process;
-        typeof(PlayerAgentMovement).GetField("passedAway", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        typeof(PlayerAgentMovement).GetField("passedAway", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, fallen);
         typeof(PlayerStealthKeys).GetField("keysCollected", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new int[11]);
         Constants.IsAudioActive = Constants.IsMusicActive = true;
-        Constants.IsTutorialsActive = false;
+        Constants.IsTutorialsActive = tutorials;
+        touching.Clear();
     }
 
     public static void Load(string scene)
@@ -34,15 +38,16 @@ static class Ch1
     public static bool Loads(string scene) => Host.StepUntil(() => SceneManager.GetActiveScene().name == scene, 60 * 40);
 
     // The house once its intro has ended and its doors are set.
-    public static void House(int level, int process)
+    public static void House(int level, int process, bool fallen = false)
     {
-        Reset(level, process);
+        Reset(level, process, fallen: fallen);
         Load("Stealth");
         Play();
     }
 
     public static void Play()
     {
+        Host.Step();
         Assert.True(Host.StepUntil(() => GameObject.Find("Pause") != null, 60 * 40));
         Host.StepSeconds(1.5f);
     }
@@ -51,82 +56,176 @@ static class Ch1
 
     public static T Named<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
-    public static void Click(Transform button) => button.GetComponent<Button>().OnPointerClick(null);
+    public static PlayerAgentMovement Jeanne => Find<PlayerAgentMovement>();
+
+    // A click on something in the house; while it is off screen Jeanne first walks up to it.
+    public static void Click(Component target)
+    {
+        for (Vector3 at = target.transform.position, from; Math.Abs(Camera.main.WorldToViewportPoint(at).x - 0.5f) > 0.45f;)
+            Walk(Floor(new Vector3((from = Jeanne.transform.position).x + Math.Sign(at.x - from.x) * Math.Min(Math.Abs(at.x - from.x) - 4, 7), from.y, -1)));
+        TestKit.Click(target);
+    }
+
+    // The spot nearest the given one where a click hits only the floor.
+    static Vector3 Floor(Vector3 at)
+    {
+        for (int i = 0; ; i++)
+        {
+            Vector3 spot = at + Vector3.right * (i % 2 == 0 ? i / 2 : -(i + 1) / 2) * 0.5f;
+            if (Physics.RaycastAll(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(spot))).All(h => h.transform.CompareTag("ClickAble") || h.transform.CompareTag("Untagged")))
+                return spot;
+        }
+    }
+
+    // Jeanne walks to where the floor is clicked.
+    public static void Walk(Vector3 to)
+    {
+        TestKit.Click(to);
+        Assert.True(Until(() => Vector2.Distance(Jeanne.transform.position, to) < 0.01f, 20));
+    }
+
+    // Jeanne clicks a door, walks to it and comes out of the door it leads to.
+    public static void Cross(string door)
+    {
+        Transform to = Named<DoorBehaviour>(door).doorToGo;
+        Click(Named<DoorBehaviour>(door));
+        Assert.True(Until(() => Jeanne.transform.position == to.position && Jeanne.canMove, 20));
+    }
+
+    static readonly List<Collider> touching = new List<Collider>();
+
+    // What the physics sends each frame: Jeanne's collider against the house's triggers (rooms, doors, searchable spots
+    // and their proximity, hiding places), entering, staying and leaving as their boxes meet.
+    public static void Triggers()
+    {
+        PlayerAgentMovement jeanne = Find<PlayerAgentMovement>();
+        if (!jeanne) return;
+        BoxCollider me = jeanne.GetComponent<BoxCollider>();
+        List<Collider> now = Object.FindObjectsOfType<BoxCollider>().Where(c => c.enabled && Meet(me, c)
+            && (c.GetComponent<RoomController>() || c.GetComponent<InteractuableObjectBase>() || c.GetComponent<NearObjectTrigger>())).ToList<Collider>();
+        foreach (Collider left in touching.Where(c => c && c.gameObject.activeInHierarchy && c.enabled && !now.Contains(c)).ToList())
+            Touch(jeanne, left, "OnTriggerExit");
+        foreach (Collider c in now) Touch(jeanne, c, touching.Contains(c) ? "OnTriggerStay" : "OnTriggerEnter");
+        touching.Clear();
+        touching.AddRange(now);
+    }
+
+    static bool Meet(BoxCollider a, BoxCollider b)
+    {
+        Vector3 d = a.transform.TransformPoint(a.center) - b.transform.TransformPoint(b.center), reach = (a.size + b.size) / 2;
+        return a != b && Math.Abs(d.x) < reach.x && Math.Abs(d.y) < reach.y && Math.Abs(d.z) < reach.z;
+    }
 
     public static string Score() => Find<UIScore>().transform.Find("Score").GetComponent<Text>().text;
 
     public static int Stars() => Find<UIScore>().GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Star"));
 }
 
-public class Chapter1Tests
+public class Chapter1Tests : LogChecked, IDisposable
 {
-    [Fact]
-    public void ALockedDoorOpensOnlyWithTheKeyFoundBySearchingFurniture()
+    public Chapter1Tests() => Host.Tick += Ch1.Triggers;
+
+    void IDisposable.Dispose()
     {
-        Ch1.House(2, 0);
-        PlayerAgentMovement jeanne = Ch1.Find<PlayerAgentMovement>();
-        DoorBehaviour door = Ch1.Named<DoorBehaviour>("Door3");
-        jeanne.Movement(door.transform.position);
-        Assert.True(Host.StepUntil(() => jeanne.transform.position == door.transform.position, 60 * 20));
-        jeanne.MoveTowards(door.transform, door);
-        Touch(jeanne, door);
-        Host.StepSeconds(4);
-        Assert.Equal(door.transform.position, jeanne.transform.position);
-        Touch(jeanne, door, "OnTriggerExit");
-
-        SearchPlace furniture = Ch1.Named<SearchPlace>("musicFurniture");
-        jeanne.WarpNewPosition(furniture.transform.position);
-        jeanne.MoveTowards(furniture.transform, null, furniture);
-        Touch(jeanne, furniture.GetComponentInChildren<NearObjectTrigger>());
-        Touch(jeanne, furniture, "OnTriggerStay");
-        Host.StepSeconds(2.5f);
-        Assert.Equal(1, jeanne.GetComponent<PlayerStealthKeys>().GetIfPlayerHaveKey(1));
-        Assert.Equal("1", Ch1.Find<StealthUIManager>().GetComponentsInChildren<Image>().First(i => i.transform.parent.name == "Keys").name);
-
-        jeanne.WarpNewPosition(door.transform.position);
-        jeanne.MoveTowards(door.transform, door);
-        Touch(jeanne, door);
-        Host.StepSeconds(4);
-        Assert.Equal(door.doorToGo.position, jeanne.transform.position);
+        Host.Tick -= Ch1.Triggers;
+        Dispose();
     }
 
+    // Play deletes chapter 1's save and starts it again through the loading screen and the intro, whose audio track is
+    // muted with the music off; in the house the walk tutorial waits for its lit spot, Audet leads through door 3, the
+    // hiding tutorial waits for the wardrobe, and then Jeanne walks through the doors freely.
+    [Fact]
+    public void NewGameFromTheMenuPlaysTheTutorialsThroughToFreeMovement()
+    {
+        Ch1.Reset(3, 2, tutorials: true);
+        Constants.IsMusicActive = false;
+        PlayerPrefs.SetInt("ChapterProcess", 1);
+        PlayerPrefs.SetInt("LevelCap1", 3);
+        Ch1.Load("Main");
+        Program.Press("play");
+        Assert.False(PlayerPrefs.HasKey("LevelCap1"));
+        Assert.NotNull(Object.FindObjectOfType<LoadingBehaviour>());
+        Assert.True(Ch1.Loads("Introduction"));
+        Host.Step();
+        Assert.True(Ch1.Find<PlayableAudioTrack>().GetComponent<AudioSource>().mute);
+        Assert.True(Ch1.Loads("Stealth"));
+        Assert.Equal((1, 0), (Level1Manager.playerLevel, Level1Manager.playerProcess));
+        Ch1.Play();
+
+        PlayerAgentMovement jeanne = Ch1.Jeanne;
+        Assert.NotNull(GameObject.Find("HandTutorial"));
+        Click(new Vector3(-3, -1, -1), 1);
+        Assert.Equal(new Vector3(0, -1, -1), jeanne.transform.position);
+        Click(Ch1.Named<BoxCollider>("WalkPoint"));
+        Assert.Null(GameObject.Find("HandTutorial"));
+        bool left = false;
+        Ch1.Find<BrotherController>().LeftRoom += () => left = true;
+        Ch1.Walk(new Vector3(3, -2, -1));
+        Assert.True(Until(() => left, 10));
+        Ch1.Cross("Door3");
+        Host.StepSeconds(1.5f);
+        Assert.False(jeanne.canMove);
+        Click(GameObject.Find("TutorialWardrobe").transform.Find("Door"));
+        Ch1.Cross("Door14");
+    }
+
+    // Level 2 after Fencing: Audet goes out by door 3 and waits in the kitchen by its locked door to the hallway with its
+    // key, which is on the kitchen's shelf.
+    [Fact]
+    public void TheBrotherLeadsToALockedDoorThatOpensOnlyWithTheKeyFoundBySearching()
+    {
+        Ch1.House(2, 1);
+        PlayerAgentMovement jeanne = Ch1.Jeanne;
+        BrotherController audet = Ch1.Find<BrotherController>();
+        bool left = false;
+        audet.LeftRoom += () => left = true;
+        Assert.True(Until(() => left, 15));
+        Ch1.Cross("Door3");
+        Assert.True(Until(() => audet.myCurrentState == BrotherController.States.KeyTime, 15));
+
+        DoorBehaviour door = Ch1.Named<DoorBehaviour>("Door13");
+        Ch1.Click(door);
+        Host.StepSeconds(4);
+        Assert.Equal(door.transform.position, jeanne.transform.position);
+        Ch1.Click(Ch1.Named<SearchPlace>("kitchenShelf"));
+        Host.StepSeconds(3.5f);
+        Assert.Equal(1, jeanne.GetComponent<PlayerStealthKeys>().GetIfPlayerHaveKey(1));
+        Assert.Equal("1", Ch1.Find<StealthUIManager>().GetComponentsInChildren<Image>().First(i => i.transform.parent.name == "Keys").name);
+        Ch1.Cross("Door13");
+    }
+
+    // Level 2 after Fencing: through the music room into the hallway, right behind its second guard, where the level's
+    // wardrobe stands within his reach.
     [Fact]
     public void AGuardSendsTheSeenPlayerBackButNotWhileSheHides()
     {
-        Ch1.House(2, 0);
-        PlayerAgentMovement jeanne = Ch1.Find<PlayerAgentMovement>();
-        // Level 2's own hiding place, in the guard's sight when left.
-        Transform wardrobe = GameObject.Find("HidePlaces").transform.GetChild(0);
-        Assert.Equal(34f, wardrobe.position.x);
-        jeanne.WarpNewPosition(wardrobe.position);
-        Touch(jeanne, wardrobe, "OnTriggerStay");
-        Host.StepSeconds(2);
-        Assert.True(jeanne.canMove);
+        Ch1.House(2, 1);
+        PlayerAgentMovement jeanne = Ch1.Jeanne;
+        Ch1.Cross("Door4");
+        Ch1.Cross("Door6");
+        Ch1.Click(GameObject.Find("HidePlaces").transform.GetChild(0).Find("Door"));
+        Host.StepSeconds(3);
+        Assert.True(jeanne.inHide && jeanne.canMove);
 
-        Touch(jeanne, wardrobe, "OnTriggerExit");
-        Host.StepSeconds(2);
-        Assert.Equal(new Vector3(0, -1, -1), jeanne.transform.position);
+        Click(jeanne.transform.position + Vector3.left * 6);
+        Host.StepSeconds(3);
+        Assert.Equal(new Vector3(2, -1, -1), jeanne.transform.position);
         Assert.False(jeanne.canMove);
         Host.StepSeconds(8);
         Assert.True(jeanne.canMove);
     }
 
+    // Levels 2 to 4 begin in Jeanne's room, where no guard reaches her.
     [Fact]
-    public void TheBrotherLeadsThroughADoorAndWaitsWithTheKeyInTheNextRoom()
+    public void EachLevelFromTheSecondStartsJeanneOutOfTheGuardsReach()
     {
-        Ch1.House(2, 0);
-        PlayerAgentMovement jeanne = Ch1.Find<PlayerAgentMovement>();
-        BrotherController audet = Ch1.Find<BrotherController>();
-        bool left = false;
-        audet.LeftRoom += () => left = true;
-        jeanne.Movement(new Vector3(2, -1, -1));
-        Assert.True(Host.StepUntil(() => left, 60 * 15));
-
-        Touch(jeanne, GameObject.Find("Level_Kitchen").GetComponentInChildren<RoomController>());
-        Host.Step();
-        Assert.Equal(new Vector3(25, -20, -1), audet.transform.position);
-        jeanne.WarpNewPosition(new Vector3(24, -20, -1));
-        Assert.True(Host.StepUntil(() => audet.myCurrentState == BrotherController.States.KeyTime, 60 * 15));
+        for (int level = 2; level <= 4; level++)
+        {
+            Ch1.House(level, 0);
+            Host.StepSeconds(5);
+            Assert.True(Ch1.Jeanne.canMove);
+            Assert.Equal(new Vector3(59.1f, 37.3f, -1), Ch1.Jeanne.transform.position);
+        }
     }
 
     [Fact]
@@ -142,36 +241,43 @@ public class Chapter1Tests
         Assert.NotNull(GameObject.Find("Francoise"));
     }
 
+    // Level 2's Latin is held in the dining room, beyond the kitchen.
     [Fact]
     public void TheFinalDoorLeadsToTheNextMinigameAndLeavingItReturnsToTheSavedHouse()
     {
-        Ch1.House(2, 0);
-        Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor0"));
-        Assert.True(Ch1.Loads("Fencing"));
-        Assert.Equal(1, Level1Manager.playerProcess);
+        Ch1.House(2, 2);
+        Ch1.Cross("Door3");
+        Ch1.Cross("Door15");
+        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor2"));
+        Assert.True(Ch1.Loads("Latin"));
+        Assert.Equal(3, Level1Manager.playerProcess);
 
         Host.Press(KeyCode.Escape);
         Assert.True(Ch1.Loads("Stealth"));
         Host.Step();
         Assert.Equal(2, PlayerPrefs.GetInt("LevelCap1"));
-        Assert.Equal(1, PlayerPrefs.GetInt("ProcessCap1"));
+        Assert.Equal(3, PlayerPrefs.GetInt("ProcessCap1"));
     }
 
     [Fact]
     public void AfterTheThirdMinigameThePianoComesAndLevelFourEndsTheChapter()
     {
         Ch1.House(1, 3);
-        // Process 3's final door first sends Jeanne to sit at the piano.
-        Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor3"));
+        // Process 3's final door, by the piano, first sends Jeanne to sit at it.
+        Ch1.Cross("Door4");
+        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor3"));
         Assert.True(Ch1.Loads("Piano"));
         Assert.Equal(0, Level1Manager.playerProcess);
 
-        // Back from level 4's Fencing Jeanne faints; once recovered, the final door ends the chapter.
+        // Back from level 4's Fencing Jeanne faints and wakes in her room, whose window ends the chapter. The fall's
+        // cinematic has its audio track heard with the music on.
         Ch1.House(4, 1);
         Assert.True(Ch1.Loads("Ending1"));
-        Ch1.Load("Stealth");
+        Host.Step();
+        Assert.False(Ch1.Find<PlayableAudioTrack>().GetComponent<AudioSource>().mute);
+        Assert.True(Ch1.Loads("Stealth"));
         Ch1.Play();
-        Touch(Ch1.Find<PlayerAgentMovement>(), Ch1.Named<DoorBehaviour>("FinalDoor4"));
+        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor4"));
         Assert.True(Ch1.Loads("Ending2"));
         new SaveManager().LoadProgress(1);
         Assert.Equal(2, Constants.chapterprogress);
@@ -198,13 +304,12 @@ public class Chapter1Tests
     public void PauseStopsTimeUntilResumedAndBackToMainLoadsTheMenu()
     {
         Ch1.House(2, 0);
-        Ch1.Click(GameObject.Find("Pause").transform);
+        Click(GameObject.Find("Pause").GetComponent<Button>());
         Assert.Equal(0, Time.timeScale);
-        Ch1.Click(Ch1.Find<PauseScreen>().GetPauseButtons(false).transform);
+        Click(Ch1.Find<PauseScreen>().GetPauseButtons(false));
         Assert.Equal(1, Time.timeScale);
-        Host.Step();
-        Ch1.Click(GameObject.Find("Pause").transform);
-        Ch1.Click(Ch1.Find<PauseScreen>().GetPauseButtons(true).transform);
+        Click(GameObject.Find("Pause").GetComponent<Button>());
+        Click(Ch1.Find<PauseScreen>().GetPauseButtons(true));
         Assert.True(Ch1.Loads("Main"));
     }
 
@@ -243,7 +348,8 @@ public class Chapter1Tests
         Assert.Equal(2, Ch1.Stars());
     }
 
-    // Level 1's bout: A1, D2, A3, D1; the first move is Movement1 and the fourth's hit ends it.
+    // Level 1's bout: A1, D2, A3, D1; the first move is Movement1 and the fourth's hit ends it. Each answer is the lit
+    // arrow's button.
     [Fact]
     public void FencingAnswersInTimeWinWithThreeStars()
     {
@@ -257,9 +363,11 @@ public class Chapter1Tests
             Send(audet, "OnReadyForAction");
             Assert.True(GameObject.Find((move[0] == 'A' ? "Defence" : "Attack") + "Marker" + move[1]).activeSelf);
             Host.StepSeconds(move[0] == 'A' ? 2.6f : 2.3f);
-            Ch1.Click(GameObject.Find((move[0] == 'A' ? "Defence" : "Attack") + move[1]).transform);
+            Click(GameObject.Find((move[0] == 'A' ? "Defence" : "Attack") + move[1]).GetComponent<Button>());
             Host.StepSeconds(0.4f);
             Send(jeanne, "OnShockSword");
+            // On her attack Audet's parrying sword meets hers.
+            if (move[0] == 'D') Send(audet, "OnShockSword");
             Send(audet, "OnCompleteAnimation", move);
             Host.StepSeconds(0.5f);
         }
@@ -300,51 +408,28 @@ public class Chapter1Tests
         foreach (int[] answer in new[] { new[] { 0, 2, 4 }, new[] { 4, 2, 1 }, new[] { 4, 2, 0 }, new[] { 0, 4, 7 } })
         {
             Host.StepSeconds(3.5f);
-            foreach (int key in answer) Ch1.Click(keys.GetChild(key));
+            foreach (int key in answer) Click(keys.GetChild(key));
         }
         Host.StepSeconds(2);
         Assert.Equal("500", Ch1.Score());
         Assert.Equal(2, Ch1.Stars());
 
-        Ch1.Click(Ch1.Find<UIScore>().GetButtons(false).transform);
+        Click(Ch1.Find<UIScore>().GetButtons(false));
         Assert.True(Ch1.Loads("Stealth"));
         Host.Step();
         Assert.Equal(2, PlayerPrefs.GetInt("LevelCap1"));
         Assert.Equal(0, PlayerPrefs.GetInt("ProcessCap1"));
     }
 
-    [Fact]
-    public void APlayableAudioTrackIsHeardOnlyWithAudioAndMusicOn()
-    {
-        Ch1.Reset(1, 0);
-        AudioSource heard = Host.Build(() => new GameObject("Track", typeof(AudioSource), typeof(PlayableAudioTrack))).GetComponent<AudioSource>();
-        Host.Step();
-        Constants.IsMusicActive = false;
-        AudioSource muted = Host.Build(() => new GameObject("Track", typeof(AudioSource), typeof(PlayableAudioTrack))).GetComponent<AudioSource>();
-        Host.Step();
-        Assert.False(heard.mute);
-        Assert.True(muted.mute);
-    }
-
-    // Level 4 after Fencing initializes the rooms again a second after the start.
+    // Level 4 after Fencing initializes the rooms again a second after the start; after her fall Jeanne walks out of
+    // her room.
     [Fact]
     public void EnteringARoomIsReportedOnceThoughTheRoomsAreInitializedTwice()
     {
-        Ch1.House(4, 1);
-        RoomManager rooms = Ch1.Find<RoomManager>();
+        Ch1.House(4, 1, fallen: true);
         int entries = 0;
-        rooms.EnterRoom += (room, first, place) => entries++;
-        Touch(Ch1.Find<PlayerAgentMovement>(), rooms.GetComponentInChildren<RoomController>());
+        Ch1.Find<RoomManager>().EnterRoom += (room, first, place) => entries++;
+        Ch1.Cross("Door38");
         Assert.Equal(1, entries);
-    }
-
-    [Fact]
-    public void NewGameStartsChapterOneAgainFromItsFirstLevel()
-    {
-        Ch1.Reset(3, 2);
-        PlayerPrefs.SetInt("ChapterProcess", 1);
-        Ch1.Load("Main");
-        Program.Press("play");
-        Assert.Equal((1, 0), (Level1Manager.playerLevel, Level1Manager.playerProcess));
     }
 }

@@ -51,17 +51,6 @@ public class StartTests
     }
 
     [Fact]
-    public void PlayDeletesTheChapterSaveAndLoadsItsFirstSceneThroughTheLoadingScreen()
-    {
-        OpenMenu(1, Language.English, ("LevelCap1", 2));
-        Assert.Equal("Continue", Menu()[1]);
-        Press("play");
-        Assert.False(PlayerPrefs.HasKey("LevelCap1"));
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<LoadingBehaviour>());
-        Assert.True(Loads("Introduction"));
-    }
-
-    [Fact]
     public void ContinueLoadsChapter3ByItsRunnerStage()
     {
         OpenMenu(3, Language.English, ("Chapter3Process", 2));
