@@ -178,7 +178,8 @@ public class PlayerAgentMovement : MonoBehaviour
             {
                 transform.position = new Vector3(0, -1, -1);
                 myPosition = new Vector3(0, -1, -1);
-                canMove = false;
+                // Held only for the movement tutorial, whose walk target click frees her.
+                canMove = !Constants.IsTutorialsActive;
 			}
 
             if (level == 4 && minigameID == 0 && signals)

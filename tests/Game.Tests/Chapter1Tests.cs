@@ -215,6 +215,14 @@ public class Chapter1Tests : LogChecked, IDisposable
         Assert.True(jeanne.canMove);
     }
 
+    // With the tutorials off, a new game's house is walked at once: no tutorial holds Jeanne.
+    [Fact]
+    public void WithoutTutorialsANewGamesHouseIsWalkedAtOnce()
+    {
+        Ch1.House(1, 0);
+        Ch1.Walk(new Vector3(3, -2, -1));
+    }
+
     // Levels 2 to 4 begin in Jeanne's room, where no guard reaches her.
     [Fact]
     public void EachLevelFromTheSecondStartsJeanneOutOfTheGuardsReach()
