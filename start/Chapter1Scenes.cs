@@ -298,6 +298,7 @@ public static class Chapter1Scenes
         Set(mouse, "cursors", new[] { new Texture2D(), new Texture2D() }, "handTutorial", Inactive(At(Go("HandTutorial", mouse.transform), walkPoint.transform.position)), "player", playerMove,
             "clickParticle", Go("ClickParticle", mouse.transform, typeof(Animator)), "holdParticle", Go("HoldParticle", mouse.transform));
 
+        foreach (string language in new[] { "Spanish", "English" }) Resources.Load<AudioClip>($"Chapter1/Dialogs/{language}/IntroGameplay").length = 8;
         StealthUIManager ui = Add<StealthUIManager>("CanvasStealth", managers);
         GameObject hud = Go("ClockAndKeys", ui.transform);
         GameObject keysInHud = Go("Keys", hud.transform);
@@ -313,7 +314,7 @@ public static class Chapter1Scenes
             "mouseinput", mouse, "uiManager", ui, "livingCameraTarget", At(Go("LivingCameraTarget", null), In(Room.Living, -3)), "francoise", Inactive(restless[0]), "guy", Inactive(restless[1]),
             "momAngry", new[] { Inactive(At(Go("MomAngry", null), In(Room.Living, -4))), Inactive(At(Go("MomAngryInRoom", null), In(Room.JeanneRoom, 56))) },
             "handOverAudet", Inactive(At(Go("HandOverAudet", null), In(Room.Living, 3, 2))), "handOverSearchPlace", Inactive(At(Go("HandOverSearchPlace", null), In(Room.Kitchen, 49, 2))),
-            "searchPlacesManager", search, "introGameplayAS", Add<AudioSource>("IntroGameplay", null),
+            "searchPlacesManager", search, "introGameplayAS", Add<AudioSource>("IntroGameplay", null), "hasclosedCaptioncomponent", true,
             "audetDeadParticlePrefab", Resources.Load<GameObject>("Chapter1/Prefabs/AudetDeadParticle"), "UICamera", Add<Camera>("UICamera", managers),
             "hideForTutorial", hideForTutorial.GetComponent<ActionStealthObject>(), "barsInterpolation", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)));
     }

@@ -223,6 +223,19 @@ public class Chapter1Tests : LogChecked, IDisposable
         Ch1.Walk(new Vector3(3, -2, -1));
     }
 
+    // A new game's house opens with Jeanne's spoken dialog, its subtitle read from the language's localization file.
+    [Fact]
+    public void TheIntroDialogShowsItsSubtitleWhileItPlays()
+    {
+        Ch1.Reset(1, 0);
+        Constants.IsSubtitlesActive = true;
+        Constants.language = Language.English;
+        Ch1.Load("Stealth");
+        Text subtitle() => GameObject.Find("ClosedCaption")?.GetComponent<Text>();
+        Assert.True(Until(() => subtitle()?.text == "IntroGameplay", 5));
+        Assert.True(Until(() => subtitle().text == "", 10));
+    }
+
     // Levels 2 to 4 begin in Jeanne's room, where no guard reaches her.
     [Fact]
     public void EachLevelFromTheSecondStartsJeanneOutOfTheGuardsReach()
