@@ -10,6 +10,16 @@ using Random = UnityEngine.Random;
 
 
 /// <summary>
+/// Serialized save record for one avatar; currentState holds a PlayerState cast to int, and the
+/// array index is the avatar's playerID.
+/// </summary>
+[System.Serializable]
+public struct AvatarsConfig
+{
+    public int currentState;
+}
+
+/// <summary>
 /// Schedules one avatar's first appearance: once the current day reaches daysToAppear,
 /// UpdateDayTime spawns avatars[avatarId].
 /// </summary>
