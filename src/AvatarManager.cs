@@ -161,6 +161,7 @@ public class AvatarManager : MonoBehaviour
         for (int i = 1; i < avatarsButtons.Length; i++)
             SetWorkerNotAvailable(i);
 
+        canInteract = true;
         if(avatarsConfigs != null)
             LoadAvatars(avatarsConfigs);
 
@@ -169,7 +170,6 @@ public class AvatarManager : MonoBehaviour
             teachers[i].Initialize();
         }
 
-        canInteract = true;
         SwitchAvatar?.Invoke(CurrentPlayerSelected);
         OnAvatarChange?.Invoke(CurrentPlayerSelected.gameObject);
         OnAvatarPlayerInfoChange?.Invoke(CurrentPlayerSelected);
@@ -448,25 +448,30 @@ public class AvatarManager : MonoBehaviour
         for (int i = 0; i < avatarsConfig.Length; i++)
         {
             // Avatar 0 is always restored as Selected. Others saved as Selected, Busy or Available
-            // are re-recruited, and NotRecluted ones are spawned unrecruited. AddCharacter only
-            // accepts NotRecluted, so recruited states load only if the avatar was already
-            // spawned.
+            // are spawned and re-recruited, and NotRecluted ones are spawned unrecruited.
             switch ((PlayerState)avatarsConfig[i].currentState)
             {
                 case PlayerState.Selected:
                     if (i == 0)
                         continue;
+                    PutAvatarInScene(i);
                     AddCharacter(i);
                     break;
                 case PlayerState.Busy:
                     if (i != 0)
+                    {
+                        PutAvatarInScene(i);
                         AddCharacter(i);
+                    }
                     else
                         avatars[i].currentWorkState = PlayerState.Selected;
                     break;
                 case PlayerState.Available:
                     if (i != 0)
+                    {
+                        PutAvatarInScene(i);
                         AddCharacter(i);
+                    }
                     else
                         avatars[i].currentWorkState = PlayerState.Selected;
                     break;

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Makes a character blink: while enabled, the closed eyes show for a moment every few seconds.
+/// Makes a character blink: while enabled and shown, the closed eyes show for a moment every few seconds.
 /// </summary>
 public class BlinkController : MonoBehaviour
 {
@@ -10,16 +10,24 @@ public class BlinkController : MonoBehaviour
     [Tooltip("Segundos mínimos y máximos entre parpadeos")]
     [SerializeField] private Vector2 timeBetweenBlinks = new Vector2(2, 5);
     [SerializeField] private float blinkTime = 0.15f;
+    private bool blinking;
 
     public void EnabledDisable(bool enable)
     {
+        blinking = enable;
         StopAllCoroutines();
         closedEyes.SetActive(false);
 
-        if (enable)
+        if (enable && isActiveAndEnabled)
         {
             StartCoroutine(Blink());
         }
+    }
+
+    // A hidden object's coroutines stop, so blinking starts again when it is shown.
+    private void OnEnable()
+    {
+        EnabledDisable(blinking);
     }
 
     private IEnumerator Blink()

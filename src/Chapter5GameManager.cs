@@ -319,20 +319,16 @@ public sealed class Chapter5GameManager : MonoBehaviour
                     chapterSettingsToLoad = saveManager.LoadChapter5SectionSettings().Split('|');
                 }
 
-                if (studentsSettingstToLoad == null)
-                {
-                    studentsSettingstToLoad = saveManager.LoadStudents().Split('|');
-                }
-
                 currentDay = int.Parse(chapterSettingsToLoad[0]);
                 sectionId = int.Parse(chapterSettingsToLoad[1]);
                 studentsAmount = int.Parse(chapterSettingsToLoad[2]);
 
-                // Every student receives the same three stored fields: ID, quantity needed, and a
-                // StudentState name. Enum.Parse throws if the third field is not a member name of
-                // StudentState.
+                // Every student receives its own three stored fields: ID, quantity needed, and a
+                // StudentState name, which it takes as its state when it wakes. Enum.Parse throws
+                // if the third field is not a member name of StudentState.
                 for (int i = 0; i < students.Length; i++)
                 {
+                    studentsSettingstToLoad = saveManager.LoadStudents(students[i].studentSettings.studentID).Split('|');
                     students[i].studentSettings.studentID = int.Parse(studentsSettingstToLoad[0]);
                     students[i].studentSettings.studentQuantityNeed = int.Parse(studentsSettingstToLoad[1]);
                     students[i].studentSettings.student = (StudentState)System.Enum.Parse(typeof(StudentState), studentsSettingstToLoad[2]);

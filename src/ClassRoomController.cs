@@ -374,7 +374,8 @@ public class ClassRoomController : InteractuableObjectBase
     }
 
     /// <summary>
-    /// Called every frame. XP is elapsed seconds times 0.5, so 10 seconds of class gives 5 XP.
+    /// Called every frame. XP is elapsed seconds times 0.5, so 10 seconds of class gives 5 XP, to
+    /// the teacher and to each student in the room.
     /// </summary>
     public void TimerExperienceController()
     {
@@ -384,6 +385,8 @@ public class ClassRoomController : InteractuableObjectBase
 
             pointPerSecond += Time.deltaTime;
             CurrentTeacherInRoom.ExperienceManager.currentXp = (int)(pointPerSecond * 0.5f);
+            for (int i = 0; i < studentsInRoom.Count; i++)
+                studentsInRoom[i].StudentCurrentXP = CurrentTeacherInRoom.ExperienceManager.currentXp;
 
             // The level-up check uses baseExperience, which changes only when a class ends, not
             // the XP of the running class.

@@ -253,16 +253,20 @@ public class SaveManager
     }
 
     /// <summary>
-    /// The last student saved, as "id|quantity needed|state name".
+    /// The student's record, as "id|quantity needed|state name"; a student with none saved is
+    /// NotRecluted. The records are kept joined by commas, one for each id.
     /// </summary>
-    public string LoadStudents()
+    public string LoadStudents(int studentID)
     {
-        return PlayerPrefs.GetString("Chapter5Students");
+        return System.Array.Find(PlayerPrefs.GetString("Chapter5Students").Split(','), s => s.StartsWith(studentID + "|")) ?? $"{studentID}|0|{StudentState.NotRecluted}";
     }
 
     public void SaveStudents(int studentID, int quantityNeed, StudentState state)
     {
-        PlayerPrefs.SetString("Chapter5Students", $"{studentID}|{quantityNeed}|{state}");
+        var records = new System.Collections.Generic.List<string>(PlayerPrefs.GetString("Chapter5Students").Split(',', System.StringSplitOptions.RemoveEmptyEntries));
+        records.RemoveAll(s => s.StartsWith(studentID + "|"));
+        records.Add($"{studentID}|{quantityNeed}|{state}");
+        PlayerPrefs.SetString("Chapter5Students", string.Join(",", records));
         PlayerPrefs.Save();
     }
 

@@ -84,7 +84,7 @@ public class StudentBehavior : InteractuableObjectBase
     public bool IsGoingToAccept { get => isGoingToAccept; set => isGoingToAccept = value; }
     public int NumberOfPupils { get => numberOfPupils; }
     public int TotalXP { get => totalXp; set => totalXp = value; }
-    public int StudentCurrentXP { get; set; }
+    public int StudentCurrentXP { get => studentCurrentXp; set => studentCurrentXp = value; }
     public int XpToLvl { get => xpToLvl; set => xpToLvl = value; }
     public int StudentNeeded { get => studentsNeeded; set => studentsNeeded = value; }
     public int TotalStudents { get => totalStudents; set => totalStudents = value; }
@@ -109,7 +109,7 @@ public class StudentBehavior : InteractuableObjectBase
         follower = GetComponent<Follower>();
 
         studentConfig = new StudentConfig();
-        studentSettings = new StudentSettings();
+        currentStudentState = studentSettings.student;
         this.experienceManagement = new ExperienceManagement();
 
         // Response and speech bubbles start shrunk to zero, so they only appear when ResponseUI
@@ -452,5 +452,6 @@ public class StudentBehavior : InteractuableObjectBase
         }
 
         studentSettings.studentQuantityNeed = this.studentsNeeded;
+        studentSettings.student = this.currentStudentState;
     }
 }

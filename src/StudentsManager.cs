@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The child student list is rebuilt every frame, so it always reflects the current children.
+/// The child student list is rebuilt every frame, so it always reflects the current children,
+/// inactive ones included.
 /// </summary>
 public class StudentsManager : MonoBehaviour
 {
@@ -13,6 +14,6 @@ public class StudentsManager : MonoBehaviour
 
     private void Update()
     {
-        qtyStudents = GetComponentsInChildren<StudentBehavior>();
+        qtyStudents = GetComponentsInChildren<StudentBehavior>(true);
     }
 }

@@ -587,9 +587,7 @@ public class TutorialChapter5Manager : MonoBehaviour
 
     void OnEnterClassroom(ClassRoomController classRoomController)
     {
-        // Only classroom 1 is unsubscribed; handlers added to classroom 2 stay attached and will
-        // fire again on a later entry.
-        classRoom.currentClassRooms[1].OnEnterClass -= OnEnterClassroom;
+        classRoomController.OnEnterClass -= OnEnterClassroom;
         arrowToGuide[2].SetActive(false);
 
         AdvanceWithDelay(tutorialName, 5f);
