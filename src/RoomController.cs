@@ -151,8 +151,8 @@ public class RoomController : MonoBehaviour
                 var player = col.transform.GetComponent<PlayerController>();
                 player.currentRoom = this;
                 // A player who is working sets currentRoom but raises no EnterRoom event, so
-                // firstTimePlayer is not used up.
-                if (player.currentWorkState != PlayerState.Available)
+                // firstTimePlayer is not used up; the selected one is not working.
+                if (player.currentWorkState != PlayerState.Available && player.currentWorkState != PlayerState.Selected)
                 {
                     return;
                 }
@@ -191,7 +191,7 @@ public class RoomController : MonoBehaviour
         if (col.CompareTag("Player"))
         {
             if (col.GetComponent<PlayerController>()) {
-                if (col.GetComponent<PlayerController>().currentWorkState != PlayerState.Available)
+                if (col.GetComponent<PlayerController>().currentWorkState != PlayerState.Available && col.GetComponent<PlayerController>().currentWorkState != PlayerState.Selected)
                 {
                     return;
                 }

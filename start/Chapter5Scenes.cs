@@ -1,8 +1,10 @@
 // The host's part of chapter 5: registers its scenes (the school C5_1 with the street, the hallway and its
 // classrooms, the five teachers, the pooled students with their parents, the tutorial children, the procession
-// and the HUD; the additive cinematics that end a section), with the plainest objects their managers need.
+// and the HUD; the additive cinematics that end a section), with the plainest objects their managers need and
+// what a click needs: the event system, the floors, and the colliders and tags the input manager looks for.
 using System;
 using System.Linq;
+using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Playables;
@@ -15,12 +17,13 @@ using static SceneKit;
 public static class Chapter5Scenes
 {
     // The rooms: the street the parents bring their children to, the school's hallway with its classrooms, and
-    // the studio the tutorial shows; the manager picks the floor and the ambience by the root's name.
-    static readonly (string name, Places place, Vector3 at)[] Rooms =
+    // the studio the tutorial shows; the manager picks the floor and the ambience by the root's name. Each has a
+    // floor to walk on, its center and size.
+    static readonly (string name, Places place, Vector3 at, Vector3 floor, Vector3 size)[] Rooms =
     {
-        ("CastleEntrance", Places.CastleEntrance, new Vector3(0, 0, 0)),
-        ("Level_Hallway", Places.Hallway, new Vector3(100, 0, 0)),
-        ("Level_Studio", Places.Studio, new Vector3(200, 0, 0)),
+        ("CastleEntrance", Places.CastleEntrance, new Vector3(0, 0, 0), new Vector3(25, 1, 2), new Vector3(90, 18, 4)),
+        ("Level_Hallway", Places.Hallway, new Vector3(100, 0, 0), new Vector3(120, 0, 2), new Vector3(60, 16, 4)),
+        ("Level_Studio", Places.Studio, new Vector3(200, 0, 0), new Vector3(200, 0, 2), new Vector3(30, 16, 4)),
     };
 
     public const int Students = 30, Teachers = 5;
@@ -46,10 +49,14 @@ public static class Chapter5Scenes
 
     static Transform[] Points(string name, Transform parent, int count, Func<int, Vector3> at) => Enumerable.Range(0, count).Select(i => At(Go(name + i, parent), at(i)).transform).ToArray();
 
+    // Where the teachers wait on the street, in a row below the parents and their children.
+    static Vector3 TeacherAt(int i) => new Vector3(5 + 4 * i, -4, 0);
+
     // The school of chapter 5.
     static void BuildSchool()
     {
         Camera uiCamera = GrayCamera();
+        Events();
 
         Music(4, "Background_Normal", "Background_Sick", "Ambience_Kitchen", "Ambience_Market", "Ambience_EarlyNature",
             "Ambience_AfternoonNature", "Ambience_NightNature", "Clock_Night", "Stealth");
@@ -58,11 +65,17 @@ public static class Chapter5Scenes
         RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
         RoomController[] roomControllers = Rooms.Select(r => Room(r.name, r.place, r.at, rooms.transform)).ToArray();
+        // Each room's floor; its camera is off until the manager or the player standing in it turns it on.
+        for (int i = 0; i < Rooms.Length; i++)
+        {
+            Floor("Floor", roomControllers[i].transform.parent, Rooms[i].floor, Rooms[i].size);
+            roomControllers[i].myCamera.SetActive(false);
+        }
 
         // Door 0 takes the hallway out to the street, door 1 the street into the school.
         DoorManager doorManager = Go("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
         DoorBehaviour[] doors = { BuildDoor("DoorFrom_School_to_Street", new Vector3(95, 0, 0), DoorTransitionType.Left, doorManager.transform),
-            BuildDoor("DoorFrom_Street_to_School", new Vector3(40, 0, 0), DoorTransitionType.Right, doorManager.transform) };
+            BuildDoor("DoorFrom_Street_to_School", new Vector3(45, 0, 0), DoorTransitionType.Right, doorManager.transform) };
         doors[0].doorToGo = doors[1].transform;
         doors[1].doorToGo = doors[0].transform;
         GameObject doors3D = Go("Doors3D", level, typeof(DoorIcons), typeof(DoorsManagerDeluxe));
@@ -83,8 +96,9 @@ public static class Chapter5Scenes
         StudentPool studentPool = pool.GetComponent<StudentPool>();
         Host.SetField(studentPool, "studentType", new[] { StudentPoolType.AllTypes });
         Host.SetField(studentPool, "parent", pool.transform);
-        Host.SetField(studentPool, "unenrollement", Points("Unenrolled", level, Students, i => new Vector3(2 + i, 0, 2)));
-        Host.SetField(studentPool, "enrollement", Points("Enrolled", level, Students, i => new Vector3(100 + i, 0, 2)));
+        // The parents wait with their children in three rows of ten on the street.
+        Host.SetField(studentPool, "unenrollement", Points("Unenrolled", level, Students, i => new Vector3(2 + 4 * (i % 10), 3 * (i / 10), 2)));
+        Host.SetField(studentPool, "enrollement", Points("Enrolled", level, Students, i => new Vector3(100 + i, -4, 2)));
         TutorialChildrenManager tutorialChildren = new GameObject("TutorialChildren", typeof(TutorialChildrenManager)).GetComponent<TutorialChildrenManager>();
         for (int i = 0; i < 2; i++)
             At(BuildStudent("TutorialChild" + i, Students + i, 0, tutorialChildren.transform, classExit.transform, true).gameObject, new Vector3(30 + 3 * i, 0, 0));
@@ -103,17 +117,27 @@ public static class Chapter5Scenes
         Host.SetField(compass, "comapassesContainer", Go("Compasses", compass.transform).transform);
 
         // Jeanne and the four teachers who come to the street one a day from the first day on.
-        TeacherBehavior[] teachers = Enumerable.Range(0, Teachers).Select(i => BuildTeacher(i, new Vector3(5 + 4 * i, 0, 0), ui)).ToArray();
+        TeacherBehavior[] teachers = Enumerable.Range(0, Teachers).Select(i => BuildTeacher(i, TeacherAt(i), ui)).ToArray();
         teachers[0].GetComponent<PlayerController>().currentRoom = roomControllers[0];
+        // The rooms' cameras follow Jeanne until the manager points them at the teacher chosen.
+        foreach (RoomController room in roomControllers)
+            room.myCamera.GetComponentInChildren<CinemachineVirtualCamera>(true).Follow = teachers[0].transform;
         AvatarManager avatars = Go("AvatarManager", managers, typeof(AvatarManager)).GetComponent<AvatarManager>();
         avatars.teachers = teachers;
         Host.SetField(avatars, "avatars", teachers.Select(t => t.GetComponent<PlayerController>()).ToArray());
         Transform buttons = UI("Avatars", hud).transform;
-        Host.SetField(avatars, "avatarsButtons", Enumerable.Range(0, Teachers).Select(i => AvatarButton("Avatar" + i, buttons)).ToArray());
+        // Each teacher's portrait is a button that chooses her.
+        Host.SetField(avatars, "avatarsButtons", Enumerable.Range(0, Teachers).Select(i =>
+        {
+            AvatarsUIsSettings portrait = AvatarButton("Avatar" + i, buttons);
+            portrait.gameObject.AddComponent<Button>().onClick.AddListener(() => avatars.SelectedAvatar(i));
+            return portrait;
+        }).ToArray());
         Host.SetField(avatars, "avatarSelectedWindow", UI("SelectedWindow", buttons).transform);
         Host.SetField(avatars, "avatarSpawnConfigs", Enumerable.Range(1, Teachers - 1).Select(i => new AvatarSpawnConfig { daysToAppear = i, avatarId = i }).ToArray());
-        Host.SetField(avatars, "spawnPoints", Points("Spawn", level, Teachers, i => new Vector3(5 + 4 * i, 0, 0)));
-        Host.SetField(avatars, "selectedSpawnPoints", Points("SelectedSpawn", level, Teachers, i => new Vector3(5 + 4 * i, 0, 0)));
+        // Each morning Jeanne starts in the school, the others on the street.
+        Host.SetField(avatars, "spawnPoints", Points("Spawn", level, Teachers, i => i == 0 ? new Vector3(103, -7, 0) : TeacherAt(i)));
+        Host.SetField(avatars, "selectedSpawnPoints", Points("SelectedSpawn", level, Teachers, i => i == 0 ? new Vector3(103, -7, 0) : TeacherAt(i)));
 
         ProcessionManager procession = BuildProcession(managers);
 
@@ -152,7 +176,7 @@ public static class Chapter5Scenes
             Host.SetField(manager, field, value);
 
         // The HUD's buttons call what their OnClick calls in the inspector.
-        Button Button(string path) => ui.transform.Find("Gameplay/" + path).GetComponent<Button>();
+        Button Button(string path) => ui.transform.Find(path).GetComponent<Button>();
         Button("GoToProcession").onClick.AddListener(manager.OnGoToProcessionBtnPressed);
         Button("ExitProcession").onClick.AddListener(manager.OnExitOfProccesionBtnPressed);
         Button("Pause").onClick.AddListener(manager.PauseButton);
@@ -165,8 +189,7 @@ public static class Chapter5Scenes
 
     static DoorBehaviour BuildDoor(string name, Vector3 at, DoorTransitionType type, Transform parent)
     {
-        GameObject door = At(Go(name, parent, typeof(BoxCollider), typeof(DoorBehaviour)), at);
-        door.tag = "Door";
+        GameObject door = Clickable(At(Go(name, parent, typeof(DoorBehaviour)), at), "Door", new Vector3(2, 4, 1));
         DoorBehaviour behaviour = door.GetComponent<DoorBehaviour>();
         behaviour.myDoorType = type;
         Host.SetField(behaviour, "spriteDoortransitions", new Sprite[0]);
@@ -177,19 +200,19 @@ public static class Chapter5Scenes
     // A classroom's door: its slots for the teacher's face and for her students and their pupils.
     static void BuildClassRoom(int index, Vector3 at, Transform parent)
     {
-        GameObject door = At(Go("Classroom" + index, parent, typeof(BoxCollider), typeof(ClassRoomController)), at);
-        door.tag = "Classroom";
+        GameObject door = Clickable(At(Go("Classroom" + index, parent, typeof(ClassRoomController)), at), "Classroom", new Vector3(2, 4, 1));
         ClassRoomController classRoom = door.GetComponent<ClassRoomController>();
         Transform canvas = UI("Slots", door.transform, typeof(Canvas)).transform;
         foreach ((string field, int count) in new[] { ("currentTeacherSlot", Teachers), ("currentTeacherFace", Teachers), ("studentsSlots", 8), ("occupiedSlot", 8), ("pupilSlot", 8), ("occupiedPupilSlot", 8) })
             Host.SetField(classRoom, field, Images(field, canvas, count));
     }
 
-    // A student with the parent who brings it, the parent's answer bubbles and the point it speaks from.
+    // A student with the parent who brings it, the parent's answer bubbles and the point it speaks from; one
+    // collider takes the clicks on both.
     static StudentBehavior BuildStudent(string name, int id, int studentsNeeded, Transform parent, Transform classExit, bool active)
     {
-        GameObject go = Go(name, parent, typeof(BoxCollider), typeof(NavMeshAgent), typeof(Follower), typeof(StudentBehavior));
-        go.tag = "Student";
+        GameObject go = Clickable(Go(name, parent, typeof(NavMeshAgent), typeof(Follower), typeof(StudentBehavior)), "Student", new Vector3(3.5f, 2.5f, 1));
+        go.GetComponent<BoxCollider>().center = new Vector3(0.75f, 0, 0);
         StudentBehavior student = go.GetComponent<StudentBehavior>();
         Transform canvas = UI("Bubbles", go.transform, typeof(Canvas)).transform;
         student.parent = At(Go("Parent", go.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D.Puppet2D_GlobalControl), typeof(NavMeshAgent)), new Vector3(1.5f, 0, 0));
@@ -208,9 +231,8 @@ public static class Chapter5Scenes
     // A teacher, Jeanne the first: her two dresses, the signals over her head, her bubbles and her followers.
     static TeacherBehavior BuildTeacher(int index, Vector3 at, UIManagerChapter5 ui)
     {
-        GameObject teacher = At(new GameObject(index == 0 ? "Jeanne" : "Teacher" + index, typeof(BoxCollider), typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
-            typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Followable), typeof(Follower), typeof(TeacherBehavior)), at);
-        teacher.tag = index == 0 ? "Player" : "Worker";
+        GameObject teacher = Clickable(At(new GameObject(index == 0 ? "Jeanne" : "Teacher" + index, typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
+            typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Followable), typeof(Follower), typeof(TeacherBehavior)), at), index == 0 ? "Player" : "Worker", new Vector3(1.5f, 3, 1));
         Host.SetField(teacher.GetComponent<PlayerController>(), "playerComponents", new PlayerComponents());
         Host.SetField(teacher.GetComponent<PlayerController>(), "playerData", new PlayerData());
         GameObject body = Go("Body", teacher.transform);
@@ -228,19 +250,20 @@ public static class Chapter5Scenes
         return behaviour;
     }
 
-    // The HUD: the clock, the procession's buttons and counter, and the level panel with the student slots.
+    // The HUD: the clock and the level panel with the student slots under the gameplay group, which the procession
+    // hides and which lets clicks through to the world; the pause, the procession's buttons and its counter beside it.
     static UIManagerChapter5 BuildHud(Transform hud)
     {
         UIManagerChapter5 ui = UI<UIManagerChapter5>("UIGameplay", hud);
         Transform gameplay = UI("Gameplay", ui.transform, typeof(CanvasGroup)).transform;
-        Transform regions = UI("Regions", gameplay).transform;
-        GameObject counter = UI("StudentsCounter", gameplay);
-        UI("Pause", gameplay, typeof(Image), typeof(Button));
+        Transform regions = UI("Regions", ui.transform).transform;
+        GameObject counter = UI("StudentsCounter", ui.transform);
+        UI("Pause", ui.transform, typeof(Image), typeof(Button));
         foreach ((string field, object value) in new (string, object)[]
         {
             ("clockHand", UI("ClockHand", UI("Clock", gameplay).transform, typeof(Image))), ("clockHandAnimation", UI("ClockHandAnimation", gameplay, typeof(Image))),
             ("loseCanvas", UI<Canvas>("LoseCanvas", ui.transform)), ("clockCanvas", UI<Canvas>("ClockCanvas", ui.transform)),
-            ("goToProcessionBtn", UI<Button>("GoToProcession", gameplay, typeof(Image), typeof(CanvasGroup))), ("exitProcessionBtn", UI<Button>("ExitProcession", gameplay, typeof(Image))),
+            ("goToProcessionBtn", UI<Button>("GoToProcession", ui.transform, typeof(Image), typeof(CanvasGroup))), ("exitProcessionBtn", UI<Button>("ExitProcession", ui.transform, typeof(Image))),
             ("processionRegionsButtons", Enumerable.Range(1, 5).Select(i =>
             {
                 GameObject button = UI("Region" + i, regions, typeof(ProcessionType));

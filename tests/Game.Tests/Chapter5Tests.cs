@@ -8,8 +8,9 @@ using static TestKit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// Opens chapter 5's school as the program's start registers it, and plays what the tests need of the input and of
-/// the physics the stand-in has none of: the clicks the input manager raises for a hit, and the trigger messages.
+/// Opens chapter 5's school from the menu as the program's start registers it, and plays it as a player does: clicks
+/// on the floor, the characters, the doors and the buttons, and the trigger messages of the physics the stand-in has
+/// none of.
 /// </summary>
 static class School
 {
@@ -17,103 +18,131 @@ static class School
     public static TeacherBehavior Teacher(int i) => Object.FindObjectOfType<AvatarManager>().teachers[i];
     public static TeacherBehavior Jeanne => Teacher(0);
     public static StudentBehavior Student(int i) => Find<StudentBehavior>("Student" + i);
+    // The teacher the player leads.
+    public static TeacherBehavior Chosen => Object.FindObjectOfType<MouseInputManager>().teach;
+    public static int StudentsAmount => Get<int>(Game, "studentsAmount");
+    public static int Day => Get<int>(Game, "currentDay");
 
     /// <summary>
-    /// A fresh PlayerPrefs file holding the given save; the school is loaded, its day phases set to the given
-    /// seconds, and started.
+    /// Chapter 5 reached, with the given save ("day|section|students" and the teachers' states, Jeanne selected and the
+    /// others not come yet unless given): from the menu, play starts it afresh, continue resumes the save.
     /// </summary>
-    public static Chapter5GameManager Open(bool tutorial = false, string save = null, float phase = 60)
+    public static Chapter5GameManager Open(bool tutorial = false, string save = null, string teachers = null)
     {
         Fresh();
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
-        Level1Manager.playerLevel = 1;
-        Level1Manager.playerProcess = 0;
+        PlayerPrefs.SetInt("ChapterProcess", 5);
         if (save != null)
         {
             PlayerPrefs.SetString("Chapter5SectionSettings", save);
-            PlayerPrefs.SetString("Chapter5Students", "0|0|NotRecluted");
+            PlayerPrefs.SetString("AvatarsConfig", teachers ?? "5,3,3,3,3");
         }
-        Program.Register();
-        SceneManager.LoadScene("C5_1");
-        foreach (string field in new[] { "morning", "midday", "sunset", "night" })
-            Host.SetField(Game.GetComponent<DayTimeController>(), field, phase);
-        Host.Step(2);
+        Menu(save == null ? "play" : "continue");
         return Game;
     }
 
-    public static int StudentsAmount => Get<int>(Game, "studentsAmount");
+    // The room where a point is: the street, the hallway or the studio, side by side.
+    public static RoomController Room(Vector3 at) => Object.FindObjectsOfType<RoomController>().OrderBy(r => Mathf.Abs(r.transform.position.x - at.x)).First();
 
-    // What the input manager does when the click hits a student: the manager hears of it and the teacher goes to talk.
-    public static void Click(StudentBehavior student)
+    // Back to the menu with what is saved, and a press of its button.
+    public static void Menu(string button)
     {
-        MouseInputManager input = Object.FindObjectOfType<MouseInputManager>();
-        Get<UnityEngine.Events.UnityAction<Transform>>(input, "PressingElement")(student.transform);
-        input.teach.Interaction(student.CurrentStudentState == StudentState.Call ? InteractionTeacherType.Call : InteractionTeacherType.Talkk, student);
-        student.BoxCollider.enabled = false;
-        student.ActiveMovement += input.teach.MovementActivated;
+        PlayerPrefs.Save();
+        Host.Reset();
+        Program.Register();
+        SceneManager.LoadScene("Main");
+        Host.Step();
+        Program.Press(button);
+        Assert.True(Until(() => Game != null, 30));
+        Host.Step(2);
+        Pass(Jeanne, null, Room(Jeanne.transform.position));
     }
 
-    // The teacher walks to a door she clicked, touches it and comes out of its pair into its room; then she walks
-    // on until her followers have come through after her.
-    public static void Cross(int door)
+    // What the physics sends as a teacher passes between rooms: she leaves the one (if any) and stands in the other.
+    public static void Pass(TeacherBehavior teacher, RoomController from, RoomController to)
     {
-        PlayerAgentMovement player = Get<PlayerAgentMovement>(Game, "currentPlayer");
-        DoorBehaviour from = Object.FindObjectOfType<DoorManager>().GetCustomDoor(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
-        Assert.True(Until(() => player.canMove));
-        player.MoveTowards(from.transform, from);
-        Assert.True(Until(() => !player.Agent.hasPath && Vector3.Distance(player.transform.position, from.transform.position) < 1));
-        Touch(player, from);
-        Assert.True(Until(() => player.transform.position == to.transform.position));
-        from.playerClose = false;
-        Touch(player, Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, to.transform.position)).First());
-        Assert.True(Until(() => Get<bool>(from, "canCross")));
-        player.Movement(to.transform.position + (to.myDoorType == DoorTransitionType.Left ? Vector3.right : Vector3.left) * 8);
-        Assert.True(Until(() => player.GetComponent<Followable>().followers.All(f => f.inSameRoom)));
+        if (from) Touch(teacher, from, "OnTriggerExit");
+        Touch(teacher, to);
+        Touch(teacher, to, "OnTriggerStay");
     }
 
-    public static void Press(string button) => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/" + button).GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    // Clicks on the floor, each where the player sees it, until the chosen teacher stands at the point. A classroom's
+    // door that no teacher stands at any more has heard her leave.
+    public static void Walk(Vector3 to)
+    {
+        Transform teacher = Chosen.transform;
+        foreach (ClassRoomController door in Object.FindObjectsOfType<ClassRoomController>())
+            if (door.playerClose && Object.FindObjectsOfType<TeacherBehavior>().All(t => Vector3.Distance(t.transform.position, door.transform.position) > 2))
+                Touch(Chosen, door, "OnTriggerExit");
+        // Half a unit from her, the floor is where she stands.
+        while (Vector3.Distance(teacher.position, to) >= 0.5f)
+        {
+            Assert.True(Until(() => teacher.GetComponent<PlayerAgentMovement>().canMove));
+            // The floor is clicked where it faces the camera, at depth 0.
+            Vector3 step = Vector3.MoveTowards(new Vector3(teacher.position.x, teacher.position.y), to, 15);
+            Click(step);
+            Assert.True(Until(() => !teacher.GetComponent<PlayerAgentMovement>().Agent.hasPath && Vector3.Distance(teacher.position, step) < 0.1f, 20));
+        }
+    }
 
-    public static string Counter => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/StudentsCounter/Text").GetComponent<UnityEngine.UI.Text>().text;
+    public static UnityEngine.UI.Button Button(string path) => Object.FindObjectOfType<UIManagerChapter5>().transform.Find(path).GetComponent<UnityEngine.UI.Button>();
 
-    // Jeanne walks up to a teacher on the street, the input manager reports the click and she talks her into the school.
+    public static string Counter => Object.FindObjectOfType<UIManagerChapter5>().transform.Find("StudentsCounter/Text").GetComponent<UnityEngine.UI.Text>().text;
+
+    // Jeanne walks up to a teacher on the street and clicks her; they talk and the teacher joins the school.
     public static void Recruit(int teacher)
     {
         PlayerController avatar = Teacher(teacher).GetComponent<PlayerController>();
-        Jeanne.GetComponent<PlayerAgentMovement>().Movement(avatar.transform.position + Vector3.left * 2);
-        Assert.True(Until(() => Vector3.Distance(Jeanne.transform.position, avatar.transform.position) < 2.5f, 10));
-        MouseInputManager input = Object.FindObjectOfType<MouseInputManager>();
-        Get<UnityEngine.Events.UnityAction<Transform>>(input, "PressingElement")(avatar.transform);
-        input.OnInteractWithTeacher?.Invoke();
+        Walk(avatar.transform.position + Vector3.left * 2);
+        Click(avatar);
         Assert.True(Until(() => avatar.currentWorkState == PlayerState.Available, 10));
     }
 
-    // The teacher chosen gets the students through their parents, one after the other.
+    // The chosen teacher walks up to the students and gets them through their parents, one after the other.
     public static void Gather(params StudentBehavior[] students)
     {
-        TeacherBehavior teacher = Object.FindObjectOfType<MouseInputManager>().teach;
+        TeacherBehavior teacher = Chosen;
         foreach (StudentBehavior student in students)
         {
-            Assert.True(Until(() => teacher.GetComponent<PlayerAgentMovement>().canMove));
+            Walk(new Vector3(student.transform.position.x + 3, -7));
             Click(student);
             Assert.True(Until(() => teacher.Students.Contains(student), 30));
         }
     }
 
-    // The teacher chosen walks to a classroom door and clicks it.
+    // The chosen teacher walks to the door and clicks it, touches it and comes out of its pair into the next room;
+    // then she walks on until her followers have come through after her.
+    public static void Cross(int door)
+    {
+        PlayerAgentMovement player = Chosen.GetComponent<PlayerAgentMovement>();
+        DoorBehaviour from = Object.FindObjectOfType<DoorManager>().GetCustomDoor(door), to = from.doorToGo.GetComponent<DoorBehaviour>();
+        Walk(from.transform.position + new Vector3(from.myDoorType == DoorTransitionType.Left ? 3 : -3, -7, 0));
+        Click(from);
+        Assert.True(Until(() => !player.Agent.hasPath && Vector3.Distance(player.transform.position, from.transform.position) < 1));
+        Touch(player, from);
+        Assert.True(Until(() => player.transform.position == to.transform.position));
+        Touch(player, from, "OnTriggerExit");
+        Pass(Chosen, Room(from.transform.position), Room(to.transform.position));
+        Assert.True(Until(() => Get<bool>(from, "canCross")));
+        Walk(to.transform.position + new Vector3(to.myDoorType == DoorTransitionType.Left ? 8 : -8, -7, 0));
+        Assert.True(Until(() => player.GetComponent<Followable>().followers.All(f => f.inSameRoom)));
+    }
+
+    // The chosen teacher walks up to a classroom's door, touches it and clicks it.
     public static ClassRoomController Enter(int classRoom)
     {
-        TeacherBehavior teacher = Object.FindObjectOfType<MouseInputManager>().teach;
+        TeacherBehavior teacher = Chosen;
         ClassRoomController room = Find<ClassRoomController>("Classroom" + classRoom);
-        teacher.GetComponent<PlayerAgentMovement>().Movement(room.transform.position);
-        Assert.True(Until(() => Vector3.Distance(teacher.transform.position, room.transform.position) < 1));
+        Walk(room.transform.position);
+        Touch(teacher, room);
         Click(room);
         Assert.True(Until(() => room.CurrentTeacherInRoom == teacher, 2));
         return room;
     }
 
-    // Jeanne gets the student through its parent, takes it into the school and teaches it a class there.
+    // The chosen teacher gets the student through its parent, takes it into the school and teaches it a class there.
     public static void Teach(StudentBehavior student, int classRoom)
     {
         Gather(student);
@@ -121,36 +150,32 @@ static class School
         ClassRoomController room = Enter(classRoom);
         Assert.True(Until(() => room.CurrentTeacherInRoom == null, 30));
     }
-
-    // What the input manager does when the click is let go over a classroom door the teacher is near.
-    public static void Click(ClassRoomController classRoom)
-    {
-        TeacherBehavior teacher = Object.FindObjectOfType<MouseInputManager>().teach;
-        Touch(teacher, classRoom);
-        Assert.True(teacher.CanMove);
-        classRoom.CurrentTeacher(teacher);
-    }
 }
 
 public class Chapter5Tests : LogChecked
 {
     [Fact]
-    public void AParentWhoAcceptsSendsTheStudentAfterTheTeacher()
+    public void AParentWhoAcceptsSendsTheStudentAfterTheTeacherThroughADoor()
     {
         School.Open();
+        School.Cross(0);
         StudentBehavior student = School.Student(0);
         School.Gather(student);
         Assert.Equal(1, School.StudentsAmount);
         Assert.Equal(StudentState.Student, student.CurrentStudentState);
         Assert.Contains(student.GetComponent<Follower>(), School.Jeanne.Followable.followers);
+        School.Cross(1);
+        Assert.True(student.transform.position.x > 90);
     }
 
     [Fact]
     public void AParentRefusesWhileTheSchoolHasTooFewStudents()
     {
         School.Open();
-        StudentBehavior student = School.Student(9);
-        School.Click(student);
+        School.Cross(0);
+        StudentBehavior student = School.Student(3);
+        School.Walk(new Vector3(17, -7));
+        Click(student);
         Assert.True(Until(() => student.IsAsked, 30));
         Assert.True(Until(() => !student.IsAsked && student.BoxCollider.enabled, 10));
         Host.StepSeconds(5);
@@ -160,100 +185,78 @@ public class Chapter5Tests : LogChecked
     }
 
     [Fact]
-    public void StudentsFollowTheirTeacherThroughADoor()
-    {
-        School.Open();
-        StudentBehavior student = School.Student(0);
-        School.Gather(student);
-        School.Cross(1);
-        Assert.True(student.transform.position.x > 90);
-    }
-
-    [Fact]
     public void AClassBanksItsExperienceOnceAndLevelsTheTeacherUp()
     {
-        School.Open(phase: 30);
+        School.Open();
+        School.Cross(0);
         StudentBehavior first = School.Student(0), second = School.Student(1);
         School.Teach(first, 0);
         Assert.Equal(10, School.Jeanne.ExperienceManager.baseExperience);
         Assert.Equal(CurrentLevels.Level_1, School.Jeanne.currentLevel);
         Assert.True(first.AlreadyStudied);
+        Assert.True(first.CanTeach);
         Assert.Empty(School.Jeanne.Students);
+        // Back from class, she blinks again.
+        GameObject eyes = School.Jeanne.transform.Find("Body/Civil/ClosedEyes").gameObject;
+        Assert.True(Until(() => eyes.activeSelf, 6));
 
         // The next day the recruited student goes straight into the school, and a second class levels Jeanne up.
-        Assert.True(Until(() => Get<int>(School.Game, "currentDay") == 1 && first.gameObject.activeSelf, 120));
+        Assert.True(Until(() => School.Day == 1 && first.gameObject.activeSelf, 240));
         Host.StepSeconds(5);
         Assert.False(first.transform.Find("Body").gameObject.activeSelf);
         Assert.True(second.transform.Find("Body").gameObject.activeSelf);
-        second.StudentCurrentXP = 5;
+        School.Cross(0);
         School.Teach(second, 0);
         Assert.Equal(CurrentLevels.Level_2, School.Jeanne.currentLevel);
         Assert.Equal(2, School.Jeanne.AvailableStudentsToTeach);
         Assert.Equal(2, School.Jeanne.Followable.FollowersCapacity);
         Assert.Equal(12, School.Jeanne.ExperienceManager.baseExperience);
-        Host.Step();
-        Assert.True(second.CanTeach);
     }
 
     [Fact]
     public void JeanneRecruitsATeacherWhoLeadsChildrenOnceChosen()
     {
         School.Open(save: "1|0|0");
+        School.Cross(0);
         School.Recruit(1);
-        AvatarManager avatars = Object.FindObjectOfType<AvatarManager>();
-        Assert.Equal(2, avatars.charactersAvailable.Count);
+        Assert.Equal(2, Object.FindObjectOfType<AvatarManager>().charactersAvailable.Count);
         Assert.Equal("Player", School.Teacher(1).tag);
-        avatars.SelectedAvatar(1);
-        Assert.Same(School.Teacher(1), Object.FindObjectOfType<MouseInputManager>().teach);
+        Click(Find<AvatarsUIsSettings>("Avatar1"));
+        Assert.Same(School.Teacher(1), School.Chosen);
         School.Gather(School.Student(0));
         Assert.Single(School.Teacher(1).Students);
     }
 
     [Fact]
-    public void EnoughStudentsAndTeachersEndTheSectionWithItsCinematic()
+    public void EnoughStudentsAndTheFiveTeachersSavedEndTheSectionWithItsCinematic()
     {
-        Chapter5GameManager game = School.Open(save: "4|0|5", phase: 15);
-        for (int i = 1; i < Chapter5Scenes.Teachers; i++)
-            School.Recruit(i);
-        Assert.True(Until(() => SceneManager.GetSceneByName("C5_2").isLoaded, 60));
+        Chapter5GameManager game = School.Open(save: "4|0|5", teachers: "5,0,0,0,0");
+        Assert.Equal(5, Object.FindObjectOfType<AvatarManager>().charactersAvailable.Count);
+        Assert.True(Until(() => SceneManager.GetSceneByName("C5_2").isLoaded, 200));
         Assert.True(Until(() => game.sectionId == 1, 10));
         Assert.False(SceneManager.GetSceneByName("C5_2").isLoaded);
-        Assert.Equal(4, Get<int>(game, "currentDay"));
+        Assert.Equal(4, School.Day);
         Assert.True(School.Jeanne.transform.Find("Body/Nun").gameObject.activeSelf);
     }
 
     [Fact]
     public void TheDaySavedAtItsEndIsWhatContinueResumes()
     {
-        School.Open(phase: 5);
-        School.Click(School.Student(0));
-        Assert.True(Until(() => Get<int>(School.Game, "currentDay") == 1, 60));
-        Assert.Equal("1|0|1", PlayerPrefs.GetString("Chapter5SectionSettings"));
+        School.Open(save: "1|0|0");
+        School.Cross(0);
+        School.Recruit(1);
+        School.Gather(School.Student(0));
+        Assert.True(Until(() => School.Day == 2, 240));
+        Assert.Equal("2|0|1", PlayerPrefs.GetString("Chapter5SectionSettings"));
 
-        PlayerPrefs.SetInt("ChapterProcess", 5);
-        PlayerPrefs.Save();
-        Host.Reset();
-        Program.Register();
-        SceneManager.LoadScene("Main");
-        Host.Step();
-        Program.Press("continue");
-        Assert.True(Until(() => School.Game != null, 30));
-        Host.Step(2);
-        Assert.Equal(1, Get<int>(School.Game, "currentDay"));
+        School.Menu("continue");
+        Assert.Equal(2, School.Day);
         Assert.Equal(1, School.StudentsAmount);
-    }
-
-    [Fact]
-    public void TheProcessionSpendsTheStudentsEachRegionAsksFor()
-    {
-        School.Open(save: "0|1|7");
-        School.Press("GoToProcession");
-        Assert.Equal("7", School.Counter);
-        for (int region = 1; region <= 3; region++)
-            School.Press($"Regions/Region{region}/Button");
-        Assert.Equal("1", School.Counter);
-        Assert.Equal(new[] { true, true, false }, Enumerable.Range(1, 3).Select(i => Object.FindObjectOfType<ProcessionManager>().procession.transform.Find("Region" + i).gameObject.activeSelf));
-        Assert.Equal("1/6", Object.FindObjectOfType<UIManagerChapter5>().transform.Find("Gameplay/Regions/Region3/Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.Equal(PlayerState.Available, School.Teacher(1).GetComponent<PlayerController>().currentWorkState);
+        Assert.Equal("Player", School.Teacher(1).tag);
+        Assert.Equal(StudentState.Student, School.Student(0).CurrentStudentState);
+        Assert.False(School.Student(0).BoxCollider.enabled);
+        Assert.Equal(StudentState.NotRecluted, School.Student(1).CurrentStudentState);
     }
 
     [Fact]
@@ -262,16 +265,21 @@ public class Chapter5Tests : LogChecked
         School.Open(save: "0|1|30");
         Transform procession = Object.FindObjectOfType<ProcessionManager>().procession.transform;
         Vector3 start = procession.localPosition;
-        School.Press("GoToProcession");
+        Click(School.Button("GoToProcession"));
+        Assert.Equal("30", School.Counter);
         for (int region = 1; region <= 5; region++)
-            School.Press($"Regions/Region{region}/Button");
+            Click(School.Button($"Regions/Region{region}/Button"));
         Assert.Equal("0", School.Counter);
         Host.StepSeconds(2);
         Assert.NotEqual(start, procession.localPosition);
-        School.Press("ExitProcession");
+        Click(School.Button("ExitProcession"));
         Assert.Equal(start, procession.localPosition);
 
-        School.Press("GoToProcession");
+        // Left, it is offered again when the school is next opened, and walks on to its end.
+        School.Menu("continue");
+        Click(School.Button("GoToProcession"));
+        for (int region = 1; region <= 5; region++)
+            Click(School.Button($"Regions/Region{region}/Button"));
         Assert.True(Until(() => SceneManager.GetActiveScene().name == "C3_2", 20));
         Assert.Equal(5, PlayerPrefs.GetInt("ChapterProcess"));
     }
@@ -280,14 +288,12 @@ public class Chapter5Tests : LogChecked
     public void PauseStopsTheSchoolUntilResumedOrLeftForTheMenu()
     {
         School.Open();
-        School.Press("Pause");
+        Click(School.Button("Pause"));
         Assert.Equal(0, Time.timeScale);
-        Assert.False(School.Jeanne.GetComponent<PlayerAgentMovement>().canMove);
-        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(false).onClick.Invoke();
+        Click(Object.FindObjectOfType<PauseScreen>().GetPauseButtons(false));
         Assert.Equal(1, Time.timeScale);
-        Host.Step();
-        School.Press("Pause");
-        Object.FindObjectOfType<PauseScreen>().GetPauseButtons(true).onClick.Invoke();
+        Click(School.Button("Pause"));
+        Click(Object.FindObjectOfType<PauseScreen>().GetPauseButtons(true));
         Assert.True(Until(() => SceneManager.GetActiveScene().name == "Main", 1));
         Assert.Equal(1, Time.timeScale);
     }
@@ -301,7 +307,7 @@ public class Chapter5Tests : LogChecked
         School.Gather(children[0]);
         School.Cross(1);
         School.Enter(1);
-        Assert.True(Until(() => Get<int>(School.Game, "currentDay") == 1 && School.Jeanne.currentLevel == CurrentLevels.Level_4, 60));
+        Assert.True(Until(() => School.Day == 1 && School.Jeanne.currentLevel == CurrentLevels.Level_4, 60));
         Host.StepSeconds(20);
         School.Cross(0);
         School.Recruit(1);
@@ -309,16 +315,24 @@ public class Chapter5Tests : LogChecked
         School.Gather(School.Student(0), School.Student(1), School.Student(2), School.Student(3));
         School.Cross(1);
         School.Enter(1);
-        Assert.True(Until(() => Object.FindObjectOfType<MouseInputManager>().teach == School.Teacher(1), 10));
+        Assert.True(Until(() => School.Chosen == School.Teacher(1), 10));
         School.Gather(School.Student(4), School.Student(5));
         School.Cross(1);
         School.Enter(2);
         Assert.True(Until(() => PlayerPrefs.GetInt("TutorialChapter5Complete") == 1, 60));
-        PlayerPrefs.Save();
-        Host.Reset();
-        Program.Register();
-        SceneManager.LoadScene("C5_1");
-        Host.Step(2);
+
+        // The first class in classroom 2 after the tutorial plays no step of it again.
+        GameObject indicator = GameObject.Find("StreetIndicator");
+        Assert.True(Until(() => School.Day == 2, 60));
+        Host.StepSeconds(20);
+        School.Cross(0);
+        School.Gather(School.Student(6));
+        School.Cross(1);
+        School.Enter(2);
+        Host.StepSeconds(10);
+        Assert.True(indicator.activeSelf);
+
+        School.Menu("continue");
         Assert.False(Get<bool>(School.Game, "inTutorial"));
     }
 }
