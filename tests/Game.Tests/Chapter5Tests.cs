@@ -33,6 +33,9 @@ static class School
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
+        // Chapter 1's level and process, which the doors read, as the program starts with them.
+        Level1Manager.playerLevel = 1;
+        Level1Manager.playerProcess = 0;
         PlayerPrefs.SetInt("ChapterProcess", 5);
         if (save != null)
         {
@@ -299,7 +302,7 @@ public class Chapter5Tests : LogChecked
     }
 
     [Fact]
-    public void TheTutorialWalksJeanneThroughHerFirstDaysAndIsNotShownAgain()
+    public void TheTutorialWalksJeanneThroughHerFirstDaysAndIsNeitherReplayedNorShownAgain()
     {
         School.Open(tutorial: true);
         StudentBehavior[] children = Object.FindObjectOfType<TutorialChildrenManager>().tutorialChildren;
