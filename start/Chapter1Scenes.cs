@@ -46,8 +46,7 @@ public static class Chapter1Scenes
     // takes the clicks and the scene's music.
     static void CameraAndMusic(params string[] tracks)
     {
-        GameObject camera = At(Go("Main Camera", null, typeof(Camera), typeof(CinemachineBrain)), new Vector3(0, 0, -10));
-        camera.tag = "MainCamera";
+        GameObject camera = MainCamera(typeof(CinemachineBrain));
         Go("UI Camera", camera.transform, typeof(Camera));
         Events();
         Transform music = Go("Music", null, typeof(MusicManager)).transform;

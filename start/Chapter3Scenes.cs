@@ -62,8 +62,7 @@ public static class Chapter3Scenes
     // The main camera, behind the scene, with the UI camera under it, and the scene's music.
     static Camera CameraAndMusic(params string[] tracks)
     {
-        GameObject camera = At(Go("Main Camera", null, typeof(Camera)), new Vector3(0, 0, -10));
-        camera.tag = "MainCamera";
+        GameObject camera = MainCamera();
         Music(4, tracks);
         return Add<Camera>("UI Camera", camera.transform);
     }

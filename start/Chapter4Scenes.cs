@@ -57,8 +57,7 @@ public static class Chapter4Scenes
     static void BuildChapter4()
     {
         // The main camera behind the city, where the room the played founder stands in puts it.
-        GameObject mainCamera = At(new GameObject("Main Camera", typeof(Camera), typeof(CinemachineBrain)), new Vector3(0, 0, -10));
-        mainCamera.tag = "MainCamera";
+        GameObject mainCamera = MainCamera(typeof(CinemachineBrain));
         mainCamera.GetComponent<Camera>().orthographic = true;
         Events();
         Music(60, "Background_FirstPart", "Background_SecondPart", "Background_ThirdPart", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature");

@@ -41,12 +41,19 @@ public static class SceneKit
         foreach (string track in tracks) Add<AudioSource>(track, music).clip = new AudioClip { name = track, length = seconds };
     }
 
-    // The main camera with its gray effect and cinematic bars, behind the scene and driven by the virtual cameras;
-    // returns the UI camera under it.
+    // The main camera with the given components, behind the scene (z -10) so that rays from it reach its colliders.
+    public static GameObject MainCamera(params Type[] types)
+    {
+        GameObject camera = At(Go("Main Camera", null, new[] { typeof(Camera) }.Concat(types).ToArray()), new Vector3(0, 0, -10));
+        camera.tag = "MainCamera";
+        return camera;
+    }
+
+    // The main camera with its gray effect and cinematic bars, driven by the virtual cameras; returns the UI camera
+    // under it.
     public static Camera GrayCamera()
     {
-        GameObject camera = At(Go("Main Camera", null, typeof(Camera), typeof(GrayEffect), typeof(CinemachineBrain)), new Vector3(0, 0, -10));
-        camera.tag = "MainCamera";
+        GameObject camera = MainCamera(typeof(GrayEffect), typeof(CinemachineBrain));
         camera.GetComponent<GrayEffect>().material = new Material { name = "Gray" };
         Go("CinematicBars", camera.transform);
         return Add<Camera>("UI Camera", camera.transform);
