@@ -133,7 +133,7 @@ public static class Chapter2Scenes
         {
             // The floor a click walks on; only the room Jeanne starts in has its camera on, as each room's camera goes on
             // while she stays in it.
-            RoomController room = Room(name, place, at, rooms.transform);
+            RoomController room = Room(name, place, at, new Vector3(50, 20, 10), rooms.transform);
             Floor("Floor", room.transform.parent, at, new Vector3(50, 2, 0.1f));
             room.myCamera.SetActive(place == Places.Studio);
         }

@@ -59,10 +59,12 @@ public static class Chapter3Scenes
         return slider;
     }
 
-    // The main camera, behind the scene, with the UI camera under it, and the scene's music.
+    // The main camera, behind the scene, with the UI camera under it, the event system that takes the clicks and the
+    // scene's music.
     static Camera CameraAndMusic(params string[] tracks)
     {
         GameObject camera = MainCamera();
+        Events();
         Music(4, tracks);
         return Add<Camera>("UI Camera", camera.transform);
     }
@@ -233,7 +235,6 @@ public static class Chapter3Scenes
     {
         Camera uiCamera = CameraAndMusic("Convent_Gameplay", "Convent_Gameplay_Cool", "Convent_Gameplay_Heat", "Ambience_EarlyNature", "Ambience_AfternoonNature", "Ambience_NightNature");
         uiCamera.transform.parent.gameObject.AddComponent<CinemachineBrain>();
-        Events();
         Transform spawn = Go("Spawn", null).transform;
         spawn.position = new Vector3(0, 0, -3);
         PlayerAgentMovement jeanne = BuildJeanne(spawn.position);

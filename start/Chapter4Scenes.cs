@@ -133,8 +133,7 @@ public static class Chapter4Scenes
 
     static void CityRoom(string name, Places place, Vector3 at, Vector3 size, Transform parent)
     {
-        RoomController room = Room(name, place, at, parent);
-        room.GetComponent<BoxCollider>().size = size;
+        RoomController room = Room(name, place, at, size, parent);
         room.myCamera.SetActive(false);
     }
 

@@ -64,7 +64,7 @@ public static class Chapter5Scenes
         Transform level = new GameObject("Level").transform;
         RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
-        RoomController[] roomControllers = Rooms.Select(r => Room(r.name, r.place, r.at, rooms.transform)).ToArray();
+        RoomController[] roomControllers = Rooms.Select(r => Room(r.name, r.place, r.at, r.size, rooms.transform)).ToArray();
         // Each room's floor; its camera is off until the manager or the player standing in it turns it on.
         for (int i = 0; i < Rooms.Length; i++)
         {

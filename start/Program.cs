@@ -8,6 +8,7 @@ using System.Linq;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
 using UnityEngine.Timeline;
@@ -126,10 +127,12 @@ public static class Program
         return source;
     }
 
-    // The camera, the music and sfx sources, the menu's canvas with its five buttons, and the managers.
+    // The camera, the music and sfx sources, the menu's canvas with its five buttons, the event system that takes their
+    // clicks, and the managers.
     static void BuildMain()
     {
         new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("EventSystem", typeof(EventSystem));
         GameObject music = new GameObject("Music", typeof(MusicManager));
         AudioSource[] themes = Enumerable.Range(1, 5).Select(n => AddSource($"Main_chapter{n}_Theme", 120)).ToArray();
         foreach (AudioSource theme in themes) theme.transform.SetParent(music.transform);

@@ -91,11 +91,13 @@ public static class SceneKit
         return go;
     }
 
-    // A room: its lights for each time of day and its virtual camera under the room's root.
-    public static RoomController Room(string name, Places place, Vector3 at, Transform parent)
+    // A room: its trigger, of the size given, covering it; its lights for each time of day and its virtual camera under
+    // the room's root.
+    public static RoomController Room(string name, Places place, Vector3 at, Vector3 size, Transform parent)
     {
         GameObject root = At(Go(name, parent), at);
         RoomController room = Go("Room", root.transform, typeof(BoxCollider), typeof(RoomController)).GetComponent<RoomController>();
+        room.GetComponent<BoxCollider>().size = size;
         room.place = place;
         room.night = Go("DayTime", root.transform);
         foreach (string time in new[] { "Morning", "Midday", "Sunset", "Night" })

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,6 +22,7 @@ static class TestKit
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
         Host.Reset();
         Host.Log = Log = new StringWriter();
+        worlds.Clear();
     }
 
     public static T Get<T>(object target, string field)
@@ -48,7 +50,7 @@ static class TestKit
     }
 
     /// <summary>
-    /// A player's click. On a UI element, what the event system sends: pointer down, then (after hold) up and click, each
+    /// A player's click. On a UI element, where the scene holds an event system, what it sends: pointer down, then (after hold) up and click, each
     /// to the first of the element and its parents that handles it, while the element is active. On an object in the
     /// world: the mouse over its collider's center (on screen), Mouse0 pressed for hold seconds (a frame at least) and
     /// released, stepped until MouseInputManager has read the release.
@@ -57,7 +59,7 @@ static class TestKit
     {
         if (target.transform is RectTransform)
         {
-            if (!target.gameObject.activeInHierarchy) return;
+            if (!target.gameObject.activeInHierarchy || !EventSystem.current) return;
             Handler<IPointerDownHandler>(target)?.OnPointerDown(new PointerEventData(EventSystem.current));
             Host.StepSeconds(hold);
             Handler<IPointerUpHandler>(target)?.OnPointerUp(new PointerEventData(EventSystem.current));
@@ -80,11 +82,106 @@ static class TestKit
         Host.Step();
     }
 
+    /// <summary>
+    /// A player's drag of a UI element (on a screen-space canvas, where positions are the screen's pixels), where the
+    /// scene holds an event system: the mouse over the element pressed, pointer down and begin drag; the mouse moved to
+    /// the screen point given over the frames, a drag at each; released there, pointer up and end drag. Each goes to
+    /// the first of the element and its parents that handles it.
+    /// </summary>
+    public static void Drag(Component target, Vector3 to, int frames = 10)
+    {
+        if (!target.gameObject.activeInHierarchy || !EventSystem.current) return;
+        Vector3 from = Host.MousePosition = target.transform.position;
+        Host.Press(KeyCode.Mouse0);
+        Handler<IPointerDownHandler>(target)?.OnPointerDown(new PointerEventData(EventSystem.current));
+        Handler<IBeginDragHandler>(target)?.OnBeginDrag(new PointerEventData(EventSystem.current));
+        for (int i = 1; i <= frames; i++)
+        {
+            Host.MousePosition = Vector3.Lerp(from, to, (float)i / frames);
+            Handler<IDragHandler>(target)?.OnDrag(new PointerEventData(EventSystem.current));
+            Host.Step();
+        }
+        Host.Release(KeyCode.Mouse0);
+        Handler<IPointerUpHandler>(target)?.OnPointerUp(new PointerEventData(EventSystem.current));
+        Handler<IEndDragHandler>(target)?.OnEndDrag(new PointerEventData(EventSystem.current));
+        Host.Step();
+    }
+
     static T Handler<T>(Component target) where T : class
     {
         for (Transform t = target.transform; t; t = t.parent)
             if (t.GetComponents<MonoBehaviour>().OfType<T>().FirstOrDefault() is T handler) return handler;
         return null;
+    }
+
+    /// <summary>
+    /// What the physics sends from now until the next Fresh, each frame: the box colliders of the bodies (the ones that
+    /// move) against every other enabled box collider of an active object that passes the filter, as their boxes
+    /// (axis-aligned, in world space) overlap: Enter, then Stay each frame, then Exit once they part while both are on.
+    /// Each side's scripts get the message with the other's collider. Kinds: "OnTrigger" (3D boxes), "OnTrigger2D" and
+    /// "OnCollision2D" (2D boxes, which meet at any depth; the collision's message carries a Collision2D).
+    /// </summary>
+    public static void Collide(string kind, Func<IEnumerable<Component>> bodies, Func<Component, bool> filter = null) =>
+        worlds.Add(new Contacts { kind = kind, bodies = bodies, filter = filter ?? (c => true) });
+
+    static readonly List<Contacts> worlds = new List<Contacts>();
+
+    static TestKit() => Host.Tick += () =>
+    {
+        foreach (Contacts world in worlds.ToArray()) world.Step();
+    };
+
+    class Contacts
+    {
+        public string kind;
+        public Func<IEnumerable<Component>> bodies;
+        public Func<Component, bool> filter;
+        List<(Component, Component)> touching = new List<(Component, Component)>();
+
+        bool Flat => kind.EndsWith("2D");
+
+        public void Step()
+        {
+            Component[] boxes = Flat ? Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToArray<Component>()
+                : Object.FindObjectsOfType<BoxCollider>().Where(b => b.enabled).ToArray<Component>();
+            List<(Component, Component)> now = new List<(Component, Component)>();
+            foreach (Component body in bodies().Where(b => b))
+                foreach (Component mine in boxes.Where(b => b.gameObject == body.gameObject))
+                    foreach (Component other in boxes)
+                        if (other.gameObject != body.gameObject && filter(other) && !now.Contains((other, mine)) && Meet(mine, other))
+                            now.Add((mine, other));
+            foreach ((Component a, Component b) in touching.Where(p => On(p.Item1) && On(p.Item2) && !now.Contains(p) && !now.Contains((p.Item2, p.Item1))).ToList())
+                Tell(a, b, "Exit");
+            foreach ((Component a, Component b) in now)
+                Tell(a, b, touching.Contains((a, b)) || touching.Contains((b, a)) ? "Stay" : "Enter");
+            touching = now;
+        }
+
+        static bool On(Component box) => box && box.gameObject.activeInHierarchy && (box is Collider c ? c.enabled : ((Behaviour)box).enabled);
+
+        void Tell(Component a, Component b, string phase)
+        {
+            string message = kind.Replace("2D", "") + phase + (Flat ? "2D" : "");
+            object Arg(Component other) => kind == "OnCollision2D" ? new Collision2D { collider = (Collider2D)other } : (object)other;
+            Send(a, message, Arg(b));
+            Send(b, message, Arg(a));
+        }
+
+        // Two boxes overlap on every axis (2D ones on x and y).
+        bool Meet(Component a, Component b)
+        {
+            (Vector3 ca, Vector3 sa) = Box(a);
+            (Vector3 cb, Vector3 sb) = Box(b);
+            Vector3 d = ca - cb, reach = (sa + sb) / 2;
+            return Math.Abs(d.x) < reach.x && Math.Abs(d.y) < reach.y && (Flat || Math.Abs(d.z) < reach.z);
+        }
+
+        static (Vector3 center, Vector3 size) Box(Component box)
+        {
+            Vector3 scale = box.transform.lossyScale;
+            (Vector3 center, Vector3 size) = box is BoxCollider b ? (b.center, b.size) : ((Vector3)((BoxCollider2D)box).offset, (Vector3)((BoxCollider2D)box).size);
+            return (box.transform.TransformPoint(center), new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), Math.Abs(size.z * scale.z)));
+        }
     }
 
     // Two colliders meeting: each side's scripts get the message with the other's collider.
