@@ -40,8 +40,8 @@ public static class Chapter3Scenes
         for (int type = 1; type <= 4; type++)
         {
             string name = "Obstacle" + type;
-            Host.RegisterPrefab("Chapter3/Prefabs/" + name, () => Go(name, null, typeof(BoxCollider2D), typeof(Animator), typeof(HorseObstaculeController)));
-            Host.RegisterPrefab("Chapter3/Prefabs/Runner" + name, () => Go(name, null, typeof(BoxCollider), typeof(Animator), typeof(HorseObstaculeController)));
+            Host.RegisterPrefab("Chapter3/Prefabs/" + name, () => Obstacle(name, false));
+            Host.RegisterPrefab("Chapter3/Prefabs/Runner" + name, () => Obstacle(name, true));
         }
         Host.RegisterPrefab("Chapter3/Prefabs/ChangeDayCinematic", () =>
             Timeline(Go("ChangeDayCinematic", null, typeof(CinematicFinished), typeof(WakeUp)), 2).gameObject);
@@ -67,6 +67,15 @@ public static class Chapter3Scenes
         Events();
         Music(4, tracks);
         return Add<Camera>("UI Camera", camera.transform);
+    }
+
+    // An obstacle, a unit wide and two high, on the horses' ground: the runner's in 3D, the horses' in 2D.
+    static GameObject Obstacle(string name, bool runner)
+    {
+        GameObject obstacle = Go(name, null, runner ? typeof(BoxCollider) : typeof(BoxCollider2D), typeof(Animator), typeof(HorseObstaculeController));
+        if (runner) obstacle.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
+        else obstacle.GetComponent<BoxCollider2D>().size = new Vector2(1, 2);
+        return obstacle;
     }
 
     // A scrolling tile that reports, at x 0, that the next one has to be spawned.
@@ -97,6 +106,9 @@ public static class Chapter3Scenes
 
         GameObject horse = Go("Horse", null, runner ? typeof(Rigidbody) : typeof(Rigidbody2D), runner ? typeof(BoxCollider) : typeof(BoxCollider2D));
         horse.transform.position = new Vector3(-3, 0, 0);
+        // The horse's box, two wide and three high, as the pursuit keeps it on the ground.
+        if (runner) horse.GetComponent<BoxCollider>().size = new Vector3(2, 3, 1);
+        else horse.GetComponent<BoxCollider2D>().size = new Vector2(2, 3);
         Go("Rider", horse.transform, typeof(Animator), typeof(HorseAnimatorController));
         Transform bars = Go("PlayerCanvas", horse.transform, typeof(Canvas)).transform;
         HorsePlayerController player = Set(horse.AddComponent<HorsePlayerController>(), "jumpIndicators", Inactives("JumpIndicator", bars, 3).Select(i => i.AddComponent<Image>()).ToArray(),
@@ -177,24 +189,27 @@ public static class Chapter3Scenes
     // the corridor and the stairs to the patio's well, the passage to the kitchen's nun, and the chapel.
     static readonly (string name, float x)[] Rooms = { ("Bedroom", 0), ("Hallway", 21), ("Corridor", 40), ("Stairs", 60), ("Patio", 80), ("Passage", 97), ("Kitchen", 120), ("Chapel", 140) };
 
-    // Where each door stands in its room; door i leads to door i ^ 1.
+    // Where each door stands in its room, its box two wide and three high (clicked, and the trigger she walks into);
+    // door i leads to door i ^ 1.
     static readonly float[] DoorsAt = { 136, 26, 16, 36, 76, 64, 98, 116, 4, 20, 56, 44, 96, 83 };
 
-    // A chore's spot (clicked, and the trigger she walks into): its icon, and the PopUp over it, clicked to send Jeanne
-    // there.
+    // A chore's spot, two wide (clicked, and the trigger she walks into): its icon, and the PopUp over it, clicked to
+    // send Jeanne there.
     static Works_Interactable WorkSpot(string name, Transform parent, float x, Works_Convent_Type type, ItemsType item, AnimationConvent animation, NunReciever nun = null)
     {
-        GameObject spot = Clickable(At(Go(name, parent, typeof(Works_Interactable)), new Vector3(x, 0, -3)), "WorkConvent", Vector3.one);
+        GameObject spot = Clickable(At(Go(name, parent, typeof(Works_Interactable)), new Vector3(x, 0, -3)), "WorkConvent", new Vector3(2, 2, 1));
         Clickable(At(Go("PopUp", Go("UI", spot.transform).transform), new Vector3(x, 2, -3)), "PopUp", Vector3.one);
         return Set(spot.GetComponent<Works_Interactable>(), "typeWork", type, "item", item, "animC", animation, "icon", Go("Icon", spot.transform), "nun", nun);
     }
 
-    // Jeanne in her habit: the model whose clips end the chores' animations, her basket and the signals over her head.
+    // Jeanne in her habit, her box a unit wide and two high: the model whose clips end the chores' animations, her basket
+    // and the signals over her head.
     static PlayerAgentMovement BuildJeanne(Vector3 at)
     {
         GameObject jeanne = Go("Jeanne", null, typeof(BoxCollider), typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
             typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator), typeof(Player_Works), typeof(InventoryConvent));
         jeanne.tag = "Player";
+        jeanne.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
         jeanne.transform.position = at;
         Clips(Blinking(Go("Model", jeanne.transform, typeof(Animator), typeof(MyCharacterController), typeof(BlinkController))), 2, ("Gather", "Gather"), ("Wash", "CompleteWork"), ("Pray", "CompleteWork"), ("Leave", "Deliver"));
         jeanne.GetComponent<InventoryConvent>().basket = Inactive(Go("Basket", jeanne.transform));
@@ -254,8 +269,7 @@ public static class Chapter3Scenes
         DoorManager doors = Add<DoorManager>("Doors", null);
         DoorBehaviour[] all = Enumerable.Range(0, 14).Select(i =>
         {
-            GameObject door = At(Go("Door" + i, doors.transform, typeof(BoxCollider), typeof(DoorBehaviour)), new Vector3(DoorsAt[i], 0, -3));
-            door.tag = "Door";
+            GameObject door = Clickable(At(Go("Door" + i, doors.transform, typeof(DoorBehaviour)), new Vector3(DoorsAt[i], 0, -3)), "Door", new Vector3(2, 3, 1));
             return Set(door.GetComponent<DoorBehaviour>(), "spriteDoortransitions", new Sprite[0], "tweensDoor", new DoorBehaviour[0]);
         }).ToArray();
         for (int i = 0; i < all.Length; i++) all[i].doorToGo = all[i ^ 1].transform;

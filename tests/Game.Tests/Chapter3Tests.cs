@@ -13,12 +13,13 @@ using Object = UnityEngine.Object;
 public class Chapter3Tests : LogChecked
 {
     // Plays chapter 3's scenes as the start program registers them, and does what the engine does for them: the
-    // trigger messages of the colliders that meet, and the player's clicks.
+    // trigger messages of Jeanne's and the runner's horse's colliders where they meet others, and the player's clicks.
     static class Chapter3
     {
         public static void Load(string scene, params (string key, int value)[] saves)
         {
             Fresh();
+            Collide("OnTrigger", () => Object.FindObjectsOfType<PlayerAgentMovement>().Concat<Component>(Object.FindObjectsOfType<HorsePlayerController>()));
             Constants.IsAudioActive = Constants.IsMusicActive = Constants.IsTutorialsActive = true;
             foreach ((string key, int value) in saves) PlayerPrefs.SetInt(key, value);
             Program.Register();
@@ -51,12 +52,12 @@ public class Chapter3Tests : LogChecked
             Click(TestKit.Find<EventTrigger>("JumpButton"), slow / 100 / Time.timeScale + (target - 250 - slow) / 100);
         }
 
-        // The obstacle reaches the horse, and their colliders meet.
+        // The obstacle reaches the horse that jumped too low, and their colliders meet: the stand-in moves no body, so
+        // the physics' message of a jump that falls short is sent once the obstacle is at the horse.
         public static void Meet(Transform obstacle)
         {
             Assert.True(Until(() => Distance(Horse, obstacle) <= 1, 10));
-            if (obstacle.TryGetComponent(out Collider2D collider)) Send(Horse, "OnTriggerEnter2D", collider);
-            else Touch(Horse, obstacle);
+            Send(Horse, "OnTriggerEnter2D", obstacle.GetComponent<Collider2D>());
         }
 
         public static Convent_Manager Convent => One<Convent_Manager>();
@@ -67,21 +68,14 @@ public class Chapter3Tests : LogChecked
 
         public static float Amount(string bar) => Get<float>(Convent, "amount" + bar);
 
-        // Clicks what sends Jeanne to the target and lets her walk until their triggers meet.
-        static void WalkTo(Component clicked, Component target)
-        {
-            Click(clicked);
-            Assert.True(Until(() => Distance(Jeanne, target) < 1, 20));
-            Touch(Jeanne, target);
-        }
-
-        // Clicks a chore's pop-up, lets Jeanne walk there and waits for the chore's animation to end.
+        // Clicks a chore's pop-up, lets Jeanne walk into its trigger and waits for the chore's animation to end.
         public static void Chore(string spot)
         {
             Works_Interactable work = TestKit.Find<Works_Interactable>(spot);
-            WalkTo(work.transform.Find("UI/PopUp"), work);
-            Assert.True(Until(() => Jeanne.GetComponent<Player_Works>().CurrentWork == null, 5));
-            Touch(Jeanne, work, "OnTriggerExit");
+            Click(work.transform.Find("UI/PopUp"));
+            Player_Works works = Jeanne.GetComponent<Player_Works>();
+            Assert.Same(work, works.CurrentWork);
+            Assert.True(Until(() => works.CurrentWork == null, 25));
         }
 
         // Clicks doors, which Jeanne reaches and crosses one after another.
@@ -90,9 +84,8 @@ public class Chapter3Tests : LogChecked
             foreach (int id in ids)
             {
                 DoorBehaviour door = Get<DoorManager>(Convent, "doorManager").GetCustomDoor(id);
-                WalkTo(door, door);
-                Assert.True(Until(() => Distance(Jeanne, door.doorToGo) < 0.1f, 10));
-                Touch(Jeanne, door, "OnTriggerExit");
+                Click(door);
+                Assert.True(Until(() => Distance(Jeanne, door.doorToGo) < 0.1f, 30));
                 Assert.True(Until(() => Jeanne.canMove, 5));
             }
         }
@@ -143,8 +136,10 @@ public class Chapter3Tests : LogChecked
         Chapter3.Load("HorseGameplay");
         Assert.True(Chapter3.Ridden());
         RunnerGameManager first = Chapter3.One<RunnerGameManager>();
-        // The horse runs into the first obstacle without jumping.
-        Chapter3.Meet(Chapter3.Obstacle(0));
+        // The horse runs into the first obstacle without jumping, and their boxes meet. (This run's horse only: the
+        // stand-in moves no body, so the next run's jumps would not lift it over its obstacles.)
+        Component horse = Chapter3.Horse;
+        Collide("OnTrigger2D", () => new[] { horse });
         Assert.True(Until(() => Chapter3.One<RunnerGameManager>() != first, 10));
 
         Assert.True(Chapter3.Ridden());
@@ -202,7 +197,6 @@ public class Chapter3Tests : LogChecked
         Click(tap);
         Host.StepSeconds(1);
         Assert.True(Chapter3.Horse.GetComponent<Collider>().enabled);
-        Chapter3.Meet(Chapter3.Obstacle(0));
         Assert.True(Until(() => Chapter3.One<RunnerGameManager>() != first, 10));
     }
 
