@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -26,7 +25,8 @@ static class Ch1
         typeof(PlayerStealthKeys).GetField("keysCollected", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new int[11]);
         Constants.IsAudioActive = Constants.IsMusicActive = true;
         Constants.IsTutorialsActive = tutorials;
-        touching.Clear();
+        // Jeanne's collider against the house's triggers: rooms, doors, searchable spots and their proximity, hiding places.
+        Collide("OnTrigger", () => new[] { Jeanne }, c => c.GetComponent<RoomController>() || c.GetComponent<InteractuableObjectBase>() || c.GetComponent<NearObjectTrigger>());
     }
 
     public static void Load(string scene)
@@ -92,45 +92,13 @@ static class Ch1
         Assert.True(Until(() => Jeanne.transform.position == to.position && Jeanne.canMove, 20));
     }
 
-    static readonly List<Collider> touching = new List<Collider>();
-
-    // What the physics sends each frame: Jeanne's collider against the house's triggers (rooms, doors, searchable spots
-    // and their proximity, hiding places), entering, staying and leaving as their boxes meet.
-    public static void Triggers()
-    {
-        PlayerAgentMovement jeanne = Find<PlayerAgentMovement>();
-        if (!jeanne) return;
-        BoxCollider me = jeanne.GetComponent<BoxCollider>();
-        List<Collider> now = Object.FindObjectsOfType<BoxCollider>().Where(c => c.enabled && Meet(me, c)
-            && (c.GetComponent<RoomController>() || c.GetComponent<InteractuableObjectBase>() || c.GetComponent<NearObjectTrigger>())).ToList<Collider>();
-        foreach (Collider left in touching.Where(c => c && c.gameObject.activeInHierarchy && c.enabled && !now.Contains(c)).ToList())
-            Touch(jeanne, left, "OnTriggerExit");
-        foreach (Collider c in now) Touch(jeanne, c, touching.Contains(c) ? "OnTriggerStay" : "OnTriggerEnter");
-        touching.Clear();
-        touching.AddRange(now);
-    }
-
-    static bool Meet(BoxCollider a, BoxCollider b)
-    {
-        Vector3 d = a.transform.TransformPoint(a.center) - b.transform.TransformPoint(b.center), reach = (a.size + b.size) / 2;
-        return a != b && Math.Abs(d.x) < reach.x && Math.Abs(d.y) < reach.y && Math.Abs(d.z) < reach.z;
-    }
-
     public static string Score() => Find<UIScore>().transform.Find("Score").GetComponent<Text>().text;
 
     public static int Stars() => Find<UIScore>().GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Star"));
 }
 
-public class Chapter1Tests : LogChecked, IDisposable
+public class Chapter1Tests : LogChecked
 {
-    public Chapter1Tests() => Host.Tick += Ch1.Triggers;
-
-    void IDisposable.Dispose()
-    {
-        Host.Tick -= Ch1.Triggers;
-        Dispose();
-    }
-
     // Play deletes chapter 1's save and starts it again through the loading screen and the intro, whose audio track is
     // muted with the music off; in the house the walk tutorial waits for its lit spot, Audet leads through door 3, the
     // hiding tutorial waits for the wardrobe, and then Jeanne walks through the doors freely.
