@@ -8,6 +8,7 @@ using Cinemachine;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.Rendering;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -356,23 +357,38 @@ public static class Chapter1Scenes
     }
 
     // The board's eight letters, each a text button whose blanks take the dragged tiles, and the sheet's four
-    // tiles, each a button whose text carries the drag controller.
+    // tiles, each a button whose text carries the drag controller and whose event trigger drags it. The canvas covers
+    // the 1920x1080 screen (its center in the middle), each letter's collider as large as the letter is drawn.
     static void BuildLatin()
     {
         CameraAndMusic("Latin_Minigame_Theme", "EffectWin");
         Transform managers = Go("Managers", null).transform;
         LatinGameManager game = Go("LatinGameManager", managers, typeof(LatinGameManager), typeof(LatinTimerController)).GetComponent<LatinGameManager>();
-        Transform canvas = Go("CanvasLatin", managers, typeof(Canvas)).transform;
+        Transform canvas = At(Go("CanvasLatin", managers, typeof(Canvas)), new Vector3(960, 540, 0)).transform;
         BoardManager board = Add<BoardManager>("Board", canvas);
         LatinPaperManager paper = Add<LatinPaperManager>("Paper", canvas);
+        Vector2 letterSize = new Vector2(80, 100);
         for (int i = 0; i < 8; i++)
-            Go("Letter" + i, board.transform, typeof(Text), typeof(Button), typeof(CanvasGroup), typeof(BoxCollider2D), typeof(LatinDropController)).transform.position = new Vector3(-350 + 100 * i, 200, 0);
+        {
+            GameObject letter = Go("Letter" + i, board.transform, typeof(Text), typeof(Button), typeof(CanvasGroup), typeof(BoxCollider2D), typeof(LatinDropController));
+            letter.transform.localPosition = new Vector3(-350 + 100 * i, 200, 0);
+            letter.GetComponent<BoxCollider2D>().size = letterSize;
+        }
         for (int i = 0; i < 4; i++)
         {
             Button tile = Button("Tile" + i, paper.transform, null);
             tile.gameObject.AddComponent<CanvasGroup>();
-            tile.transform.position = new Vector3(-150 + 100 * i, -200, 0);
-            Go("Text", tile.transform, typeof(Text), typeof(BoxCollider2D), typeof(LatinDragController)).tag = "Drag";
+            tile.transform.localPosition = new Vector3(-150 + 100 * i, -200, 0);
+            LatinDragController drag = Go("Text", tile.transform, typeof(Text), typeof(BoxCollider2D), typeof(LatinDragController)).GetComponent<LatinDragController>();
+            drag.tag = "Drag";
+            drag.GetComponent<BoxCollider2D>().size = letterSize;
+            EventTrigger trigger = tile.gameObject.AddComponent<EventTrigger>();
+            foreach ((EventTriggerType id, UnityAction action) in new (EventTriggerType, UnityAction)[] { (EventTriggerType.BeginDrag, drag.BeginDrag), (EventTriggerType.Drag, drag.Drag), (EventTriggerType.EndDrag, drag.Drop) })
+            {
+                EventTrigger.Entry entry = new EventTrigger.Entry { eventID = id };
+                entry.callback.AddListener(e => action());
+                trigger.triggers.Add(entry);
+            }
         }
         LatinUIManager ui = Add<LatinUIManager>("LatinUI", canvas);
         GameObject paperHands = Go("PaperHands", ui.transform);

@@ -302,36 +302,34 @@ public class Chapter1Tests : LogChecked
         Assert.True(Ch1.Loads("Main"));
     }
 
-    // Wave 2's wrong letter counts once, and its right one moves on to wave 3 only (each drop reports once).
+    // Level 2's Latin, reached from the house: D_MIN_S, T_RR_ and S_LV_, whose missing letters are the sheet's first two
+    // tiles. Wave 1's wrong word counts once; a tile dropped on a taken blank sends the other home and each drop reports
+    // once, so the third wave ends the game.
     [Fact]
     public void LatinWavesJudgeEachWordOnceAndScoreWithStars()
     {
-        Ch1.Reset(1, 2);
-        Ch1.Load("Latin");
+        Ch1.House(2, 2);
+        Ch1.Cross("Door3");
+        Ch1.Cross("Door15");
+        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor2"));
+        Assert.True(Ch1.Loads("Latin"));
         LatinDropController[] board = Ch1.Find<BoardManager>().GetComponentsInChildren<LatinDropController>(true);
         LatinDragController[] tiles = Ch1.Find<LatinPaperManager>().GetComponentsInChildren<LatinDragController>(true);
-        void Put(int blank, int tile)
-        {
-            tiles[tile].BeginDrag();
-            tiles[tile].Drag();
-            Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
-            tiles[tile].Drop();
-            Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
-            Host.Step(2);
-        }
-        void Leave(int blank, int tile) => Send(board[blank], "OnCollisionExit2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
+        Collide("OnCollision2D", () => tiles, c => c.GetComponent<LatinDropController>());
+        void Put(int tile, int blank) => Drag(tiles[tile].transform.parent, board[blank].transform.position);
 
         Host.StepSeconds(5.2f);
-        Put(1, 0);      // R_SA with O
-        Leave(1, 0);
+        Put(1, 1);
+        Put(0, 5);      // DUMINOS: wrong
+        Put(1, 5);      // U over O, which goes home
+        Put(0, 1);      // DOMINUS
         Host.StepSeconds(3.2f);
-        Put(3, 1);      // AQU_ with O: wrong
-        Put(3, 0);      // then with A
-        Leave(3, 1);
-        Leave(3, 0);
+        Put(0, 1);
+        Put(1, 4);      // TERRA
         Assert.Null(Ch1.Find<UIScore>());
         Host.StepSeconds(3.2f);
-        Put(3, 0);      // PUE_LA with L
+        Put(0, 1);
+        Put(1, 4);      // SILVA
         Host.StepSeconds(2);
         Assert.Equal("500", Ch1.Score());
         Assert.Equal(2, Ch1.Stars());
