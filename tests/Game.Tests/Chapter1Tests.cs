@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -26,7 +25,8 @@ static class Ch1
         typeof(PlayerStealthKeys).GetField("keysCollected", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new int[11]);
         Constants.IsAudioActive = Constants.IsMusicActive = true;
         Constants.IsTutorialsActive = tutorials;
-        touching.Clear();
+        // Jeanne's collider against the house's triggers: rooms, doors, searchable spots and their proximity, hiding places.
+        Collide("OnTrigger", () => new[] { Jeanne }, c => c.GetComponent<RoomController>() || c.GetComponent<InteractuableObjectBase>() || c.GetComponent<NearObjectTrigger>());
     }
 
     public static void Load(string scene)
@@ -92,45 +92,13 @@ static class Ch1
         Assert.True(Until(() => Jeanne.transform.position == to.position && Jeanne.canMove, 20));
     }
 
-    static readonly List<Collider> touching = new List<Collider>();
-
-    // What the physics sends each frame: Jeanne's collider against the house's triggers (rooms, doors, searchable spots
-    // and their proximity, hiding places), entering, staying and leaving as their boxes meet.
-    public static void Triggers()
-    {
-        PlayerAgentMovement jeanne = Find<PlayerAgentMovement>();
-        if (!jeanne) return;
-        BoxCollider me = jeanne.GetComponent<BoxCollider>();
-        List<Collider> now = Object.FindObjectsOfType<BoxCollider>().Where(c => c.enabled && Meet(me, c)
-            && (c.GetComponent<RoomController>() || c.GetComponent<InteractuableObjectBase>() || c.GetComponent<NearObjectTrigger>())).ToList<Collider>();
-        foreach (Collider left in touching.Where(c => c && c.gameObject.activeInHierarchy && c.enabled && !now.Contains(c)).ToList())
-            Touch(jeanne, left, "OnTriggerExit");
-        foreach (Collider c in now) Touch(jeanne, c, touching.Contains(c) ? "OnTriggerStay" : "OnTriggerEnter");
-        touching.Clear();
-        touching.AddRange(now);
-    }
-
-    static bool Meet(BoxCollider a, BoxCollider b)
-    {
-        Vector3 d = a.transform.TransformPoint(a.center) - b.transform.TransformPoint(b.center), reach = (a.size + b.size) / 2;
-        return a != b && Math.Abs(d.x) < reach.x && Math.Abs(d.y) < reach.y && Math.Abs(d.z) < reach.z;
-    }
-
     public static string Score() => Find<UIScore>().transform.Find("Score").GetComponent<Text>().text;
 
     public static int Stars() => Find<UIScore>().GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Star"));
 }
 
-public class Chapter1Tests : LogChecked, IDisposable
+public class Chapter1Tests : LogChecked
 {
-    public Chapter1Tests() => Host.Tick += Ch1.Triggers;
-
-    void IDisposable.Dispose()
-    {
-        Host.Tick -= Ch1.Triggers;
-        Dispose();
-    }
-
     // Play deletes chapter 1's save and starts it again through the loading screen and the intro, whose audio track is
     // muted with the music off; in the house the walk tutorial waits for its lit spot, Audet leads through door 3, the
     // hiding tutorial waits for the wardrobe, and then Jeanne walks through the doors freely.
@@ -334,36 +302,39 @@ public class Chapter1Tests : LogChecked, IDisposable
         Assert.True(Ch1.Loads("Main"));
     }
 
-    // Wave 2's wrong letter counts once, and its right one moves on to wave 3 only (each drop reports once).
+    // Level 2's Latin, reached from the house: D_MIN_S, T_RR_ and S_LV_, whose missing letters are the sheet's first two
+    // tiles. Wave 1's wrong word counts once; a tile dropped on a taken blank sends the other home and each drop reports
+    // once, so the third wave ends the game.
     [Fact]
     public void LatinWavesJudgeEachWordOnceAndScoreWithStars()
     {
-        Ch1.Reset(1, 2);
-        Ch1.Load("Latin");
+        Ch1.House(2, 2);
+        Ch1.Cross("Door3");
+        Ch1.Cross("Door15");
+        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor2"));
+        Assert.True(Ch1.Loads("Latin"));
         LatinDropController[] board = Ch1.Find<BoardManager>().GetComponentsInChildren<LatinDropController>(true);
         LatinDragController[] tiles = Ch1.Find<LatinPaperManager>().GetComponentsInChildren<LatinDragController>(true);
-        void Put(int blank, int tile)
+        Collide("OnCollision2D", () => tiles, c => c.GetComponent<LatinDropController>());
+        // The mouse over the tile, dragged to the blank, both on the screen.
+        void Put(int tile, int blank)
         {
-            tiles[tile].BeginDrag();
-            tiles[tile].Drag();
-            Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
-            tiles[tile].Drop();
-            Send(board[blank], "OnCollisionStay2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
-            Host.Step(2);
+            Assert.All(new[] { tiles[tile].transform.position, board[blank].transform.position }, p => Assert.True(p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height));
+            Drag(tiles[tile].transform.parent, board[blank].transform.position);
         }
-        void Leave(int blank, int tile) => Send(board[blank], "OnCollisionExit2D", new Collision2D { collider = tiles[tile].GetComponent<Collider2D>() });
 
         Host.StepSeconds(5.2f);
-        Put(1, 0);      // R_SA with O
-        Leave(1, 0);
+        Put(1, 1);
+        Put(0, 5);      // DUMINOS: wrong
+        Put(1, 5);      // U over O, which goes home
+        Put(0, 1);      // DOMINUS
         Host.StepSeconds(3.2f);
-        Put(3, 1);      // AQU_ with O: wrong
-        Put(3, 0);      // then with A
-        Leave(3, 1);
-        Leave(3, 0);
+        Put(0, 1);
+        Put(1, 4);      // TERRA
         Assert.Null(Ch1.Find<UIScore>());
         Host.StepSeconds(3.2f);
-        Put(3, 0);      // PUE_LA with L
+        Put(0, 1);
+        Put(1, 4);      // SILVA
         Host.StepSeconds(2);
         Assert.Equal("500", Ch1.Score());
         Assert.Equal(2, Ch1.Stars());
