@@ -316,12 +316,8 @@ public class Chapter1Tests : LogChecked
         LatinDropController[] board = Ch1.Find<BoardManager>().GetComponentsInChildren<LatinDropController>(true);
         LatinDragController[] tiles = Ch1.Find<LatinPaperManager>().GetComponentsInChildren<LatinDragController>(true);
         Collide("OnCollision2D", () => tiles, c => c.GetComponent<LatinDropController>());
-        // The mouse over the tile, dragged to the blank, both on the screen.
-        void Put(int tile, int blank)
-        {
-            Assert.All(new[] { tiles[tile].transform.position, board[blank].transform.position }, p => Assert.True(p.x > 0 && p.x < Screen.width && p.y > 0 && p.y < Screen.height));
-            Drag(tiles[tile].transform.parent, board[blank].transform.position);
-        }
+        // The mouse over the tile, dragged to the blank.
+        void Put(int tile, int blank) => Drag(tiles[tile].transform.parent, board[blank].transform.position);
 
         Host.StepSeconds(5.2f);
         Put(1, 1);

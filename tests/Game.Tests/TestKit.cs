@@ -86,12 +86,15 @@ static class TestKit
     /// A player's drag of a UI element (on a screen-space canvas, where positions are the screen's pixels), where the
     /// scene holds an event system: the mouse over the element pressed, pointer down and begin drag; the mouse moved to
     /// the screen point given over the frames, a drag at each; released there, pointer up and end drag. Each goes to
-    /// the first of the element and its parents that handles it.
+    /// the first of the element and its parents that handles it. Both points must be on the screen.
     /// </summary>
     public static void Drag(Component target, Vector3 to, int frames = 10)
     {
         if (!target.gameObject.activeInHierarchy || !EventSystem.current) return;
-        Vector3 from = Host.MousePosition = target.transform.position;
+        Vector3 from = target.transform.position;
+        foreach (Vector3 point in new[] { from, to })
+            Assert.True(point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height, $"{point} is off screen");
+        Host.MousePosition = from;
         Host.Press(KeyCode.Mouse0);
         Handler<IPointerDownHandler>(target)?.OnPointerDown(new PointerEventData(EventSystem.current));
         Handler<IBeginDragHandler>(target)?.OnBeginDrag(new PointerEventData(EventSystem.current));
