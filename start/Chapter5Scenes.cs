@@ -65,10 +65,12 @@ public static class Chapter5Scenes
         RoomManager rooms = Go("Rooms", level, typeof(RoomManager)).GetComponent<RoomManager>();
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
         RoomController[] roomControllers = Rooms.Select(r => Room(r.name, r.place, r.at, r.size, rooms.transform)).ToArray();
-        // Each room's floor; its camera is off until the manager or the player standing in it turns it on.
+        // Each room's floor, its trigger over it where the players walk; its camera is off until the manager or the
+        // player standing in it turns it on.
         for (int i = 0; i < Rooms.Length; i++)
         {
             Floor("Floor", roomControllers[i].transform.parent, Rooms[i].floor, Rooms[i].size);
+            roomControllers[i].GetComponent<BoxCollider>().center = Rooms[i].floor - Rooms[i].at;
             roomControllers[i].myCamera.SetActive(false);
         }
 

@@ -9,8 +9,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Opens chapter 5's school from the menu as the program's start registers it, and plays it as a player does: clicks
-/// on the floor, the characters, the doors and the buttons, and the trigger messages of the physics the stand-in has
-/// none of.
+/// on the floor, the characters, the doors and the buttons; the physics sends the trigger messages where the
+/// teachers' colliders meet the rooms', the doors' and the classrooms'.
 /// </summary>
 static class School
 {
@@ -30,6 +30,8 @@ static class School
     public static Chapter5GameManager Open(bool tutorial = false, string save = null, string teachers = null)
     {
         Fresh();
+        // The teachers are who walk; the registration outlasts Menu's reset.
+        Collide("OnTrigger", () => Object.FindObjectsOfType<TeacherBehavior>());
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
@@ -46,9 +48,6 @@ static class School
         return Game;
     }
 
-    // The room where a point is: the street, the hallway or the studio, side by side.
-    public static RoomController Room(Vector3 at) => Object.FindObjectsOfType<RoomController>().OrderBy(r => Mathf.Abs(r.transform.position.x - at.x)).First();
-
     // Back to the menu with what is saved, and a press of its button.
     public static void Menu(string button)
     {
@@ -60,25 +59,12 @@ static class School
         Program.Press(button);
         Assert.True(Until(() => Game != null, 30));
         Host.Step(2);
-        Pass(Jeanne, null, Room(Jeanne.transform.position));
     }
 
-    // What the physics sends as a teacher passes between rooms: she leaves the one (if any) and stands in the other.
-    public static void Pass(TeacherBehavior teacher, RoomController from, RoomController to)
-    {
-        if (from) Touch(teacher, from, "OnTriggerExit");
-        Touch(teacher, to);
-        Touch(teacher, to, "OnTriggerStay");
-    }
-
-    // Clicks on the floor, each where the player sees it, until the chosen teacher stands at the point. A classroom's
-    // door that no teacher stands at any more has heard her leave.
+    // Clicks on the floor, each where the player sees it, until the chosen teacher stands at the point.
     public static void Walk(Vector3 to)
     {
         Transform teacher = Chosen.transform;
-        foreach (ClassRoomController door in Object.FindObjectsOfType<ClassRoomController>())
-            if (door.playerClose && Object.FindObjectsOfType<TeacherBehavior>().All(t => Vector3.Distance(t.transform.position, door.transform.position) > 2))
-                Touch(Chosen, door, "OnTriggerExit");
         // Half a unit from her, the floor is where she stands.
         while (Vector3.Distance(teacher.position, to) >= 0.5f)
         {
@@ -115,7 +101,7 @@ static class School
         }
     }
 
-    // The chosen teacher walks to the door and clicks it, touches it and comes out of its pair into the next room;
+    // The chosen teacher walks to the door and clicks it, reaches it and comes out of its pair into the next room;
     // then she walks on until her followers have come through after her.
     public static void Cross(int door)
     {
@@ -124,22 +110,18 @@ static class School
         Walk(from.transform.position + new Vector3(from.myDoorType == DoorTransitionType.Left ? 3 : -3, -7, 0));
         Click(from);
         Assert.True(Until(() => !player.Agent.hasPath && Vector3.Distance(player.transform.position, from.transform.position) < 1));
-        Touch(player, from);
         Assert.True(Until(() => player.transform.position == to.transform.position));
-        Touch(player, from, "OnTriggerExit");
-        Pass(Chosen, Room(from.transform.position), Room(to.transform.position));
         Assert.True(Until(() => Get<bool>(from, "canCross")));
         Walk(to.transform.position + new Vector3(to.myDoorType == DoorTransitionType.Left ? 8 : -8, -7, 0));
         Assert.True(Until(() => player.GetComponent<Followable>().followers.All(f => f.inSameRoom)));
     }
 
-    // The chosen teacher walks up to a classroom's door, touches it and clicks it.
+    // The chosen teacher walks up to a classroom's door, on the floor below it, and clicks it.
     public static ClassRoomController Enter(int classRoom)
     {
         TeacherBehavior teacher = Chosen;
         ClassRoomController room = Find<ClassRoomController>("Classroom" + classRoom);
-        Walk(room.transform.position);
-        Touch(teacher, room);
+        Walk(room.transform.position + new Vector3(0, -3, 0));
         Click(room);
         Assert.True(Until(() => room.CurrentTeacherInRoom == teacher, 2));
         return room;
