@@ -1252,6 +1252,9 @@ public class PlayerAgentMovement : MonoBehaviour
 
     private void OnTriggerExit(Collider col)
     {
+        if (col.GetComponent<DoorBehaviour>() == closestDoor)
+            closestDoor = null;
+
         if (col.CompareTag("Hide"))
         {
             playerComponents.playerAnimator.ChangeAnimation("Hide", false, false);

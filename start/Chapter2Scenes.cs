@@ -59,6 +59,10 @@ public static class Chapter2Scenes
 
     const int Skins = 6;
 
+    // The colliders as the sprites are drawn, standing on their object's point: a person's (Jeanne, the workers, Gaston)
+    // from the feet to under the canvas over the head; a door's, on the floor's middle where Jeanne stops to go through.
+    static readonly Vector3 Person = new Vector3(2, 4, 1), DoorSize = new Vector3(3, 4, 1);
+
     /// <summary>
     /// Registers chapter 2's scenes and the prefabs they load.
     /// </summary>
@@ -79,6 +83,15 @@ public static class Chapter2Scenes
             Host.RegisterPrefab("Chapter2/Characters/" + beggar, () => new GameObject(beggar, typeof(Animator), typeof(AnimatorAI)));
             Host.RegisterPrefab("Chapter2/Characters/" + worker, () => new GameObject(worker, typeof(Animator), typeof(AnimatorAI)));
         }
+    }
+
+    // The object's box collider of the size given, standing on its position.
+    static GameObject Standing(GameObject go, Vector3 size)
+    {
+        BoxCollider box = go.GetComponent<BoxCollider>();
+        box.size = size;
+        box.center = new Vector3(0, size.y / 2, 0);
+        return go;
     }
 
     static Sprite Art(string name) => Resources.Load<Sprite>("Chapter2/2D/" + name);
@@ -103,7 +116,7 @@ public static class Chapter2Scenes
     // "Gaston".
     static GameObject BuildGaston()
     {
-        GameObject gaston = new GameObject("Gaston", typeof(NavMeshAgent), typeof(BoxCollider), typeof(FollowAI), typeof(GastonAI));
+        GameObject gaston = Standing(new GameObject("Gaston", typeof(NavMeshAgent), typeof(BoxCollider), typeof(FollowAI), typeof(GastonAI)), Person);
         gaston.tag = "Follower";
         GameObject model = Go("Model", gaston.transform, typeof(Animator), typeof(AnimatorAI));
         Transform canvas = UI("Canvas", model.transform, typeof(Canvas)).transform;
@@ -131,8 +144,8 @@ public static class Chapter2Scenes
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
         foreach ((string name, Places place, Vector3 at) in Rooms)
         {
-            // The floor a click walks on; only the room Jeanne starts in has its camera on, as each room's camera goes on
-            // while she stays in it.
+            // Its trigger covers the room where Jeanne and the workers walk, and the floor a click walks on; only the room
+            // Jeanne starts in has its camera on, as each room's camera goes on while she stays in it.
             RoomController room = Room(name, place, at, new Vector3(50, 20, 10), rooms.transform);
             Floor("Floor", room.transform.parent, at, new Vector3(50, 2, 0.1f));
             room.myCamera.SetActive(place == Places.Studio);
@@ -141,7 +154,7 @@ public static class Chapter2Scenes
         DoorManager doorManager = Go("Doors", level, typeof(DoorManager)).GetComponent<DoorManager>();
         DoorBehaviour[] doors = Doors.Select(d =>
         {
-            GameObject door = At(Go(d.name, doorManager.transform, typeof(BoxCollider), typeof(DoorBehaviour)), Rooms[d.room].at + new Vector3(d.x, 0, 0));
+            GameObject door = At(Standing(Go(d.name, doorManager.transform, typeof(BoxCollider), typeof(DoorBehaviour)), DoorSize), Rooms[d.room].at + new Vector3(d.x, 0, 0));
             door.tag = "Door";
             return door.GetComponent<DoorBehaviour>();
         }).ToArray();
@@ -263,12 +276,13 @@ public static class Chapter2Scenes
         return cinematic.GetComponent<TimelineInGameplay>();
     }
 
-    // A workplace: its icon, the PopUp above it pressed to send a worker and, for a selling post, the shop beside it that
-    // takes goods and its store of them.
+    // A workplace, its collider as wide as drawn around the spot its worker stands on: its icon, the PopUp above it
+    // pressed to send a worker and, for a selling post, the shop beside it that takes goods and its store of them.
     static void BuildWorkPlace(Works work, int index, Vector3 at, Transform parent)
     {
         GameObject place = At(Go(work + "_" + index, parent, typeof(BoxCollider), typeof(WorkPlace)), at);
         place.tag = "WorkPlace";
+        place.GetComponent<BoxCollider>().size = new Vector3(3, 2, 1);
         WorkPlace workPlace = place.GetComponent<WorkPlace>();
         workPlace.workPlaceType = work;
         GameObject icon = Go("Icon", place.transform, typeof(Animator), typeof(SpriteRenderer), typeof(SpriteIcon));
@@ -303,7 +317,7 @@ public static class Chapter2Scenes
         Host.SetField(pool, "daysSendWorkers", new[] { 2, 1, 1, 1 });
         for (int i = 0; i < Skins; i++)
         {
-            GameObject go = At(Go("Worker" + i, pool.transform, typeof(NavMeshAgent), typeof(BoxCollider), typeof(Worker), typeof(FollowAI)), new Vector3(79, 27, -3.5f));
+            GameObject go = At(Standing(Go("Worker" + i, pool.transform, typeof(NavMeshAgent), typeof(BoxCollider), typeof(Worker), typeof(FollowAI)), Person), new Vector3(79, 27, -3.5f));
             go.tag = "Worker";
             Worker worker = go.GetComponent<Worker>();
             worker.skin = i + 1;
@@ -326,8 +340,8 @@ public static class Chapter2Scenes
     // signals over her head.
     static PlayerAgentMovement BuildPlayer(Vector3 at)
     {
-        GameObject player = At(new GameObject("Jeanne", typeof(BoxCollider), typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
-            typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator)), at);
+        GameObject player = At(Standing(new GameObject("Jeanne", typeof(BoxCollider), typeof(NavMeshAgent), typeof(PlayerController), typeof(PlayerAgentMovement),
+            typeof(PlayerUISignals), typeof(PlayerFlip), typeof(PlayerAnimator)), Person), at);
         player.tag = "Player";
         foreach (string model in new[] { "Jeanne", "JeannePregnant", "JeanneAged" })
         {

@@ -11,7 +11,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Opens chapter 2's castle as the program's start registers it and plays it as a player does: clicks through the
-/// mouse and the event system, and the trigger messages of touching colliders, which the stand-in does not simulate.
+/// mouse and the event system, and the trigger messages of Jeanne's collider meeting the others, which the stand-in
+/// does not simulate.
 /// </summary>
 static class Castle
 {
@@ -34,7 +35,6 @@ static class Castle
     {
         Assert.True(Until(() => Game != null));
         Host.Step(2);
-        Enter(RoomAt(Player.transform.position));
         return Game;
     }
 
@@ -42,6 +42,7 @@ static class Castle
     public static void Start(bool tutorial, Action<SaveManager> save, string scene, int section = 0)
     {
         Fresh();
+        Collide("OnTrigger", () => new Component[] { Player });
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
@@ -69,18 +70,7 @@ static class Castle
 
     public static RoomController RoomAt(Vector3 at) => Object.FindObjectsOfType<RoomController>().OrderBy(r => Vector3.Distance(r.transform.position, at)).First();
 
-    public static RoomController Room(Places place) => Object.FindObjectsOfType<RoomController>().Single(r => r.place == place);
-
     public static DoorBehaviour Door(int door) => Object.FindObjectOfType<DoorManager>().GetCustomDoor(door);
-
-    // The room's trigger messages as Jeanne comes into it: she leaves the room she stood in and stays in this one.
-    public static void Enter(RoomController room)
-    {
-        foreach (RoomController left in Object.FindObjectsOfType<RoomController>().Where(r => r.playerInRoom && r != room))
-            Touch(Player, left, "OnTriggerExit");
-        Touch(Player, room);
-        Touch(Player, room, "OnTriggerStay");
-    }
 
     // An element of a world canvas that the input manager's ray finds, clicked where its collider is.
     public static void Tap(Component element) => Click(element.transform.TransformPoint(element.GetComponent<BoxCollider>().center));
@@ -114,12 +104,8 @@ static class Castle
         Walk(Mathf.Clamp(Player.transform.position.x, x - near, x + near));
         Assert.True(Until(() => Player.canMove));
         Click(from);
-        Assert.True(Until(() => !Player.Agent.hasPath && Vector3.Distance(Player.transform.position, from.transform.position) < 1));
-        Touch(Player, from);
         Assert.True(Until(() => Player.transform.position == to.transform.position));
-        Touch(Player, from, "OnTriggerExit");
         RoomController room = RoomAt(to.transform.position);
-        Enter(room);
         Walk(to.transform.position.x + (room.transform.position.x < to.transform.position.x ? -10 : 10));
         Assert.True(Until(() => Player.GetAllFollowers().All(f => f.TryGetComponent(out Worker w) ? w.inSameRoom : f.inSameRoom)));
     }
@@ -144,8 +130,7 @@ static class Castle
         Assert.True(Until(() => !vagabond.GetComponent<UnityEngine.AI.NavMeshAgent>().hasPath));
         Assert.True(Until(() => Player.canMove));
         Click(vagabond);
-        Assert.True(Until(() => Vector3.Distance(Player.transform.position, vagabond.transform.position) < 1));
-        Touch(vagabond, Player, "OnTriggerStay");
+        Assert.True(Until(() => Get<UIActionsManager>(Game, "actionsUI").gameObject.activeSelf));
         return vagabond;
     }
 
@@ -309,7 +294,6 @@ public class Chapter2Tests : LogChecked
         Castle.Cross(5);
         Assert.True(Until(() => harvester.GetComponent<WorkBase>().GetStocks() > 0 && gaston.stocks == 3, 90));
         int money = Castle.Money;
-        Touch(gaston, Castle.Player);
         Castle.Tap(gaston.transform.Find("Model/Canvas/Wait/Gaston"));
         Assert.Equal(money + 50, Castle.Money);
         Assert.Equal(0, gaston.stocks);
@@ -331,8 +315,6 @@ public class Chapter2Tests : LogChecked
         Castle.Walk(place.transform.position.x + 3);
         Click(place);
         Assert.True(Until(() => !Castle.Player.Agent.hasPath));
-        Touch(place.GetComponentInChildren<NearObjectTrigger>(), Castle.Player);
-        Touch(Castle.Player, place, "OnTriggerStay");
         Assert.True(Until(() => !Castle.Day.continueDay));
         Assert.Single(Object.FindObjectsOfType<SearchPlace>());
         Assert.True(Until(() => Castle.Day.continueDay && Castle.Player.canMove));
@@ -501,7 +483,6 @@ public class Chapter2Tests : LogChecked
         // the workplace shown, sends him there and takes what he makes.
         Worker Teach(int vagabond, int[] doors, string workPlace)
         {
-            Castle.Enter(Castle.Room(Places.Studio));
             Assert.True(Until(() => hand.activeSelf));
             Assert.Equal(Castle.Hire(vagabond).transform, hand.GetComponent<FollowObject>().target);
             foreach (int door in doors)
@@ -540,7 +521,6 @@ public class Chapter2Tests : LogChecked
         Assert.True(Until(() => tutorial.tutorialState == TutorialChapter2Manager.Tutorials.Sweeping, 120));
 
         // The chef is called back from the kitchen to sweep the hallway.
-        Castle.Enter(Castle.Room(Places.Studio));
         foreach (int door in new[] { 9, 4 })
         {
             Assert.True(Until(() => Castle.Door(door).alwaysIconOn, 120));
