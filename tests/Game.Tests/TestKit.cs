@@ -117,9 +117,11 @@ static class TestKit
     /// <summary>
     /// What the physics sends from now until the next Fresh, each frame: the box colliders of the bodies (the ones that
     /// move) against every other enabled box collider of an active object that passes the filter, as their boxes
-    /// (axis-aligned, in world space) overlap: Enter, then Stay each frame, then Exit once they part while both are on.
-    /// Each side's scripts get the message with the other's collider. Kinds: "OnTrigger" (3D boxes), "OnTrigger2D" and
-    /// "OnCollision2D" (2D boxes, which meet at any depth; the collision's message carries a Collision2D).
+    /// (axis-aligned, in world space; a 3D sphere's is the box around it) overlap: Enter, then Stay each frame, then Exit
+    /// once they part while both are on. A body left out of the list sleeps: its contacts stand, and nothing is sent of
+    /// them until it is listed again. Each side's scripts get the message with the other's collider. Kinds: "OnTrigger"
+    /// (3D boxes), "OnTrigger2D" and "OnCollision2D" (2D boxes, which meet at any depth; the collision's message carries
+    /// a Collision2D).
     /// </summary>
     public static void Collide(string kind, Func<IEnumerable<Component>> bodies, Func<Component, bool> filter = null) =>
         worlds.Add(new Contacts { kind = kind, bodies = bodies, filter = filter ?? (c => true) });
@@ -143,18 +145,21 @@ static class TestKit
         public void Step()
         {
             Component[] boxes = Flat ? Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToArray<Component>()
-                : Object.FindObjectsOfType<BoxCollider>().Where(b => b.enabled).ToArray<Component>();
+                : Object.FindObjectsOfType<Collider>().Where(b => b.enabled).ToArray<Component>();
             List<(Component, Component)> now = new List<(Component, Component)>();
-            foreach (Component body in bodies().Where(b => b))
+            Component[] awake = bodies().Where(b => b).ToArray();
+            List<(Component, Component)> asleep = touching.Where(p => On(p.Item1) && On(p.Item2)
+                && !awake.Any(b => b.gameObject == p.Item1.gameObject || b.gameObject == p.Item2.gameObject)).ToList();
+            foreach (Component body in awake)
                 foreach (Component mine in boxes.Where(b => b.gameObject == body.gameObject))
                     foreach (Component other in boxes)
                         if (other.gameObject != body.gameObject && filter(other) && !now.Contains((other, mine)) && Meet(mine, other))
                             now.Add((mine, other));
-            foreach ((Component a, Component b) in touching.Where(p => On(p.Item1) && On(p.Item2) && !now.Contains(p) && !now.Contains((p.Item2, p.Item1))).ToList())
+            foreach ((Component a, Component b) in touching.Where(p => On(p.Item1) && On(p.Item2) && !now.Contains(p) && !now.Contains((p.Item2, p.Item1)) && !asleep.Contains(p)).ToList())
                 Tell(a, b, "Exit");
             foreach ((Component a, Component b) in now)
                 Tell(a, b, touching.Contains((a, b)) || touching.Contains((b, a)) ? "Stay" : "Enter");
-            touching = now;
+            touching = now.Concat(asleep).ToList();
         }
 
         static bool On(Component box) => box && box.gameObject.activeInHierarchy && (box is Collider c ? c.enabled : ((Behaviour)box).enabled);
@@ -179,6 +184,8 @@ static class TestKit
         static (Vector3 center, Vector3 size) Box(Component box)
         {
             Vector3 scale = box.transform.lossyScale;
+            if (box is SphereCollider sphere)
+                return (box.transform.TransformPoint(sphere.center), Vector3.one * 2 * sphere.radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z))));
             (Vector3 center, Vector3 size) = box is BoxCollider b ? (b.center, b.size) : ((Vector3)((BoxCollider2D)box).offset, (Vector3)((BoxCollider2D)box).size);
             return (box.transform.TransformPoint(center), new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), Math.Abs(size.z * scale.z)));
         }
