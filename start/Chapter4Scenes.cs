@@ -19,14 +19,17 @@ using Type = Destination.Type;
 
 public static class Chapter4Scenes
 {
-    // The shelters: their door on the street and where it leads inside. The way out is 5 units left of the
-    // inside point and leads back 4 units right of the street door.
+    // The shelters: their door at the back of the street and where it leads inside, in front. The way out is at the back
+    // of the shelter, 5 units left of the inside point, and leads back in front of the street door.
     public static readonly (DoorType type, Vector3 door, Vector3 inside)[] Shelters =
     {
-        (DoorType.Orphanage, new Vector3(-20, 0, 0), new Vector3(-20, 100, 0)),
-        (DoorType.Refuge, new Vector3(20, 0, 0), new Vector3(20, 200, 0)),
-        (DoorType.Nursery, new Vector3(40, 0, 0), new Vector3(40, 300, 0)),
+        (DoorType.Orphanage, new Vector3(-20, 5, 0), new Vector3(-20, 100, 0)),
+        (DoorType.Refuge, new Vector3(20, 5, 0), new Vector3(20, 200, 0)),
+        (DoorType.Nursery, new Vector3(40, 5, 0), new Vector3(40, 300, 0)),
     };
+    // How far the doors stand behind the line the founders walk on: one walking past a door keeps beyond the step that
+    // takes her through it (half its trigger's radius), and steps up to it to go in.
+    static readonly Vector3 Back = Vector3.up * 5;
 
     // The care tasks in the order PlacesInsideManager indexes their icons, each in its shelter.
     public static readonly (PlaceInsideAction action, int shelter)[] Tasks =
@@ -201,7 +204,7 @@ public static class Chapter4Scenes
     {
         Transform points = new GameObject("CompassPoints").transform;
         Transform[] Points(string name, params Vector3[] at) => at.Select(p => At(Go(name, points), p).transform).ToArray();
-        Vector3[] doors = Shelters.Select(s => s.door).ToArray(), exits = Shelters.Select(s => s.inside + Vector3.left * 5).ToArray();
+        Vector3[] doors = Shelters.Select(s => s.door).ToArray(), exits = Shelters.Select(s => s.inside + Vector3.left * 5 + Back).ToArray();
         List<Destination> destinations = new List<Destination>();
         foreach (Type type in Enum.GetValues(typeof(Type)))
         {
@@ -243,8 +246,8 @@ public static class Chapter4Scenes
             Door(inDoor, type, 0, At(Go("Inside", inDoor.transform), inside).transform);
             GameObject residents = At(new GameObject(type + "Residents"), inside + Vector3.right * 10);
             inDoor.GetComponent<Room>().folk = Enumerable.Range(0, 4).Select(i => new RoomEntity { entity = Go("Resident" + i, residents.transform) }).ToList();
-            GameObject outDoor = At(Go(type + "Exit", manager.transform, typeof(SphereCollider), typeof(Door)), inside + Vector3.left * 5);
-            Door(outDoor, type, 1, At(Go("Street", outDoor.transform), door + Vector3.right * 4).transform);
+            GameObject outDoor = At(Go(type + "Exit", manager.transform, typeof(SphereCollider), typeof(Door)), inside + Vector3.left * 5 + Back);
+            Door(outDoor, type, 1, At(Go("Street", outDoor.transform), door - Back).transform);
         }
         return manager.GetComponent<DoorsManagerDeluxe>();
     }
@@ -266,11 +269,14 @@ public static class Chapter4Scenes
         }
     }
 
-    // A citizen: its model, its rig and its talk icons; the ones that follow a founder walk on an agent.
+    // A citizen: its trigger, as wide as a founder comes to talk and as deep as from where it stands to where the founders
+    // walk, its model, its rig and its talk icons; the ones that follow a founder walk on an agent.
     static CitizenController BuildCitizen(string name, CitizenType type, Transform parent)
     {
         bool recruitable = Layers.Contains(type);
         GameObject citizen = Go(name, parent, typeof(BoxCollider), typeof(DestinationReachedController));
+        citizen.GetComponent<BoxCollider>().center = Vector3.up * 2;
+        citizen.GetComponent<BoxCollider>().size = new Vector3(8, 4, 14);
         if (recruitable)
             citizen.AddComponent<NavMeshAgent>().enabled = false;
         Go("Model", citizen.transform, typeof(Animator), typeof(Puppet2D_GlobalControl));
@@ -321,11 +327,11 @@ public static class Chapter4Scenes
             "daySettings", Enumerable.Range(0, 3).Select(d => new DaySettings { citizens = new[] { CitizenType.Orphan, CitizenType.Homeless, CitizenType.Sick } }).ToArray());
     }
 
-    // The tutorial: the guide with the points it shows the way from, and the cinematic it plays where each
-    // section begins.
+    // The tutorial: the guide, whose body a founder touches when it waits for her, with the points it shows the way from,
+    // and the cinematic it plays where each section begins.
     static TutorialManagerChapter4Deluxe BuildTutorial()
     {
-        GameObject guide = At(new GameObject("Guide", typeof(NavMeshAgent), typeof(GuideAIChapter4)), new Vector3(56, 0, 0));
+        GameObject guide = Body(At(new GameObject("Guide", typeof(NavMeshAgent), typeof(GuideAIChapter4)), new Vector3(56, 0, 0)), "Untagged");
         Go("Model", guide.transform, typeof(Animator), typeof(AnimatorAI), typeof(Puppet2D_GlobalControl));
         guide.GetComponent<GuideAIChapter4>().followDistance = 1;
         Set(guide.GetComponent<GuideAIChapter4>(), "points", Enumerable.Range(0, 14).Select(i => At(Go("GuidePoint" + i, null), new Vector3(-130 + 14 * i, 0, 0)).transform).ToArray());

@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// Plays chapter 4's plague city as the program's start registers it, with its tutorial as a new game has it: clicks as
-/// a player makes them, and the trigger messages the physics would send as the played founder moves, which the
-/// stand-in does not simulate.
+/// a player makes them, and the trigger messages the physics would send where the founders' colliders meet others,
+/// which the stand-in does not simulate.
 /// </summary>
 static class City
 {
@@ -31,6 +31,8 @@ static class City
     public static void Open(Action<SaveManager> save = null, string menu = null)
     {
         Fresh();
+        stood.Clear();
+        Collide("OnTrigger", Awake);
         Host.FrameSeconds = 0.05f;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
         save?.Invoke(new SaveManager());
@@ -46,8 +48,18 @@ static class City
             Assert.True(Until(() => Game));
         }
         Host.Step();
-        Settle();
     }
+
+    static readonly Dictionary<PlayerController, Vector3> stood = new Dictionary<PlayerController, Vector3>();
+
+    // The founders' bodies the physics keeps awake: the played one, who moves at the player's clicks, and another in the
+    // frame she is put somewhere new; standing still, the other sleeps.
+    static IEnumerable<Component> Awake() => Object.FindObjectsOfType<PlayerController>().Where(f => f.GetComponent<Founder>()).Where(f =>
+    {
+        bool moved = !stood.TryGetValue(f, out Vector3 was) || was != f.transform.position;
+        stood[f] = f.transform.position;
+        return moved || f == Avatars.CurrentPlayerSelected;
+    }).ToList();
 
     // The city opened and its tutorial played through to the first day of play.
     public static void Tutored(Action<SaveManager> save = null, string menu = null)
@@ -64,41 +76,13 @@ static class City
         Host.FrameSeconds = 0.5f;
         bool met = Until(condition, 400);
         Host.FrameSeconds = 0.05f;
-        if (Game) Settle();
         return met;
     }
 
     public static IconBehaviour Icon(PlaceInsideAction action) =>
         Get<IconBehaviour[]>(Object.FindObjectOfType<PlacesInsideManager>(), "actionIcons").First(i => i.name == "Icon_" + action);
 
-    static bool Inside(RoomController room, Vector3 point)
-    {
-        BoxCollider box = room.GetComponent<BoxCollider>();
-        Vector3 d = point - room.transform.TransformPoint(box.center);
-        return Mathf.Abs(d.x) <= box.size.x / 2 && Mathf.Abs(d.y) <= box.size.y / 2 && Mathf.Abs(d.z) <= box.size.z / 2;
-    }
-
-    /// <summary>
-    /// What the physics sends the rooms about the founders in the street, the played one last: leaving the room one
-    /// left and entering the one she stands in, and staying there for the played one, the one who moves.
-    /// </summary>
-    public static void Settle()
-    {
-        foreach (PlayerController founder in Avatars.avatars.Where(a => a.gameObject.activeInHierarchy).OrderBy(a => a == Played))
-        {
-            RoomController room = Object.FindObjectsOfType<RoomController>().First(r => Inside(r, founder.transform.position));
-            if (founder.currentRoom != room)
-            {
-                if (founder.currentRoom) Touch(founder, founder.currentRoom, "OnTriggerExit");
-                Touch(founder, room);
-            }
-            if (founder == Played) Touch(founder, room, "OnTriggerStay");
-        }
-        Host.Step();
-    }
-
-    // A walk by clicks on the floor, each as far ahead as the camera shows and no lower than it shows, the rooms told as
-    // she goes.
+    // A walk by clicks on the floor, in even legs each no farther ahead than the camera shows and no lower than it shows.
     public static void Walk(Vector3 to)
     {
         Transform founder = Played.transform;
@@ -106,21 +90,19 @@ static class City
         do
         {
             Camera camera = Camera.main;
-            float ahead = camera.orthographicSize * Screen.width / Screen.height - 1;
-            leg = new Vector3(founder.position.x + Mathf.Clamp(to.x - founder.position.x, -ahead, ahead),
+            int legs = (int)Math.Ceiling(Math.Abs(to.x - founder.position.x) / (camera.orthographicSize * Screen.width / Screen.height - 1));
+            leg = new Vector3(legs > 1 ? founder.position.x + (to.x - founder.position.x) / legs : to.x,
                 Math.Max(to.y, camera.transform.position.y - camera.orthographicSize + 0.5f), to.z);
             Assert.True(Until(() => Input.enabled && !Input.cannotInteract && Played.GetComponent<PlayerAgentMovement>().canMove));
             Click(leg);
-            Assert.True(Until(() => Vector3.Distance(founder.position, leg) < 0.1f));
-            Settle();
+            Assert.True(Until(() => Vector3.Distance(founder.position, leg) < 0.1f && !Played.GetComponent<PlayerAgentMovement>().Agent.hasPath));
         } while (leg.x != to.x);
     }
 
     // The founder walks up to someone, who shows her talk icon, and clicks it; she steps to her place to talk.
     public static void Talk(CitizenController citizen)
     {
-        Walk(new Vector3(citizen.transform.position.x + 5, citizen.transform.position.y, 0));
-        Touch(Founder, citizen);
+        Walk(new Vector3(citizen.transform.position.x + 4, citizen.transform.position.y, 0));
         Click(citizen.CitizenBehaviour);
     }
 
@@ -145,26 +127,26 @@ static class City
         Click(compass);
     }
 
-    // The founder stands on the door of the follower's shelter and clicks the compass that points there.
+    // The founder stands in front of the door of the follower's shelter, on the line she walks on, clicks the compass that
+    // points there and, her follower taken in, walks out of the door's reach, as the door takes her through only once she
+    // has left it.
     public static void Deliver(string door)
     {
-        Door shelter = Find<Door>(door);
-        Walk(shelter.transform.position + Vector3.right);
-        Touch(Founder, shelter);
+        Vector3 front = Find<Door>(door).transform.position + new Vector3(0, -5, 0);
+        Walk(front + Vector3.right);
         Compass(Founder.CurrentDestinationData);
         Assert.True(Until(() => !Founder.HasFollower && Founder.Agent.isActiveAndEnabled));
-        Touch(Founder, shelter, "OnTriggerExit");
+        Walk(front + Vector3.right * 6);
     }
 
-    // The founder walks up to a door, which takes her to its other side behind the fade.
+    // The founder walks in front of a door and up to it, and it takes her to its other side behind the fade.
     public static void Cross(string name)
     {
         Door door = Find<Door>(name);
-        Walk(door.transform.position + Vector3.right);
-        Touch(Founder, door);
-        Assert.True(Until(() => !Get<bool>(door, "teleportOnce")));
-        Touch(Founder, door, "OnTriggerExit");
-        Settle();
+        Walk(door.transform.position + new Vector3(3, -5, 0));
+        Click(door.transform.position + Vector3.right);
+        Assert.True(Until(() => Get<bool>(door, "teleportOnce")));
+        Assert.True(Until(() => Played.GetComponent<PlayerAgentMovement>().canMove));
     }
 
     // A click on a care task's icon; the founder walks to it and does the task.
@@ -176,22 +158,26 @@ static class City
     }
 
     /// <summary>
-    /// The tutorial as a new player plays it: each kind of citizen taken to her shelter and cared for there, then the
-    /// second founder recruited by a click on her.
+    /// The tutorial as a new player plays it: each kind of citizen taken to her shelter, the first by way of another
+    /// shelter, which does not take her in, and cared for there; then the second founder recruited by a click on her.
     /// </summary>
     public static void PlayTutorial()
     {
-        foreach ((CitizenType type, string shelter, PlaceInsideAction task) in new[]
+        foreach ((CitizenType type, string shelter, PlaceInsideAction task, string wrong) in new[]
         {
-            (CitizenType.Sick, "Nursery", PlaceInsideAction.FeedSick_0), (CitizenType.Orphan, "Orphanage", PlaceInsideAction.FeedOrphan),
-            (CitizenType.Homeless, "Refuge", PlaceInsideAction.FeedHomeless),
+            (CitizenType.Sick, "Nursery", PlaceInsideAction.FeedSick_0, "Refuge"), (CitizenType.Orphan, "Orphanage", PlaceInsideAction.FeedOrphan, null),
+            (CitizenType.Homeless, "Refuge", PlaceInsideAction.FeedHomeless, null),
         })
         {
             Assert.True(Until(() => Input.enabled && Recruitable == 1));
-            Settle();
             Recruit(type);
             // The homeless waits inside the refuge.
             if (Played.transform.position.y > 100) Cross(shelter + "Exit");
+            if (wrong != null)
+            {
+                Cross(wrong + "Door");
+                Cross(wrong + "Exit");
+            }
             Deliver(shelter + "Door");
             Cross(shelter + "Door");
             Assert.True(Until(() => Icon(task).gameObject.activeSelf));
@@ -199,7 +185,6 @@ static class City
             Cross(shelter + "Exit");
         }
         Assert.True(Until(() => !Input.cannotInteract && Input.enabled));
-        Settle();
         Click(Avatars.avatars[1]);
         Assert.True(Until(() => Chapter4GameManager.TutorialCompleted));
     }
