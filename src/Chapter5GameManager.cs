@@ -743,7 +743,6 @@ public sealed class Chapter5GameManager : MonoBehaviour
         this.currentPlace = currentPlace;
 
         this.currentRoom = currentRoom;
-        currentRoom.ActivateMyCamera();
 
         // The floor type comes from the room's parent name. Rooms under other parents keep
         // whatever floor type was set before.
@@ -1081,7 +1080,7 @@ public sealed class Chapter5GameManager : MonoBehaviour
         inputManager.UpdateTeacher(playerChanged);
         if (playerChanged.currentRoom && currentRoom != playerChanged.currentRoom)
         {
-            currentRoom.DesactiveMyCamera();
+            currentRoom.myCamera.SetActive(false);
 
             currentRoom = playerChanged.currentRoom;
 

@@ -31,8 +31,7 @@ static class City
     public static void Open(Action<SaveManager> save = null, string menu = null)
     {
         Fresh();
-        stood.Clear();
-        Collide("OnTrigger", Awake);
+        Collide("OnTrigger", Awake<Founder>(() => Avatars?.CurrentPlayerSelected));
         Host.FrameSeconds = 0.05f;
         Constants.IsAudioActive = Constants.IsMusicActive = true;
         save?.Invoke(new SaveManager());
@@ -49,17 +48,6 @@ static class City
         }
         Host.Step();
     }
-
-    static readonly Dictionary<PlayerController, Vector3> stood = new Dictionary<PlayerController, Vector3>();
-
-    // The founders' bodies the physics keeps awake: the played one, who moves at the player's clicks, and another in the
-    // frame she is put somewhere new; standing still, the other sleeps.
-    static IEnumerable<Component> Awake() => Object.FindObjectsOfType<PlayerController>().Where(f => f.GetComponent<Founder>()).Where(f =>
-    {
-        bool moved = !stood.TryGetValue(f, out Vector3 was) || was != f.transform.position;
-        stood[f] = f.transform.position;
-        return moved || f == Avatars.CurrentPlayerSelected;
-    }).ToList();
 
     // The city opened and its tutorial played through to the first day of play.
     public static void Tutored(Action<SaveManager> save = null, string menu = null)

@@ -31,7 +31,7 @@ static class School
     {
         Fresh();
         // The teachers are who walk; the registration outlasts Menu's reset.
-        Collide("OnTrigger", () => Object.FindObjectsOfType<TeacherBehavior>());
+        Collide("OnTrigger", Awake<TeacherBehavior>(() => Object.FindObjectOfType<MouseInputManager>()?.teach));
         Host.FrameSeconds = 0.05f;
         Constants.IsTutorialsActive = tutorial;
         Constants.IsAudioActive = Constants.IsMusicActive = true;

@@ -129,6 +129,19 @@ static class TestKit
     public static void Collide(string kind, Func<IEnumerable<Component>> bodies, Func<Component, bool> filter = null) =>
         worlds.Add(new Contacts { kind = kind, bodies = bodies, filter = filter ?? (c => true) });
 
+    // Of the bodies of type T, the ones the physics keeps awake: the one played, who moves at the player's clicks, and
+    // each other in a frame it has moved; standing still, the others sleep.
+    public static Func<IEnumerable<Component>> Awake<T>(Func<Component> played) where T : Component
+    {
+        Dictionary<T, Vector3> stood = new Dictionary<T, Vector3>();
+        return () => Object.FindObjectsOfType<T>().Where(body =>
+        {
+            bool moved = !stood.TryGetValue(body, out Vector3 was) || was != body.transform.position;
+            stood[body] = body.transform.position;
+            return moved || body.gameObject == played()?.gameObject;
+        }).ToList<Component>();
+    }
+
     static readonly List<Contacts> worlds = new List<Contacts>();
 
     static TestKit() => Host.Tick += () =>
