@@ -92,6 +92,16 @@ static class Ch1
         Assert.True(Until(() => Jeanne.transform.position == to.position && Jeanne.canMove, 20));
     }
 
+    // Level 2's Latin, held in the dining room beyond the kitchen, reached from the house.
+    public static void Latin()
+    {
+        House(2, 2);
+        Cross("Door3");
+        Cross("Door15");
+        Click(Named<DoorBehaviour>("FinalDoor2"));
+        Assert.True(Loads("Latin"));
+    }
+
     public static string Score() => Find<UIScore>().transform.Find("Score").GetComponent<Text>().text;
 
     public static int Stars() => Find<UIScore>().GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("Star"));
@@ -230,15 +240,10 @@ public class Chapter1Tests : LogChecked
         Assert.NotNull(GameObject.Find("Francoise"));
     }
 
-    // Level 2's Latin is held in the dining room, beyond the kitchen.
     [Fact]
     public void TheFinalDoorLeadsToTheNextMinigameAndLeavingItReturnsToTheSavedHouse()
     {
-        Ch1.House(2, 2);
-        Ch1.Cross("Door3");
-        Ch1.Cross("Door15");
-        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor2"));
-        Assert.True(Ch1.Loads("Latin"));
+        Ch1.Latin();
         Assert.Equal(3, Level1Manager.playerProcess);
 
         Host.Press(KeyCode.Escape);
@@ -308,11 +313,7 @@ public class Chapter1Tests : LogChecked
     [Fact]
     public void LatinWavesJudgeEachWordOnceAndScoreWithStars()
     {
-        Ch1.House(2, 2);
-        Ch1.Cross("Door3");
-        Ch1.Cross("Door15");
-        Ch1.Click(Ch1.Named<DoorBehaviour>("FinalDoor2"));
-        Assert.True(Ch1.Loads("Latin"));
+        Ch1.Latin();
         LatinDropController[] board = Ch1.Find<BoardManager>().GetComponentsInChildren<LatinDropController>(true);
         LatinDragController[] tiles = Ch1.Find<LatinPaperManager>().GetComponentsInChildren<LatinDragController>(true);
         Collide("OnCollision2D", () => tiles, c => c.GetComponent<LatinDropController>());

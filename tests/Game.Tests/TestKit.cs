@@ -50,10 +50,10 @@ static class TestKit
     }
 
     /// <summary>
-    /// A player's click. On a UI element, where the scene holds an event system, what it sends: pointer down, then (after hold) up and click, each
-    /// to the first of the element and its parents that handles it, while the element is active. On an object in the
-    /// world: the mouse over its collider's center (on screen), Mouse0 pressed for hold seconds (a frame at least) and
-    /// released, stepped until MouseInputManager has read the release.
+    /// A player's click. On a UI element, where the scene holds an event system, what it sends: pointer down, then
+    /// (after hold) up and click, each to the first of the element and its parents that handles it, while the element
+    /// is active. On an object in the world: the mouse over its collider's center (on screen), Mouse0 pressed for hold
+    /// seconds (a frame at least) and released, stepped until MouseInputManager has read the release.
     /// </summary>
     public static void Click(Component target, float hold = 0)
     {
@@ -118,8 +118,8 @@ static class TestKit
     }
 
     /// <summary>
-    /// What the physics sends from now until the next Fresh, each frame: the box colliders of the bodies (the ones that
-    /// move) against every other enabled box collider of an active object that passes the filter, as their boxes
+    /// What the physics sends from now until the next Fresh, each frame: the colliders of the bodies (the ones that
+    /// move) against every other enabled collider of an active object that passes the filter, as their boxes
     /// (axis-aligned, in world space; a 3D sphere's is the box around it) overlap: Enter, then Stay each frame, then Exit
     /// once they part while both are on. A body left out of the list sleeps: its contacts stand, and nothing is sent of
     /// them until it is listed again. Each side's scripts get the message with the other's collider. Kinds: "OnTrigger"
@@ -205,13 +205,6 @@ static class TestKit
             (Vector3 center, Vector3 size) = box is BoxCollider b ? (b.center, b.size) : ((Vector3)((BoxCollider2D)box).offset, (Vector3)((BoxCollider2D)box).size);
             return (box.transform.TransformPoint(center), new Vector3(Math.Abs(size.x * scale.x), Math.Abs(size.y * scale.y), Math.Abs(size.z * scale.z)));
         }
-    }
-
-    // Two colliders meeting: each side's scripts get the message with the other's collider.
-    public static void Touch(Component a, Component b, string message = "OnTriggerEnter")
-    {
-        Send(a, message, b.GetComponent<Collider>());
-        Send(b, message, a.GetComponent<Collider>());
     }
 }
 
