@@ -69,13 +69,21 @@ public static class Chapter3Scenes
         return Add<Camera>("UI Camera", camera.transform);
     }
 
-    // An obstacle, a unit wide and two high, on the horses' ground: the runner's in 3D, the horses' in 2D.
+    // An obstacle: the runner's in 3D, a unit wide and two high; the horses' in 2D, a fence a quarter wide and 0.6
+    // high standing on the ground that their horses' boxes stand on (1.5 below the horse's centre).
     static GameObject Obstacle(string name, bool runner)
     {
         GameObject obstacle = Go(name, null, runner ? typeof(BoxCollider) : typeof(BoxCollider2D), typeof(Animator), typeof(HorseObstaculeController));
         if (runner) obstacle.GetComponent<BoxCollider>().size = new Vector3(1, 2, 1);
-        else obstacle.GetComponent<BoxCollider2D>().size = new Vector2(1, 2);
+        else Box2D(obstacle, new Vector2(0.25f, 0.6f), new Vector2(0, -1.2f));
         return obstacle;
+    }
+
+    static void Box2D(GameObject go, Vector2 size, Vector2 offset)
+    {
+        BoxCollider2D box = go.GetComponent<BoxCollider2D>();
+        box.size = size;
+        box.offset = offset;
     }
 
     // A scrolling tile that reports, at x 0, that the next one has to be spawned.
@@ -106,9 +114,11 @@ public static class Chapter3Scenes
 
         GameObject horse = Go("Horse", null, runner ? typeof(Rigidbody) : typeof(Rigidbody2D), runner ? typeof(BoxCollider) : typeof(BoxCollider2D));
         horse.transform.position = new Vector3(-3, 0, 0);
-        // The horse's box, two wide and three high, as the pursuit keeps it on the ground.
+        // The horse's box, three high: two wide, as the pursuit keeps it on the ground (its jumps reshape it); in
+        // chapter 1's Horse, where nothing reshapes it, its legs' half unit, as far behind its centre as the pursuit's.
         if (runner) horse.GetComponent<BoxCollider>().size = new Vector3(2, 3, 1);
-        else horse.GetComponent<BoxCollider2D>().size = new Vector2(2, 3);
+        else if (type == RunnerType.Chapter3Pursuit) horse.GetComponent<BoxCollider2D>().size = new Vector2(2, 3);
+        else Box2D(horse, new Vector2(0.5f, 3), new Vector2(-0.2f, 0));
         Go("Rider", horse.transform, typeof(Animator), typeof(HorseAnimatorController));
         Transform bars = Go("PlayerCanvas", horse.transform, typeof(Canvas)).transform;
         HorsePlayerController player = Set(horse.AddComponent<HorsePlayerController>(), "jumpIndicators", Inactives("JumpIndicator", bars, 3).Select(i => i.AddComponent<Image>()).ToArray(),

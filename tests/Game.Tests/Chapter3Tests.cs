@@ -13,13 +13,15 @@ using Object = UnityEngine.Object;
 public class Chapter3Tests : LogChecked
 {
     // Plays chapter 3's scenes as the start program registers them, and does what the engine does for them: the
-    // trigger messages of Jeanne's and the runner's horse's colliders where they meet others, and the player's clicks.
+    // trigger messages of Jeanne's and the runner's horse's colliders where they meet others, the horses' jumps and
+    // falls and their boxes' meetings with the obstacles, and the player's clicks.
     static class Chapter3
     {
         public static void Load(string scene, params (string key, int value)[] saves)
         {
             Fresh();
             Collide("OnTrigger", () => Object.FindObjectsOfType<PlayerAgentMovement>().Concat<Component>(Object.FindObjectsOfType<HorsePlayerController>()));
+            Gravity(() => Object.FindObjectsOfType<HorsePlayerController>());
             Constants.IsAudioActive = Constants.IsMusicActive = Constants.IsTutorialsActive = true;
             foreach ((string key, int value) in saves) PlayerPrefs.SetInt(key, value);
             Program.Register();
@@ -33,10 +35,8 @@ public class Chapter3Tests : LogChecked
 
         public static float Distance(Component a, Component b) => Vector2.Distance(a.transform.position, b.transform.position);
 
-        // The runner's horse, the obstacle it faces, and the force its obstacle asks for as the screen shows it.
+        // The runner's horse, and the force its obstacle asks for as the screen shows it.
         public static HorsePlayerController Horse => Get<HorsePlayerController>(One<RunnerGameManager>(), "player");
-
-        public static Transform Obstacle(int i) => One<HorseObstaculesManager>().transform.GetChild(i);
 
         public static int Force => Array.FindIndex(Get<GameObject[]>(One<HorseUIManager>(), "forceIndicators"), i => i.activeSelf);
 
@@ -50,14 +50,6 @@ public class Chapter3Tests : LogChecked
             Assert.True(Until(() => bar.value <= 250, 10) && Until(() => bar.value > 250, 10));
             float target = new[] { 310, 345, 376 }[Force] + miss, slow = Math.Min(target, 300) - 250;
             Click(TestKit.Find<EventTrigger>("JumpButton"), slow / 100 / Time.timeScale + (target - 250 - slow) / 100);
-        }
-
-        // The obstacle reaches the horse that jumped too low, and their colliders meet: the stand-in moves no body, so
-        // the physics' message of a jump that falls short is sent once the obstacle is at the horse.
-        public static void Meet(Transform obstacle)
-        {
-            Assert.True(Until(() => Distance(Horse, obstacle) <= 1, 10));
-            Send(Horse, "OnTriggerEnter2D", obstacle.GetComponent<Collider2D>());
         }
 
         public static Convent_Manager Convent => One<Convent_Manager>();
@@ -110,14 +102,14 @@ public class Chapter3Tests : LogChecked
         // Level 2 starts with an obstacle of type 1: its own bar shows, not the next one's.
         Assert.Equal(new[] { true, false, false }, Get<Image[]>(horse, "jumpIndicators").Select(i => i.gameObject.activeSelf));
 
-        // Each jump charged to its obstacle's force shows the good signal; the third is let go far too soon, and the
-        // horse falls on its obstacle.
+        // Each jump charged to its obstacle's force clears it and shows the good signal; the third is let go far too
+        // soon, and the horse, landed before its obstacle comes, falls on it.
         for (int i = 0; i < 4; i++)
         {
             Chapter3.Jump(i == 2 ? -100 : 0);
             Assert.True(horse.GetComponentInChildren<Animator>().GetBool("Jump"));
-            if (i == 2) Chapter3.Meet(Chapter3.Obstacle(i));
             Assert.True(Until(() => signals[i == 2 ? 0 : 1].activeSelf, 5));
+            Assert.False(signals[i == 2 ? 1 : 0].activeSelf);
         }
 
         // The fall costs a hundred of the score; the score's exit goes back to the house through chapter 1's loading,
@@ -136,10 +128,8 @@ public class Chapter3Tests : LogChecked
         Chapter3.Load("HorseGameplay");
         Assert.True(Chapter3.Ridden());
         RunnerGameManager first = Chapter3.One<RunnerGameManager>();
-        // The horse runs into the first obstacle without jumping, and their boxes meet. (This run's horse only: the
-        // stand-in moves no body, so the next run's jumps would not lift it over its obstacles.)
-        Component horse = Chapter3.Horse;
-        Collide("OnTrigger2D", () => new[] { horse });
+        // The horse runs into the first obstacle without jumping, and their boxes meet; the next run's horse jumps
+        // each obstacle at its force and clears it.
         Assert.True(Until(() => Chapter3.One<RunnerGameManager>() != first, 10));
 
         Assert.True(Chapter3.Ridden());

@@ -129,6 +129,29 @@ static class TestKit
     public static void Collide(string kind, Func<IEnumerable<Component>> bodies, Func<Component, bool> filter = null) =>
         worlds.Add(new Contacts { kind = kind, bodies = bodies, filter = filter ?? (c => true) });
 
+    /// <summary>
+    /// The 2D physics of bodies that jump, from now until the next Fresh, each frame: the dynamic Rigidbody2D of each
+    /// active body moves at its velocity, which gravity (9.81 × its gravityScale) pulls down, until it is back at the
+    /// height it stood at, where it rests; then their colliders meet others as Collide("OnTrigger2D") sends it.
+    /// </summary>
+    public static void Gravity(Func<IEnumerable<Component>> bodies)
+    {
+        Dictionary<Rigidbody2D, float> ground = new Dictionary<Rigidbody2D, float>();
+        worlds.Add(new Contacts { kind = "OnTrigger2D", bodies = bodies, filter = c => true, move = () =>
+        {
+            foreach (Rigidbody2D body in bodies().Where(b => b && b.gameObject.activeInHierarchy).Select(b => b.GetComponent<Rigidbody2D>()))
+            {
+                if (!body || body.bodyType != RigidbodyType2D.Dynamic) continue;
+                Vector3 at = body.transform.position;
+                float stood = ground.TryGetValue(body, out float y) ? y : ground[body] = at.y;
+                Vector2 velocity = body.velocity - Vector2.up * (9.81f * body.gravityScale * Time.deltaTime);
+                at += (Vector3)velocity * Time.deltaTime;
+                if (at.y <= stood) (at.y, velocity.y) = (stood, 0);
+                (body.velocity, body.transform.position) = (velocity, at);
+            }
+        } });
+    }
+
     // Of the bodies of type T, the ones the physics keeps awake: the one played, who moves at the player's clicks, and
     // each other in a frame it has moved; standing still, the others sleep.
     public static Func<IEnumerable<Component>> Awake<T>(Func<Component> played) where T : Component
@@ -154,12 +177,14 @@ static class TestKit
         public string kind;
         public Func<IEnumerable<Component>> bodies;
         public Func<Component, bool> filter;
+        public Action move;
         List<(Component, Component)> touching = new List<(Component, Component)>();
 
         bool Flat => kind.EndsWith("2D");
 
         public void Step()
         {
+            move?.Invoke();
             Component[] boxes = Flat ? Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToArray<Component>()
                 : Object.FindObjectsOfType<Collider>().Where(b => b.enabled).ToArray<Component>();
             List<(Component, Component)> now = new List<(Component, Component)>();
