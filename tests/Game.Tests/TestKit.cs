@@ -143,11 +143,16 @@ static class TestKit
             {
                 if (!body || body.bodyType != RigidbodyType2D.Dynamic) continue;
                 Vector3 at = body.transform.position;
-                float stood = ground.TryGetValue(body, out float y) ? y : ground[body] = at.y;
+                if (!ground.ContainsKey(body)) ground[body] = at.y;
                 Vector2 velocity = body.velocity - Vector2.up * (9.81f * body.gravityScale * Time.deltaTime);
                 at += (Vector3)velocity * Time.deltaTime;
-                if (at.y <= stood) (at.y, velocity.y) = (stood, 0);
-                (body.velocity, body.transform.position) = (velocity, at);
+                if (at.y <= ground[body])
+                {
+                    at.y = ground[body];
+                    velocity.y = 0;
+                }
+                body.velocity = velocity;
+                body.transform.position = at;
             }
         } });
     }
