@@ -181,6 +181,7 @@ public class CinematicInGameManager : MonoBehaviour
         SoundManager.StopSoundByName("Intro_JeanneSewing", true);
         
         jeaneAnimator.SetBool("Book", false);
+        jeaneAnimator.SetBool("Read", false);
         jeaneAnimator.SetBool("Embroidery", false);
         jeaneAnimator.GetComponent<JeanneIntroAnimatorController>().canWalk = false;
         jeaneAnimator.transform.parent.localPosition = Vector2.zero;
