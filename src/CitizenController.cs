@@ -42,7 +42,7 @@ public class CitizenController : InteractuableObjectBase, PoolSystem.IPoolableOb
 
 
 	/// <summary>
-	/// Only recruitable citizens get a poll and an agent setup. Clean, FollowTo and OnUnload use
+	/// Only recruitable citizens get a poll and an agent setup. Clean and FollowTo use
 	/// poll and Agent with no null check.
 	/// </summary>
 	protected override void Awake()
@@ -96,7 +96,7 @@ public class CitizenController : InteractuableObjectBase, PoolSystem.IPoolableOb
 
 		// Path and velocity calls are only made while the agent is on a NavMesh, so they are
 		// skipped when it is off.
-		if (Agent.isOnNavMesh)
+		if (Agent != null && Agent.isOnNavMesh)
         {
             Agent.isStopped = true;
             Agent.avoidancePriority = 0;
