@@ -149,9 +149,9 @@ public class CitizenPoolController : MonoBehaviour
 	private void Warp(NavMeshAgent agent, Vector3 position)
 	{
 		agent.enabled = true;
-		// Retries until the warp succeeds; a point that is never on the NavMesh blocks here
-		// forever.
-		while (!agent.Warp(position)) {}
+		// Tries the warp once; a point that is not on the NavMesh is placed directly instead.
+		if (!agent.Warp(position))
+			agent.transform.position = position;
 	}
 
 	/// <summary>
