@@ -318,6 +318,8 @@ public class ConfigBehaviour : MonoBehaviour
         localization.LoadLocalizationXML();
         SetSettingsTexts();
         UpdateInfo();
+        // The screen size only changes on the next frame, so the label shows the chosen resolution.
+        resolutionText.text = PlayerPrefs.GetString("Resolution") == "1920x1080" ? "1920x1080" : "1280x720";
     }
 
     /// <summary>
