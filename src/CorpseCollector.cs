@@ -18,6 +18,7 @@ public class CorpseCollector : MonoBehaviour
     {
         // This replaces any earlier callback, so only the most recent caller is notified.
         ended = completed;
+        timeline.enabled = true;
         // Stop before Play restarts the timeline from its beginning even if it is already playing.
         timeline.Stop();
         timeline.Play();
@@ -26,7 +27,7 @@ public class CorpseCollector : MonoBehaviour
     public void Stop()
     {
         timeline.Stop();
-        // Rewinds to 0 and disables the director. SignalAction does not re-enable it.
+        // Rewinds to 0 and disables the director. SignalAction re-enables it.
         timeline.time = 0;
         timeline.enabled = false;
         ended = null;
