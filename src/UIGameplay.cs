@@ -380,7 +380,7 @@ public class UIGameplay : MonoBehaviour
     void OnCompleteDayShow()
     {
         currentDayRepresentation.sprite = Resources.Load<Sprite>("Chapter2/2D/UI/UI_DaysFinished");
-        LeanTween.scale(currentDayRepresentation.gameObject, Vector2.one, 0.2f).setOnComplete(OnCompleteDayShow);
+        LeanTween.scale(currentDayRepresentation.gameObject, Vector2.one, 0.2f);
     }
     public void SetPassDayClockAnimation()
     {

@@ -37,6 +37,7 @@ public class DayTimeManager : MonoBehaviour
     private void Awake()
     {
         currentDayTime = DayTimes.Morning;
+        startedDayTime = DayTimes.Night;
 
         // Index order must match the DayTimes enum order, since the countdown refills read
         // InitialsDayTime[0..3] by phase.

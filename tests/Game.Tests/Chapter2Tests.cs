@@ -38,6 +38,9 @@ static class Castle
         return Game;
     }
 
+    // The day's morning banner shows and goes; Jeanne may move again after it.
+    public static void Morning() => Assert.True(Until(() => Find<Canvas>("DayTimeText").enabled) && Until(() => Player.canMove));
+
     // The program's start on a fresh PlayerPrefs file holding what save writes, loading the scene given.
     public static void Start(bool tutorial, Action<SaveManager> save, string scene, int section = 0)
     {
@@ -168,6 +171,7 @@ public class Chapter2Tests : LogChecked
     public void WalkingThroughADoorTakesJeanneAndHerFollowersIntoTheNextRoom()
     {
         Castle.Open();
+        Castle.Morning();
         FollowAI gaston = Castle.Player.GetAllFollowers().Single();
         Castle.Cross(9);
         Assert.Equal(Places.Hallway, Get<Places>(Castle.Game, "currentPlace"));
@@ -272,6 +276,7 @@ public class Chapter2Tests : LogChecked
     public void NunFedThreeBasketsAtSunsetRaisesTheSpirit()
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.FoodBasket, 3)));
+        Castle.Morning();
         Transform nun = Get<GameObject>(game, "nun").transform.Find("Canvas/Nun");
         Castle.GoTo(Places.CastleEntrance);
         Assert.True(Until(() => nun.gameObject.activeInHierarchy && Castle.Player.canMove, 150));
@@ -310,6 +315,7 @@ public class Chapter2Tests : LogChecked
     public void GastonsLetterIsFoundBySearchingWhereItIsHidden()
     {
         Castle.Open();
+        Castle.Morning();
         SearchPlace place = Object.FindObjectsOfType<SearchPlace>().Single(p => Get<bool>(p, "iHaveTheLetter"));
         Castle.GoTo(Castle.RoomAt(place.transform.position).place);
         Castle.Walk(place.transform.position.x + 3);
@@ -342,12 +348,13 @@ public class Chapter2Tests : LogChecked
     public void NextDayBringsAWorkerAndItsBannerMarksThePastDays()
     {
         Castle.Open();
+        Castle.Morning();
         Canvas banner = Find<Canvas>("DayTimeText");
         Assert.True(Until(() => banner.enabled, 200));
         Image[] days = banner.GetComponentsInChildren<Image>();
         Assert.Equal(3, days.Length);
         Assert.Equal("UI_DaysFinished", days[0].sprite.name);
-        Assert.Null(days[1].sprite);
+        Assert.Equal("UI_DaysLeft", days[1].sprite.name);
         Assert.True(Find<Worker>("Worker2").gameObject.activeSelf);
     }
 
@@ -355,6 +362,7 @@ public class Chapter2Tests : LogChecked
     public void PauseStopsTheDayResumeGoesOnAndBackLeavesForTheMenu()
     {
         Castle.Open();
+        Castle.Morning();
         Castle.Press("UIGameplay/Pause");
         float morning = Castle.Day.morningTime;
         Host.StepSeconds(2);
@@ -462,6 +470,7 @@ public class Chapter2Tests : LogChecked
     public void FromSectionFiveTheSickRoomsFixedPatientKeepsHisHead()
     {
         GameManagerChapter2 game = Castle.Open(save: Castle.Saved(Castle.Holding(Chapter2Resources.Nothing, 0), section: 5));
+        Castle.Morning();
         SpriteRenderer fixedHead = Get<GameObject>(game, "sicks").transform.GetChild(1).GetComponent<SpriteRenderer>();
         Assert.Equal("SP_SickHead4", fixedHead.sprite.name);
         Castle.GoTo(Places.SickRooms);
