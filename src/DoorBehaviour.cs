@@ -83,6 +83,8 @@ public class DoorBehaviour : InteractuableObjectBase
 
     //Si es la puerta final
     [SerializeField] private bool finalDoor;
+    //Si ya empezo la secuencia de la puerta final
+    private bool finalDoorStarted;
     [SerializeField] private bool dontPlayDoorAudio;
     [SerializeField] private bool barn;
 
@@ -174,7 +176,7 @@ public class DoorBehaviour : InteractuableObjectBase
         }
 
         //Puerta Final
-        if (finalDoor && playerClose)
+        if (finalDoor && playerClose && !finalDoorStarted)
         {
             if (Level1Manager.playerProcess == 3)
             {
@@ -189,12 +191,14 @@ public class DoorBehaviour : InteractuableObjectBase
                 }
                 else
                 {
+                    finalDoorStarted = true;
                     StartCoroutine(DoorFade());
 
                 }
             }
             else
             {
+                finalDoorStarted = true;
                 StartCoroutine(DoorFade());
             }
 
