@@ -251,6 +251,7 @@ public class FencingGameManager : MonoBehaviour
                 
         
 
+        player.CompleteSelection -= OnCompleteSelection;
         player.CompleteSelection += OnCompleteSelection;
         player.StartSelectMovements(1);
 
@@ -311,11 +312,11 @@ public class FencingGameManager : MonoBehaviour
 
         SetGrayScreen();
         oponent.FinishMovement();
-        // The dummy raises no completion event, so at level 4 the next move is queued here after
-        // 0.5 s.
-        if (Level1Manager.playerLevel == 4)
+        // The dummy raises no completion event, so at level 4 and above the next move is queued
+        // here after 0.5 s.
+        if (Level1Manager.playerLevel >= 4)
         {
-            if (!GameFinish && !lastHit)
+            if (!GameFinish && !lastHitMade)
             {
                 Invoke("NewMovement", 0.5f);
                 // Random.Range with int bounds excludes the maximum, so this picks dummy sound
@@ -391,6 +392,10 @@ public class FencingGameManager : MonoBehaviour
             }
             else
             {
+                if (currentOponentMovement[0] == 'A')
+                {
+                    correct = false;
+                }
                 print("Muy rapido");
             }
         }

@@ -366,6 +366,29 @@ public class Chapter1Tests : LogChecked
         Assert.Equal(3, Ch1.Stars());
     }
 
+    // Level 4's bout is against the dummy, whose six moves, D1 D2 D3 D1 D2 D3, follow each other by themselves: a miss on
+    // the fifth still brings the sixth, and its hit ends the bout.
+    [Fact]
+    public void FencingTheDummyGoesOnPastAMissedMoveToItsLastHit()
+    {
+        Ch1.Reset(4, 0);
+        Ch1.Load("Fencing");
+        FencingGameManager game = Ch1.Find<FencingGameManager>();
+        Transform jeanne = Ch1.Find<FencingPlayerController>().transform.Find("Rig");
+        for (int move = 1; move <= 6; move++)
+        {
+            Assert.True(Until(() => Get<int>(game, "currentFightSecuence") == move));
+            if (move == 5) continue;
+            Host.StepSeconds(1.35f);
+            Click(GameObject.Find("Attack" + ((move - 1) % 3 + 1)).GetComponent<Button>());
+            Host.StepSeconds(0.4f);
+            Send(jeanne, "OnShockSword");
+        }
+        Send(jeanne, "OnCompleteAnimation", "Attack");
+        Host.StepSeconds(4);
+        Assert.Equal("300", Ch1.Score());
+    }
+
     [Fact]
     public void ThreeFencingMissesLose()
     {
