@@ -1133,6 +1133,7 @@ public sealed class GameManagerChapter2 : MonoBehaviour
             if (followers.Count > 0 && currentWorkPlace.GetComponentInChildren<SpriteIcon>())
             {
                 workerSelector.SetWorkerSlot(currentWorkPlace.GetComponentInChildren<SpriteIcon>().transform, followers);
+                workerSelector.CompleteWorkerSelection -= OnCompleteWorkerSelection;
                 workerSelector.CompleteWorkerSelection += OnCompleteWorkerSelection;
                 if (inTutorial)
                 {
