@@ -328,6 +328,8 @@ public class GuardBase : MonoBehaviour
 			canWatch = true;
 			myAnim.SetBool("Cooking", value: false);
 			myAnim.SetBool("Sweeping", value: false);
+			myAnim.SetBool("Work", value: false);
+			blink.EnabledDisable(enable: true);
 		}
 		isActivate = false;
 	}
