@@ -98,6 +98,7 @@ public class HorseBackgroundsManager : MonoBehaviour
     public void ResumeAllBackgrounds(float speedToReach)
     {
         backgrounds.Clear();
+        speed = speedToReach;
 
         HorseBackgroundController[] backgroundsControllers = GetComponentsInChildren<HorseBackgroundController>();
         backgrounds = new List<HorseBackgroundController>(backgroundsControllers);
@@ -108,6 +109,7 @@ public class HorseBackgroundsManager : MonoBehaviour
                 backgrounds[i].speed = speedToReach;
             else
                 backgrounds[i].speed = customSpeed;
+            backgrounds[i].Initialize(dontOverrideSpeed);
         }
     }
     void OnBackgroundroundInPosition(HorseBackgroundController groundInPosition)
@@ -122,14 +124,15 @@ public class HorseBackgroundsManager : MonoBehaviour
         // The new tile is placed distanceToInstantiate to the right of the tile that triggered it,
         // with y set to 0.
         newBackground.transform.localPosition = new Vector2(groundInPosition.transform.localPosition.x + distanceToInstantiate, 0);
-        newBackground.GetComponent<HorseBackgroundController>().Initialize(dontOverrideSpeed);
         if (customSpeed == 0)
         {
             if (!dontOverrideSpeed)
-                newBackground.GetComponent<HorseBackgroundController>().speed = speed / 2;
+                newBackground.GetComponent<HorseBackgroundController>().speed = speed;
         }
         else
-            newBackground.GetComponent<HorseBackgroundController>().speed = customSpeed / 2;
+            newBackground.GetComponent<HorseBackgroundController>().speed = customSpeed;
+        // Initialized after its speed is set, so it is halved as the first tiles' was.
+        newBackground.GetComponent<HorseBackgroundController>().Initialize(dontOverrideSpeed);
 
         newBackground.GetComponent<HorseBackgroundController>().BackgroundInPosition += OnBackgroundroundInPosition;
         delayForInstantiate = true;
