@@ -109,8 +109,8 @@ public class HorseObstaculesManager : MonoBehaviour
         // when PassedAllObstacules fires.
         numberOfObstacules = amountOfObstacules;
         obstacleCount++;
-        // obstacleCount grows with each spawn and is never reset, while DestroyAll clears the
-        // list, so spawning again after a clear indexes past the end of the list.
+        // obstacleCount grows with each spawn and is reset when DestroyAll clears the
+        // list, so it stays in step with the list.
         lastObstacle = myObstacules[obstacleCount - 1];
 
         print(string.Format("El ultimo es {0} y esta a {1} de distancia", lastObstacle.name, Vector2.Distance(transform.position, lastObstacle.transform.position)));
@@ -156,6 +156,7 @@ public class HorseObstaculesManager : MonoBehaviour
             }
         }
         myObstacules.Clear();
+        obstacleCount = 0;
     }
     
     void OnObstaculePassed(HorseObstaculeController passedObstacule)
