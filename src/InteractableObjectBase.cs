@@ -45,10 +45,11 @@ public class InteractableObjectBase : MonoBehaviour,
 
     private void Execute(EventTriggerType id)
     {
-        // Count is read once, so callbacks subscribed during dispatch run from the next event on.
-        for (int i = 0, t = Events.Count; i < t; ++i)
+        // The list is copied once, so callbacks subscribed during dispatch run from the next event on.
+        var snapshot = Events.ToArray();
+        for (int i = 0, t = snapshot.Length; i < t; ++i)
         {
-            var type = Events[i];
+            var type = snapshot[i];
             if (type.EventID == id && type.Callback != null) type.Callback();
         }
     }
