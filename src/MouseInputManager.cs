@@ -329,7 +329,7 @@ public class MouseInputManager : MonoBehaviour
                     OnInteractWithTeacher?.Invoke();
                 }
 
-                if (hits[j].transform.CompareTag("Door") && !hidePriority && !blockingItem)
+                if (hits[j].transform.CompareTag("Door") && !inTutorial && !inSearchTutorial && !hidePriority && !blockingItem)
                 {
                     if (hits[j].transform.TryGetComponent(out DoorBehaviour door))
                     {
