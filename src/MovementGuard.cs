@@ -90,9 +90,9 @@ public class MovementGuard : GuardBase
     {
         base.Update();
 
-        // An active guard with no path is taken to have arrived, which starts the pause at that
-        // end.
-        if (inMoving && !agent.hasPath && agent.isActiveAndEnabled && !inTutorialTime)
+        // An active guard with no path, and none pending, is taken to have arrived, which starts the
+        // pause at that end.
+        if (inMoving && !agent.hasPath && agent.isActiveAndEnabled && !agent.pathPending && !inTutorialTime)
         {
             inMoving = false;
             OnCompleteTrayect();
