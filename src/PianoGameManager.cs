@@ -63,7 +63,7 @@ public class PianoGameManager : MonoBehaviour
         xMLManager.LoadPianoXML();
         // Field order comes from GetPianoInfo: waves, sequence speed, perfect time limit.
         string[] pianoInfo = xMLManager.GetPianoInfo(Level1Manager.playerLevel);
-        speedSecuence = float.Parse(pianoInfo[1]);
+        speedSecuence = float.Parse(pianoInfo[1], System.Globalization.CultureInfo.InvariantCulture);
 
         numberOfWaves = int.Parse(pianoInfo[0]);
         perfectTimeLimit = int.Parse(pianoInfo[2]);
