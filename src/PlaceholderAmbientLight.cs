@@ -7,10 +7,10 @@ public class PlaceholderAmbientLight : MonoBehaviour
     /// Sets the scene's ambient light once at Start from dayTime: 0 for day, 1 for midday, 2 for
     /// sunset, 3 for night.
     /// </summary>
-    [SerializeField] private Color dayColor = new Color(192f, 189f, 182f, 255f);
-    [SerializeField] private Color middayColor = new Color(204f, 194f, 175f, 255f);
-    [SerializeField] private Color sunsetColor = new Color(157f, 139f, 134f, 255f);
-    [SerializeField] private Color nightColor = new Color(46f, 46f, 76f, 255f);
+    [SerializeField] private Color dayColor = new Color32(192, 189, 182, 255);
+    [SerializeField] private Color middayColor = new Color32(204, 194, 175, 255);
+    [SerializeField] private Color sunsetColor = new Color32(157, 139, 134, 255);
+    [SerializeField] private Color nightColor = new Color32(46, 46, 76, 255);
 
     [SerializeField] private int dayTime;
 
