@@ -134,7 +134,7 @@ public class PlacesOutsideManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Full reset across every day's package. Started routines are not stopped here, only
+    /// Full reset across every day's package. Started routines are stopped here and then
     /// forgotten.
     /// </summary>
     public void Stop()
@@ -156,6 +156,11 @@ public class PlacesOutsideManager : MonoBehaviour
         }
 
         currentDay = null;
+        foreach (Coroutine routine in Routines.Values)
+        {
+            if (routine != null)
+                StopCoroutine(routine);
+        }
         Routines.Clear();
         negativeScore = 0;
         Package = null;
