@@ -62,6 +62,7 @@ public class PlayerAgentMovement : MonoBehaviour
 	private Vector3 myPosition;
 	private Vector3 posToMove;
     private JeanneChapter2States.JeanneState jeanneChapter2State = JeanneChapter2States.JeanneState.Normal;
+    private Coroutine contractionRoutine;
 
     private SortingGroup mySortingGroup;
 
@@ -202,6 +203,8 @@ public class PlayerAgentMovement : MonoBehaviour
             // && binds tighter than ||, so this is every level 3 section, or level 4 section 0.
             if (level == 3 || level == 4 && minigameID==0)
             {
+                CancelInvoke("Cough");
+                StopCoroutine("StartCough");
                 Invoke("Cough", 3f);
             }
         }
@@ -303,13 +306,13 @@ public class PlayerAgentMovement : MonoBehaviour
 		        charactersAnimators[1].gameObject.SetActive(true);
 		        playerData.myAnim = charactersAnimators[1];
 		        charactersAnimators[0].gameObject.SetActive(false);
-		        StartCoroutine(Contraction());
+		        RestartContraction();
 		        break;
 	        case JeanneChapter2States.JeanneState.PregnantAndSon:
 		        charactersAnimators[1].gameObject.SetActive(true);
 		        playerData.myAnim = charactersAnimators[1];
 		        charactersAnimators[0].gameObject.SetActive(false);
-		        StartCoroutine(Contraction());
+		        RestartContraction();
 		        break;
 	        case JeanneChapter2States.JeanneState.Normal20s:
 		        charactersAnimators[2].gameObject.SetActive(true);
@@ -349,8 +352,18 @@ public class PlayerAgentMovement : MonoBehaviour
         {
 	        playerComponents.playerAnimator.ChangeAnimation("Contraction",false,true);
 	        canMove = false;
-            StartCoroutine(Contraction());
+            contractionRoutine = StartCoroutine(Contraction());
         }
+    }
+
+    private void RestartContraction()
+    {
+        if (contractionRoutine != null)
+        {
+            StopCoroutine(contractionRoutine);
+        }
+
+        contractionRoutine = StartCoroutine(Contraction());
     }
 
     /// <summary>
@@ -1178,7 +1191,7 @@ public class PlayerAgentMovement : MonoBehaviour
             if (Agent.hasPath)
             {
                 HasPath = true;
-                if (Mathf.Abs(Agent.velocity.x) < 0.1f && Mathf.Abs(Agent.velocity.z) < 0.1f)
+                if (Mathf.Abs(Agent.velocity.x) < 0.1f && Mathf.Abs(Agent.velocity.y) < 0.1f)
                 {
                     stunDuration += Time.deltaTime;
                     if (stunDuration >= 0.2f)
