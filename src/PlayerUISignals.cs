@@ -107,7 +107,7 @@ public class PlayerUISignals : MonoBehaviour
         
         highLightMat.SetFloat("_Highlight", 0f);
         // Key IDs start at 1, so key 3 uses keySprites[2].
-        if (keyID != 0) keyIconImage.sprite = keySprites[keyID - 1];
+        if (keyID != 0 && keyIconImage) keyIconImage.sprite = keySprites[keyID - 1];
 
     }
     
