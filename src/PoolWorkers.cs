@@ -146,8 +146,8 @@ public class PoolWorkers : MonoBehaviour
     /// </summary>
     public void WaitInDoor()
     {
-        if (currentWorkerInDoor)
-            currentWorkerInDoor.gameObject.SetActive(true);
+        for (int i = 0; i < workersWaiting.Count; i++)//Reactivo a todos los de la puerta
+            workersWaiting[i].gameObject.SetActive(true);
     }
 
 
@@ -271,10 +271,11 @@ public class PoolWorkers : MonoBehaviour
             }
         }
         workersWorking.Remove(currentFiredWorker);
-        workersWaiting.Remove(currentFiredWorker);
+        bool wasInDoor = workersWaiting.Remove(currentFiredWorker);
         currentFiredWorker.inDoor = false;
-        // Always decrements, even for a worker who was not at the door.
-        workersInDoorAmount--;
+        // Only decrements for a worker who was at the door.
+        if (wasInDoor)
+            workersInDoorAmount--;
         SetDoorOrder();//Dependiendo si solo habia una persona en la fila no hago nada
         SetWorkerInWaiting();
     }
@@ -386,8 +387,8 @@ public class PoolWorkers : MonoBehaviour
     /// </summary>
     public void SetWorkersToRest()
     {
-        // Hides hired workers; the second loop then also hides the rest and adds them to
-        // workersHired so SetWorkersToWork shows them again.
+        // Hides hired workers; the second loop then also hides the rest, and SetWorkersToWork
+        // shows them again.
         for(int i = 0; i < workersHired.Count; i++)
             workersHired[i].gameObject.SetActive(false);//Solo desactivo a los que estoy trabajando
 
@@ -397,9 +398,10 @@ public class PoolWorkers : MonoBehaviour
             if (myWorkers[i].gameObject.activeInHierarchy)
             {
                 myWorkers[i].gameObject.SetActive(false);
-                // Hired workers were already made inactive above, so only queued or other active
-                // workers get added here.
-                workersHired.Add(myWorkers[i]);
+                // Hired workers were already made inactive above, and queued workers stay in
+                // workersWaiting, so only other active workers get added here.
+                if (!workersWaiting.Contains(myWorkers[i]) && !workersHired.Contains(myWorkers[i]))
+                    workersHired.Add(myWorkers[i]);
             }
         }
     }
@@ -411,6 +413,8 @@ public class PoolWorkers : MonoBehaviour
     {
         for (int i = 0; i < workersHired.Count; i++)
             workersHired[i].gameObject.SetActive(true);
+        for (int i = 0; i < workersWaiting.Count; i++)
+            workersWaiting[i].gameObject.SetActive(true);
     }
 
     /// <summary>
