@@ -130,6 +130,7 @@ public class ProcessionManager : MonoBehaviour
     private void StartContinousMovement() 
     {
         uiManager.HideProcessionRegionBtn();
+        LeanTween.cancel(procession);
         LeanTween.moveLocalX(procession, finalProcessionPointInX, processionSpeed).setOnComplete(FinishProcession);
         processionDirector.Play();
     }
