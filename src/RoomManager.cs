@@ -80,11 +80,11 @@ public class RoomManager : MonoBehaviour
         if (dayTime == 3)
         {
             SoundManager.PlaySoundByName("Ambience_Night");
-            nightMaterial.SetFloat("_Night_Switch", 1f);
+            if (nightMaterial) nightMaterial.SetFloat("_Night_Switch", 1f);
         }
         else
         {
-            nightMaterial.SetFloat("_Night_Switch", 0f);
+            if (nightMaterial) nightMaterial.SetFloat("_Night_Switch", 0f);
             SoundManager.PauseSoundByName("Ambience_Night");
         }
         
