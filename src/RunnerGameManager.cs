@@ -171,7 +171,7 @@ public class RunnerGameManager : MonoBehaviour
         // obstaclesAmount.
         string[] horseInfo = xmlManager.GetHorseInfo(gameplayLevel);
 
-        speed = float.Parse(horseInfo[0]);
+        speed = float.Parse(horseInfo[0], System.Globalization.CultureInfo.InvariantCulture);
         obstaculesAmount = int.Parse(horseInfo[1]);
         perfectTimeLimit = int.Parse(horseInfo[2]);
         #endregion
