@@ -156,6 +156,7 @@ public class SearchPlace : InteractuableObjectBase
     public void SetGastonLetter(bool iHaveTheLetter)
     {
         desactive = false;
+        keyCollected = false;
         this.iHaveTheLetter = iHaveTheLetter;
     }
 
