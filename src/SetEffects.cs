@@ -21,6 +21,9 @@ public class SetEffects : MonoBehaviour
 
     //Tiempo en el que estara en cinematica
     private float time = default;
+
+    //Corrutina de las barras que esta en curso
+    private Coroutine barsRoutine;
     #region Core
 
     private void Awake()
@@ -63,12 +66,16 @@ public class SetEffects : MonoBehaviour
     }
     
     /// <summary>
-    /// Each call starts a new coroutine. Overlapping calls all advance the shared time field in the
-    /// same frame.
+    /// Each call starts a new coroutine. A call made while a transition is running stops that
+    /// transition first, so only one coroutine advances the shared time field.
     /// </summary>
     public void CinematicBars(bool status, float time = 0.75f)
     {
-        StartCoroutine(SmoothTransition(status, time));
+        if (barsRoutine != null)
+        {
+            StopCoroutine(barsRoutine);
+        }
+        barsRoutine = StartCoroutine(SmoothTransition(status, time));
     }
 
     //Es una corrutina
