@@ -9,6 +9,7 @@ public static Action<PoolSystem.Object, GameObject> UnLoad;
 public PoolSystem.Object[]poolObject;
 private PoolSystem.Pool<PoolSystem.Object>pool;
 private GameObject pooledGo;
+private bool wasDisabled;
 /// <summary>
 /// The static Load and UnLoad delegates let other code use this pool. OnDestroy clears them for
 /// every subscriber.
@@ -20,7 +21,7 @@ Load+=pool.Load;
 // twice.
 UnLoad+=pool.UnLoad;if(InteractuableObjectBase.IconState!=null){
 InteractuableObjectBase.IconState-=OnIconState;
-}new Helper.CooperativeThreading.DelayCall(2,()=>InteractuableObjectBase.IconState+=OnIconState,this,out _);
+}new Helper.CooperativeThreading.DelayCall(2,()=>{InteractuableObjectBase.IconState-=OnIconState;InteractuableObjectBase.IconState+=OnIconState;},this,out _);
 }private void OnDestroy(){
 Load=null;UnLoad=null;
 }
@@ -43,6 +44,13 @@ if(PooledGos[i].Item1.TryGetComponent(out SpriteIcon icon)){icon.HideIcon();
 PooledGos.RemoveAt(i);
 }else return;
 }}}}
+private void OnEnable(){
+if(wasDisabled){
+InteractuableObjectBase.IconState-=OnIconState;
+InteractuableObjectBase.IconState+=OnIconState;
+wasDisabled=false;
+}}
 private void OnDisable(){
 InteractuableObjectBase.IconState-=OnIconState;
+wasDisabled=true;
 }}
