@@ -175,15 +175,17 @@ public class StealthGameManager : MonoBehaviour
             uiManager.SetFade(true, 10);
         }
         // Waits until the end of the frame so this runs after the other Start calls and search
-        // places begin disabled. StartGameplay later turns them back on, unless it ran earlier in
-        // this same Start.
-        StartCoroutine(SearchPlacesDisabledDelay());
+        // places begin disabled. StartGameplay later turns them back on; when it already ran in
+        // this same Start, this step is skipped.
+        if (!(Level1Manager.playerLevel < 5 && (skipIntro || (Level1Manager.playerLevel == 4 && Level1Manager.playerProcess == 1))))
+        {
+            StartCoroutine(SearchPlacesDisabledDelay());
+        }
     }
 
     private IEnumerator SearchPlacesDisabledDelay()
     {
-        // When StartGameplay runs directly from Start, this coroutine finishes afterwards and
-        // disables the search places again.
+        // Not started when StartGameplay runs directly from Start.
         yield return new WaitForEndOfFrame();
         searchPlacesManager.SetAllSearchPlaces(false);
     }

@@ -166,7 +166,7 @@ public static class Chapter1Scenes
     static readonly (Room room, float x, float dy)[] SearchSpots =
     {
         (Room.Music, -10, 0), (Room.Studio, 110, 0), (Room.Fencing, 28, 0), (Room.Kitchen, 49, 0), (Room.Attic, 160, 0), (Room.Living, -3, -3),
-        (Room.AudetRoom, 84, 0), (Room.AudetRoom, 88, 0), (Room.AudetRoom, 92, 0), (Room.JeanneRoom, 63, 0), (Room.JeanneRoom, 69, 0), (Room.JeanneRoom, 56.5f, 0),
+        (Room.AudetRoom, 84, 0), (Room.AudetRoom, 88, 0), (Room.AudetRoom, 92, 0), (Room.JeanneRoom, 63, 0), (Room.JeanneRoom, 69, 0), (Room.JeanneRoom, 59, 0),
     };
 
     // A searchable spot's keys: the given key in every minigame of the given levels (1 to 4).
