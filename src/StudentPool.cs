@@ -54,8 +54,8 @@ public class StudentPool : MonoBehaviour
                     case StudentState.NotRecluted:
                         student.transform.position = unenrollement[i].position;
                         // The NavMeshAgent is warped as well as the transform being moved, because
-                        // a moved transform alone is pulled back by the agent. Mentors are not
-                        // warped here.
+                        // a moved transform alone is pulled back by the agent. Students and Mentors
+                        // are warped the same way.
                         behavior.NavMesh.Warp(unenrollement[i].position);
                         behavior.DayRestart();
                         break;
@@ -66,6 +66,7 @@ public class StudentPool : MonoBehaviour
                         break;
                     case StudentState.Mentor:
                         student.transform.position = enrollement[i].position;
+                        behavior.NavMesh.Warp(enrollement[i].position);
                         behavior.DayRestart();
                         break;
                     default:
