@@ -528,6 +528,7 @@ public class TeacherBehavior : MonoBehaviour
         seq.append(() => LeanSeq());
     }
 
+    private bool lookingForChildren;
     /// <summary>
     /// The true branch re-appends itself, so the pulse loops 1 to 0.9 and back every second until a
     /// false call shrinks the bubble to zero.
@@ -538,16 +539,19 @@ public class TeacherBehavior : MonoBehaviour
 
         if (active == true)
         {
+            lookingForChildren = true;
             seq.append(LeanTween.scale(lookForChildren.gameObject, new Vector3(1f, 1f, 1f), .5f));
             seq.append(LeanTween.scale(lookForChildren.gameObject, new Vector3(.9f, .9f, .9f), .5f));
-            seq.append(() => LookForChildrenSeq(true));
+            seq.append(() => { if (lookingForChildren) LookForChildrenSeq(true); });
         }
         else if (active == false)
         {
+            lookingForChildren = false;
+            LeanTween.cancel(lookForChildren.gameObject);
             seq.append(LeanTween.scale(lookForChildren.gameObject, new Vector3(0, 0, 0), 0));
-            // Time scale 0 freezes this new sequence only; it does not cancel the looping sequence
-            // started by an earlier true call.
-            seq.timeScale = 0;
+            // The looping sequence started by an earlier true call stops at its next repeat, and
+            // its pending scales are cancelled above.
+            seq.timeScale = 1;
         }
 
     }
