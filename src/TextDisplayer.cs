@@ -17,12 +17,14 @@ texto=GetComponent<TextMeshPro>();
 public void CountCity(){
 isShown=true;
 if(isShown){
+if(ciudad>0&&ciudad==ciudad_y_fecha.Length){
+isShown=false;
+texto.text=" ";
+ciudad=0;
+return;
+}
 texto.text=ciudad_y_fecha[ciudad];
 Debug.Log(ciudad_y_fecha);
 ciudad++;
 isShown=false;
-if(ciudad==ciudad_y_fecha.Length){
-isShown=false;
-texto.text=" ";
-ciudad=0;
-}}}}
+}}}
