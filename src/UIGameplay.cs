@@ -530,7 +530,7 @@ public class UIGameplay : MonoBehaviour
             LeanTween.alphaCanvas(stocksToMove[i].GetComponent<CanvasGroup>(), 1, 0);
             // Reads the origin when each flight starts, not when SetStocks queued it.
             stocksToMove[i].originPoint = (Vector2)currentOriginPoint.Value;
-            stocksToMove[i].destinyPoint = (Vector2)stacksImages.transform.GetChild(i).transform.localPosition;
+            stocksToMove[i].destinyPoint = (Vector2)stocksToMove[i].transform.localPosition;
             stocksToMove[i].StartDestination(OnCompleteTransition);
 
             yield return new WaitForSeconds(0.5f);
