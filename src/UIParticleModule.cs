@@ -9,6 +9,7 @@ public class UIParticleModule
 	private MonoBehaviour mono;
 	private readonly DelayCall Kill = new DelayCall(1);
 	private Coroutine KillRoutine;
+	private SpriteParticleEmitter.UIParticleRenderer shownParticle;
 
 	public void Init(MonoBehaviour mono, params SpriteParticleEmitter.UIParticleRenderer[] uiParticleRenderers)
 	{
@@ -32,6 +33,8 @@ public class UIParticleModule
 		{
 			mono.StopCoroutine(KillRoutine);
 			KillRoutine = null;
+			if (shownParticle != uiParticle)
+				shownParticle.enabled = false;
 		}
 
 		ParticleSystem particle = uiParticle.ParticleSystem;
@@ -42,6 +45,7 @@ public class UIParticleModule
 		particle.Play();
 
 		uiParticle.enabled = true;
+		shownParticle = uiParticle;
 		if (KillRoutine == null)
 		{
 			KillRoutine = Kill.Start(() =>
