@@ -158,9 +158,17 @@ public class WorkBase : MonoBehaviour
                         symbolImage.sprite = symbolsSprites[1];
                         break;
                 }
-                // Ready is rebuilt by running EndAction, which adds one stock and may start a new
-                // cycle when below the maximum.
-                EndAction();
+                // Ready is rebuilt with the loaded stock, without counting a finished cycle, and
+                // a new cycle starts when below the maximum.
+                animAi.DeactiveAnimations();
+                inProgress = false;
+                SetStocks(stocks);
+                adviceImage.gameObject.SetActive(true);
+                progressImage.gameObject.SetActive(false);
+                myWorker.myCurrentState = Worker.myStates.Ready;
+                actionCollider.enabled = true;
+                if (stocks < maxStocks && (!(this is Selling) || myWorkPlace.stocks > 0))
+                    BeginAction();
                 break;
         }
     }
