@@ -419,9 +419,9 @@ public class Worker : MonoBehaviour
         if (col.CompareTag("Player") && canInteract)
         {
             player = col.GetComponent<PlayerAgentMovement>();
-            // && binds first: any state other than Working passes, and Working passes only with
-            // fewer than four followers.
-            if (myCurrentState != myStates.Ready && player.GetAllFollowers().Count < 4 || myCurrentState != myStates.Working)
+            // && binds first: Following always passes, and any other state except Ready passes only
+            // with fewer than four followers.
+            if (myCurrentState != myStates.Ready && player.GetAllFollowers().Count < 4 || myCurrentState == myStates.Following)
             {
                 if (!cannotInteract)
                 {
