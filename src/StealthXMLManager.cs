@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Reads per-level guard setups from Resources/XML/Stealth; LoadStealthXML must run before either
@@ -45,23 +46,23 @@ public class StealthXMLManager : MonoBehaviour
             string posToSpawnY = stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/PosToSpawnY").InnerText;
             string posToSpawnZ = stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/PosToSpawnZ").InnerText;
             
-            // float.Parse and int.Parse use the current culture, so the decimal separator in the
-            // file must match it, and any non-numeric text throws FormatException.
-            float posOneToMove = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/PosOneToMove").InnerText);
-            float posTwoToMove = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/PosTwoToMove").InnerText);
+            // Decimals are read with a point whatever the current culture, and any non-numeric text
+            // throws FormatException.
+            float posOneToMove = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/PosOneToMove").InnerText, CultureInfo.InvariantCulture);
+            float posTwoToMove = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/PosTwoToMove").InnerText, CultureInfo.InvariantCulture);
 
             int skin = int.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/Skin").InnerText);
             
-            float rotateTimeOne = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/RotateTimeOne").InnerText);
-            float rotateTimeTwo = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/RotateTimeTwo").InnerText);
-            float visionRange = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/VisionRange").InnerText);
+            float rotateTimeOne = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/RotateTimeOne").InnerText, CultureInfo.InvariantCulture);
+            float rotateTimeTwo = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/RotateTimeTwo").InnerText, CultureInfo.InvariantCulture);
+            float visionRange = float.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/VisionRange").InnerText, CultureInfo.InvariantCulture);
             int work = int.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/Work").InnerText);
             int walkSpeed = int.Parse(stealthXML.DocumentElement.SelectSingleNode("/Stealth/" + "Level" + level + "/Guard" + (i + 1) + "/WalkSpeed").InnerText);
             
             guardArray[i].typeOfGuard = typeOfGuard;
             // Spawn coordinates are stored as three separate nodes and joined here, e.g. X=1.5,
             // Y=0, Z=-2 gives (1.5, 0, -2).
-            guardArray[i].posToSpawn = new Vector3(float.Parse(posToSpawnX), float.Parse(posToSpawnY), float.Parse(posToSpawnZ));
+            guardArray[i].posToSpawn = new Vector3(float.Parse(posToSpawnX, CultureInfo.InvariantCulture), float.Parse(posToSpawnY, CultureInfo.InvariantCulture), float.Parse(posToSpawnZ, CultureInfo.InvariantCulture));
             guardArray[i].posOneToMove = posOneToMove;
             guardArray[i].posTwoToMove = posTwoToMove;
             guardArray[i].skin = skin;
