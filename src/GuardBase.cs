@@ -145,32 +145,32 @@ public class GuardBase : MonoBehaviour
 		if (isActivate && Vector2.Distance(base.transform.position, Camera.main.transform.position) >= 10f)
 		{
 			proximityCanvas.gameObject.SetActive(value: true);
-			Vector3 vector = new Vector3(base.transform.position.x, base.transform.position.y + 2f + (float)proximityID, base.transform.position.z);
-			proximityImage.transform.position = vector;
+			Vector3 iconPosition = new Vector3(base.transform.position.x, base.transform.position.y + 2f + proximityID, base.transform.position.z);
+			proximityImage.transform.position = iconPosition;
 			// The world position is read back as canvas-local coordinates, then clamped to x in
 			// ±900 and y in ±400.
-			vector = proximityImage.transform.localPosition;
-			if (vector.y <= -400f)
+			iconPosition = proximityImage.transform.localPosition;
+			if (iconPosition.y <= -400f)
 			{
-				vector.y = -400f;
+				iconPosition.y = -400f;
 			}
-			if (vector.y >= 400f)
+			if (iconPosition.y >= 400f)
 			{
-				vector.y = 400f;
+				iconPosition.y = 400f;
 			}
-			if (vector.x <= -900f)
+			if (iconPosition.x <= -900f)
 			{
-				vector.x = -900f;
+				iconPosition.x = -900f;
 			}
-			if (vector.x >= 900f)
+			if (iconPosition.x >= 900f)
 			{
-				vector.x = 900f;
+				iconPosition.x = 900f;
 			}
-			proximityImage.transform.localPosition = vector;
+			proximityImage.transform.localPosition = iconPosition;
 			// For camera distance d the fill is (26 - d) / 20: 0.8 at d = 10, 0.3 at 20, and 0 at
 			// 26.
-			float num = 20f - (Vector2.Distance(base.transform.position, Camera.main.transform.position) - 6f);
-			proximityImage.transform.GetChild(0).GetComponent<Image>().fillAmount = num / 20f;
+			float closeness = 20f - (Vector2.Distance(base.transform.position, Camera.main.transform.position) - 6f);
+			proximityImage.transform.GetChild(0).GetComponent<Image>().fillAmount = closeness / 20f;
 		}
 		else
 		{
@@ -370,7 +370,7 @@ public class GuardBase : MonoBehaviour
 
 	private void OnTriggerEnter(Collider col)
 	{
-		if ((bool)col.transform.GetComponent<RoomController>())
+		if (col.transform.GetComponent<RoomController>())
 		{
 			col.transform.GetComponent<RoomController>().AddNewGuard(this);
 		}

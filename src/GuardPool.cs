@@ -56,34 +56,34 @@ public class GuardPool : MonoBehaviour
 			{
 				guards[i].AddComponent<StaticGuard>();
 			}
-			GuardBase component = guards[i].GetComponent<GuardBase>();
-			component.player = player;
-			GameObject gameObject = null;
+			GuardBase guard = guards[i].GetComponent<GuardBase>();
+			guard.player = player;
+			GameObject model = null;
 			// skin starts at 1 into characterPrefab. Skin 7 reuses the first prefab.
 			if (guardsToSet[i].skin != 7)
 			{
-				gameObject = UnityEngine.Object.Instantiate(characterPrefab[guardsToSet[i].skin - 1], guards[i].transform);
+				model = UnityEngine.Object.Instantiate(characterPrefab[guardsToSet[i].skin - 1], guards[i].transform);
 			}
 			else
 			{
-				gameObject = UnityEngine.Object.Instantiate(characterPrefab[0], guards[i].transform);
+				model = UnityEngine.Object.Instantiate(characterPrefab[0], guards[i].transform);
 			}
-			gameObject.transform.localPosition = new Vector3(0f, 1.8f, 0f);
-			if ((bool)gameObject.GetComponent<BlinkController>())
+			model.transform.localPosition = new Vector3(0f, 1.8f, 0f);
+			if (model.GetComponent<BlinkController>())
 			{
-				gameObject.GetComponent<BlinkController>().EnabledDisable(enable: true);
+				model.GetComponent<BlinkController>().EnabledDisable(enable: true);
 			}
-			component.positionOneMove = guardsToSet[i].posOneToMove;
-			component.positionTwoMove = guardsToSet[i].posTwoToMove;
-			component.walkSpeed = guardsToSet[i].walkSpeed;
-			component.timeToRotateOne = guardsToSet[i].rotateTimeOne;
-			component.timeToRotateTwo = guardsToSet[i].rotateTimeTwo;
-			component.distanceToDiscover = guardsToSet[i].visonRange;
-			component.PlayerBeenSee = (System.Action)Delegate.Combine(component.PlayerBeenSee, new System.Action(OnPlayerBeenSee));
-			component.ActivateGuard = (UnityAction<bool, GuardBase>)Delegate.Combine(component.ActivateGuard, new UnityAction<bool, GuardBase>(OnActivateGuard));
+			guard.positionOneMove = guardsToSet[i].posOneToMove;
+			guard.positionTwoMove = guardsToSet[i].posTwoToMove;
+			guard.walkSpeed = guardsToSet[i].walkSpeed;
+			guard.timeToRotateOne = guardsToSet[i].rotateTimeOne;
+			guard.timeToRotateTwo = guardsToSet[i].rotateTimeTwo;
+			guard.distanceToDiscover = guardsToSet[i].visonRange;
+			guard.PlayerBeenSee = (System.Action)Delegate.Combine(guard.PlayerBeenSee, new System.Action(OnPlayerBeenSee));
+			guard.ActivateGuard = (UnityAction<bool, GuardBase>)Delegate.Combine(guard.ActivateGuard, new UnityAction<bool, GuardBase>(OnActivateGuard));
 			// Runs after the character is parented, because Initialized looks up the Animator in
 			// children.
-			component.Initialized(depthM, guardsToSet[i].skin, guardsToSet[i].work);
+			guard.Initialized(depthM, guardsToSet[i].skin, guardsToSet[i].work);
 		}
 		// Level 1 needs at least three guards. The third guard's first activation shows the
 		// tutorial symbol.
@@ -96,9 +96,9 @@ public class GuardPool : MonoBehaviour
 
 	private void OnTutorialTime()
 	{
-		GuardBase component = guards[2].GetComponent<GuardBase>();
+		GuardBase guard = guards[2].GetComponent<GuardBase>();
 		// Unsubscribes so the tutorial symbol fires only once.
-		component.TutorialTime = (UnityAction)Delegate.Remove(component.TutorialTime, new UnityAction(OnTutorialTime));
+		guard.TutorialTime = (UnityAction)Delegate.Remove(guard.TutorialTime, new UnityAction(OnTutorialTime));
 		if (TutorialStealthSymbol != null)
 		{
 			TutorialStealthSymbol();
@@ -111,17 +111,17 @@ public class GuardPool : MonoBehaviour
 		{
 			// Adds the guard only if it is not already listed, then renumbers every icon so the
 			// offsets follow list order.
-			bool flag = false;
+			bool notListed = false;
 			for (int i = 0; i < activatedGuards.Count; i++)
 			{
 				if (activatedGuards[i] == currentGuard)
 				{
-					flag = false;
+					notListed = false;
 					break;
 				}
-				flag = true;
+				notListed = true;
 			}
-			if (activatedGuards.Count == 0 || flag)
+			if (activatedGuards.Count == 0 || notListed)
 			{
 				activatedGuards.Add(currentGuard);
 				for (int j = 0; j < activatedGuards.Count; j++)
