@@ -518,7 +518,7 @@ public class TeacherBehavior : MonoBehaviour
 
     private void LeanSeq()
     {
-        LTSeq seq = (LTSeq)LeanTween.sequence(true);
+        LTSeq seq = LeanTween.sequence(true);
 
         seq.append(transform.LeanMoveLocalX(-90, 4));
         seq.append(2);
@@ -535,7 +535,7 @@ public class TeacherBehavior : MonoBehaviour
     /// </summary>
     public void LookForChildrenSeq(bool active)
     {
-        LTSeq seq = (LTSeq)LeanTween.sequence(true);
+        LTSeq seq = LeanTween.sequence(true);
 
         if (active == true)
         {
