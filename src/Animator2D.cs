@@ -10,6 +10,11 @@ public class Animator2D : AnimatorManager
     /// </summary>
     private event UnityAction OnAnimationCompleted;
 
+    /// <summary>
+    /// The name of the animation last assigned, whose end runs OnAnimationCompleted.
+    /// </summary>
+    private string eventAnimation;
+
     #endregion
 
     #region Public Methods
@@ -25,6 +30,7 @@ public class Animator2D : AnimatorManager
     {
         // Replaces any pending callback, so only the most recent request is notified.
         OnAnimationCompleted = _OnComplete;
+        eventAnimation = animation.ToString();
         ChangeAnimation(animation, isTrigger, activate);
     }
 
@@ -35,6 +41,7 @@ public class Animator2D : AnimatorManager
     public void StartEventAnimation(CharacterAnimations animation, UnityAction _OnComplete = null, bool isTrigger = false)
     {
         OnAnimationCompleted = _OnComplete;
+        eventAnimation = animation.ToString();
         ChangeAnimation(animation, isTrigger);
     }
     #endregion
@@ -42,12 +49,12 @@ public class Animator2D : AnimatorManager
     #region Private Methods
 
     /// <summary>
-    /// Only the "Damage" animation fires the callback. The callback is cleared after it runs, so it
-    /// fires at most once.
+    /// Only the end of the animation last assigned fires the callback. The callback is cleared after
+    /// it runs, so it fires at most once.
     /// </summary>
     protected override void OnCompleteAnimation(string animationName)
     {
-        if(animationName == "Damage")
+        if(animationName == eventAnimation)
         {
             if (OnAnimationCompleted != null)
             {
