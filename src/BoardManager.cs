@@ -46,6 +46,7 @@ public class BoardManager : MonoBehaviour
     /// <param name="wordToSet">La palabra que se va a corregir</param>
     public void SetWord(string wordToSet, string correctWord)
     {
+        this.correctWord = correctWord;
 
         for (int i = 0; i < letters.Length; i++)
         {
@@ -126,8 +127,7 @@ public class BoardManager : MonoBehaviour
                 finalWord += myDrops[i].myCurrentCharacter;
             }
 
-            // The comparison uses the public correctWord field, not the correctWord parameter
-            // given to SetWord.
+            // The public correctWord field holds the correctWord last given to SetWord.
             if (finalWord == correctWord)
             {
                 WordCompleted?.Invoke(true);
