@@ -103,8 +103,8 @@ public class GuideAI : MonoBehaviour
                     }
                     break;
                 case GuideStates.Walking:
-                    // A tween move turns the agent off, so this branch is skipped until the
-                    // tween's complete callback turns it back on.
+                    // A tween move turns the agent off, so this branch is skipped while it runs;
+                    // the tween's complete callback ends the move itself.
                     if (!agent.enabled) return;
                     if (agent.hasPath)
                     {
@@ -278,6 +278,7 @@ public class GuideAI : MonoBehaviour
         // again.
         agent.enabled = true;
         agent.avoidancePriority = 1;
+        myCurrentState = GuideStates.Waiting;
         CompleteMovement?.Invoke(walkProcess);
     }
 
