@@ -585,7 +585,7 @@ public class AvatarManager : MonoBehaviour
     /// <param name="avatarId"></param>
     public void SetWorkerBusy(int avatarId)
     {
-        if (avatarId > charactersAvailable.Count)
+        if (avatarId > avatars.Length)
         {
             Debug.LogError("Se ha alcanzado el numero maximo para colocarlos ocupados");
             return;
