@@ -614,7 +614,7 @@ public class AvatarManager : MonoBehaviour
     /// Cambiar estado del personaje hacia disponible, lo que significa que está libre para realizar cualquier acción o comportamiento.
     public void SetWorkerAvailable(int workerID)
     {
-        if(workerID > charactersAvailable.Count)
+        if(workerID > avatars.Length)
         {
             Debug.LogError("Se ha alcanzado el numero maximo para colocarlos ocupados");
             return;
