@@ -505,8 +505,8 @@ public class AvatarManager : MonoBehaviour
         {
             PlayerAgentMovement currenPlayer = CurrentPlayerSelected.GetPlayersComponents().playerAgentMovement;
             currenPlayer.Movement(avatars[playerID].transform.position);
-            // Waits until the agent has a path before checking distance, since the path may not
-            // exist right after Movement is called.
+            // Waits until the agent has a path before waiting for the walk's end, since the path may
+            // not exist right after Movement is called.
             DelayUntil.Start(() => currenPlayer.Agent.hasPath, () => TalkToHire(playerID), this);
             CurrentPlayerSelected.GetPlayersComponents().playerAgentMovement.Agent.stoppingDistance = 3;
         }
@@ -519,13 +519,16 @@ public class AvatarManager : MonoBehaviour
 
     void TalkToHire(int playerID)
     {
-        // Gives up if the target is more than 3 units away, matching the stopping distance set in
-        // InteractWithCharacter.
-        if (Vector3.Distance(CurrentPlayerSelected.transform.position, avatars[playerID].transform.position) > 3f)
-            return;
-
         DelayUntil.Start(() => CurrentPlayerSelected.GetPlayersComponents().playerAgentMovement.DestinationReached(), () =>
         {
+            // Once the walk ends, gives up if the target is more than 3 units away, matching the
+            // stopping distance set in InteractWithCharacter, which is put back.
+            if (Vector3.Distance(CurrentPlayerSelected.transform.position, avatars[playerID].transform.position) > 3f)
+            {
+                CurrentPlayerSelected.GetPlayersComponents().playerAgentMovement.Agent.stoppingDistance = 0;
+                return;
+            }
+
             InteractionWithAvatar?.Invoke(true);
 
             CurrentPlayerSelected.GetPlayersComponents().playerAgentMovement.canMove = false;
