@@ -71,7 +71,7 @@ public class CamerasManager : MonoBehaviour
     /// </summary>
     public void SetCameraTarget(Transform currentCameraParent, Transform targetToFollow, Vector3 localPositionDelay, float? ortographicSize)
     {
-        CinemachineVirtualCamera currentCamera = currentCameraParent.GetComponentInChildren<CinemachineVirtualCamera>();
+        CinemachineVirtualCamera currentCamera = currentCameraParent.GetComponentInChildren<CinemachineVirtualCamera>(true);
         print("HEY: " + currentCameraParent);
 
         currentCamera.transform.parent.gameObject.SetActive(true);

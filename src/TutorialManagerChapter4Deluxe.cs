@@ -335,7 +335,7 @@ public class TutorialManagerChapter4Deluxe : TutorialBase
 
                 // Harbour room 7 is the same room CameraTransition moves to, so the camera stays
                 // on it while the player is followed. The target is set before ActivateAllCameras
-                // turns off the rooms the player is not in, as an off room's camera is not found.
+                // turns off the rooms the player is not in.
                 ChangeCameraTarget(player.transform, Places.Harbour, 7);
                 rooms.ActivateAllCameras();
                 CinematicTime?.Invoke(false);
