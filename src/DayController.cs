@@ -221,20 +221,20 @@ public class DayController
 	}
 
 	/// <summary>
-	/// With fade the completed callback runs when the fade ends; without it, the fade is cancelled
-	/// and the callback runs straight away. Both paths then stop the systems and reset the day to 0
-	/// at once.
+	/// The corpse cart is stopped first, so its day-end signal no longer fires. With fade the
+	/// completed callback runs when the fade ends; without it, the fade is cancelled and the callback
+	/// runs straight away. Both paths then stop the systems and reset the day to 0 at once.
 	/// </summary>
 	public void Stop<T>(bool fade, T parameter, Action<T> completed)
 	{
+		//Restart day and corpse system 
+		CorpseCollector.Stop();
+
 		if (fade)
 			Fade.Begin(Fade.Type.In, 1.5f, parameter, completed);
 		else
 		{
 			Fade.Cancel();
-			
-			//Restart day and corpse system 
-			CorpseCollector.Stop();
 
 			if (completed != null)
 				completed(parameter);

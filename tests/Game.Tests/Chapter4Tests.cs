@@ -211,6 +211,29 @@ public class Chapter4Tests : LogChecked
     }
 
     [Fact]
+    public void ACareTaskEndingWhileTheCorpseCartGoesWinsTheChapterWithTheDayLeftAtItsReset()
+    {
+        City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife) = (0, 780));
+        foreach ((CitizenType type, string shelter) in new[] { (CitizenType.Orphan, "Orphanage"), (CitizenType.Homeless, "Refuge"), (CitizenType.Sick, "Nursery") })
+        {
+            City.Recruit(type);
+            City.Deliver(shelter + "Door");
+        }
+        City.Cross("OrphanageDoor");
+        Assert.True(Until(() => City.Icon(PlaceInsideAction.FeedOrphan).gameObject.activeSelf));
+        DayController day = City.Day;
+        Transform hand = Object.FindObjectOfType<UIManagerChapter4>().transform.Find("ClockHand");
+        Assert.True(City.Later(() => Get<Material>(Object.FindObjectOfType<RoomManager>(), "nightMaterial").GetFloat("_Night_Switch") == 1));
+        Assert.Equal(990, City.Life);
+        // The night's last moment: the task ends, and the chapter is won, once the cart has set off.
+        Assert.True(Until(() => hand.eulerAngles.z <= 90 + 3 * 0.6f));
+        Click(City.Icon(PlaceInsideAction.FeedOrphan));
+        Assert.True(Until(() => Object.FindObjectOfType<CorpseCollector>() != null));
+        Assert.True(Until(() => SceneManager.GetActiveScene().name == "C4_2(Outro)"));
+        Assert.Equal((0, 0), (day.CurrentDay, new SaveManager().Chapter4CurrentDay));
+    }
+
+    [Fact]
     public void ContinueResumesTheSavedDayWhoseLordWinsTheChapterAndLeadsToChapterFive()
     {
         City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife) = (1, 800), "continue");
