@@ -186,8 +186,7 @@ public class HorsePlayerController : MonoBehaviour
             {
                 currentNumberOfTaps = tapsAmounts[obstaculesID[obstaculesCount] - 1];
             }
-            // ID 3 here starts charging at 11 rather than 13 as in SetObstaculesID, and ID 4 has
-            // no case, so the previous values stay.
+            // ID 4 reuses the ID 3 values and indicator, as in SetObstaculesID.
             switch (obstaculesID[obstaculesCount])
             {
                 case 1:
@@ -201,7 +200,8 @@ public class HorsePlayerController : MonoBehaviour
                     jumpIndicators[1].gameObject.SetActive(true);
                     break;
                 case 3:
-                    charginStart = 11;
+                case 4:
+                    charginStart = 13;
                     charginEnd = 376;
                     jumpIndicators[2].gameObject.SetActive(true);
                     break;

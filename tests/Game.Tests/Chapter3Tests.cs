@@ -44,12 +44,15 @@ public class Chapter3Tests : LogChecked
 
         // Once the horse's jump bar shows the next obstacle near, and time slows, holds the jump button until the
         // charge (100 a second, in slowed time up to 300) reaches the force's target (310, 345, 376) plus the miss.
-        public static void Jump(float miss = 0)
+        // Answers how far the obstacle was when its bar began to fill.
+        public static float Jump(float miss = 0)
         {
             Slider bar = Get<Slider>(Horse, "jumpSlider");
             Assert.True(Until(() => bar.value <= 250, 10) && Until(() => bar.value > 250, 10));
+            float near = Distance(Horse, Get<GameObject>(Horse, "currentObstacule").transform);
             float target = new[] { 310, 345, 376 }[Force] + miss, slow = Math.Min(target, 300) - 250;
             Click(TestKit.Find<EventTrigger>("JumpButton"), slow / 100 / Time.timeScale + (target - 250 - slow) / 100);
+            return near;
         }
 
         public static Convent_Manager Convent => One<Convent_Manager>();
@@ -104,9 +107,12 @@ public class Chapter3Tests : LogChecked
 
         // Each jump charged to its obstacle's force clears it and shows the good signal; the third is let go far too
         // soon, and the horse, landed before its obstacle comes, falls on it.
+        // Each bar begins to fill as its obstacle (of types 1, 2, 3, 2) comes within its type's reach (6.5, 9, 13), or,
+        // farther, as soon as the obstacle before is graded, a second after it came 3 away, which leaves the next 12 away.
         for (int i = 0; i < 4; i++)
         {
-            Chapter3.Jump(i == 2 ? -100 : 0);
+            float reach = new[] { 6.5f, 9, 13, 9 }[i];
+            Assert.InRange(Chapter3.Jump(i == 2 ? -100 : 0), Math.Min(reach, 12) - 0.5f, reach);
             Assert.True(horse.GetComponentInChildren<Animator>().GetBool("Jump"));
             Assert.True(Until(() => signals[i == 2 ? 0 : 1].activeSelf, 5));
             Assert.False(signals[i == 2 ? 1 : 0].activeSelf);
