@@ -455,6 +455,7 @@ public class HorsePlayerController : MonoBehaviour
     void BackToPosition()
     {
         canImpulse = true;
+        inGround = true;
     }
     void CheckForTouchGround()
     {
