@@ -49,9 +49,6 @@ public class CompassBehaviour : MonoBehaviour
 
     public void Set<T>(T target, Sprite icon = null)
     {
-        // The new arrow tween starts before Stop runs, so Stop cancels it and clears id.
-        Animate();
-
         if(this.icon)
             this.icon.overrideSprite = icon ? icon : null;
 
@@ -59,6 +56,9 @@ public class CompassBehaviour : MonoBehaviour
         // idle.
         while (poll.IsRunning)
             Stop();
+
+        // The new arrow tween starts after Stop has cancelled the previous one, so id tracks it.
+        Animate();
 
         switch (target)
         {

@@ -276,6 +276,23 @@ public class Chapter4Tests : LogChecked
     }
 
     [Fact]
+    public void ACompassPointedAnewThroughADoorStillStopsItsArrowWhenItsTargetIsReached()
+    {
+        // A compass leads the tutorial's first follower to her shelter, pointed anew at each door her founder goes
+        // through. Once the follower is taken in, the compass goes back to the pool and its arrow stops.
+        City.Open();
+        Assert.True(Until(() => City.Input.enabled && City.Recruitable == 1));
+        City.Recruit(CitizenType.Sick);
+        CompassBehaviour compass = Object.FindObjectsOfType<CompassBehaviour>().First(c => c.gameObject.GetInstanceID() == City.Founder.CurrentDestinationData.ID);
+        GameObject arrow = Get<GameObject>(compass, "arrow");
+        City.Cross("RefugeDoor");
+        City.Cross("RefugeExit");
+        Assert.True(LeanTween.isTweening(arrow));
+        City.Deliver("NurseryDoor");
+        Assert.False(LeanTween.isTweening(arrow));
+    }
+
+    [Fact]
     public void AShelterLowOnSuppliesIsResuppliedFromTheSupplierTheCompassLeadsTo()
     {
         City.Tutored(s => (s.Chapter4CurrentDay, s.Chapter4CurrentLife, s.Chapter4CurrentOrphans) = (0, 500, new[] { 0, 1, 2 }));
