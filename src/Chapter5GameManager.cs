@@ -870,20 +870,16 @@ public sealed class Chapter5GameManager : MonoBehaviour
         }
         else if (chapter5GameplayState == Chapter5GameplayPart.Part_2)
         {
-            // Each teacher is checked separately, so this may start more than one coroutine in the
-            // same call.
-            for (int i = 0; i < avatarManager.teachers.Length; i++)
+            // One teacher at Level_6 is enough; either way a single cutscene starts.
+            if (sectionId < sectionSettings.Length && sectionSettings[sectionId].currentStudentAmountToAdvance <= studentsAmount && avatarManager.teachers.Any(teacher => teacher.currentLevel == CurrentLevels.Level_6))
             {
-                if (sectionId < sectionSettings.Length && sectionSettings[sectionId].currentStudentAmountToAdvance <= studentsAmount && avatarManager.teachers[i].currentLevel == CurrentLevels.Level_6)
-                {
-                    StartCoroutine(FadeForCinematic());
-                    GameplayState();
-                }
-                else
-                {
-                    StartCoroutine(StudentsGoHomeTimeline());
-                } 
+                StartCoroutine(FadeForCinematic());
+                GameplayState();
             }
+            else
+            {
+                StartCoroutine(StudentsGoHomeTimeline());
+            } 
         }
         else if (chapter5GameplayState == Chapter5GameplayPart.Part_3)
         {
