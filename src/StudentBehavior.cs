@@ -218,7 +218,7 @@ public class StudentBehavior : InteractuableObjectBase
         if (totalXp > xpToLvl)
         {
             canTeach = true;
-            studentConfig.studentState = StudentState.Mentor;
+            studentConfig.studentState = currentStudentState = StudentState.Mentor;
         }
     }
 

@@ -180,15 +180,18 @@ public class Chapter5Tests : LogChecked
         Assert.Equal(CurrentLevels.Level_1, School.Jeanne.currentLevel);
         Assert.True(first.AlreadyStudied);
         Assert.True(first.CanTeach);
+        // Its experience past the students' threshold, it is a mentor now.
+        Assert.Equal(StudentState.Mentor, first.CurrentStudentState);
         Assert.Empty(School.Jeanne.Students);
         // Back from class, she blinks again.
         GameObject eyes = School.Jeanne.transform.Find("Body/Civil/ClosedEyes").gameObject;
         Assert.True(Until(() => eyes.activeSelf, 6));
 
-        // The next day the recruited student goes straight into the school, and a second class levels Jeanne up.
+        // The next day the mentor stands in the school, where mentors are seen, and a second class levels Jeanne up.
         Assert.True(Until(() => School.Day == 1 && first.gameObject.activeSelf, 240));
         Host.StepSeconds(5);
-        Assert.False(first.transform.Find("Body").gameObject.activeSelf);
+        Assert.True(first.transform.position.x >= 100);
+        Assert.True(first.transform.Find("Body").gameObject.activeSelf);
         Assert.True(second.transform.Find("Body").gameObject.activeSelf);
         School.Cross(0);
         School.Teach(second, 0);
