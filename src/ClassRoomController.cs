@@ -258,7 +258,7 @@ public class ClassRoomController : InteractuableObjectBase
                     CurrentTeacherInRoom.Students[0].IsFollowing = false;
                     CurrentTeacherInRoom.Students[0].CanMove(false);
                     occupiedPupilSlot[i].enabled = true;
-                    studentsInRoom[i].Pupil = CurrentTeacherInRoom.Students[i];
+                    studentsInRoom[i].Pupil = CurrentTeacherInRoom.Students[0];
 
                     studentsInRoom[i].TurnOnPupil();
                     CurrentTeacherInRoom.Students.Remove(CurrentTeacherInRoom.Students[0]);

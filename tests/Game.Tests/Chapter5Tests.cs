@@ -202,6 +202,34 @@ public class Chapter5Tests : LogChecked
     }
 
     [Fact]
+    public void AMentorBroughtBackToClassTakesTheStudentAdmittedAsItsPupil()
+    {
+        // Saved with a teacher come to teach beside Jeanne and a mentor in the school, and resumed.
+        School.Open(save: "1|0|1", teachers: "5,0,3,3,3");
+        PlayerPrefs.SetString("Chapter5Students", $"0|0|{StudentState.Mentor}");
+        School.Menu("continue");
+        StudentBehavior mentor = School.Student(0), student = School.Student(1);
+        // Jeanne goes out to the teacher, who brings a student from the street into the school; Jeanne comes back in,
+        // and the teacher gets the mentor too and fills her classroom with the two.
+        School.Cross(0);
+        Click(Find<AvatarsUIsSettings>("Avatar1"));
+        School.Gather(student);
+        School.Cross(1);
+        Click(Find<AvatarsUIsSettings>("Avatar0"));
+        School.Cross(1);
+        Click(Find<AvatarsUIsSettings>("Avatar1"));
+        School.Gather(mentor);
+        ClassRoomController room = School.Enter(0);
+
+        // Jeanne, chosen when the class has begun, brings herself to the full classroom's door.
+        Assert.True(Until(() => School.Chosen == School.Jeanne, 10));
+        School.Walk(room.transform.position + new Vector3(0, -3, 0));
+        Click(room);
+        Assert.True(Until(() => mentor.Pupil != null, 2));
+        Assert.Same(student, mentor.Pupil);
+    }
+
+    [Fact]
     public void JeanneRecruitsATeacherWhoLeadsChildrenOnceChosen()
     {
         School.Open(save: "1|0|0");
