@@ -1267,6 +1267,7 @@ public sealed class Chapter5GameManager : MonoBehaviour
         }
         else if (playerInfo.currentRoom.CompareTag("Orthographic"))
         {
+            bordeauxCinemachine.transform.parent.gameObject.SetActive(false);
             camerasManager.SetOrtographicCamera();
             bordeauxCinemachine.Follow = currentTeacher.transform;
             bordeauxCinemachine.m_Lens.OrthographicSize = 5.35f;

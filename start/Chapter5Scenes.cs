@@ -66,12 +66,14 @@ public static class Chapter5Scenes
         Host.SetField(rooms, "nightMaterial", new Material { name = "Night" });
         RoomController[] roomControllers = Rooms.Select(r => Room(r.name, r.place, r.at, r.size, rooms.transform)).ToArray();
         // Each room's floor, its trigger over it where the players walk; its camera is off until the manager or the
-        // player standing in it turns it on.
+        // player standing in it turns it on. Each room is tagged with its projection (orthographic, as none is set),
+        // which the cutscenes read to give the camera back.
         for (int i = 0; i < Rooms.Length; i++)
         {
             Floor("Floor", roomControllers[i].transform.parent, Rooms[i].floor, Rooms[i].size);
             roomControllers[i].GetComponent<BoxCollider>().center = Rooms[i].floor - Rooms[i].at;
             roomControllers[i].myCamera.SetActive(false);
+            roomControllers[i].tag = "Orthographic";
         }
 
         // Door 0 takes the hallway out to the street, door 1 the street into the school.

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Cinemachine;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandIn;
@@ -264,6 +265,10 @@ public class Chapter5Tests : LogChecked
         School.Gather(School.Student(0));
         Assert.True(Until(() => School.Day == 2, 240));
         Assert.Equal("2|0|1", PlayerPrefs.GetString("Chapter5SectionSettings"));
+        // The go-home cutscene hands the camera back to the teacher's room, and its own is off again.
+        CinemachineVirtualCamera goHome = Get<CinemachineVirtualCamera>(School.Game, "bordeauxCinemachine");
+        Assert.True(Until(() => goHome.Follow == Get<TeacherBehavior>(School.Game, "currentTeacher").transform, 10));
+        Assert.False(goHome.transform.parent.gameObject.activeSelf);
 
         School.Menu("continue");
         Assert.Equal(2, School.Day);
