@@ -480,8 +480,8 @@ public class TutorialChapter5Manager : MonoBehaviour
 
             case TutorialP2.ClassOver:
                 arrowToGuide[2].SetActive(false);
-                // Only classroom 1 ends here, even though this part sends pupils to classroom 2.
-                classRoom.currentClassRooms[1].ClassTime(0);
+                // Classroom 2 ends here, the one this part sends the pupils to.
+                classRoom.currentClassRooms[2].ClassTime(0);
                 AdvanceWithDelay("TutorialPart2", 3f);
                 break;
 
