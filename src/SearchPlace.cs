@@ -35,8 +35,7 @@ public class SearchPlace : InteractuableObjectBase
 
     #region Private Fields
     /// <summary>
-    /// Zero means nothing to find. SetConfig only ever overwrites this with non-zero values, so a
-    /// zero entry keeps whatever was set before.
+    /// Zero means nothing to find. SetConfig clears it before it reads the level's entry.
     /// </summary>
     int keyInThisPlace = 0;
     /// <summary>
@@ -88,10 +87,11 @@ public class SearchPlace : InteractuableObjectBase
     }
     /// <summary>
     /// currentMinigame indexes the array for the level. An index past the end, a zero entry, or a
-    /// level outside 1–4 leaves keyInThisPlace unchanged. The key check starts in every case.
+    /// level outside 1–4 leaves no key here. The key check starts in every case.
     /// </summary>
     public void SetConfig(KeysConfig keysConfig, int currentLevel, int currentMinigame)
     {
+        keyInThisPlace = 0;
         switch (currentLevel)
         {
             case 1:
