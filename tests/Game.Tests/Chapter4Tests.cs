@@ -117,10 +117,11 @@ static class City
 
     // The founder stands in front of the door of the follower's shelter, on the line she walks on, clicks the compass that
     // points there and, her follower taken in, walks out of the door's reach, as the door takes her through only once she
-    // has left it.
+    // has left it. The door sees her follower only as she comes into its reach, so she comes from outside it.
     public static void Deliver(string door)
     {
         Vector3 front = Find<Door>(door).transform.position + new Vector3(0, -5, 0);
+        Walk(front + Vector3.right * 6);
         Walk(front + Vector3.right);
         Compass(Founder.CurrentDestinationData);
         Assert.True(Until(() => !Founder.HasFollower && Founder.Agent.isActiveAndEnabled));
